@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class AspectUtilityEnhanced : MonoBehaviour
+{
+	private void Start()
+	{
+	}
+}

@@ -1,0 +1,27 @@
+using Apex.AI;
+using Apex.Serialization;
+
+namespace Cult.AI
+{
+	/// <summary>
+	/// Scores when the spatial awareness sees any possible target for this unit's interactions;
+	/// "not" inverts this.
+	/// </summary>
+	public sealed class CommonOpportunityScorer : ContextualScorerBase
+	{
+		public override float Score(IAIContext context)
+		{
+			PersonContext personContext = (PersonContext)context;
+			PersonObject personObject = personContext.personObject;
+			bool flag = personObject.SpatialAwareness.HasAnyPossibleTargets(personObject.MyInteractions);
+			if (this.not)
+			{
+				return (float)(flag ? 0 : this.score);
+			}
+			return (float)(flag ? this.score : 0);
+		}
+
+		[ApexSerialization]
+		public bool not;
+	}
+}

@@ -1,0 +1,31 @@
+using Apex.AI;
+using Apex.Serialization;
+
+namespace Cult.AI
+{
+	/// <summary>
+	/// A non-prophet returns zero even when "not" is set, so the inversion applies only to
+	/// prophets.
+	/// </summary>
+	public sealed class HasProphetAnyValidTargets : ContextualScorerBase
+	{
+		public override float Score(IAIContext context)
+		{
+			PersonContext personContext = (PersonContext)context;
+			PersonObject personObject = personContext.personObject;
+			if (!personObject.IsProphet)
+			{
+				return 0f;
+			}
+			bool flag = personObject.TargetChooser.HasAnyInteractableTargets();
+			if (this.not)
+			{
+				return (float)(flag ? 0 : this.score);
+			}
+			return (float)(flag ? this.score : 0);
+		}
+
+		[ApexSerialization]
+		public bool not;
+	}
+}

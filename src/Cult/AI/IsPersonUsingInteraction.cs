@@ -1,0 +1,46 @@
+using Apex.AI;
+using Apex.Serialization;
+using UnityEngine;
+
+namespace Cult.AI
+{
+	/// <summary>
+	/// Scores when the unit is ordered or running the configured interaction and its target is
+	/// within that interaction's activation distance.
+	/// </summary>
+	public sealed class IsPersonUsingInteraction : ContextualScorerBase
+	{
+		public override float Score(IAIContext context)
+		{
+			PersonObject personObject = ((PersonContext)context).personObject;
+			if (this.IsUsingCorrectInteraction(personObject))
+			{
+				// Squared distances avoid a square root. With an activation distance of 3 the
+				// limit is 9, so a target 2.9 away (8.41) passes.
+				float num = (personObject.Target.transform.position - personObject.transform.position).sqrMagnitude;
+				// The activation distance is read from ActiveInteraction even when only the
+				// ordered interaction matched, so ActiveInteraction must be non-null.
+				float num2 = personObject.person.ActiveInteraction.ActivationDistance * personObject.person.ActiveInteraction.ActivationDistance;
+				if (num < num2)
+				{
+					return (float)(this.not ? 0 : this.score);
+				}
+			}
+			return (float)(this.not ? this.score : 0);
+		}
+
+		private bool IsUsingCorrectInteraction(PersonObject pObj)
+		{
+			bool flag = pObj.person.OrderInteraction != null && pObj.person.OrderInteraction.InteractionType == this.interactionType;
+			bool flag2 = pObj.person.ActiveInteraction != null && pObj.person.ActiveInteraction.InteractionType == this.interactionType;
+			return pObj.Target != null && (flag || flag2);
+		}
+
+		[ApexSerialization]
+		public Interaction.Interactions interactionType;
+
+		[ApexSerialization(defaultValue = false)]
+		[FriendlyName("Not", "Set to true to inverse the logic of this scorer, e.g. instead of scoring when true, it scores when false.")]
+		public bool not;
+	}
+}

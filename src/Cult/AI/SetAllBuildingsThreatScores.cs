@@ -1,0 +1,33 @@
+using System.Collections.Generic;
+using Apex.AI;
+using Apex.Serialization;
+using Apex.Utilities;
+using UnityEngine;
+
+namespace Cult.AI
+{
+    /// <summary>
+    /// Runs the attached scorers over every building not owned by the computer player's cult. The
+    /// resulting scores are not stored here.
+    /// </summary>
+    public sealed class SetAllBuildingsThreatScores : ActionWithOptions<Building>
+    {
+        public override void Execute(IAIContext context)
+        {
+            NonHumanPlayerContext nonHumanPlayerContext = (NonHumanPlayerContext)context;
+
+            List<Building> list = new List<Building>();
+            foreach (Building building in CGC.i.PersonManager.Buildings)
+            {
+                if (building.Cult != nonHumanPlayerContext.ComputerPlayer.Cult)
+                {
+                    list.Add(building);
+                }
+            }
+
+            var scored = ListBufferPool.GetBuffer<ScoredOption<Building>>(list.Count);
+            GetAllScores(nonHumanPlayerContext, list, scored);
+            ListBufferPool.ReturnBuffer(scored);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Cult
+{
+	public class ActivityBuff : Modifier
+	{
+		public ActivityBuff()
+		{
+		}
+	}
+}

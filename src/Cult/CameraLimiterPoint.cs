@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Cult
+{
+    /// <summary>
+    /// Marker component added to limiter points.
+    /// </summary>
+    public class CameraLimiterPoint : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Cult
+{
+    public class FogOfWarInitializer : MonoBehaviour
+    {
+    }
+}

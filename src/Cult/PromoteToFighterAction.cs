@@ -1,0 +1,18 @@
+namespace Cult
+{
+    public class PromoteToFighterAction : PromoteAction
+    {
+        public PromoteToFighterAction(OnMapObject actingOnMapObject, PossibleActions actionType) : base(
+            actingOnMapObject, actionType, 0)
+        {
+        }
+
+        /// <summary>
+        /// isFree is ignored; both constructors pass cost 0.
+        /// </summary>
+        public PromoteToFighterAction(OnMapObject actingOnMapObject, PossibleActions actionType, bool isFree) : base(
+            actingOnMapObject, actionType, 0)
+        {
+        }
+    }
+}

@@ -1,0 +1,27 @@
+using UnityEngine;
+
+namespace Cult
+{
+    using UnityEngine;
+
+    public class PromoteUnitJob : Job
+    {
+        public ActionBase.PossibleActions upgradeTo = ActionBase.PossibleActions.PromoteToShooterAction;
+
+        /// <summary>
+        /// Queues a promotion through each unit's own cult player, using the chosen action type.
+        /// </summary>
+        public override void activate()
+        {
+            for (int i = 0; i < forWho.Length; i++)
+            {
+                if(forWho[i] != null)
+                {
+                    forWho[i].Cult.player.UseAction(new PromoteToShooterAction(forWho[i], upgradeTo, true), forWho[i], false);
+                }
+            }
+
+            base.activate();
+        }
+    }
+}

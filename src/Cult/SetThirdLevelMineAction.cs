@@ -1,0 +1,24 @@
+namespace Cult
+{
+    public class SetThirdLevelMineAction : SetThirdLevelAction
+    {
+        public SetThirdLevelMineAction()
+        {
+        }
+
+        public SetThirdLevelMineAction(OnMapObject actingOnMapObject, PossibleActions actionType)
+            : base(actingOnMapObject, actionType)
+        { }
+
+        /// <summary>
+        /// Reports this level's resource cap as the money cap, with no modifier.
+        /// </summary>
+        internal override MainStatisticsData MainStatisticsData
+        {
+            get
+            {
+                return new MainStatisticsData(){MoneyCap = new StatData(ResourceDescriptor.resourceCap, StatData.EModifier.None)};
+            }
+        }
+    }
+}

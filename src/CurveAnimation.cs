@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class CurveAnimation : MonoBehaviour
+{
+    public virtual void UpdateColor()
+    {
+
+    }
+}

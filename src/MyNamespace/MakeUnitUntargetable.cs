@@ -1,0 +1,26 @@
+using UnityEngine;
+
+namespace MyNamespace
+{
+    public class MakeUnitUntargetable : Cult.Job
+    {
+        public bool makeUntargetable = true;
+
+        /// <summary>
+        /// Assigns makeUntargetable straight to targetable, so true sets targetable to true;
+        /// non-person targets are skipped.
+        /// </summary>
+        public override void activate()
+        {
+            for (int i = 0; i < forWho.Length; i++)
+            {
+                var desiredObject = forWho[i] as Cult.PersonObject;
+                if (desiredObject != null)
+                {
+                    desiredObject.targetable = makeUntargetable;
+                }
+            }
+            base.activate();
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace RentaTro.Ads
+{
+	public class BlankAdsManager : AdsManager {
+
+		public override void Initialize()
+		{
+		}
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace RentaTro.Analytics
+{
+	/// <summary>
+	/// Analytics variant that keeps the base no-op behaviour.
+	/// </summary>
+	public class EnhanceAnalyticsManager : AnalyticsManager {
+		
+	}
+}

@@ -1,0 +1,8 @@
+namespace RentaTro.Notifications
+{
+	/// <summary>
+	/// Notifications variant that keeps the base behaviour.
+	/// </summary>
+	public class AndroidNotificationManager : NotificationsManager {
+	}
+}

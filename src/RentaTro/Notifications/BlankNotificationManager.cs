@@ -1,0 +1,8 @@
+namespace RentaTro.Notifications
+{
+	public class BlankNotificationManager : NotificationsManager {
+		public override void Initialize()
+		{
+		}
+	}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+namespace RentaTro.Quests
+{
+	public class QuestRewarderZENRATIA : QuestRewarderMetro<DifficultyRewarderDescriptor> {
+	}
+}
