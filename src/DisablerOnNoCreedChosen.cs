@@ -1,5 +1,5 @@
 using Cult;
-using Cult.Dogma;
+using static Cult.Dogma;
 using UnityEngine;
 
 public class DisablerOnNoCreedChosen : MonoBehaviour

@@ -1,3 +1,4 @@
+using Cult;
 using Boo.Lang;
 using UnityEngine;
 using UnityEngine.Serialization;

@@ -1,3 +1,4 @@
+using Cult;
 using Subtegral.DialogueSystem.DataContainers;
 using MyBox;
 using Sirenix.OdinInspector;
@@ -97,7 +98,7 @@ public class MapSettings: MonoBehaviour
 
     public bool citizensGoToTheSanctuaryAfterConvert = true;
 
-    public Cult.AvailableCults enemysCult = Cult.AvailableCults.Corporations;
+    public Cult.Cult.AvailableCults enemysCult = Cult.Cult.AvailableCults.Corporations;
     [Header("Resources Settings")]
     [Space(5)]
     public int startingMoneyAmount = 1500;

@@ -1,3 +1,4 @@
+using Cult;
 using UnityEngine;
 
 public class MembershipParticle : MonoBehaviour {

@@ -104,7 +104,7 @@ public class ScrollViewDocker : MonoBehaviour
 	internal void MoveItemListToSide(Cult.BorderMouseMovement.Side side, float speed)
 	{
 		// LEFT moves content toward +x. Multiplying by deltaTime makes speed units per second.
-		var leftOrRight = side == Cult.BorderMouseMovement.Side.LEFT ? 1 : -1;
+		var leftOrRight = side == Cult.BorderMouseMovement.Side.Left ? 1 : -1;
 
         ScrollListToPosition(new Vector2(leftOrRight * speed * Time.deltaTime + this._contentRectTransform.transform.localPosition.x,
 			this._contentRectTransform.transform.localPosition.y));

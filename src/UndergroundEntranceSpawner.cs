@@ -1,3 +1,4 @@
+using Cult;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

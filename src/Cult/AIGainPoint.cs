@@ -1,4 +1,3 @@
-using CultController;
 using UnityEngine;
 
 namespace Cult

@@ -1,9 +1,6 @@
 using Cult.AI;
-using Cult.AI.AchievementsAndLeaderboards;
 using Cult.LevelBuilding;
-using CultLibrary;
 using DG.Tweening;
-using GameChanger;
 using RentaTro.AchievementsAndLeaderboards;
 using Photon;
 using System;
@@ -12,8 +9,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Networking;
-using WebApi;
-using WebApi.PromoteTime;
 
 namespace Cult 
 {
@@ -458,7 +453,7 @@ namespace Cult
                 // matches, the lookup runs again on every access.
                 if (_button == null)
                 {
-                    for (int i = 0; i < CGC.i.PersonPanelControl.buttons.Length; i++)
+                    for (int i = 0; i < CGC.i.PersonPanelControl.buttons.Count; i++)
                     {
                         CultButton cultButton = CGC.i.PersonPanelControl.buttons[i];
                         if (cultButton.actionType == actionType)

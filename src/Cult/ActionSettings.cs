@@ -2,7 +2,6 @@ using Apex.AI;
 using Cult.AI;
 using System.Collections.Generic;
 using UnityEngine;
-using Cult.Serialization;
 using ES3Types;
 
 namespace Cult

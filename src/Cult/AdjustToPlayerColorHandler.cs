@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using Cinemachine;
-using CultController;
 using System.Linq;
 using UnityEngine;
 

@@ -14,7 +14,7 @@ namespace Cult
 
         }
 
-        public AreaSkillAction(OnMapObject actingOnMapObject, PossibleActions actionType, int x) : base(actingOnMapObject, actionType)
+        public AreaSkillAction(OnMapObject actingOnMapObject, PossibleActions actionType, int x = 0) : base(actingOnMapObject, actionType)
         {
         }
 

@@ -62,7 +62,7 @@ namespace Cult
                 {
                     // Only WAYPOINT points set a target to chase; other types are just approached
                     // by position.
-                    if (_pathStep < wavePath.Count && wavePath[_pathStep].type == PathPtType.WAYPOINT)
+                    if (_pathStep < wavePath.Count && wavePath[_pathStep].type == EMovementPoint.WayPoint)
                     {
                         _myTarget = wavePath[_pathStep].target;
                     }

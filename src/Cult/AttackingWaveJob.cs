@@ -46,7 +46,7 @@ namespace Cult {
             if (person != null) {
               // Shooters get a Shoot interaction and everyone else melee Fight, chosen from the
               // unit's state at activation.
-              person.OrderInteraction = (person.pObj.IsShooting ? (Order) new Shoot(person) : new Fight(person));
+              person.OrderInteraction = (person.pObj.IsShooting ? (Interaction) new Shoot(person) : new Fight(person));
               person.OrderStrategy = new AttackToPositionStrategy(person, target);
             }
           }

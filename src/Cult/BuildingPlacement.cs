@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using CultAssets.Script;
 using UnityEngine;
 using UnityEngine.Events;
 

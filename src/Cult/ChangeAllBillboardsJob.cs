@@ -11,8 +11,8 @@ namespace Cult {
       foreach (var billboard in billboards) {
         if (billboard != null) {
           // Repaints every billboard in the scene to the local player's cult as a gradual change.
-          billboard.ChangeObjectDuringConvert(CGC.i.PlayersControler.localPlayer.Cult, convertingToCult: true,
-            instantRepaint: false);
+          billboard.ChangeObjectDuringConvert(CGC.i.PlayersControler.localPlayer.Cult, increasing: true,
+            force: false);
         }
       }
     }

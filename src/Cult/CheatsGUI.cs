@@ -231,7 +231,7 @@ namespace Cult
 		{
 			// The panel refreshes only in debug or Development builds, and only when cheats are
 			// enabled.
-			if (Debug.isDebugBuild || GameMechanicsParameters.versionSettings.BuildType == GameVersionSettings.EBuildType.Development)
+			if (Debug.isDebugBuild || GameMechanicsParameters.versionSettings.BuildType == EBuildType.Development)
 			{
 				if (!GameMechanicsParameters.enableCheats)
 				{

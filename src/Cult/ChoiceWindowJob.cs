@@ -65,7 +65,7 @@ namespace Cult {
       DogmaManager dm = CGC.i.PlayersControler.localPlayer.DogmaManager;
       foreach (Dogma.PossibleDogmas dogma in choiceUnlocks) {
         // Each dogma is unlocked with a message to the player, and its achievements are granted.
-        dm.UnlockDogma(dogma, sendMessage: true);
+        dm.UnlockDogma(dogma, isFree: true, showWindow: true);
         dm.GrantDogmaAchievements(dogma);
       }
 

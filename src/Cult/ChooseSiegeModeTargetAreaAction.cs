@@ -9,6 +9,12 @@ namespace Cult{
     /// current.
     /// </summary>
     public class ChooseSiegeModeTargetAreaAction : AreaSkillAction {
+        private const float MAIN_CAMERA_RAY_LENGTH = 1000f;
+
+        private static class GameplayLayers {
+            internal static LayerMask floorAndUnits => GameFlowController.i.GameMechanicsParameters.layers.floor | GameFlowController.i.GameMechanicsParameters.layers.persons;
+        }
+
         public ChooseSiegeModeTargetAreaAction() {
             _blockApproaching = true;
         }

@@ -988,7 +988,7 @@ namespace Cult
         public void LogAiDecision(string log)
         {
             if (GameFlowController.i.versionSettings.BuildType !=
-                default(VersionSettings.GameBuildType))
+                default(EBuildType))
             {
                 return;
             }
@@ -1007,7 +1007,7 @@ namespace Cult
         public void StartNewAiDecisionLog()
         {
             if (GameFlowController.i.versionSettings.BuildType !=
-                default(VersionSettings.GameBuildType))
+                default(EBuildType))
             {
                 return;
             }

@@ -52,7 +52,7 @@ namespace Cult {
       // and no faith limit.
       foreach (OnMapObject building in _buildings) {
         if (building != null) {
-          building.ForceInstantConvert(OwnersCult, addFaith: true, disableFaithLimit: true);
+          building.ForceInstantConvert(OwnersCult);
         }
       }
     }

@@ -30,8 +30,7 @@ namespace Cult {
               if (_counter % 5 == 0) {
                 var personObject = forWho[_counter] as PersonObject;
                 if (personObject != null) {
-                  personObject.ForceInstantConvertFromJob(CGC.i.PlayersControler.localPlayer.Cult,
-                    addFaith: false, disableFaithLimit: true);
+                  personObject.ForceInstantConvertFromJob(CGC.i.PlayersControler.localPlayer.Cult);
                   personObject.deactivatedCursorsBeforeJoiningTheCult = false;
                 }
               }
@@ -42,8 +41,7 @@ namespace Cult {
             else {
               var personObject = forWho[_counter] as PersonObject;
               if (personObject != null) {
-                personObject.ForceInstantConvertFromJob(CGC.i.PlayersControler.localPlayer.Cult,
-                  addFaith: false, disableFaithLimit: true);
+                personObject.ForceInstantConvertFromJob(CGC.i.PlayersControler.localPlayer.Cult);
                 personObject.deactivatedCursorsBeforeJoiningTheCult = false;
               }
             }

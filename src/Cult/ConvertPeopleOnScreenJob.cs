@@ -17,8 +17,7 @@ namespace Cult {
       foreach (PersonObject personObject in CGC.i.PersonManager.Persons) {
         // Converts only people of other cults who are currently visible on screen.
         if (personObject.Cult != LocalPlayerCult && personObject.IsVisibleOnScreen()) {
-          personObject.ForceInstantConvertFromJob(CGC.i.PlayersControler.localPlayer.Cult,
-            addFaith: false, disableFaithLimit: true);
+          personObject.ForceInstantConvertFromJob(CGC.i.PlayersControler.localPlayer.Cult);
           personObject.deactivatedCursorsBeforeJoiningTheCult = false;
         }
       }

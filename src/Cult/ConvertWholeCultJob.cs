@@ -10,8 +10,7 @@ namespace Cult {
         .Find(x => x.Cult != Cult.NeutralCult() && x.Cult != CGC.i.PlayersControler.localPlayer.Cult).Cult;
       foreach (PersonObject personObject in result.belivers) {
         if (personObject != null) {
-          personObject.ForceInstantConvertFromJob(CGC.i.PlayersControler.localPlayer.Cult, addFaith: true,
-            disableFaithLimit: false);
+          personObject.ForceInstantConvertFromJob(CGC.i.PlayersControler.localPlayer.Cult);
         }
       }
     }

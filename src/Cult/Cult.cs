@@ -6,7 +6,6 @@ using RentaTro;
 using RentaTro.AchievementsAndLeaderboards;
 using UnityEngine;
 using UnityEngine.Serialization;
-using EPersonType = GameMechanicsParameters.EPersonType;
 
 namespace Cult
 {
@@ -38,7 +37,7 @@ namespace Cult
 
         #region INTERNAL
         [NonSerialized]
-        public List<global::Person> priests = new List<global::Person>();
+        public List<Person> priests = new List<Person>();
         #endregion
 
         public Dogma.PossibleDogmas creed = Dogma.PossibleDogmas.BlankCreed;
@@ -210,7 +209,7 @@ namespace Cult
         /// Reference to player object to which cult is assigned.
         /// </summary>
         [NonSerialized]
-        internal global::Player player;
+        internal Player player;
 
         /// <summary>
         /// A cult has been selected as a neutral faction.
@@ -628,7 +627,7 @@ namespace Cult
             }
         }
 
-        internal bool IsTechnologyUnlocked(global::ActionBase.PossibleActions actionType)
+        internal bool IsTechnologyUnlocked(ActionBase.PossibleActions actionType)
         {
             return _unlockedTechnologies.Contains(actionType);
         }
@@ -638,7 +637,7 @@ namespace Cult
             return actionType.HasValue && OwnsBuildingUnlockingTechnology(actionType.Value);
         }
         
-        internal bool OwnsBuildingUnlockingTechnology(global::ActionBase.PossibleActions actionType)
+        internal bool OwnsBuildingUnlockingTechnology(ActionBase.PossibleActions actionType)
         {
             bool owns = false;
             foreach (Building building in buildings)
@@ -761,7 +760,7 @@ namespace Cult
 
         #region Temples
 
-        internal void AddTemple(global::Temple temple)
+        internal void AddTemple(Temple temple)
         {
             temples.Add(temple);
             temple.RegisterOnLevelUp(MaxFaithChanged);
@@ -777,7 +776,7 @@ namespace Cult
         private void MaxFaithChanged(OnMapObject obj)
         {
             _desiredPrayersCount = 0;
-            foreach (global::Temple temple in temples)
+            foreach (Temple temple in temples)
             {
                 _desiredPrayersCount += temple.maxAttachedPeople;
             }
@@ -790,7 +789,7 @@ namespace Cult
         /// Handlers are unregistered before the temple is removed, so a later level-up of a lost
         /// temple does not touch this cult.
         /// </summary>
-        internal void RemoveTemple(global::Temple temple)
+        internal void RemoveTemple(Temple temple)
         {
             temple.UnregisterOnLevelUp(MaxFaithChanged);
             temple.UnregisterOnLevelUp(BuildingUpgraded);
@@ -875,7 +874,7 @@ namespace Cult
             AddToBelieversTypeList(personObject);
             RecalculateMaxFaith();
 
-            if (personObject.PersonType == global::GameMechanicsParameters.EPersonType.ModelCitizen)
+            if (personObject.PersonType == EPersonType.ModelCitizen)
             {
                 _convertedCitizens.Increment();
             }
@@ -1243,13 +1242,13 @@ namespace Cult
         /// <summary>
         /// A creed forbids its own set of actions. Any creed not listed here forbids none.
         /// </summary>
-        public bool IsHeresy(global::ActionBase.PossibleActions actionType)
+        public bool IsHeresy(ActionBase.PossibleActions actionType)
         {
             if (creed == Dogma.PossibleDogmas.lightBringers)
             {
-                if (actionType == global::ActionBase.PossibleActions.BoilingBloodAction ||
-                    actionType == global::ActionBase.PossibleActions.InsanityAction ||
-                    actionType == global::ActionBase.PossibleActions.SacrificeNormalAction)
+                if (actionType == ActionBase.PossibleActions.BoilingBloodAction ||
+                    actionType == ActionBase.PossibleActions.InsanityAction ||
+                    actionType == ActionBase.PossibleActions.SacrificeNormalAction)
                 {
                     return true;
                 }
@@ -1257,8 +1256,8 @@ namespace Cult
 
             if (creed == Dogma.PossibleDogmas.hands)
             {
-                if (actionType == global::ActionBase.PossibleActions.MercyAction ||
-                    actionType == global::ActionBase.PossibleActions.GroupFuryAction)
+                if (actionType == ActionBase.PossibleActions.MercyAction ||
+                    actionType == ActionBase.PossibleActions.GroupFuryAction)
                 {
                     return true;
                 }
@@ -1266,8 +1265,8 @@ namespace Cult
 
             if (creed == Dogma.PossibleDogmas.serpents)
             {
-                if (actionType == global::ActionBase.PossibleActions.ProphetAuraAction ||
-                    actionType == global::ActionBase.PossibleActions.GodsRayAction)
+                if (actionType == ActionBase.PossibleActions.ProphetAuraAction ||
+                    actionType == ActionBase.PossibleActions.GodsRayAction)
                 {
                     return true;
                 }

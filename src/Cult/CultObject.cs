@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using Cult.GridGame.Interactions;
-using Cult.GridGame.Team;
 using System;
 using Photon;
 using Steamworks;

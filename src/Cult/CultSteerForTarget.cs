@@ -34,7 +34,7 @@ public class CultSteerForTarget : ArrivalBase, INeedPath
 	private void Start()
 	{
 		_navMessage = new UnitNavigationEventMessage(gameObject);
-		_navMessage.pendingWaypoints = Utilities.Empty<Vector3>.array;
+		_navMessage.pendingWaypoints = Apex.Utilities.Empty<Vector3>.array;
 
 		pObj = GetComponent<PersonObject>();
 		_scanner = GetComponent<SteeringScanner>();
@@ -126,7 +126,7 @@ public class CultSteerForTarget : ArrivalBase, INeedPath
 				}
 
 				pObj.MovementCommander.Stop();
-				pObj.MovementCommander.ForceLookAt(forceLookAt: true, targetPosition: pObj.Target.transform.position);
+				pObj.MovementCommander.ForceLookAt(forceIt: true, toLookAt: pObj.Target.transform.position);
 				_wasSetForceRotationToTaregt = true;
 			}
 			else

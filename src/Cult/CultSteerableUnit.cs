@@ -152,9 +152,10 @@ namespace Cult
 
                         _steering.Clear();
 
+                        int count;
                         if (!_waiting)
                         {
-                            var count = _steeringComponents.Count;
+                            count = _steeringComponents.Count;
                             // The first component with output wins, so list order is priority.
                             for (int i = 0; i < count; i++)
                             {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Cult.GridGame.Interactions;
 using UnityEngine;
 
 namespace Cult

@@ -6,7 +6,7 @@ namespace Cult {
       base.activate();
       DogmaManager dm = CGC.i.PlayersControler.localPlayer.DogmaManager;
       // Unlocks the dogma with a message to the player and grants its achievements.
-      dm.UnlockDogma(whatToUnlock, sendMessage: true);
+      dm.UnlockDogma(whatToUnlock, isFree: true, showWindow: true);
       dm.GrantDogmaAchievements(whatToUnlock);
     }
   }

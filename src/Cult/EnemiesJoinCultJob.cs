@@ -1,4 +1,3 @@
-using Cult.Levels;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-using Cult.Levels;
 using System.Collections.Generic;
 using UnityEngine;
 

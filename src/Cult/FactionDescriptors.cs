@@ -7,7 +7,7 @@ namespace Cult
     /// Catalogue of playable factions keyed by cultType.
     /// </summary>
     [System.Serializable]
-    public class FactionDescriptors : Descriptors<AvailableCults, FactionDescriptor>
+    public class FactionDescriptors : Descriptors<Cult.AvailableCults, FactionDescriptor>
     {
         public FactionDescriptor childrenOfFalin;
         public FactionDescriptor citizens;

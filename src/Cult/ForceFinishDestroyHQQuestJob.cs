@@ -1,4 +1,3 @@
-using Cult.Levels;
 using UnityEngine;
 
 namespace Cult

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using UnityEngine;
-using static GameMechanicsParameters;
+using static Cult.GameMechanicsParameters;
 
 namespace Cult
 {

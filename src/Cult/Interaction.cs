@@ -25,7 +25,10 @@ namespace Cult
 			Hide = 15,
 			ScanForHiden = 16,
 			ArtilleryAttack = 17,
-			BlankInteraction = 14
+			BlankInteraction = 14,
+			Loaf = 18,
+			Siege = 19,
+			Worship = 20
 		}
 
 		private GameMechanicsParameters.Distances _distances;

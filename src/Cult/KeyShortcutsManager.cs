@@ -7,7 +7,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.Rendering;
 using UnityEngine.Rendering.PostProcessing;
-using static Player;
 
 namespace Cult {
     public class KeyShortcutsManager : MonoBehaviour, IAtackable {

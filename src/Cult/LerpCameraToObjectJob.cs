@@ -1,6 +1,6 @@
 using Sirenix.OdinInspector;
 using UnityEngine;
-using GameMechanicsParameters;
+using static Cult.GameMechanicsParameters;
 
 namespace Cult
 {

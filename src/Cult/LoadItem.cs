@@ -67,7 +67,7 @@ namespace Cult
             
             var name = saveGameSlot.missionName;
 
-            if (saveSlot.saveType == SaveGameManager.ESaveType.Auto)
+            if (saveSlot.saveType == SaveGameManager.SaveGameSlot.SaveType.Auto)
             {
                 name += " Auto";
             }

@@ -1,4 +1,3 @@
-using Cult.Scene;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -112,7 +111,7 @@ namespace Cult
             Vector3 teleportPosition = LevelInitializer.TransformMinimapPositionToWorldPosition(clickOnMinimapPosition);
             // Forced to y 0 so the order ignores whatever height the conversion returns.
             teleportPosition.y = 0;
-            CGC.i.PlayersControler.localPlayer.OrderNewDestination(teleportPosition, null);
+            CGC.i.PlayersControler.localPlayer.OrderNewDestination(teleportPosition);
 
             var prefab = GameFlowController.i.PrefabsManager.Particles.ClickedOnMap;
             // Raised 0.01 so the marker sits just above the y 0 plane.

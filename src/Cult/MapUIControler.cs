@@ -1,5 +1,4 @@
 using Cult;
-using Cult.Scene;
 using DG.Tweening;
 using Sirenix.OdinInspector;
 using UnityEngine;

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Cult;
-using Cult.Order;
-using Cult.UI;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using Cult;
-using Cult.MasterShared.Galaxy.Api.Models;
-using Cult.Order;
 using UnityEngine;
 
 namespace Cult

@@ -1,4 +1,3 @@
-using Cult.ColorCoding.UI;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -12,10 +12,8 @@ using System.Linq;
 using Apex.Steering.Components;
 using Debug = UnityEngine.Debug;
 using Random = UnityEngine.Random;
-using GameMechanicsParameters;
 using Apex.WorldGeometry;
 using TDTK;
-using Cult.Model;
 
 namespace Cult
 {

@@ -1,13 +1,5 @@
 using System;
 using System.Linq;
-using AI;
-using Core;
-using Cult.MovingCamera;
-using Albelio;
-using Grid;
-using Menu.CultChoice;
-using NetworkExtensions;
-using RTS;
 using UnityEngine;
 
 namespace Cult

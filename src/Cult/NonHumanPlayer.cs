@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Cult.AI;
-using Albelio;
-using RTS;
 using UnityEngine;
 
 namespace Cult

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Apex.Units;
-using Cult.GameResources;
 using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.AI;
@@ -19,7 +18,6 @@ using Photon;
 using UnityEngine.Assertions;
 using Apex.StateMachines;
 using Random = System.Random;
-using static Cult.Strings;
 using static DRADEVO.Utilities.General.Helpers;
 
 namespace Cult {

@@ -115,7 +115,7 @@ namespace Cult
         }
 
         /// <summary>
-        /// Builds new ActionBase instances on every call. Non-Square slots come first, then Square
+        /// Builds new ActionBase instances on every call. Slots set to a position come first, then Any
         /// ones, each in the order of actions.
         /// </summary>
         public List<ActionBase> GetAvailableActions(OnMapObject obj) //Use this function instead of DescTemp.actions even in UnitController.
@@ -138,7 +138,7 @@ namespace Cult
                 {
                     ActionBase action = ActionBase.ActionFactory(actionType, obj);
 
-                    if (actDesc.actionButtonSlot == ActionDescriptor.ButtonSlot.Square)
+                    if (actDesc.actionButtonSlot == ActionDescriptor.ActionButtonPosition.Any)
                     {
                         radialActions.Add(action);
                     }

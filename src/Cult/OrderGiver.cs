@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Agent;
-using Cult.UI;
 using UnityEngine;
 
 namespace Cult

@@ -6,7 +6,7 @@ namespace Cult
 	using UnityEngine;
 	using UnityEngine.AI;
 	using Object = UnityEngine.Object;
-	using Cult.StateMachine;
+	using global::Cult.StateMachine;
 	using System.Diagnostics.CodeAnalysis;
 	[System.Serializable]
 	public class Person: MapObject, IAtackable, ISavable

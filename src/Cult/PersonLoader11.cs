@@ -62,7 +62,7 @@ namespace Cult
                 ActionBase approedAction = actions[approchedActionId];
                 unit.approachedAction = approedAction;
             }
-            StateMachine stateMachine = unit.StateMachine;
+            var stateMachine = unit.StateMachine;
             stateMachine.Load(reader);
         }
     }

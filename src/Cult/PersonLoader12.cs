@@ -124,7 +124,7 @@ namespace Cult
                 
                 // It is created stopped, so the loaded remaining time is not overwritten by a
                 // fresh start.
-                Cooldown cooldown = action.CreateCooldown(start:false);
+                Cooldown cooldown = action.CreateCooldown(activateCooldownImmediately: false);
                 cooldown.SavingID = cooldownId;
                 cooldown.Load(_reader);
             }

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Cult.OnScreenNotifications;
 using UnityEngine;
 using UnityEngine.Events;
 using Random = UnityEngine.Random;

@@ -301,7 +301,7 @@ namespace Cult
             get { return person.movementCommander; }
         }
 
-        internal Cult.StateMachine.PersonStateMachine StateMachine
+        internal PersonStateMachine StateMachine
         {
             get { return person.stateMachine; }
         }
@@ -517,7 +517,7 @@ namespace Cult
         /// </summary>
         void MoveToPositionEndHack()
         {
-            if (person.OrderStrategy is Cult.StateMachine.MoveToPositionStrategy)
+            if (person.OrderStrategy is MoveToPositionStrategy)
             {
                 var position = person.OrderStrategy.CurrentDestination;
                 person.OrderStrategy = null;
@@ -655,7 +655,7 @@ namespace Cult
             {
                 if (_primeMeshes == null)
                 {
-                    _primeMeshes = onMapObjectDescriptors.personDescriptors.FindByType(PersonType).models[0]
+                    _primeMeshes = PrefabsManager.onMapObjectDescriptors.personDescriptors.FindByType(PersonType).models[0]
                         .GetComponentsInChildren<SkinnedMeshRenderer>();
                 }
 
@@ -2480,7 +2480,7 @@ namespace Cult
         {
             base.Init();
             modifierController = GetComponent<ModifierController>();
-            person.stateMachine = GetComponent<Cult.StateMachine.PersonStateMachine>();
+            person.stateMachine = GetComponent<PersonStateMachine>();
             person.movementCommander = GetComponent<MovementCommander>();
             person.targetChooser = GetComponent<TargetChooser>();
             person.spatialAwareness = GetComponent<SpatialAwareness>();
@@ -3594,7 +3594,7 @@ namespace Cult
         {
             Statistics result = new Statistics();
 
-            for (int i = 0; i < (int)Statistics.PossibleStats.Last; ++i)
+            for (int i = 0; i < Statistics.numberOfStatistics; ++i)
             {
                 if (difficulty > 0)
                 {
@@ -3606,8 +3606,8 @@ namespace Cult
                 }
             }
             //set strength and piety back" 
-            result.SetBaseValue((int)Statistics.PossibleStats.Strength, personStats.GetBaseValue((int)Statistics.PossibleStats.Strength));
-            result.SetBaseValue((int)Statistics.PossibleStats.Piety, personStats.GetBaseValue((int)Statistics.PossibleStats.Piety));
+            result.SetBaseValue((int)Statistics.EStatistic.Strength, personStats.GetBaseValue((int)Statistics.EStatistic.Strength));
+            result.SetBaseValue((int)Statistics.EStatistic.Piety, personStats.GetBaseValue((int)Statistics.EStatistic.Piety));
 
             return result;
         }
@@ -5145,7 +5145,7 @@ namespace Cult
                 Cooldown cooldown = GetSkillCooldown(actionType);
                 if (cooldown == null)
                 {
-                    cooldown = action.CreateCooldown();
+                    cooldown = action.CreateCooldown(true);
                 }
                 cooldown.actionActivated = true;
             }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Cult;
-using Cult.Missions;
 using DevionGames;
 using I2.Loc;
 using MyBox;
@@ -417,7 +416,7 @@ public class PersonObjectInitializer : OnMapObject
             if (OwnersCult != Cult.NeutralCult())
             {
                 PersonView.modifierController.Init();
-                PersonView.ForceInstantConvert(OwnersCult, skipConfessionAnimation:true, playOwnersVfx:false);
+                PersonView.ForceInstantConvert(OwnersCult, playEffects: false);
                 PersonView.PersonType = personType; // should be there to properly load forced male converts
                 PersonView.CreateOrUpdateModel();
                 

@@ -1,7 +1,5 @@
 using Cult;
-using Cult.NewSkillsSystem;
 using Cult.StateMachine;
-using Cult.UI;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -448,7 +446,7 @@ namespace Cult
         {
             // Returns false when the button gets no slot, and the caller then leaves it inactive.
             int indexSlot = -1;
-            if (actionDescActionButtonSlot == ActionDescriptor.ActionButtonPosition.UseDefaultPosition)
+            if (actionDescActionButtonSlot == ActionDescriptor.ActionButtonPosition.Any)
             {
                 for (var i = 0; i < buttonSlots.Length; i++)
                 {
@@ -462,7 +460,7 @@ namespace Cult
             else
             {
                 // Explicit slot values are 1-based: value 1 maps to buttonSlots[0], so
-                // UseDefaultPosition must not be passed down here.
+                // Any must not be passed down here.
                 if (buttonSlots[(int)actionDescActionButtonSlot - 1].childCount != 0)
                 {
                     // A resurrect action is expected to meet an occupied slot, so only that case

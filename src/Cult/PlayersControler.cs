@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Networking;
 using Cult;
-using ColorCoding;
 using Cult.AI;
 using UnityEngine.SceneManagement;
 

@@ -12,7 +12,7 @@ namespace Cult
 
         }
 
-        public PointSkillAction(OnMapObject actingOnMapObject, PossibleActions actionType, int v) : base(actingOnMapObject, actionType)
+        public PointSkillAction(OnMapObject actingOnMapObject, PossibleActions actionType, int v = 0) : base(actingOnMapObject, actionType)
         {
         }
 

@@ -1,5 +1,4 @@
 using System;
-using GameMechanicsParameters;
 using Sirenix.OdinInspector;
 using UnityEngine;
 using UnityEngine.Events;

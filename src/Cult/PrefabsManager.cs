@@ -4,7 +4,6 @@ using Cult.AI;
 using UnityEngine;
 using RentaTro;
 using RentaTro.AchievementsAndLeaderboards;
-using GameMechanicsParameters;
 using UnityEngine.UI;
 using UnityEngine.Serialization;
 

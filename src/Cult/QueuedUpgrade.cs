@@ -1,4 +1,3 @@
-using CultAssets.Script;
 using UnityEngine;
 
 namespace Cult

@@ -1,5 +1,3 @@
-using Cult.Helptext;
-using Cult.Inventory.Backpacks;
 using Cult.LevelBuilding;
 using DarkTonic.MasterAudio;
 using ES3Internal;

@@ -5,6 +5,7 @@ namespace Cult
   public static class ScriptableAssetHelper
   {
     static string scriptableAssetsPath = "Assets/scripts/ScriptableAssets/";
+    public const string ScriptableObjectPath = "ScriptableObject/";
 
     /// <summary>
     /// Always creates a new instance; fixedPath is built but never used to load an existing asset.

@@ -1,5 +1,3 @@
-using Cult.Strategy;
-using GameFlowController = CultController.GameFlowController;
 
 namespace Cult
 {

@@ -1,6 +1,4 @@
 using System.Collections;
-using Cult.Strategy;
-using GameFlowController = CultController.GameFlowController;
 using UnityEngine;
 
 namespace Cult

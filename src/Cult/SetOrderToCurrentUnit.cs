@@ -6,7 +6,7 @@ using Apex.Serialization;
 
 namespace Cult
 {
-    public sealed class SetOrderToCurrentUnit : ActionBase
+    public sealed class SetOrderToCurrentUnit : Apex.AI.ActionBase
     {
         [ApexSerialization]
         public global::Cult.AI.OrderType orderType;

@@ -6,7 +6,7 @@ using Apex.Serialization;
 
 namespace Cult
 {
-    public sealed class SetOrderToSquad : ActionBase
+    public sealed class SetOrderToSquad : Apex.AI.ActionBase
     {
         [ApexSerialization]
         private global::Cult.AI.OrderType _orderType;

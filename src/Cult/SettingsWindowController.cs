@@ -21,7 +21,7 @@ namespace Cult
                 // and its error logged, so the other tiles still get set up.
                 try
                 {
-                    if (settingsTile.showingOption == EShowSettingTileOption.IsAlwaysShowing)
+                    if (settingsTile.showingOption == EShowingOptions.IsAlwaysShowing)
                     {
                         settingsTile.gameObject.SetActive(true);
                     }

@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Linq;
 using System.Collections.Generic;
-using Cult.Mechanics.Actions;
-using AI.Astar;
 
 namespace Cult
 {
@@ -257,7 +255,7 @@ namespace Cult
         /// </summary>
         public void OnHover(UnitInput.EHoverType type, OnMapObject hoverTarget)
         {
-            if (type == UnitInput.EHoverType.Persons)
+            if (type == UnitInput.EHoverType.Enter)
             {
                 _hoverTarget = hoverTarget;
                 _setPosition = SetPositionFromTarget;

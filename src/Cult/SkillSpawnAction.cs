@@ -1,7 +1,5 @@
 using UnityEngine;
 using Apex;
-using Cult.Strategy;
-using GameFlowController = CultController.GameFlowController;
 using Object = UnityEngine.Object;
 using System.Collections.Generic;
 
@@ -112,7 +110,7 @@ namespace Cult
                                                         {
                                                             ActionStatistics = new ActionStatistics
                                                             (
-                                                                durationTime: new StatData(descriptor.durationTime, StatData.EModifier.None)
+                                                                duration: new StatData(descriptor.durationTime, StatData.EModifier.None)
                                                             )
                                                         };
 
@@ -122,7 +120,7 @@ namespace Cult
         /// <summary>
         /// The x parameter is ignored; the base always receives 0.
         /// </summary>
-        public SkillSpawnAction(OnMapObject actingOnMapObject, PossibleActions actionType, int x)
+        public SkillSpawnAction(OnMapObject actingOnMapObject, PossibleActions actionType, int x = 0)
             : base(actingOnMapObject, actionType, 0)
         {
             // Cooldown starts manually, so subclasses decide when it begins.
@@ -151,7 +149,7 @@ namespace Cult
         private Vector3 GetCurrentMouseWorldPosition()
         {
             RaycastHit hitInfo;
-            bool success = MainCamera.ScreenToLayerHit(Input.mousePosition, WorldGeometry.Layers.terrain, 1000f, out hitInfo);
+            bool success = MainCamera.ScreenToLayerHit(Input.mousePosition, Apex.WorldGeometry.Layers.terrain, 1000f, out hitInfo);
             // A terrain miss returns Vector3.zero, which IsDistanceCorrect rejects.
             return success ? hitInfo.point : Vector3.zero;
         }
@@ -283,7 +281,8 @@ namespace Cult
         {
             Hacking,
             DroneStart,
-            None
+            None,
+            Turret
         }
     }
 }

@@ -1,4 +1,3 @@
-using Cult.Serialization;
 using Apex.ValueProviders;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using Cult.Strategy;
 using UnityEngine;
 
 namespace Cult
@@ -21,7 +20,7 @@ namespace Cult
         /// </summary>
         internal override bool IsVisible => !ActingPersonObject.actionSettings.IsInSiegeMode;
         internal override bool IsSelected => ActingPersonObject.person.ActiveStrategy.StrategyType 
-                                                == Strategy.Strategy.PossibleStrategies.StandStrategy;
+                                                == Strategy.PossibleStrategies.StandStrategy;
 
         public override bool TryToExecute()
         {

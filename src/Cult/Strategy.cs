@@ -1,4 +1,4 @@
-using GameMechanicsParameters;
+using static Cult.GameMechanicsParameters;
 
 using System;
 using System.Collections.Generic;
@@ -28,7 +28,10 @@ namespace Cult
             AttackToPositionStrategy = 15,
             SeekingStrategy = 16,
             AggressiveCivilianStrategy = 17,
-            SelfDefenceStrategy = 18
+            SelfDefenceStrategy = 18,
+            AggressivePrayerStrategy = 19,
+            AutoConvertEvangelistStrategy = 20,
+            AutoConvertUnfoundedEvangelistStrategy = 21
         };
 
         protected readonly Person _person;

@@ -68,7 +68,7 @@ namespace Cult
             var secondsText = timeText.Substring(6, 2);
             var miliSecondsText = timeText.Substring(9, 2);
 
-            var time = Convert.ToDouble(miliSecondsText) / 100 + Convert.ToDouble(secondsText) + Convert.ToDouble(minutesText) * 60;
+            var time = System.Convert.ToDouble(miliSecondsText) / 100 + System.Convert.ToDouble(secondsText) + System.Convert.ToDouble(minutesText) * 60;
 
             return time;
         }

@@ -1,8 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Cult;
-using ColorCoding;
-using ColorCoding.ColorsUsedInRuntime;
+using static Cult.ColorCoding.ColorsUsedInRuntime;
 using UnityEngine.Networking;
 
 namespace Cult

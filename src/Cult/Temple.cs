@@ -31,8 +31,8 @@ namespace Cult
                 BuildingTypeDescriptor.ResourceBuilding currentBuildingDescriptor
                     = descriptor.GetResourceBuildingDescriptor(Level);
 
-                var statisticsData = new StatisticsData(gatherers: currentBuildingDescriptor.holoLocatorsCount,
-                    releasedFaithGather: currentBuildingDescriptor.faithPerUnitOnRelease);
+                var statisticsData = new StatisticsData(unitCap: currentBuildingDescriptor.holoLocatorsCount,
+                    faithPerUnit: currentBuildingDescriptor.faithPerUnitOnRelease);
 
                 return statisticsData;
             }

@@ -2,12 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Boo.Lang;
 using System;
-using FogOfWar;
 
-using SingleSelectOnPlacementParameters = Placement.SingleSelectOnPlacementParameters;
-using MultiSelectOnPlacementParameters = Placement.MultiSelectOnPlacementParameters;
-using FixedInitializeOnPlacementParameters = Placement.FixedInitializeOnPlacementParameters;
-using UI = Userinterface.UI;
 
 namespace Cult
 {

@@ -1,5 +1,4 @@
 using Object = UnityEngine.Object;
-using CultController;
 
 namespace Cult
 {

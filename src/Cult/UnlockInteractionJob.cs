@@ -1,4 +1,4 @@
-using Interaction;
+using static Cult.Interaction;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using ApexSerialization;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

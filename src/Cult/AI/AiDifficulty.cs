@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Cult.Extensions;
 using Cult.Helper;
 using Sirenix.Serialization;
 using UnityEngine;

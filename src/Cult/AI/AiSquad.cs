@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Apex.AI;
 using Apex.AI.Components;
-using Cult.AI.AllPersons;
 using DG.Tweening;
 using Sirenix.OdinInspector;
 using UnityEngine;

@@ -8,7 +8,7 @@ namespace Cult.AI
 	/// Stamps every grid cell within the person's visual range with the current time, so the AI
 	/// knows what it saw recently.
 	/// </summary>
-	public sealed class CultUnitUpdateMapGridCellLastSeen : ActionBase
+	public sealed class CultUnitUpdateMapGridCellLastSeen : Apex.AI.ActionBase
 	{
 		public override void Execute(IAIContext context) {
 			PersonContext personContext = (PersonContext)context;

@@ -1,4 +1,4 @@
-using NetworkUI;
+using static Cult.NetworkUI;
 using QuickEngine.Extensions;
 using Sirenix.OdinInspector;
 using UnityEngine;

@@ -8,7 +8,7 @@ namespace Cult.AI
     /// Spreads threat and gain from each cell to nearby cells within the configured radii. The
     /// summed results are written back to the grid only after every cell has been processed.
     /// </summary>
-    public sealed class GainAndThreatWarmthAddition : ActionBase
+    public sealed class GainAndThreatWarmthAddition : Apex.AI.ActionBase
     {
         private bool _cellSizeInitialized;
         private float _cellSize;

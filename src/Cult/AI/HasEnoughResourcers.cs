@@ -94,7 +94,7 @@ namespace Cult.AI
         private bool PrayCheck()
         {
             //stop cult to create more people , when they need some to do earn orders or they are promoting
-            return buildingType != BuildingTypeDescriptor.TypesOfBuildings.Church || (CurrentPrayersCount >= DesiredPrayersCount() ||
+            return buildingType != BuildingTypeDescriptor.TypesOfBuildings.Temple || (CurrentPrayersCount >= DesiredPrayersCount() ||
                                                                                     CurrentPrayersCount >= _limitCheckToAmount);
         }
 

@@ -186,7 +186,7 @@ namespace Cult.AI
 			// Neutral and own-cult units caught in the sweep add no threat.
 			hitUnits.RemoveAll(unit => unit.Cult.IsNeutral || unit.Cult == myCult);
 
-			return hitUnits.Sum(hitUnit => hitUnit.CurrentThreat(useInCult: true));
+			return hitUnits.Sum(hitUnit => hitUnit.CurrentThreat(includeStaticUnits: true));
 		}
 
 		#endregion Methods

@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace Cult.AI
 {
-    public class HelperParametersAnalyze : ActionBase
+    public class HelperParametersAnalyze : Apex.AI.ActionBase
     {
         [ApexSerialization] public float maxDistanceOfEndangermentCalculation = 200;
 

@@ -1,6 +1,6 @@
 using Apex.AI;
 using Apex.Serialization;
-using Dogma;
+using static Cult.Dogma;
 
 namespace Cult.AI
 {
@@ -14,7 +14,7 @@ namespace Cult.AI
 
         public override float Score(IAIContext context, PossibleDogmas option)
         {
-            if (option.IsBaseOfTree())
+            if (IsBaseOfTree(option))
             {
                 return _not ? 0 : _score;
             }

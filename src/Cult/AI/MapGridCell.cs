@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Cult.Extentions;
 using Sirenix.OdinInspector;
 using UnityEngine;
 using UnityEngine.Rendering;

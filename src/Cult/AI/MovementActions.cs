@@ -8,7 +8,7 @@ namespace Cult.AI
     /// <summary>
     /// Moves the unit to the stored moveTarget. Does nothing when there is no target or no unit.
     /// </summary>
-    public sealed class ForceMovementToMoveTarget : ActionBase
+    public sealed class ForceMovementToMoveTarget : Apex.AI.ActionBase
     {
         public override void Execute(IAIContext context)
         {
@@ -59,7 +59,7 @@ namespace Cult.AI
         }
     }
 
-    public sealed class SetMovementTargetToTaget : ActionBase
+    public sealed class SetMovementTargetToTaget : Apex.AI.ActionBase
     {
         public override void Execute(IAIContext context)
         {

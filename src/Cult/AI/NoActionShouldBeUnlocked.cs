@@ -7,7 +7,7 @@ namespace Cult.AI
     /// <summary>
     /// Tells the computer player that no action is worth unlocking.
     /// </summary>
-    public sealed class NoActionShouldBeUnlocked : ActionBase
+    public sealed class NoActionShouldBeUnlocked : Apex.AI.ActionBase
     {
         public NoActionShouldBeUnlocked()
         {

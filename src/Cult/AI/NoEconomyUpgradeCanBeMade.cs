@@ -6,7 +6,7 @@ namespace Cult.AI
     /// <summary>
     /// Tells the computer player that no economy upgrade can be made.
     /// </summary>
-    public sealed class NoEconomyUpgradeCanBeMade: ActionBase
+    public sealed class NoEconomyUpgradeCanBeMade: Apex.AI.ActionBase
     {
         public NoEconomyUpgradeCanBeMade()
         {

@@ -1,5 +1,5 @@
 using Apex.AI;
-using GameMechanicsParameters;
+using static Cult.GameMechanicsParameters;
 
 namespace Cult.AI
 {

@@ -9,7 +9,7 @@ namespace Cult.AI
     /// Rebuilds each grid cell's object list from all buildings plus observed objects that are not
     /// buildings. Cells that receive an object get a new lastSeen time.
     /// </summary>
-    public sealed class PrepareMapGridCellMObjsLists : ActionBase
+    public sealed class PrepareMapGridCellMObjsLists : Apex.AI.ActionBase
     {
         public override void Execute(IAIContext context)
         {

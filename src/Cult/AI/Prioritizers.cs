@@ -119,7 +119,7 @@ namespace Cult.AI
     /// <summary>
     /// Takes the first observed building of the needed type in list order, not the nearest one.
     /// </summary>
-    public class SetTargetForNeededPriorityBuilding : ActionBase
+    public class SetTargetForNeededPriorityBuilding : Apex.AI.ActionBase
     {
         [ApexSerialization(defaultValue = false)]
         public bool setMoveTarget = false;

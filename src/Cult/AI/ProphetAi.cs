@@ -93,7 +93,7 @@ namespace Cult.AI
         }
     }
 
-    public class ProphetJoinSoloSquad : ActionBase
+    public class ProphetJoinSoloSquad : Apex.AI.ActionBase
     {
         public override void Execute(IAIContext context)
         {
@@ -111,7 +111,7 @@ namespace Cult.AI
         }
     }
 
-    public class ProphetLeaveSquad : ActionBase
+    public class ProphetLeaveSquad : Apex.AI.ActionBase
     {
         public override void Execute(IAIContext context)
         {
@@ -129,7 +129,7 @@ namespace Cult.AI
     /// <summary>
     /// The duration is passed on as is; its unit is whatever BanSoloProphetSquadFor expects.
     /// </summary>
-    public class BanProphetSoloSquad : ActionBase
+    public class BanProphetSoloSquad : Apex.AI.ActionBase
     {
         [ApexSerialization]
         private float _banDuration;

@@ -1,6 +1,6 @@
 using Apex.AI;
 using Apex.Serialization;
-using Dogma;
+using static Cult.Dogma;
 using UnityEngine;
 
 namespace Cult.AI

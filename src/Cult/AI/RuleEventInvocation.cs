@@ -8,7 +8,7 @@ namespace Cult.AI
     /// <summary>
     /// Fires the rule chosen for this node when the AI selects it.
     /// </summary>
-    public sealed class RuleEventInvocation : ActionBase
+    public sealed class RuleEventInvocation : Apex.AI.ActionBase
     {
         [ApexSerialization]
         private EAIRule _rule;

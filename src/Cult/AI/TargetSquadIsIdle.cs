@@ -11,8 +11,8 @@ namespace Cult.AI
 		[ApexSerialization(defaultValue = false)]
 		public bool allUnits;
 			
-		[ApexSerialization(defaultValue = CompareOperator.Less)]
-		public CompareOperator comparison = CompareOperator.Less;
+		[ApexSerialization(defaultValue = CompareOperator.LessThan)]
+		public CompareOperator comparison = CompareOperator.LessThan;
 		
 		[ApexSerialization, Apex.AI.MemberDependency("allUnits", false)]
 		public int threshold = 1;

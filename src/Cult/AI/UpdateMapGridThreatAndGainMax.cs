@@ -6,7 +6,7 @@ namespace Cult.AI
     /// <summary>
     /// Stores the largest absolute threat and the largest absolute gain over all cells on the grid.
     /// </summary>
-    public sealed class UpdateMapGridThreatAndGainMax : ActionBase
+    public sealed class UpdateMapGridThreatAndGainMax : Apex.AI.ActionBase
     {
         public override void Execute(IAIContext context)
         {

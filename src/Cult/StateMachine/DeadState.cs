@@ -182,7 +182,7 @@ namespace Cult.StateMachine
             // later instantiation as well.
             originalModelCitizen.onWhichMissionsToAppear.Clear();
 
-            Placement.Owner owner = actingPersonObject ? Placement.Owner.Player : Placement.Owner.Enemy;
+            Placement.Owner owner = actingPersonObject ? Placement.Owner.localPlayer : Placement.Owner.enemyPlayer;
             originalModelCitizen.onWhichMissionsToAppear.Add(new OnWhichLevels(owner, CGC.i.mapSettings.sceneName));
 
             var freshModelCitizen = Object.Instantiate(originalModelCitizen, resurrectPosition, Quaternion.identity);

@@ -1,4 +1,3 @@
-using Animations;
 using DG.Tweening;
 using Photon.Pun;
 using UnityEngine;
@@ -22,7 +21,7 @@ namespace Cult.StateMachine
         public override void OnStateEnter()
         {
             base.OnStateEnter();
-            actingPersonObject.MovementCommander.StandStill();
+            actingPersonObject.MovementCommander.StandStill(true);
             actingPersonObject.IsResurrecting = true;
             if (actingPersonObject.minionInfo != null)
                 actingPersonObject.minionInfo.gameObject.SetActive(false);

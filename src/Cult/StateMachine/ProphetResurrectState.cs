@@ -12,7 +12,7 @@ namespace Cult.StateMachine
         public override void OnStateEnter()
         {
             base.OnStateEnter();
-            actingPersonObject.MovementCommander.StandStill();
+            actingPersonObject.MovementCommander.StandStill(true);
             actingPersonObject.IsResurrecting = true;
             if (actingPersonObject.minionInfo != null)
                 actingPersonObject.minionInfo.gameObject.SetActive(false);

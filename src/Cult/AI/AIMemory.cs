@@ -1,0 +1,6 @@
+namespace Cult.AI
+{
+    public interface AIMemory
+    {
+    }
+}

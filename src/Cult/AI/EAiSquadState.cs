@@ -1,0 +1,9 @@
+namespace Cult.AI
+{
+    public enum EAiSquadState
+    {
+        WaitingForFaith,
+        NotFull,
+        Ready
+    }
+}

@@ -1,0 +1,8 @@
+namespace Cult.AI
+{
+    public enum EClosestBuildingToHqType
+    {
+        Mine,
+        GunShop
+    }
+}

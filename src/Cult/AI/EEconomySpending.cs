@@ -1,0 +1,13 @@
+namespace Cult.AI
+{
+    /// <summary>
+    /// Buckets of the computer player's economy scores.
+    /// </summary>
+    public enum EEconomySpending
+    {
+        Units,
+        UnitSkills,
+        Resources,
+        Dogmas
+    }
+}

@@ -1,0 +1,7 @@
+namespace Cult.AI
+{
+    public enum EWhichActionToApproach
+    {
+        Sermon
+    }
+}

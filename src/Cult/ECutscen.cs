@@ -1,0 +1,34 @@
+namespace Cult
+{
+    public enum ECutscen
+    {
+        Spotkanie_z_Falinem_i_Shereen,
+        Zniszczenie_TIS,
+        Przemiana_Eliona,
+        IntroM2,
+        Pierwsze_zajęcie_Banku,
+        Rozmowa_z_Phreakiem,
+        Rozmowa_Rizena_z_robotem,
+        IntroM3,
+        Fibonacci_Wybór_Moralny,
+        IntroM4,
+        Drug_Dealers_Wybór_Moralny,
+        Zamach_na_Eliona,
+        IntroM5,
+        Dotarcie_do_Black_Clinic,
+        Martwy_Ikar_i_rozmowa_z_Rizenem,
+        IntroM6,
+        The_Heretic_I_Wybór_Moralny,
+        The_Heretic_II_Wybór_Moralny,
+        IntroM7,
+        Wybór_Shereen_Wybór_Moralny,
+        Śmierć_Shereen_Wybór_Moralny,
+        IntroM8,
+        Rozmowa_Falina_z_Prophetem_1,
+        Rozmowa_Falina_z_Prophetem_2,
+        Rozmowa_Falina_z_Prophetem_3,
+        IntroM9,
+        Hakowanie_mózgu_Rizena,
+        Outro
+    }
+}

@@ -1,0 +1,10 @@
+namespace Cult
+{
+    public enum EDebugCreedChoices
+    {
+        FromSaveFile,
+        Cryptocommandments,
+        Neuromisticism,
+        Cyberocultism
+    }
+}

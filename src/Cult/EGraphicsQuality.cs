@@ -1,0 +1,14 @@
+namespace Cult
+{
+    /// <summary>
+    /// Overall quality preset: the engine quality levels, then Custom for individually set values.
+    /// </summary>
+    public enum EGraphicsQuality
+    {
+        Low,
+        Medium,
+        High,
+        Ultra,
+        Custom
+    }
+}

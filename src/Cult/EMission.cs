@@ -1,0 +1,7 @@
+namespace Cult
+{
+    public enum EMission
+    {
+
+    }
+}

@@ -1,0 +1,8 @@
+namespace Cult
+{
+    public enum EMouseButtons
+    {
+        Left,
+        Right
+    }
+}

@@ -1,0 +1,8 @@
+namespace Cult
+{
+    public enum EMovementPoint
+    {
+        Target,
+        WayPoint
+    }
+}

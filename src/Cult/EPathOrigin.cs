@@ -1,0 +1,9 @@
+namespace Cult
+{
+    public enum EPathOrigin
+    {
+        Cult,
+        Heresy,
+        SquadMassCenter
+    }
+}

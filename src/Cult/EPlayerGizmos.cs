@@ -1,0 +1,9 @@
+namespace Cult
+{
+    public enum EPlayerGizmos
+    {
+        None,
+        First,
+        Second
+    }
+}

@@ -1,0 +1,9 @@
+namespace Cult
+{
+    public enum EShowingOptions
+    {
+        OnlyIfSet,
+        Disabled,
+        IsAlwaysShowing
+    }
+}

@@ -1,0 +1,6 @@
+namespace Cult
+{
+    public interface IDogmaAccess
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Cult
+{
+    public interface IPosition
+    {
+        Vector3 Position { get; }
+    }
+}

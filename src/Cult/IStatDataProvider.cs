@@ -1,0 +1,7 @@
+namespace Cult
+{
+    public interface IStatDataProvider<TEnum>
+    {
+        StatData GetStatData(TEnum stat);
+    }
+}

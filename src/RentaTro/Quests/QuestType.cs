@@ -1,0 +1,7 @@
+namespace RentaTro.Quests
+{
+    public enum QuestType
+    {
+
+    }
+}
