@@ -8,6 +8,7 @@ namespace Cult
         Low,
         Medium,
         High,
+        VeryHigh,
         Ultra,
         Custom
     }

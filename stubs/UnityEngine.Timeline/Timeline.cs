@@ -97,11 +97,6 @@ namespace UnityEngine.Timeline
         [SerializeField]
         private List<TrackAsset> m_Tracks = new List<TrackAsset>();
 
-        public IEnumerable<TrackAsset> GetOutputTracks()
-        {
-            return m_Tracks;
-        }
-
         public override double duration
         {
             get

@@ -213,17 +213,6 @@ namespace UnityEngine
             return ComputeBounds().Intersects(box);
         }
 
-        internal bool OverlapsCollider(Collider other)
-        {
-            Vector3 c;
-            float r;
-            if (other.GetWorldSphere(out c, out r))
-            {
-                return OverlapsSphere(c, r);
-            }
-            return OverlapsBox(other.ComputeBounds());
-        }
-
         // Entry distance of a ray into a sphere; false when it misses, points away, or starts inside.
         internal static bool RaySphere(Vector3 origin, Vector3 dir, Vector3 center, float radius, out float t)
         {

@@ -53,7 +53,6 @@ namespace UnityEngine
         }
 
         public float grayscale { get { return 0.299f * r + 0.587f * g + 0.114f * b; } }
-        public float maxColorComponent { get { return Math.Max(Math.Max(r, g), b); } }
         public Color linear { get { return new Color(ToLinear(r), ToLinear(g), ToLinear(b), a); } }
         public Color gamma { get { return new Color(ToGamma(r), ToGamma(g), ToGamma(b), a); } }
 

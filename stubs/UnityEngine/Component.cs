@@ -6,12 +6,12 @@ namespace UnityEngine
 {
     public class Component : Object
     {
-        internal GameObject m_GameObject;
-        internal bool m_Awoken;
-        internal bool m_EnabledState;
-        internal bool m_Started;
-        internal int m_Order;
-        internal long m_Seq;
+        internal GameObject m_GameObject { get; set; }
+        internal bool m_Awoken { get; set; }
+        internal bool m_EnabledState { get; set; }
+        internal bool m_Started { get; set; }
+        internal int m_Order { get; set; }
+        internal long m_Seq { get; set; }
 
         public GameObject gameObject
         {
@@ -195,7 +195,7 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
-        internal bool m_Enabled = true;
+        internal bool m_Enabled { get; set; } = true;
 
         public bool enabled
         {

@@ -1,7 +1,6 @@
 // Plain stand-in for UnityEngine's GameObject (part of the engine this project's scripts run in): component list, active state in the hierarchy, tags, Find, messages.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine

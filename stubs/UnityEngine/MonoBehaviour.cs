@@ -8,7 +8,7 @@ namespace UnityEngine
 {
     public class MonoBehaviour : Behaviour
     {
-        internal readonly List<Coroutine> m_Coroutines = new List<Coroutine>();
+        internal List<Coroutine> m_Coroutines { get; } = new List<Coroutine>();
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {

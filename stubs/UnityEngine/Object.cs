@@ -1,9 +1,6 @@
 // Plain stand-in for UnityEngine's Object (part of the engine this project's scripts run in): identity, destroyed-is-null, Instantiate (tree clone), Destroy, Find*.
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
-using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
@@ -33,8 +30,8 @@ namespace UnityEngine
         private static int s_SweepAt = 1024;
         private readonly int m_InstanceId;
         private string m_Name = "";
-        internal bool m_Destroyed;
-        internal bool m_DestroyPending;
+        internal bool m_Destroyed { get; set; }
+        internal bool m_DestroyPending { get; set; }
 
         public Object()
         {

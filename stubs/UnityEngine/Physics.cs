@@ -340,21 +340,32 @@ namespace UnityEngine
         private static void TriggerPass()
         {
             Collider[] all = Collider.s_Active.ToArray();
-            Rigidbody[] bodies = new Rigidbody[all.Length];
-            for (int i = 0; i < all.Length; i++)
+            int n = all.Length;
+            Rigidbody[] bodies = new Rigidbody[n];
+            bool[] isSphere = new bool[n];
+            Vector3[] centers = new Vector3[n];
+            float[] radii = new float[n];
+            Bounds[] boxes = new Bounds[n];
+            List<int> triggers = new List<int>();
+            for (int i = 0; i < n; i++)
             {
-                bodies[i] = all[i].attachedRigidbody;
+                Collider c = all[i];
+                bodies[i] = c.attachedRigidbody;
+                isSphere[i] = c.GetWorldSphere(out centers[i], out radii[i]);
+                boxes[i] = c.ComputeBounds();
+                if (c.isTrigger)
+                {
+                    triggers.Add(i);
+                }
             }
             HashSet<long> current = new HashSet<long>();
             List<KeyValuePair<Collider, Collider>> entered = new List<KeyValuePair<Collider, Collider>>();
             List<KeyValuePair<Collider, Collider>> stayed = new List<KeyValuePair<Collider, Collider>>();
-            for (int i = 0; i < all.Length; i++)
+            foreach (int i in triggers)
             {
-                for (int j = i + 1; j < all.Length; j++)
+                for (int j = 0; j < n; j++)
                 {
-                    Collider a = all[i];
-                    Collider b = all[j];
-                    if (!a.isTrigger && !b.isTrigger)
+                    if (j == i || (all[j].isTrigger && j < i))
                     {
                         continue;
                     }
@@ -366,13 +377,35 @@ namespace UnityEngine
                     {
                         continue;
                     }
-                    if (!a.OverlapsCollider(b))
+                    if (!boxes[i].Intersects(boxes[j]))
                     {
                         continue;
                     }
-                    long key = PairKey(a, b);
-                    current.Add(key);
-                    KeyValuePair<Collider, Collider> pair = new KeyValuePair<Collider, Collider>(a, b);
+                    if (isSphere[i] && isSphere[j])
+                    {
+                        float rr = radii[i] + radii[j];
+                        if ((centers[i] - centers[j]).sqrMagnitude > rr * rr)
+                        {
+                            continue;
+                        }
+                    }
+                    else if (isSphere[i] || isSphere[j])
+                    {
+                        int s = isSphere[i] ? i : j;
+                        int b = isSphere[i] ? j : i;
+                        if (boxes[b].SqrDistance(centers[s]) > radii[s] * radii[s])
+                        {
+                            continue;
+                        }
+                    }
+                    Collider a = all[Math.Min(i, j)];
+                    Collider o = all[Math.Max(i, j)];
+                    long key = PairKey(a, o);
+                    if (!current.Add(key))
+                    {
+                        continue;
+                    }
+                    KeyValuePair<Collider, Collider> pair = new KeyValuePair<Collider, Collider>(a, o);
                     if (s_PrevPairs.Contains(key))
                     {
                         stayed.Add(pair);

@@ -31,9 +31,21 @@ namespace UnityEngine
 
         public static void ForceUpdateCanvases()
         {
-            if (willRenderCanvases != null)
+            if (willRenderCanvases == null)
             {
-                willRenderCanvases();
+                return;
+            }
+            // Each subscriber runs on its own, as the engine logs a throwing one and goes on.
+            foreach (WillRenderCanvases subscriber in willRenderCanvases.GetInvocationList())
+            {
+                try
+                {
+                    subscriber();
+                }
+                catch (System.Exception e)
+                {
+                    Debug.LogException(e);
+                }
             }
         }
     }

@@ -1,7 +1,6 @@
 // Plain stand-in for UnityEngine.SceneManagement (part of the engine this project's scripts run in): a scene is a named set of root objects built by a builder the host registers, loaded single or additive.
 using System;
 using System.Collections.Generic;
-using UnityEngine;
 
 namespace UnityEngine.SceneManagement
 {
