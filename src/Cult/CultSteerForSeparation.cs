@@ -11,8 +11,7 @@ namespace Cult
     /// Pushes the unit away from units that stand too close, as found by the SteeringScanner on the
     /// same object. Two units are too close when the gap between their radii is below
     /// arrivalDistance. Units whose attributes match enemyUnits are left out, so a unit keeps apart
-    /// from its own side but can still close in on its enemies. The push grows with the overlap and
-    /// reaches the full acceleration when the units stand on the same spot.
+    /// from its own side but can still close in on its enemies.
     /// </summary>
     [ApexComponent("Steering")]
     [AddComponentMenu("Apex/Unit/Navigation/Steering/Cult Steer For Separation", 1051)]
@@ -58,15 +57,28 @@ namespace Cult
                     continue;
                 }
 
-                // Two units on the same spot part sideways.
-                Vector3 direction = distance > 0.0001f ? away / distance : Vector3.right;
+                // Two units on the same spot part sideways, each to its own side.
+                Vector3 direction;
+                if (distance < 0.0001f)
+                {
+                    direction = gameObject.GetInstanceID() < other.gameObject.GetInstanceID() ? Vector3.right : Vector3.left;
+                }
+                else
+                {
+                    direction = away / distance;
+                }
+
                 push += direction * ((wanted - distance) / wanted);
                 crowded = true;
             }
 
             if (crowded)
             {
-                output.desiredAcceleration = Vector3.ClampMagnitude(push, 1f) * input.maxAcceleration;
+                // Walks away at a speed that shrinks with the overlap: full speed when two units
+                // stand on the same spot, slowing to a halt as the gap opens.
+                Vector3 desiredVelocity = Vector3.ClampMagnitude(push, 1f) * input.desiredSpeed;
+                output.desiredAcceleration = AccelerationTowards(desiredVelocity, input);
+                output.hasOutput = true;
             }
         }
     }

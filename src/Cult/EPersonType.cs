@@ -42,6 +42,15 @@ namespace Cult
         Falin,
         FalinAtStart,
         FalinResurrected,
-        Shirin
+        Shirin,
+        VIP,
+        PolicePatrolMan,
+        PoliceCar,
+        Neo,
+        Icarus,
+        FalinArmless,
+        BlackClinicDoctor,
+        Philip,
+        TargetDummy
     }
 }

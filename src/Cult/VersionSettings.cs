@@ -106,8 +106,7 @@ namespace Cult
         {
             get
             {
-                // The path uses a backslash separator.
-                return Application.streamingAssetsPath + "\\version";
+                return Application.streamingAssetsPath + "/version";
             }
         }
 
@@ -115,7 +114,7 @@ namespace Cult
         {
             get
             {
-                return Application.streamingAssetsPath + "\\type";
+                return Application.streamingAssetsPath + "/type";
             }
         }
         #endregion

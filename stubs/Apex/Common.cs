@@ -79,10 +79,5 @@ namespace Apex.Common
         {
             return new AttributeMask(value);
         }
-
-        public override string ToString()
-        {
-            return _value.ToString();
-        }
     }
 }

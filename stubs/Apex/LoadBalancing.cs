@@ -102,7 +102,7 @@ namespace Apex.LoadBalancing
         /// <summary>
         /// Runs every item that is due at the current time.
         /// </summary>
-        public void Update()
+        internal void Update()
         {
             var now = Time.time;
             // A snapshot, so items may add or remove items while they run.
@@ -152,7 +152,7 @@ namespace Apex.LoadBalancing
     /// <summary>
     /// The hidden component whose Update ticks every balancer; made again if its object is gone.
     /// </summary>
-    public sealed class LoadBalancerRunner : MonoBehaviour
+    internal sealed class LoadBalancerRunner : MonoBehaviour
     {
         private static LoadBalancerRunner _instance;
 

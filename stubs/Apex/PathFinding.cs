@@ -20,19 +20,16 @@ namespace Apex.PathFinding
 
         INeedPath requester { get; }
 
-        RequestType type { get; }
-
         void Complete(PathResult result);
     }
 
     public class PathRequest : IPathRequest
     {
-        public PathRequest(Vector3 from, Vector3 to, INeedPath requester, RequestType type = RequestType.Normal)
+        public PathRequest(Vector3 from, Vector3 to, INeedPath requester)
         {
             this.from = from;
             this.to = to;
             this.requester = requester;
-            this.type = type;
         }
 
         public Vector3 from { get; private set; }
@@ -40,8 +37,6 @@ namespace Apex.PathFinding
         public Vector3 to { get; private set; }
 
         public INeedPath requester { get; private set; }
-
-        public RequestType type { get; private set; }
 
         public void Complete(PathResult result)
         {
@@ -92,11 +87,6 @@ namespace Apex.PathFinding
             var node = _nodes[0];
             _nodes.RemoveAt(0);
             return node;
-        }
-
-        public IPositioned Last()
-        {
-            return _nodes[_nodes.Count - 1];
         }
 
         public IEnumerator<IPositioned> GetEnumerator()

@@ -194,8 +194,6 @@ namespace Apex.Steering
 
     public interface IOrientationBehaviour
     {
-        int priority { get; }
-
         void GetOrientation(SteeringInput input, OrientationOutput output);
     }
 
@@ -270,10 +268,18 @@ namespace Apex.Steering
             }
         }
 
+        /// <summary>
+        /// The unit and speed components are required; missing ones are added.
+        /// </summary>
         internal virtual void Awake()
         {
             _transform = transform;
             _lastFramePosition = _transform.position;
+            if (GetComponent<UnitComponent>() == null)
+            {
+                gameObject.AddComponent<UnitComponent>();
+            }
+
             _unit = this.GetUnitFacade();
 
             var speed = GetComponent<HumanoidSpeedComponent>();
@@ -556,11 +562,6 @@ namespace Apex.Steering
         /// </summary>
         private sealed class AlignWithVelocity : IOrientationBehaviour
         {
-            public int priority
-            {
-                get { return 0; }
-            }
-
             public void GetOrientation(SteeringInput input, OrientationOutput output)
             {
                 var direction = input.currentPlanarVelocity;

@@ -69,8 +69,9 @@ namespace Apex.Steering.Components
         public float arrivalDistance = 0.5f;
 
         /// <summary>
-        /// Full speed towards the target; when slowDown is set the speed drops near the target so
-        /// the unit can halt there.
+        /// Full speed towards the target; when slowDown is set the speed drops over the last
+        /// stretch (the braking distance, and at least twice arrivalDistance) so the unit comes to
+        /// rest close to the target.
         /// </summary>
         protected Vector3 Seek(Vector3 target, SteeringInput input, bool slowDown)
         {
@@ -84,14 +85,24 @@ namespace Apex.Steering.Components
             var speed = input.desiredSpeed;
             if (slowDown && input.maxDeceleration > 0f)
             {
-                var slowingDistance = (speed * speed) / (2f * input.maxDeceleration);
+                var slowingDistance = Mathf.Max((speed * speed) / (2f * input.maxDeceleration), 2f * arrivalDistance);
                 if (distance < slowingDistance)
                 {
                     speed *= distance / slowingDistance;
                 }
             }
 
-            return AccelerationTowards(offset / distance * speed, input);
+            var heading = offset / distance;
+            var acceleration = AccelerationTowards(heading * speed, input);
+            if (acceleration.sqrMagnitude < 0.0001f)
+            {
+                // Already at the wanted velocity: keep pushing along the heading and let the
+                // steering loop cap the speed, since a zero acceleration with output makes the loop
+                // drop the velocity.
+                acceleration = heading * input.maxAcceleration;
+            }
+
+            return acceleration;
         }
     }
 
@@ -174,7 +185,7 @@ namespace Apex.Steering.Components
         public void CalculatePath(Vector3 destination, Action<List<Vector3>> callback)
         {
             var from = transform.position;
-            var request = new PathRequest(from, destination, new PathPointsRequester(from, callback), RequestType.IntelOnly);
+            var request = new PathRequest(from, destination, new PathPointsRequester(from, callback));
             GameServices.pathService.QueueRequest(request, pathingPriority);
         }
 

@@ -53,8 +53,6 @@ namespace Apex.Units
     {
         GameObject gameObject { get; }
 
-        Transform transform { get; }
-
         Collider collider { get; }
 
         AttributeMask attributes { get; }
@@ -161,11 +159,6 @@ namespace Apex.Units
         public GameObject gameObject
         {
             get { return _props.gameObject; }
-        }
-
-        public Transform transform
-        {
-            get { return _props.transform; }
         }
 
         public Vector3 position

@@ -57,7 +57,7 @@ namespace Apex.AI
         /// <summary>
         /// Builds and registers one AI. Format:
         /// { "name": "...", "id": "guid",
-        ///   "qualifiers": [ { "type": "sum of children", "threshold": 0,
+        ///   "qualifiers": [ { "type": "sum of children" or "all or nothing", "threshold": 0,
         ///                     "scorers": [ scorer, ... ], "action": action }, ... ],
         ///   "defaultAction": action }                        (defaultAction optional)
         /// scorer/action = { "type": "Namespace.Class", "fields": { "member": value, ... },
@@ -92,12 +92,13 @@ namespace Apex.AI
         private static Qualifier ReadQualifier(JObject data)
         {
             string type = (string)data["type"] ?? "sum of children";
-            if (type != "sum of children")
+            if (type != "sum of children" && type != "all or nothing")
             {
-                throw new FormatException("Unknown qualifier type '" + type + "'; only \"sum of children\" is supported.");
+                throw new FormatException("Unknown qualifier type '" + type + "'; only \"sum of children\" and \"all or nothing\" are supported.");
             }
 
             var qualifier = new Qualifier();
+            qualifier.allOrNothing = type == "all or nothing";
             JToken threshold = data["threshold"];
             if (threshold != null)
             {

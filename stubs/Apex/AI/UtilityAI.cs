@@ -17,11 +17,14 @@ namespace Apex.AI
     }
 
     /// <summary>
-    /// A "sum of children" qualifier: its score is the sum of its enabled contextual scorers.
+    /// A "sum of children" qualifier: its score is the sum of its enabled contextual scorers. An
+    /// "all or nothing" one (allOrNothing) reads them in order and scores 0 at the first that does
+    /// not score above the threshold, so a later scorer may rely on what an earlier one checked.
     /// </summary>
     public sealed class Qualifier
     {
         public float threshold;
+        public bool allOrNothing;
         public readonly List<IContextualScorer> scorers = new List<IContextualScorer>();
         public ActionBase action;
 
@@ -32,7 +35,13 @@ namespace Apex.AI
             {
                 if (!scorers[i].isDisabled)
                 {
-                    sum += scorers[i].Score(context);
+                    float score = scorers[i].Score(context);
+                    if (allOrNothing && score <= threshold)
+                    {
+                        return 0f;
+                    }
+
+                    sum += score;
                 }
             }
 
