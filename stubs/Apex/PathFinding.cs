@@ -1,5 +1,4 @@
 // Plain stand-in for the Apex library's path finding (Apex.PathFinding): path requests and results, and a path service that answers each request with a straight path from start to destination.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using Apex.LoadBalancing;

@@ -1,4 +1,4 @@
-// Plain stand-in for the Apex library's steering components (Apex.Steering.Components): path following, unit avoidance, the unit scanner, the speed component and the other components the project's units carry.
+// Plain stand-in for the Apex library's steering components (Apex.Steering.Components, with IFormation and Apex.Input's InputController): path following, unit avoidance, the unit scanner, the speed component and the other components the project's units carry.
 using System;
 using System.Collections.Generic;
 using Apex.DataStructures;

@@ -1,5 +1,4 @@
 // Plain stand-in for the Apex library's units (Apex.Units): the unit component, the facade through which scripts order a unit, and transient groups of units.
-using System;
 using System.Collections.Generic;
 using Apex.Common;
 using Apex.PathFinding;
