@@ -142,7 +142,7 @@ namespace Cult
 			// Reflection lookup: a missing class makes type null and CreateInstance throw; the
 			// class needs a constructor taking the object.
 			Type type = Type.GetType($"Cult.{i}");
-			return Activator.CreateInstance(type, obj) as Interaction;
+			return Activator.CreateInstance(type, new object[] { obj }) as Interaction;
 		}
 
 		internal virtual List<OnMapObject> GetProperObjectsList()

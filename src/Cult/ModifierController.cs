@@ -46,7 +46,7 @@ namespace Cult
             // Every person except a prophet starts with the neutral modifier.
             if (!_personObject.IsProphet)
             {
-                StartModifier(_isNeutralMod.modifierType);
+                StartModifier(ModifierDescriptor.EModifierType.Neutral);
             }
 
             _alreadyInitialized = true;

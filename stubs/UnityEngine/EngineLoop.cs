@@ -935,7 +935,6 @@ namespace UnityEngine
             try
             {
                 Time.BeginFrame(FrameStep);
-                RunAsyncOps();
                 Raise(BeforeUpdate);
                 RunStarts();
 
@@ -978,6 +977,9 @@ namespace UnityEngine
                         Call(c, m.LateUpdate);
                     }
                 }
+                // Scene loads are activated late in the frame, so the new objects' Awake runs now and
+                // their Start waits for the next frame, after end-of-frame coroutines saw isDone.
+                RunAsyncOps();
                 RunCoroutines(Phase.EndOfFrame);
                 RunDestroys();
                 while (s_EndOfFrameActions.Count > 0)

@@ -259,7 +259,7 @@ namespace UnityEngine.SceneManagement
         {
             foreach (SceneData s in s_Loaded)
             {
-                if (s.m_Name == name || s.m_Name.Equals(System.IO.Path.GetFileNameWithoutExtension(name ?? "")))
+                if (SameName(s.m_Name, name))
                 {
                     return new Scene(s);
                 }
@@ -279,13 +279,20 @@ namespace UnityEngine.SceneManagement
             return default(Scene);
         }
 
+        // Scene names are matched as the engine matches them: by name or path, ignoring case.
+        private static bool SameName(string sceneName, string name)
+        {
+            return name != null && (string.Equals(sceneName, name, System.StringComparison.OrdinalIgnoreCase)
+                || string.Equals(sceneName, System.IO.Path.GetFileNameWithoutExtension(name), System.StringComparison.OrdinalIgnoreCase));
+        }
+
         // ---- loading ----
 
         private static Registration Find(string name, int buildIndex)
         {
             foreach (Registration r in s_Registered)
             {
-                if (name != null ? (r.Name == name || r.Name == System.IO.Path.GetFileNameWithoutExtension(name)) : r.BuildIndex == buildIndex)
+                if (name != null ? SameName(r.Name, name) : r.BuildIndex == buildIndex)
                 {
                     return r;
                 }

@@ -2,8 +2,8 @@ namespace Cult.AI
 {
     public enum EAiSquadState
     {
-        WaitingForFaith,
         NotFull,
+        WaitingForFaith,
         Ready
     }
 }

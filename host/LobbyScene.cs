@@ -1,0 +1,183 @@
+// Scene 0, "networklobby": the persistent managers and the main menu, as the scene file would hold them.
+using System;
+using Cult;
+using Cult.LevelBuilding;
+using DoozyUI;
+using RentaTro;
+using RentaTro.AchievementsAndLeaderboards;
+using UnityEngine;
+using UnityEngine.UI;
+using static Host.Build;
+
+namespace Host
+{
+    public static class LobbyScene
+    {
+        public const string SkirmishScene = "SkirmishMap";
+
+        public static void Build()
+        {
+            // GameFlowController first: its Awake ticks shouldInitialize on the managers it holds; CGC and the
+            // extension services wake before those managers (PrefabsManager.Start reads the achievements).
+            GameObject gfcGo = Go("GameFlowController");
+            GameFlowController gfc = Add<GameFlowController>(gfcGo);
+            Add<PirateVersionController>(gfcGo);
+            gfc.versionSettings = New<VersionSettings>();
+            gfc.versionSettings.BuildType = EBuildType.ProductionBuild;
+
+            GameObject cgcGo = Go("CGC");
+            CGC cgc = Add<CGC>(cgcGo);
+            cgc.userProgress = Add<UserProgress>(cgcGo);
+            Set(cgc, "colorCoding", New<ColorCoding>());
+            RentaTroManagers();
+
+            gfc.splashScreenDisplayer = Add<SplashScreenDisplayer>(Go("SplashScreen", gfcGo, false));
+            gfc.splashScreenDisplayer._videoPlayerAudioSource = Add<AudioSource>(gfc.splashScreenDisplayer.gameObject);
+            gfc.subtitlesController = Add<SubtitlesController>(Go("Subtitles", gfcGo));
+            gfc.GameMechanicsParameters = Add<GameMechanicsParameters>(Go("GameMechanicsParameters", gfcGo));
+            Data.Mechanics(gfc.GameMechanicsParameters);
+            gfc.PrefabsManager = Add<PrefabsManager>(Go("PrefabsManager", gfcGo));
+            Data.Prefabs(gfc.PrefabsManager);
+            gfc.userSettings = Add<UserSettings>(Go("UserSettings", gfcGo));
+            gfc.userSettings.language = "en";
+            gfc.userSettings.settingsCanvas.gameObject.SetActive(false);
+            gfc.translationTool = Add<TranslationTool>(Go("TranslationTool", gfcGo));
+            Set(gfc.translationTool, "_languages", new[] { "en" });
+            Set(gfc, "_viewCover", Ui("ViewCover", gfcGo, false));
+
+            Add<SaveGameManager>("SaveGameManager");
+            Add<CutsceneController>("CutsceneController");
+            Add<EscapeMenuStack>("EscapeMenuStack");
+
+            MissionsControler missions = Add<MissionsControler>("MissionsControler");
+            MapSettings tutorial = Add<MapSettings>("Tutorial", missions.gameObject);
+            tutorial.sceneName = "Tutorial";
+            tutorial.saveSceneName = "Tutorial";
+            tutorial.mainScenes.Add("Tutorial");
+            MapSettings map = Add<MapSettings>(SkirmishScene, missions.gameObject);
+            Add<MusicSettings>(map.gameObject);
+            map.sceneName = SkirmishScene;
+            map.saveSceneName = SkirmishScene;
+            map.mainScenes.Add(SkirmishScene);
+            map.mapSkirmishID = 0;
+            map.isSkirmish = true;
+            Set(map, "isUnlocked", true);
+            map.enemysCult = global::Cult.Cult.AvailableCults.Divine_AI;
+            map.startingNumberOfPeople = 6;
+            map.aiHasFullControll = true;
+            map.startingMoneyAmount = 1500;
+            map.startingFaithAmount = 20;
+            map.mapCenter = Vector3.zero;
+            map.mapSize = 200f;
+            map.worldMagnitude = 200f;
+
+            Players();
+            Menu(cgc);
+        }
+
+        private static void RentaTroManagers()
+        {
+            RentaTroManager rt = Add<RentaTroManager>("RentaTroManager");
+            rt.blankAchievements = Add<BlankAchievements>("BlankAchievements", rt.gameObject);
+            rt.adsManager = Add<RentaTro.Ads.BlankAdsManager>("Ads", rt.gameObject);
+            rt.analyticsManager = Add<RentaTro.Analytics.BlankAnalyticsManager>("Analytics", rt.gameObject);
+            rt.iAPsManager = Add<RentaTro.IAPs.BlankIAPsManager>("IAPs", rt.gameObject);
+            rt.notyficationManager = Add<RentaTro.Notifications.BlankNotificationManager>("Notifications", rt.gameObject);
+            rt.questsManager = Add<RentaTro.Quests.BlankQuestManager>("Quests", rt.gameObject);
+            rt.socialMediaManager = Add<RentaTro.SocialMedia.BlankSocialManager>("SocialMedia", rt.gameObject);
+        }
+
+        private static void Players()
+        {
+            PlayersControler pc = Add<PlayersControler>("PlayersControler");
+            string[] names = { "Neutral", "Red", "Blue" };
+            pc.teams = new Team[3];
+            for (int i = 0; i < 3; i++)
+            {
+                GameObject teamGo = Go("Team " + names[i], pc.gameObject);
+                Add<PhotonView>(teamGo);
+                Team team = Add<Team>(teamGo);
+                team.teamName = names[i];
+                team.teamColor = (PlayersControler.TeamColor)i;
+                team.playersColors.Add(i == 0 ? Color.white : i == 1 ? Color.red : Color.blue);
+                pc.teams[i] = team;
+            }
+            global::Cult.Cult.AvailableCults[] types = (global::Cult.Cult.AvailableCults[])Enum.GetValues(typeof(global::Cult.Cult.AvailableCults));
+            pc.cults = new CultObject[types.Length];
+            for (int i = 0; i < types.Length; i++)
+            {
+                GameObject cultGo = Go("Cult " + types[i], pc.gameObject);
+                Add<PhotonView>(cultGo);
+                CultObject co = Add<CultObject>(cultGo);
+                co.cultType = types[i];
+                co.cultDescriptor = types[i].ToString();
+                co.cult.cultName = types[i].ToString();
+                pc.cults[i] = co;
+            }
+        }
+
+        private static void Menu(CGC cgc)
+        {
+            GameObject canvas = Ui("Canvas");
+            Add<Canvas>(canvas);
+            Add<UnityEngine.EventSystems.EventSystem>("EventSystem");
+
+            NetworkUI networkUI = Add<NetworkUI>(canvas);
+            Add<CanvasScaler>(canvas);
+            networkUI.NeutralHQ = Resources.Load<GameObject>(Prefabs.NeutralHQ);
+            networkUI.AIHQ = Resources.Load<GameObject>(Prefabs.AIHQ);
+            networkUI.AIImitatingLocalPlayerHQ = Resources.Load<GameObject>(Prefabs.AIImitatingLocalPlayerHQ);
+            networkUI.networkPlayerPrefab = Resources.Load<GameObject>(Prefabs.NetworkPlayer);
+            networkUI.summarizationWindow = Ui("Summary", canvas, false);
+
+            // The main menu is the lobby's own canvas; the network UI and its windows persist into the mission.
+            GameObject mainMenu = Ui("MainMenu");
+            Add<Canvas>(mainMenu);
+            Label(mainMenu, "Title", "MAIN MENU");
+
+            PersistentUIController ui = Add<PersistentUIController>(Ui("PersistentUI", canvas));
+            GameObject dogmaWindow = Ui("DogmaWindow", ui.gameObject, false);
+            DogmaWindowController dogmaController = Add<DogmaWindowController>(dogmaWindow);
+            DogmaTree dogmaTree = Add<DogmaTree>(dogmaWindow);
+            Set(dogmaController, "dogmaTree", dogmaTree);
+            Set(dogmaController, "dogmaButtonDescription", Add<DogmaButtonDescription>(Ui("DogmaDescription", dogmaWindow)));
+            Set(ui, "dogmaTree", dogmaTree);
+            Set(ui, "_dogmaWindowController", dogmaController);
+            Set(ui, "_glossaryController", WireAll(Add<GlossaryWindowController>(Ui("GlossaryWindow", ui.gameObject, false))));
+            Set(ui, "_popup", Add(Ui("Popup", ui.gameObject, false), "Cult.Popup"));
+
+            GameObject skirmish = Ui("SkirmishWindow", ui.gameObject, false);
+            HeaderWindowControler skirmishWindow = Add<HeaderWindowControler>(skirmish);
+            Set(skirmishWindow, "_headers", new System.Collections.Generic.List<GameObject> { Label(skirmish, "Header", "SKIRMISH") });
+            Set(skirmishWindow, "_backButton", Button(skirmish, "Back", "BACK", skirmishWindow.CloseWindow));
+            SkirmishWindowController skirmishController = Add<SkirmishWindowController>(skirmish);
+            Set(skirmishController, "_mapImage", Add<Image>(Ui("Map", skirmish)));
+            Button(skirmish, "Start", "START", skirmishController.StartSkirmish).onClick.AddListener(skirmishWindow.CloseWindow);
+            Set(ui, "skirmishWindow", skirmishWindow);
+            Set(ui, "skirmishWindowController", skirmishController);
+
+            Button(mainMenu, "Skirmish", "SKIRMISH", () => skirmish.SetActive(true));
+            Button(mainMenu, "Exit", "EXIT", networkUI.exitGame);
+        }
+
+        public static GameObject Label(GameObject parent, string name, string text)
+        {
+            GameObject go = Ui(name, parent);
+            Add<Text>(go).text = text;
+            return go;
+        }
+
+        public static Button Button(GameObject parent, string name, string label, UnityEngine.Events.UnityAction onClick)
+        {
+            GameObject go = Ui(name, parent);
+            Add<Image>(go);
+            Button button = Add<Button>(go);
+            Label(go, "Text", label);
+            if (onClick != null)
+            {
+                button.onClick.AddListener(onClick);
+            }
+            return button;
+        }
+    }
+}

@@ -1,0 +1,64 @@
+// The person prefab that LevelControl spawns for citizens and prophets: the unit, its steering and path
+// components, its state machine and AI, as the prefab would carry them.
+using Apex.AI.Components;
+using Apex.PathFinding;
+using Apex.Steering;
+using Apex.Steering.Components;
+using Apex.Units;
+using Cult;
+using UnityEngine;
+using static Host.Build;
+
+namespace Host
+{
+    public static class Persons
+    {
+        public static void Build(GameObject go)
+        {
+            go.layer = LayerMask.NameToLayer("Persons");
+            Add<PhotonView>(go);
+            Add<Rigidbody>(go).isKinematic = true;
+            Add<UnitComponent>(go);
+            Add<HumanoidSpeedComponent>(go);
+            Add<PathOptionsComponent>(go);
+            Add<SteerForPathComponent>(go);
+            Add<SteerForVectorFieldComponent>(go);
+            Add<SteerForFormationComponent>(go);
+            Add<CultSteerForSeparation>(go);
+            Add<CultSteerForUnitAvoidanceComponent>(go);
+            Add<CultSteerableUnit>(go);
+            Add<UtilityAIComponent>(go).aiNames.Add("Unit Skills");
+            Add<TargetChooser>(go);
+            Add<SpatialAwareness>(go);
+            Add<ModifierController>(go);
+            Add<Cult.StateMachine.PersonStateMachine>(go);
+            Add<MovementCommander>(go);
+            PersonObject person = Add<PersonObject>(go);
+            person.membershipParticle = Go("MembershipParticle", go);
+            Mesh(person.membershipParticle);
+            person.personModel = Go("Model", go);
+        }
+
+        private static GameObject s_Model;
+
+        // The unit model the descriptors list (one for every type): a body with its renderer, animator and
+        // collider, and the model's info and corpse handling.
+        public static GameObject Model()
+        {
+            if (s_Model == null)
+            {
+                s_Model = EngineLoop.NewAsset("PersonModel");
+                GameObject body = Go("Body", s_Model);
+                Add<SkinnedMeshRenderer>(body).sharedMaterial = new Material(Shader.Find("Standard"));
+                Add<Animator>(body);
+                CapsuleCollider capsule = Add<CapsuleCollider>(body);
+                capsule.radius = 0.5f;
+                capsule.height = 2f;
+                CorpseManager corpse = Add<CorpseManager>(s_Model);
+                Set(corpse, "_bodyMesh", body);
+                Set(Add<ModelInfo>(s_Model), "corpseManager", corpse);
+            }
+            return s_Model;
+        }
+    }
+}

@@ -1,0 +1,42 @@
+// The prefabs the code instantiates by name (through Photon and Resources): the players and the person.
+using Apex.AI.Components;
+using Cult;
+using UnityEngine;
+using static Host.Build;
+
+namespace Host
+{
+    public static class Prefabs
+    {
+        public const string NeutralHQ = "NeutralHQ";
+        public const string AIHQ = "AIHQ";
+        public const string AIImitatingLocalPlayerHQ = "AIImitatingLocalPlayerHQ";
+        public const string NetworkPlayer = "NetworkPlayer";
+        public const string Person = "Person";
+
+        public static void Register()
+        {
+            Prefab(NeutralHQ, go => { Add<PhotonView>(go); Add<NonHumanPlayer>(go); });
+            Prefab(AIHQ, go => Computer(go));
+            Prefab(AIImitatingLocalPlayerHQ, go => Computer(go));
+            Prefab(NetworkPlayer, go =>
+            {
+                Add<PhotonView>(go);
+                Add<UnitInput>(go);
+                Add<MarqueeSelection>(go);
+                Add<SquadManager>(go);
+                Add<global::Cult.NetworkPlayer>(go);
+            });
+            Prefab(Person, go => Persons.Build(go));
+        }
+
+        private static void Computer(GameObject go)
+        {
+            Add<PhotonView>(go);
+            UtilityAIComponent ai = Add<UtilityAIComponent>(go);
+            ai.aiNames.AddRange(new[] { "Computer Player Economy", "Computer Player Dogmas", "Computer Player Army" });
+            ai.enabled = false;
+            Add<ComputerPlayer>(go);
+        }
+    }
+}

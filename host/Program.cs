@@ -1,0 +1,156 @@
+// The host: does the engine's part for the project's scripts. It registers the scenes and prefabs, loads
+// scene 0, runs frames and plays the user's part from commands on standard input, one a line.
+using System;
+using System.Globalization;
+using System.Text;
+using Cult;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+
+namespace Host
+{
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            Start();
+            string line;
+            while (!EngineLoop.QuitRequested && (line = Console.ReadLine()) != null)
+            {
+                Console.Out.WriteLine("> " + line);
+                Console.Out.WriteLine(Run(line));
+            }
+            Application.Quit();
+            return 0;
+        }
+
+        // Registers what the project's files would ship (scenes, Resources prefabs), loads scene 0 and lets it settle.
+        public static void Start()
+        {
+            EngineLoop.Reset();
+            Scenes.Register();
+            SceneManager.LoadScene(0);
+            EngineLoop.RunFor(1f);
+        }
+
+        public static string Run(string line)
+        {
+            string[] a = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            if (a.Length == 0 || a[0].StartsWith("#"))
+            {
+                return "";
+            }
+            switch (a[0])
+            {
+                case "click":
+                    GameObject target = GameObject.Find(line.Trim().Substring(6).Trim());
+                    if (target == null)
+                    {
+                        return "no active object " + a[1];
+                    }
+                    EventSystem.Click(target);
+                    EngineLoop.Step(2);
+                    return "clicked " + target.name;
+                case "key":
+                    KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), a[1], true);
+                    Input.PressKey(key);
+                    EngineLoop.Step();
+                    Input.ReleaseKey(key);
+                    EngineLoop.Step();
+                    return "pressed " + key;
+                case "mouse":
+                    int button = a[1] == "right" ? 1 : 0;
+                    Point(F(a[2]), F(a[3]));
+                    Input.SetMouseButton(button, true);
+                    EngineLoop.Step();
+                    Input.SetMouseButton(button, false);
+                    EngineLoop.Step(2);
+                    return a[1] + " click at " + a[2] + " " + a[3];
+                case "drag":
+                    Point(F(a[1]), F(a[2]));
+                    Input.SetMouseButton(0, true);
+                    EngineLoop.Step();
+                    Point(F(a[3]), F(a[4]));
+                    EngineLoop.Step(3);
+                    Input.SetMouseButton(0, false);
+                    EngineLoop.Step(2);
+                    return "dragged";
+                case "wait":
+                    EngineLoop.RunFor(F(a[1]));
+                    return "time " + Time.time.ToString("0.0", CultureInfo.InvariantCulture);
+                case "screen":
+                    return Screen();
+                case "quit":
+                    Application.Quit();
+                    return "";
+                default:
+                    return "unknown command " + a[0];
+            }
+        }
+
+        private static float F(string s)
+        {
+            return float.Parse(s, CultureInfo.InvariantCulture);
+        }
+
+        // Puts the pointer on the world point (x, 0, z) as the main camera sees it.
+        private static void Point(float x, float z)
+        {
+            Camera camera = Camera.main;
+            Vector3 world = new Vector3(x, 0f, z);
+            Input.SetMousePosition(camera != null ? camera.WorldToScreenPoint(world) : world);
+        }
+
+        // What the frame shows: the active UI texts, then each active unit and building with its owner, then the resources.
+        public static string Screen()
+        {
+            StringBuilder sb = new StringBuilder();
+            sb.AppendLine("--- screen at " + Time.time.ToString("0.0", CultureInfo.InvariantCulture) + " s ---");
+            foreach (UnityEngine.UI.Text text in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>())
+            {
+                if (!string.IsNullOrEmpty(text.text))
+                {
+                    sb.AppendLine("text " + Path(text.transform) + ": " + text.text.Replace("\n", " | "));
+                }
+            }
+            foreach (TMPro.TMP_Text text in UnityEngine.Object.FindObjectsOfType<TMPro.TMP_Text>())
+            {
+                if (!string.IsNullOrEmpty(text.text))
+                {
+                    sb.AppendLine("text " + Path(text.transform) + ": " + text.text.Replace("\n", " | "));
+                }
+            }
+            foreach (OnMapObject o in UnityEngine.Object.FindObjectsOfType<OnMapObject>())
+            {
+                try
+                {
+                Vector3 p = o.transform.position;
+                Player player = o.Cult != null ? (Player)typeof(global::Cult.Cult).GetField("player", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(o.Cult) : null;
+                string owner = player != null ? player.name + " (" + o.Cult.cultName + ")" : "none";
+                sb.AppendLine((o is Building ? "building " : "unit ") + o.name + " at (" + p.x.ToString("0.0", CultureInfo.InvariantCulture) + ", " + p.z.ToString("0.0", CultureInfo.InvariantCulture) + ") owner " + owner);
+                }
+                catch (Exception e)
+                {
+                    sb.AppendLine("unit " + o.name + ": " + e.Message);
+                }
+            }
+            if (CGC.i != null && CGC.i.PlayersControler != null)
+            {
+                foreach (Player player in CGC.i.PlayersControler.players)
+                {
+                    if (player != null && player.Cult != null)
+                    {
+                        sb.AppendLine("player " + player.name + " (" + player.Cult.cultName + "): money " + player.Cult.Money + ", faith " + player.Cult.Faith + ", units " + player.Cult.belivers.Count);
+                    }
+                }
+            }
+            return sb.ToString().TrimEnd();
+        }
+
+        private static string Path(Transform t)
+        {
+            return t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
+        }
+    }
+}
