@@ -1,4 +1,4 @@
-// Plain stand-in for the engine's player loop (part of the engine this project's scripts run in): registries of objects, lifecycle messages, coroutines, Invoke, deferred Destroy, one frame per Step.
+// Plain stand-in for the engine's player loop (part of the engine this project's scripts run in): registries of objects, lifecycle messages, coroutines, Invoke, deferred Destroy, renderers' visibility messages, one frame per Step.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -94,6 +94,7 @@ namespace UnityEngine
             s_PendingRefreshSet.Clear();
             s_AsyncOps.Clear();
             s_EndOfFrameActions.Clear();
+            s_Seen.Clear();
             s_Suspend = 0;
             s_CreatingAsset = 0;
             QuitRequested = false;
@@ -101,7 +102,28 @@ namespace UnityEngine
             Time.ResetInternal();
             SceneManager.ResetInternal();
             Resources.ResetInternal();
+            ReloadScriptStatics();
             Raise(ResetHooks);
+        }
+
+        // Entering play mode reloads the scripts in the engine, so their static fields start afresh: their static
+        // initializers run again. PhotonNetwork is a stand-in that resets itself through ResetHooks.
+        private static void ReloadScriptStatics()
+        {
+            foreach (Type type in typeof(EngineLoop).Assembly.GetTypes())
+            {
+                Type outer = type;
+                while (outer.DeclaringType != null)
+                {
+                    outer = outer.DeclaringType;
+                }
+                string ns = outer.Namespace ?? "";
+                bool script = ns == "Cult" || ns.StartsWith("Cult.") || ns.StartsWith("RentaTro") || (ns.Length == 0 && outer.Name != "PhotonNetwork");
+                if (script && type.TypeInitializer != null && !type.ContainsGenericParameters)
+                {
+                    type.TypeInitializer.Invoke(null, null);
+                }
+            }
         }
 
         // ---- registries ----
@@ -925,6 +947,53 @@ namespace UnityEngine
             }
         }
 
+        private static readonly HashSet<Renderer> s_Seen = new HashSet<Renderer>(ReferenceEqualityComparer.Instance);
+
+        // The frame's rendering: a renderer that comes into the view of a camera gets OnBecameVisible, one that leaves
+        // every camera's view (or is switched off) gets OnBecameInvisible, on the scripts of its object.
+        private static void RunVisibility()
+        {
+            Camera[] cameras = Camera.allCameras;
+            HashSet<Renderer> seen = new HashSet<Renderer>(ReferenceEqualityComparer.Instance);
+            foreach (Object o in FindAll(typeof(Renderer), false))
+            {
+                Renderer r = (Renderer)o;
+                if (r.enabled && Array.Exists(cameras, c => InView(c, r.bounds)))
+                {
+                    seen.Add(r);
+                    if (s_Seen.Add(r))
+                    {
+                        r.gameObject.SendMessage("OnBecameVisible", SendMessageOptions.DontRequireReceiver);
+                    }
+                }
+            }
+            foreach (Renderer r in new List<Renderer>(s_Seen))
+            {
+                if (!seen.Contains(r))
+                {
+                    s_Seen.Remove(r);
+                    if (r != null)
+                    {
+                        r.gameObject.SendMessage("OnBecameInvisible", SendMessageOptions.DontRequireReceiver);
+                    }
+                }
+            }
+        }
+
+        private static bool InView(Camera camera, Bounds bounds)
+        {
+            for (int i = 0; i < 8; i++)
+            {
+                Vector3 corner = bounds.center + Vector3.Scale(bounds.extents, new Vector3((i & 1) == 0 ? -1f : 1f, (i & 2) == 0 ? -1f : 1f, (i & 4) == 0 ? -1f : 1f));
+                Vector3 v = camera.WorldToViewportPoint(corner);
+                if (v.z > camera.nearClipPlane && v.z < camera.farClipPlane && v.x >= 0f && v.x <= 1f && v.y >= 0f && v.y <= 1f)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
         private static void RunFrame()
         {
             if (QuitRequested)
@@ -977,6 +1046,7 @@ namespace UnityEngine
                         Call(c, m.LateUpdate);
                     }
                 }
+                RunVisibility();
                 // Scene loads are activated late in the frame, so the new objects' Awake runs now and
                 // their Start waits for the next frame, after end-of-frame coroutines saw isDone.
                 RunAsyncOps();
