@@ -1,4 +1,4 @@
-// The buildings placed on the skirmish map: an HQ per team, a mine and a temple.
+// The buildings placed on the skirmish map: an HQ per team, a mine, a temple and an underground entrance.
 using Cult;
 using UnityEngine;
 using static Host.Build;
@@ -7,12 +7,13 @@ namespace Host
 {
     public static class Buildings
     {
-        // A mine and a temple stand neutral on the map; the HQs are listed for the server to initialize once the
-        // players exist (NetworkSceneLauncher.runOnServer).
+        // A mine, a temple and an underground entrance (releasing citizens) stand neutral on the map; the HQs are listed
+        // for the server to initialize once the players exist (NetworkSceneLauncher.runOnServer).
         public static GameObject[] Build(GameObject map)
         {
-            Neutral<Mine>(map, "Mine", new Vector3(-30f, 0f, 20f));
-            Neutral<Temple>(map, "Temple", new Vector3(30f, 0f, 20f));
+            Placed<Mine>(map, "Mine", new Vector3(-30f, 0f, 20f));
+            Placed<Temple>(map, "Temple", new Vector3(30f, 0f, 20f));
+            Neutral<UndergroundEntranceSpawner>(map, "UndergroundEntrance", new Vector3(0f, 0f, 20f));
             return new[]
             {
                 Hq(map, PlayersControler.TeamColor.White, new Vector3(0f, 0f, 40f)).gameObject,
@@ -31,10 +32,28 @@ namespace Host
             return WireAll(Add<T>(go));
         }
 
+        // A resource building as the scene places it: a BuildingPlacement (with its placeholder child) that spawns the
+        // building's prefab, a conquerable building with its conquering effects, at the first level.
+        private static void Placed<T>(GameObject map, string name, Vector3 position) where T : ResourceBuilding
+        {
+            GameObject prefab = EngineLoop.NewAsset(name);
+            prefab.layer = LayerMask.NameToLayer("SpecialBuildings");
+            Add<BoxCollider>(prefab).size = new Vector3(6f, 4f, 6f);
+            T building = WireAll(Add<T>(prefab));
+            building.conquerable = true;
+            Mechanics.ConqueringEffects(building);
+            GameObject placement = Go(name + " Placement", map);
+            placement.transform.position = position;
+            Go("Placeholder", placement);
+            Add<BuildingPlacement>(placement).buildingPrefab = prefab;
+        }
+
         private static HQ Hq(GameObject map, PlayersControler.TeamColor team, Vector3 position)
         {
             GameObject go = Go("HQ " + team, map);
             go.transform.position = position;
+            go.layer = LayerMask.NameToLayer("SpecialBuildings");
+            Add<BoxCollider>(go).size = new Vector3(6f, 4f, 6f);
             HQ hq = Add<HQ>(go);
             hq.teamColor = team;
             hq.playerID = (int)team;

@@ -17,6 +17,10 @@ namespace Host
             p.gameMechanics.photonNetwork = true;
             p.gameMechanics.AI = true;
             p.gameMechanics.citizensCantMoveWhenNeutral = false;
+            Host.Mechanics.Tune(p);
+            p.gameMechanics.allowCameraZoom = true;
+            p.gameMechanics.allowCameraRotations = true;
+            p.playerOptionalVariables.CameraRotation = Quaternion.Euler(55f, 0f, 0f);
             GameMechanicsParameters.AIParameters ai = p.aiParameters;
             ai.rulesTranslator = New<Cult.AI.RulesTranslator>();
             List<Cult.AI.AiDifficulty> difficulties = new List<Cult.AI.AiDifficulty>();
@@ -72,6 +76,9 @@ namespace Host
             Keyed(pm.modifierDescriptors, typeof(ModifierDescriptor), "modifierType", BaseDescriptor.DescriptorTypeForTranslations.Status, d => Modifier((ModifierDescriptor)d));
             Keyed(pm.factionDescriptors, typeof(FactionDescriptor), "cultType", BaseDescriptor.DescriptorTypeForTranslations.Cult, null);
             Keyed(pm.destructibleDescriptors, typeof(DestructibleDescriptor), null, BaseDescriptor.DescriptorTypeForTranslations.Prop, null);
+            Story.Prefabs(pm);
+            Skills.Prefabs(pm);
+            Host.Mechanics.Prefabs(pm);
             foreach (object group in new object[] { pm.AbilitiesEffects, pm.Other, pm.Particles, pm.szyki, pm.UI, pm.objectsToCreateIfNeeded, pm.modifierDescriptors })
             {
                 PlainPrefabs(group, 0);

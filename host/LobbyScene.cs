@@ -13,7 +13,7 @@ namespace Host
 {
     public static class LobbyScene
     {
-        public const string SkirmishScene = "SkirmishMap";
+        public const string SkirmishScene = "Mission3Skirmish";
 
         public static void Build()
         {
@@ -38,8 +38,20 @@ namespace Host
             Data.Mechanics(gfc.GameMechanicsParameters);
             gfc.PrefabsManager = Add<PrefabsManager>(Go("PrefabsManager", gfcGo));
             Data.Prefabs(gfc.PrefabsManager);
+            Campaign.Prefabs(gfc.PrefabsManager);
             gfc.userSettings = Add<UserSettings>(Go("UserSettings", gfcGo));
             gfc.userSettings.language = "en";
+            gfc.userSettings.masterVolume = gfc.userSettings.musicVolume = gfc.userSettings.gameplaySfxVolume = 1f;
+            gfc.userSettings.voiceVolume = gfc.userSettings.voiceDialogueVolumeTEST = gfc.userSettings.interfaceVolume = 1f;
+            gfc.userSettings.shortcuts.enableCheats.keyCodes.AddRange(new[] { KeyCode.LeftControl, KeyCode.LeftShift, KeyCode.C });
+            gfc.userSettings.shortcuts.revealFFOW.keyCodes.Add(KeyCode.F9);
+            // Unit and camera control: Control with a number key keeps a squad, F1 selects the prophet, H centres on the HQ, Z and X rotate the camera.
+            gfc.userSettings.shortcuts.createSquad.keyCodes.Add(KeyCode.LeftControl);
+            gfc.userSettings.shortcuts.selectProphet.keyCodes.Add(KeyCode.F1);
+            gfc.userSettings.shortcuts.centerOnHQ.keyCodes.Add(KeyCode.H);
+            gfc.userSettings.shortcuts.rotateCameraLeft.keyCodes.Add(KeyCode.Z);
+            gfc.userSettings.shortcuts.rotateCameraRight.keyCodes.Add(KeyCode.X);
+            Skills.Lobby(gfc);
             gfc.userSettings.settingsCanvas.gameObject.SetActive(false);
             gfc.translationTool = Add<TranslationTool>(Go("TranslationTool", gfcGo));
             Set(gfc.translationTool, "_languages", new[] { "en" });
@@ -54,6 +66,7 @@ namespace Host
             tutorial.sceneName = "Tutorial";
             tutorial.saveSceneName = "Tutorial";
             tutorial.mainScenes.Add("Tutorial");
+            Story.TutorialMap(tutorial);
             MapSettings map = Add<MapSettings>(SkirmishScene, missions.gameObject);
             Add<MusicSettings>(map.gameObject);
             map.sceneName = SkirmishScene;
@@ -61,15 +74,21 @@ namespace Host
             map.mainScenes.Add(SkirmishScene);
             map.mapSkirmishID = 0;
             map.isSkirmish = true;
+            map.debugMission = true;
             Set(map, "isUnlocked", true);
             map.enemysCult = global::Cult.Cult.AvailableCults.Divine_AI;
             map.startingNumberOfPeople = 6;
             map.aiHasFullControll = true;
             map.startingMoneyAmount = 1500;
             map.startingFaithAmount = 20;
+            map.boughtDogmaLimit = 3;
             map.mapCenter = Vector3.zero;
             map.mapSize = 200f;
             map.worldMagnitude = 200f;
+            map.undergroundStatistics.spawnQuantity = 2;
+            map.undergroundStatistics.spawnInterval = 20;
+            map.undergroundStatistics.spawnLimit = 12;
+            Campaign.Missions(missions);
 
             Players();
             Menu(cgc);
@@ -85,6 +104,13 @@ namespace Host
             rt.notyficationManager = Add<RentaTro.Notifications.BlankNotificationManager>("Notifications", rt.gameObject);
             rt.questsManager = Add<RentaTro.Quests.BlankQuestManager>("Quests", rt.gameObject);
             rt.socialMediaManager = Add<RentaTro.SocialMedia.BlankSocialManager>("SocialMedia", rt.gameObject);
+            // The blank variants are marked as such, and the platform backends wait inactive until RentaTroManager picks one.
+            foreach (RentaTro.ExtensionManager blank in new RentaTro.ExtensionManager[] { rt.blankAchievements, rt.adsManager, rt.analyticsManager, rt.iAPsManager, rt.notyficationManager, rt.questsManager, rt.socialMediaManager })
+            {
+                blank.isBlankExtension = true;
+            }
+            rt.steamAchievements = Add<SteamAchievements>(Go("SteamAchievements", rt.gameObject, false));
+            rt.gogAchievements = Add<GogAchievements>(Go("GogAchievements", rt.gameObject, false));
         }
 
         private static void Players()
@@ -129,6 +155,8 @@ namespace Host
             networkUI.AIImitatingLocalPlayerHQ = Resources.Load<GameObject>(Prefabs.AIImitatingLocalPlayerHQ);
             networkUI.networkPlayerPrefab = Resources.Load<GameObject>(Prefabs.NetworkPlayer);
             networkUI.summarizationWindow = Ui("Summary", canvas, false);
+            NetworkCondition networkCondition = Add<NetworkCondition>(Ui("NetworkCondition", canvas));
+            networkCondition.pingText = Add<Text>(Ui("Ping", networkCondition.gameObject));
 
             // The main menu is the lobby's own canvas; the network UI and its windows persist into the mission.
             GameObject mainMenu = Ui("MainMenu");
@@ -141,6 +169,7 @@ namespace Host
             DogmaTree dogmaTree = Add<DogmaTree>(dogmaWindow);
             Set(dogmaController, "dogmaTree", dogmaTree);
             Set(dogmaController, "dogmaButtonDescription", Add<DogmaButtonDescription>(Ui("DogmaDescription", dogmaWindow)));
+            Skills.DogmaWindow(dogmaWindow, dogmaTree);
             Set(ui, "dogmaTree", dogmaTree);
             Set(ui, "_dogmaWindowController", dogmaController);
             Set(ui, "_glossaryController", WireAll(Add<GlossaryWindowController>(Ui("GlossaryWindow", ui.gameObject, false))));
@@ -157,6 +186,9 @@ namespace Host
             Set(ui, "skirmishWindowController", skirmishController);
 
             Button(mainMenu, "Skirmish", "SKIRMISH", () => skirmish.SetActive(true));
+            Story.TutorialButton(mainMenu, networkUI);
+            Campaign.Windows(ui, mainMenu, cgc);
+            Menus.Lobby(ui, mainMenu, networkUI);
             Button(mainMenu, "Exit", "EXIT", networkUI.exitGame);
         }
 

@@ -34,6 +34,56 @@ namespace Host
             return profile;
         }
 
+        // The minimap image in the screen's lower right corner, 200 px for the map's 200 m, and its pointer events.
+        private static void Minimap(MapControler minimap)
+        {
+            RectTransform rect = minimap.MapImage.GetComponent<RectTransform>();
+            rect.pivot = Vector2.zero;
+            rect.sizeDelta = new Vector2(200f, 200f);
+            rect.position = new Vector3(1700f, 20f, 0f);
+            minimap.minimapRect = rect;
+            MapUIControler mapUi = Add<MapUIControler>(minimap.MapImage.gameObject);
+            Set(mapUi, "_minimapImage", minimap.MapImage);
+            UnityEngine.EventSystems.EventTrigger trigger = Add<UnityEngine.EventSystems.EventTrigger>(minimap.MapImage.gameObject);
+            Trigger(trigger, UnityEngine.EventSystems.EventTriggerType.PointerClick, mapUi.mapClicked);
+            Trigger(trigger, UnityEngine.EventSystems.EventTriggerType.PointerDown, mapUi.mapClickedAndHeld);
+            Trigger(trigger, UnityEngine.EventSystems.EventTriggerType.PointerUp, mapUi.mouseButtonUp);
+        }
+
+        private static void Trigger(UnityEngine.EventSystems.EventTrigger trigger, UnityEngine.EventSystems.EventTriggerType type, UnityEngine.Events.UnityAction<UnityEngine.EventSystems.BaseEventData> call)
+        {
+            UnityEngine.EventSystems.EventTrigger.Entry entry = new UnityEngine.EventSystems.EventTrigger.Entry { eventID = type };
+            entry.callback.AddListener(call);
+            trigger.triggers.Add(entry);
+        }
+
+        // The detail panel (the tooltip): its views, and the stat rows its statistics views list.
+        private static void DetailPanel(GameObject hud)
+        {
+            DetailPanel panel = WireAll(Add<DetailPanel>(Ui("DetailPanel", hud)));
+            StatisticsView stats = (StatisticsView)Get(panel, "_statisticsView");
+            foreach (string part in new[] { "_personStatisticsView", "_actionStatisticsView" })
+            {
+                object view = Get(stats, part);
+                foreach (System.Reflection.FieldInfo f in view.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+                {
+                    if (f.FieldType == typeof(StatView))
+                    {
+                        f.SetValue(view, WireAll(Add<StatView>(Ui(f.Name, stats.gameObject))));
+                    }
+                }
+            }
+            // The views' own parts; the views stand active in the panel, which hides itself at its start.
+            foreach (MonoBehaviour view in panel.GetComponentsInChildren<MonoBehaviour>(true))
+            {
+                WireAll(view);
+            }
+            foreach (Transform part in panel.GetComponentsInChildren<Transform>(true))
+            {
+                part.gameObject.SetActive(true);
+            }
+        }
+
         // The skirmish map: its logic objects, the camera, the HUD, the map properties and the placed buildings.
         public static void Map()
         {
@@ -47,8 +97,10 @@ namespace Host
             Add<UnityEngine.PostProcessing.PostProcessingBehaviour>(camera).profile = New<UnityEngine.PostProcessing.PostProcessingProfile>();
             Add<UnityEngine.Rendering.PostProcessing.PostProcessVolume>(camera).profile = Profile();
             Add<MainCamera>(camera);
-            camera.transform.position = new Vector3(0f, 60f, -40f);
-            camera.transform.rotation = Quaternion.Euler(55f, 0f, 0f);
+            GameObject cameraLimiter = Go("CameraLimiter");
+            Add<CameraLimiterPoint>("Limiter 0", cameraLimiter).transform.position = new Vector3(-100f, 0f, -100f);
+            Add<CameraLimiterPoint>("Limiter 1", cameraLimiter).transform.position = new Vector3(100f, 0f, 100f);
+            Add<CameraLimiter>(cameraLimiter);
 
             GameObject logic = Go("Logic");
             Add<Parents>("Parents", logic);
@@ -61,17 +113,24 @@ namespace Host
             LevelControl levelControl = Add<LevelControl>("LevelControl", logic);
             levelControl.personPrefab = Resources.Load<GameObject>(Prefabs.Person);
             GameObject levelInitializer = Go("LevelInitializer", logic);
-            Add<MinimapLimiter>(levelInitializer);
+            MinimapLimiter minimapLimiter = Add<MinimapLimiter>(levelInitializer);
+            minimapLimiter.minimapDownLeftCorner.position = new Vector3(100f, 0f, 100f);
+            minimapLimiter.minimapUpRightCorner.position = new Vector3(-100f, 0f, -100f);
             Add<FogOfWarInitializer>(levelInitializer);
             FogOfWarManager fow = Add<FogOfWarManager>("FogOfWarManager", levelInitializer);
             fow.Origin = new Vector3(-100f, 0f, -100f);
             fow.PatchScale = 200f / 64f;
-            Add<LevelInitializer>(levelInitializer).onWhichMissionsInitialize.Add(LobbyScene.SkirmishScene);
+            Add<LevelInitializer>(levelInitializer).onWhichMissionsInitialize.AddRange(new[] { LobbyScene.SkirmishScene, Campaign.Mission1, Campaign.Mission2 });
             Add<GameEnder>("GameEnder", logic);
             Add<TimeController>("TimeController", logic);
             Add<EscapeMenuStack>("EscapeMenuStack", logic);
             Add<KeyShortcutsManager>("KeyShortcutsManager", logic);
-            Add<TalkingHeadManager>("TalkingHeadManager", logic);
+            Add<PauseOnSteamOverlay>("PauseOnSteamOverlay", logic);
+            Story.TalkingHeads(logic);
+            Add<FloatingTextManager>("FloatingTextManager", logic);
+            GameObject speaker = Go("AudioEffectSingleton", logic);
+            Add<AudioSource>(speaker);
+            Add<AudioEffectSingleton>(speaker);
             NetworkSceneLauncher launcher = Add<NetworkSceneLauncher>("NetworkSceneLauncher", logic);
             launcher.worldCamera = Go("WorldCamera", logic, false);
 
@@ -82,15 +141,20 @@ namespace Host
             GameObject hud = Ui("HUD");
             Add<Canvas>(hud);
             MainUIControler mainUi = WireAll(Add<MainUIControler>(hud));
+            Menus.PauseWindow(mainUi);
+            Skills.Hud(hud, mainUi);
             PointersParent pointers = WireAll(Add<PointersParent>(Ui("Pointers", hud)));
             Add<UnityEngine.UI.Extensions.UILineRenderer>((GameObject)Get(pointers, "cameraParent"));
             Set(mainUi, "pointersParent", pointers);
             WireAll(Add<MapPointerController>(Ui("MapPointer", hud)));
-            WireAll(Add<PersonPanelControl>(Ui("PersonPanel", hud)));
+            Skills.Slots(WireAll(Add<PersonPanelControl>(Ui("PersonPanel", hud))));
+            DetailPanel(hud);
+            WireAll(Add<ResourcesPanelController>(Ui("ResourcesPanel", hud)));
             WireAll(Add<CursorManager>(Ui("Cursor", hud)));
-            WireAll(Add<MapControler>(Ui("Minimap", hud)));
+            Minimap(WireAll(Add<MapControler>(Ui("Minimap", hud))));
             WireAll(Add<ListVisualizer>(Ui("ListVisualizer", hud)));
             Add<SavingStatusWindow>(Ui("SavingStatus", hud));
+            Add<QuestsUIControler>(Ui("Quests", hud));
 
             GameObject map = Go("Map");
             GameObject floor = Go("Floor", map);
@@ -108,6 +172,7 @@ namespace Host
                 Add<ControlPoint>("ControlPoint " + i, map).transform.position = new Vector3(-25f + 10f * i, 0f, (i % 2) * 10f - 5f);
             }
             launcher.runOnServer = Buildings.Build(map);
+            Campaign.MissionEnd(cameraRig, hud);
         }
     }
 }

@@ -27,7 +27,8 @@ namespace Host
             Add<CultSteerForSeparation>(go);
             Add<CultSteerForUnitAvoidanceComponent>(go);
             Add<CultSteerableUnit>(go);
-            Add<UtilityAIComponent>(go).aiNames.Add("Unit Skills");
+            Add<UtilityAIComponent>(go).aiNames.AddRange(new[] { "Unit Skills", "Unit Observation" });
+            Add<CultSteeringScanner>(go);
             Add<TargetChooser>(go);
             Add<SpatialAwareness>(go);
             Add<ModifierController>(go);
@@ -37,6 +38,7 @@ namespace Host
             person.membershipParticle = Go("MembershipParticle", go);
             Mesh(person.membershipParticle);
             person.personModel = Go("Model", go);
+            person.model = person.personModel;
         }
 
         private static GameObject s_Model;
@@ -51,6 +53,7 @@ namespace Host
                 GameObject body = Go("Body", s_Model);
                 Add<SkinnedMeshRenderer>(body).sharedMaterial = new Material(Shader.Find("Standard"));
                 Add<Animator>(body);
+                Add<CheckIfVisible>(body);
                 CapsuleCollider capsule = Add<CapsuleCollider>(body);
                 capsule.radius = 0.5f;
                 capsule.height = 2f;

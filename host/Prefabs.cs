@@ -1,4 +1,5 @@
-// The prefabs the code instantiates by name (through Photon and Resources): the players and the person.
+// The prefabs the code instantiates by name (through Photon and Resources): the players and the person; and the chat
+// plugin's settings asset.
 using Apex.AI.Components;
 using Cult;
 using UnityEngine;
@@ -28,6 +29,8 @@ namespace Host
                 Add<global::Cult.NetworkPlayer>(go);
             });
             Prefab(Person, go => Persons.Build(go));
+            // The chat plugin's settings asset (Resources/TelegramSettings), with its default server.
+            Resources.Register("TelegramSettings", New<TelegramSettings>());
         }
 
         private static void Computer(GameObject go)

@@ -67,6 +67,10 @@ namespace Host
                     Input.SetMouseButton(button, false);
                     EngineLoop.Step(2);
                     return a[1] + " click at " + a[2] + " " + a[3];
+                case "move":
+                    Point(F(a[1]), F(a[2]));
+                    EngineLoop.Step();
+                    return "pointer at " + a[1] + " " + a[2];
                 case "drag":
                     Point(F(a[1]), F(a[2]));
                     Input.SetMouseButton(0, true);

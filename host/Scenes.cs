@@ -28,7 +28,9 @@ namespace Host
             Images();
             SceneManager.RegisterScene("networklobby", 0, LobbyScene.Build);
             SceneManager.RegisterScene("LOADING", 1, MissionScenes.Loading);
+            Story.RegisterScenes();
             SceneManager.RegisterScene(LobbyScene.SkirmishScene, 2, MissionScenes.Map);
+            Campaign.RegisterScenes();
         }
     }
 }

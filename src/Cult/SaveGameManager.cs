@@ -160,6 +160,8 @@ namespace Cult
 			string path = $"{Application.persistentDataPath}/{SAVE_INNER_FOLDER}";
 			if (Directory.Exists(path)) {
 				var files = Directory.GetFiles($"{Application.persistentDataPath}/{SAVE_INNER_FOLDER}");
+				// The listing has no set order; the names lead with the date, so sorted they run oldest first.
+				Array.Sort(files, StringComparer.Ordinal);
 				foreach (var file in files) {
 					
 					var name = Path.GetFileName(file);

@@ -156,6 +156,13 @@ namespace Apex.LoadBalancing
     {
         private static LoadBalancerRunner _instance;
 
+        static LoadBalancerRunner()
+        {
+            // A reset of the engine's scenes drops the runner's registration, even of a runner made while the scenes
+            // were being torn down, so the next use makes a new one.
+            EngineLoop.ResetHooks += () => _instance = null;
+        }
+
         internal static void Ensure()
         {
             if (_instance == null)

@@ -514,6 +514,12 @@ namespace Apex.Steering
         /// </summary>
         internal UnitNavigationEventMessage.Event CheckStuck(float deltaTime)
         {
+            // A unit at rest starts its stuck clock when it sets off, not when it last moved.
+            if (_stopped)
+            {
+                _stuckCheckLastMove = Time.time;
+            }
+
             if (IsStuck(deltaTime))
             {
                 return UnitNavigationEventMessage.Event.Stuck;

@@ -122,7 +122,7 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        // Host entry: a left click on target, as a real pointer click: enter, down, up and click. Down and click
+        // Host entry: a left click on target at the pointer's position, as a real pointer click: enter, down, up and click. Down and click
         // go to the nearest handler on the target or its parents; pressing outside the selection deselects it.
         public static void Click(GameObject target)
         {
@@ -134,22 +134,34 @@ namespace UnityEngine.EventSystems
             PointerEventData data = new PointerEventData(current)
             {
                 button = PointerEventData.InputButton.Left,
+                position = Input.mousePosition,
                 pointerEnter = target
             };
-            if (ExecuteEvents.GetEventHandler<ISelectHandler>(target) != s_Selected)
+            bool held = Input.HoldMouseButton(0, true);
+            try
             {
-                Select(null, data);
+                if (ExecuteEvents.GetEventHandler<ISelectHandler>(target) != s_Selected)
+                {
+                    Select(null, data);
+                }
+                GameObject press = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler);
+                if (press == null)
+                {
+                    press = ExecuteEvents.GetEventHandler<IPointerClickHandler>(target);
+                }
+                data.pointerPress = press;
+                ExecuteEvents.Execute(press, data, ExecuteEvents.pointerUpHandler);
+                if (press != null && press == ExecuteEvents.GetEventHandler<IPointerClickHandler>(target))
+                {
+                    ExecuteEvents.Execute(press, data, ExecuteEvents.pointerClickHandler);
+                }
             }
-            GameObject press = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler);
-            if (press == null)
+            finally
             {
-                press = ExecuteEvents.GetEventHandler<IPointerClickHandler>(target);
-            }
-            data.pointerPress = press;
-            ExecuteEvents.Execute(press, data, ExecuteEvents.pointerUpHandler);
-            if (press != null && press == ExecuteEvents.GetEventHandler<IPointerClickHandler>(target))
-            {
-                ExecuteEvents.Execute(press, data, ExecuteEvents.pointerClickHandler);
+                if (held)
+                {
+                    Input.HoldMouseButton(0, false);
+                }
             }
         }
 

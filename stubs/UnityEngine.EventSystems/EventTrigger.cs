@@ -17,16 +17,19 @@ namespace UnityEngine.EventSystems
 
     public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler, ISelectHandler, IDeselectHandler
     {
+        [System.Serializable]
         public class TriggerEvent : UnityEvent<BaseEventData>
         {
         }
 
+        [System.Serializable]
         public class Entry
         {
             public EventTriggerType eventID = EventTriggerType.PointerClick;
             public TriggerEvent callback = new TriggerEvent();
         }
 
+        [SerializeField]
         private List<Entry> m_Delegates;
 
         public List<Entry> triggers

@@ -19,7 +19,25 @@ namespace UnityEngine.UI
             set { m_Color = value; }
         }
 
-        public virtual Material material { get; set; }
+        private Material m_Material;
+        private static Material s_DefaultGraphicMaterial;
+
+        // The engine's one shared UI material, which a graphic with no material of its own draws with (and hands out).
+        public static Material defaultGraphicMaterial
+        {
+            get { return s_DefaultGraphicMaterial ?? (s_DefaultGraphicMaterial = new Material(Shader.Find("UI/Default"))); }
+        }
+
+        public virtual Material defaultMaterial
+        {
+            get { return defaultGraphicMaterial; }
+        }
+
+        public virtual Material material
+        {
+            get { return m_Material != null ? m_Material : defaultMaterial; }
+            set { m_Material = value; }
+        }
 
         // The renderer tint (multiplied with color when drawn) takes the target at once; without useAlpha its alpha is kept.
         public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha)

@@ -8,6 +8,7 @@ namespace UnityEngine.UI
 {
     public class Slider : Selectable
     {
+        [System.Serializable]
         public class SliderEvent : UnityEvent<float>
         {
         }
@@ -91,6 +92,8 @@ namespace UnityEngine.UI
             public string text { get; set; }
         }
 
+        [System.Serializable]
+
         public class DropdownEvent : UnityEvent<int>
         {
         }
@@ -138,6 +141,7 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
+        [System.Serializable]
         public class SubmitEvent : UnityEvent<string>
         {
         }

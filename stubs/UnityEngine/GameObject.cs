@@ -246,19 +246,24 @@ namespace UnityEngine
             return GetComponentInChildren(type, false);
         }
 
+        // The object it is called on is always searched; its children only while active, unless includeInactive.
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
-            if (!includeInactive && !activeInHierarchy)
-            {
-                return null;
-            }
             Component c = GetComponent(type);
             if (c != null)
             {
                 return c;
             }
+            if (!includeInactive && !activeInHierarchy)
+            {
+                return null;
+            }
             foreach (Transform child in m_Transform.m_Children)
             {
+                if (!includeInactive && !child.m_GameObject.activeInHierarchy)
+                {
+                    continue;
+                }
                 Component found = child.m_GameObject.GetComponentInChildren(type, includeInactive);
                 if (found != null)
                 {

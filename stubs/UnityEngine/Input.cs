@@ -82,6 +82,13 @@ namespace UnityEngine
             }
         }
 
+        // A button is held while a click's down, up and click events are delivered (EventSystem.Click): what
+        // handlers read of the held state then is what they would read between a real press and release.
+        internal static bool HoldMouseButton(int button, bool held)
+        {
+            return held ? s_Held.Add(KeyCode.Mouse0 + button) : s_Held.Remove(KeyCode.Mouse0 + button);
+        }
+
         public static void SetMousePosition(Vector3 position)
         {
             s_MousePosition = position;

@@ -278,9 +278,13 @@ namespace UnityEngine
             return found.Count > 0 ? found[0] : null;
         }
 
+        // The array is made of the asked type, as the engine's is, so callers may cast it to that type's array.
         public static Object[] FindObjectsOfType(Type type)
         {
-            return EngineLoop.FindAll(type, false).ToArray();
+            List<Object> found = EngineLoop.FindAll(type, false);
+            Object[] result = (Object[])Array.CreateInstance(type, found.Count);
+            found.CopyTo(result);
+            return result;
         }
 
     }

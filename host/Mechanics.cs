@@ -1,0 +1,110 @@
+// The tuning values and descriptor parts the unit interactions read (convert, conquer, fight, heal, earn, pray,
+// promote), as the scene's mechanics parameters and the descriptor sets would hold them: plain positive values.
+using Cult;
+using UnityEngine;
+using static Host.Build;
+
+namespace Host
+{
+    public static class Mechanics
+    {
+        // A resource building's model: a body and, around it, the spots (holo locators) where gatherers stand.
+        private class ResourceModel
+        {
+            private ResourceBuildingModelInfo _prefab;
+
+            public ResourceBuildingModelInfo Get()
+            {
+                if (_prefab == null)
+                {
+                    GameObject go = EngineLoop.NewAsset("ResourceBuildingModel");
+                    Mesh(Go("Body", go));
+                    GameObject spots = Go("HoloLocators", go);
+                    for (int i = 0; i < 6; i++)
+                    {
+                        float angle = i * Mathf.PI / 3f;
+                        Go("Spot " + i, spots).transform.localPosition = new Vector3(Mathf.Cos(angle) * 5f, 0f, Mathf.Sin(angle) * 5f);
+                    }
+                    _prefab = Add<ResourceBuildingModelInfo>(go);
+                    Set(_prefab, "_holoLocatorsParent", spots.transform);
+                }
+                return _prefab;
+            }
+        }
+
+        public static void Tune(GameMechanicsParameters p)
+        {
+            p.personStatistics.baseCultLimit = 20;
+            p.personStatistics.buildingsUpgareLimit = 5;
+            GameMechanicsParameters.PersonStatistics.Mods mods = p.personStatistics.mods;
+            mods.converting = 1f;
+            mods.conquering = 1f;
+            mods.damage = 1f;
+            mods.speed = 1f;
+            p.buildingStatistics.maxConquerersCount = 3;
+            p.timePeriods.maxBuildingConquer = 10f;
+            GameMechanicsParameters.Distances d = p.distances;
+            d.convertDistance = 10f;
+            d.conquereDistance = 10f;
+            d.earnDistance = 10f;
+            d.prayDistance = 10f;
+            d.defaultInteractionActivate = 10f;
+            foreach (System.Reflection.FieldInfo f in typeof(GameMechanicsParameters.StateTimes).GetFields())
+            {
+                if (f.FieldType == typeof(float))
+                {
+                    f.SetValue(p.stateTimes, 1f);
+                }
+            }
+        }
+
+        // A conquerable building's effects, played when a cult starts and finishes taking it over.
+        public static void ConqueringEffects(Building building)
+        {
+            Building.ConqueringEffects effects = building.vfxs.conqueringEffects;
+            effects.playerOnClickEffect = Add<ParticleSystem>("PlayerOnClickEffect", building.gameObject);
+            effects.enemyOnClickEffect = Add<ParticleSystem>("EnemyOnClickEffect", building.gameObject);
+            effects.playerFinishedEffect = Add<ParticleSystem>("PlayerFinishedEffect", building.gameObject);
+            effects.enemyFinishedEffect = Add<ParticleSystem>("EnemyFinishedEffect", building.gameObject);
+        }
+
+        public static void Prefabs(PrefabsManager pm)
+        {
+            // A unit being converted stands still while the converter works on it (BeingConvertedState's 2 s).
+            pm.modifierDescriptors.DuringConvert.duration = 2f;
+            // A unit busy with an action (a promotion) stands still: the modifier's class is DuringActionExecution.
+            ModifierDescriptor duringAction = pm.modifierDescriptors.DuringAction;
+            if (duringAction.prefab == null)
+            {
+                duringAction.prefab = EngineLoop.NewAsset(duringAction.technicalName);
+                Modifier modifier = Add<DuringActionExecution>(duringAction.prefab);
+                modifier.modifierType = duringAction.modifierType;
+            }
+            // A converted citizen can be promoted to a hacker, a preacher or a fighter; each promotion names the type it
+            // makes.
+            pm.onMapObjectDescriptors.personDescriptors.ModelCitizen.actions.AddRange(new[]
+            {
+                ActionBase.PossibleActions.PromoteToHackerAction, ActionBase.PossibleActions.PromoteToPreacherAction, ActionBase.PossibleActions.PromoteToFighterAction
+            });
+            pm.actionDescriptors.PromoteToHackerAction.promotingToUnitType = EPersonType.Hacker;
+            pm.actionDescriptors.PromoteToPreacherAction.promotingToUnitType = EPersonType.Preacher;
+            pm.actionDescriptors.PromoteToFighterAction.promotingToUnitType = EPersonType.GodsWarrior;
+            // The "+ 10" that rises over a gatherer: a text.
+            GameObject floatingText = EngineLoop.NewAsset("FloatingText");
+            floatingText.AddComponent<RectTransform>();
+            Add<UnityEngine.UI.Text>(floatingText);
+            pm.Other.FloatingText = floatingText;
+            // The mine and the temple: per level, the spots for gatherers around the model and the resource cap.
+            ResourceModel model = new ResourceModel();
+            foreach (BuildingTypeDescriptor building in new[] { pm.onMapObjectDescriptors.buildingDescriptors.Mine, pm.onMapObjectDescriptors.buildingDescriptors.Temple })
+            {
+                BuildingTypeDescriptor.ResourceBuilding[] levels = new BuildingTypeDescriptor.ResourceBuilding[3];
+                for (int i = 0; i < levels.Length; i++)
+                {
+                    levels[i] = new BuildingTypeDescriptor.ResourceBuilding { holoLocatorsCount = 2 + 2 * i, resourceCap = 500 * (i + 1), modelPrefab = model.Get() };
+                }
+                Set(building, "_resourceBuilding", levels);
+            }
+        }
+    }
+}

@@ -1,0 +1,279 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using Cult;
+using UnityEngine;
+using Xunit;
+using Xunit.Abstractions;
+
+namespace Game.Tests
+{
+    // The unit interactions in a running skirmish, reached as a user plays them: convert, promote, conquer, earn and
+    // pray, fight.
+    [Collection("EngineLoop")]
+    public class MechanicsJobsTests
+    {
+        private readonly ITestOutputHelper _out;
+
+        public MechanicsJobsTests(ITestOutputHelper output)
+        {
+            _out = output;
+        }
+
+        [Fact]
+        public void ProphetOrderedOntoACitizenConvertsItIntoTheCult()
+        {
+            Skirmish((p1, prophet) =>
+            {
+                int population = p1.Cult.Population;
+                Dictionary<OnMapObject, HashSet<string>> states = new Dictionary<OnMapObject, HashSet<string>>();
+                PersonObject citizen = ConvertNearestCitizen(p1, prophet, states);
+
+                Assert.Same(p1.Cult, citizen.Cult);
+                Assert.Contains(citizen, p1.Cult.belivers);
+                Assert.True(p1.Cult.Population > population, "the cult's population grows");
+                Assert.Subset(states[prophet], new HashSet<string> { "ConvertPreparationState", "ConvertActiveState" });
+                Assert.Subset(states[citizen], new HashSet<string> { "BeingConvertedState", "JustConvertedState" });
+            });
+        }
+
+        [Fact]
+        public void ConvertedCitizenSelectedAndPromotedBecomesAHacker()
+        {
+            Skirmish((p1, prophet) =>
+            {
+                PersonObject citizen = ConvertNearestCitizen(p1, prophet, new Dictionary<OnMapObject, HashSet<string>>());
+                Assert.Equal(EPersonType.ModelCitizen, citizen.PersonType);
+                Order(citizen.transform.position + new Vector3(15f, 0f, 0f));
+                Host.Program.Run("wait 4");
+                Select(p1, citizen);
+                int money = p1.Cult.Money;
+
+                _out.WriteLine(Host.Program.Run("key Q"));
+                Dictionary<OnMapObject, HashSet<string>> states = new Dictionary<OnMapObject, HashSet<string>>();
+                Watch(() => citizen.PersonType != EPersonType.ModelCitizen, 15f, states, citizen);
+
+                Assert.Contains("BeingUpgradedStateActive", states[citizen]);
+                Assert.Equal(EPersonType.Hacker, citizen.PersonType);
+                Assert.Contains(citizen, p1.Cult.belivers);
+                Assert.True(p1.Cult.Money < money, "the promotion is paid");
+            });
+        }
+
+        [Fact]
+        public void HackerOrderedOntoTheNeutralMineTakesItOver()
+        {
+            Skirmish((p1, prophet) =>
+            {
+                PersonObject hacker = ConvertNearestCitizen(p1, prophet, new Dictionary<OnMapObject, HashSet<string>>());
+                Order(hacker.transform.position + new Vector3(15f, 0f, 0f));
+                Host.Program.Run("wait 4");
+                Select(p1, hacker);
+                Host.Program.Run("key Q");
+                Host.Program.Run("wait 8");
+                Assert.Equal(EPersonType.Hacker, hacker.PersonType);
+                Mine mine = UnityEngine.Object.FindObjectsOfType<Mine>().Single();
+                Assert.True(mine.Cult.IsNeutral);
+
+                WalkNear(hacker, mine);
+                Order(mine);
+                Dictionary<OnMapObject, HashSet<string>> states = new Dictionary<OnMapObject, HashSet<string>>();
+                Watch(() => mine.Cult == p1.Cult, 60f, states, hacker);
+
+                Assert.Same(p1.Cult, mine.Cult);
+                Assert.Contains(mine, p1.Cult.buildings);
+                Assert.Subset(states[hacker], new HashSet<string> { "ConquerPreparationState", "ConquerActiveState" });
+                Assert.True(mine.conquered);
+            });
+        }
+
+        [Fact]
+        public void ProphetSentToTheMineAndTheTempleTakesThemAndGathersMoneyAndFaith()
+        {
+            Skirmish((p1, prophet) =>
+            {
+                Mine mine = UnityEngine.Object.FindObjectsOfType<Mine>().Single();
+                Temple temple = UnityEngine.Object.FindObjectsOfType<Temple>().Single();
+                Host.Program.Run("mouse left " + Xz(prophet.transform.position));
+                WalkNear(prophet, mine);
+                Order(mine);
+                Dictionary<OnMapObject, HashSet<string>> states = new Dictionary<OnMapObject, HashSet<string>>();
+                Watch(() => mine.Cult == p1.Cult, 60f, states, prophet);
+                Assert.Same(p1.Cult, mine.Cult);
+                int money = p1.Cult.Money;
+                Order(mine);
+                Watch(() => p1.Cult.Money > money + 20, 30f, states, prophet);
+                Assert.Contains("EarnActiveState", states[prophet]);
+                Assert.True(p1.Cult.Money > money + 20, "gathering at the mine raises the cult's money: " + money + " -> " + p1.Cult.Money);
+
+                WalkNear(prophet, temple);
+                Order(temple);
+                Watch(() => temple.Cult == p1.Cult, 60f, states, prophet);
+                Assert.Same(p1.Cult, temple.Cult);
+                Order(temple);
+                Watch(() => temple.Resources > 20, 30f, states, prophet);
+                Assert.Contains("PrayBuildingPreparationState", states[prophet]);
+                Assert.True(temple.Resources > 20, "praying at the temple gathers faith: " + temple.Resources);
+            });
+        }
+
+        [Fact]
+        public void ProphetOrderedOntoTheEnemyProphetFightsUntilOneOfThemDies()
+        {
+            Skirmish((p1, prophet) =>
+            {
+                // The computer's prophet walks its rounds; whenever it holds a place, the local prophet goes for it.
+                PersonObject enemy = (PersonObject)CGC.i.PlayersControler.Player2.prophet;
+                Host.Program.Run("mouse left " + Xz(prophet.transform.position));
+                Dictionary<OnMapObject, HashSet<string>> states = new Dictionary<OnMapObject, HashSet<string>>();
+                for (float end = Time.time + 600f; Time.time < end && !prophet.IsDead() && !enemy.IsDead(); )
+                {
+                    Vector3 last = enemy.transform.position;
+                    Host.Program.Run("wait 2");
+                    if (Vector3.Distance(last, enemy.transform.position) > 0.5f)
+                    {
+                        continue;
+                    }
+                    Order(enemy.transform.position + new Vector3(0f, 0f, -8f));
+                    Host.Program.Run("wait 6");
+                    Assert.Equal(Interaction.Interactions.Fight, prophet.WhatShouldIDoToYou(enemy));
+                    Order(enemy);
+                    Watch(() => prophet.IsDead() || enemy.IsDead(), 15f, states, prophet, enemy);
+                }
+
+                Assert.True(prophet.IsDead() || enemy.IsDead(), "the fight ends with a death");
+                PersonObject dead = prophet.IsDead() ? prophet : enemy;
+                Watch(() => false, 1f, states, dead);
+                Assert.Contains("DeadState", states[dead]);
+                Assert.Equal(0f, dead.Hp);
+            });
+        }
+
+        // Boots a skirmish from the main menu and hands over the local player and its prophet.
+        private void Skirmish(Action<Player, PersonObject> body)
+        {
+            string data = Path.Combine(Path.GetTempPath(), "mechanics-jobs-test-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("GAME_DATA_PATH", data);
+            try
+            {
+                Host.Program.Start();
+                foreach (string line in new[] { "click MainMenu/Skirmish", "click Canvas/PersistentUI/SkirmishWindow/Start", "wait 15", "key Return", "wait 2" })
+                {
+                    Host.Program.Run(line);
+                }
+                Assert.True(CGC.i.NetworkSceneLauncher.gameLaunched);
+                Player p1 = CGC.i.PlayersControler.Player1;
+                body(p1, (PersonObject)p1.prophet);
+            }
+            finally
+            {
+                EngineLoop.Reset();
+                Environment.SetEnvironmentVariable("GAME_DATA_PATH", null);
+                try
+                {
+                    Directory.Delete(data, true);
+                }
+                catch (IOException)
+                {
+                }
+            }
+        }
+
+        // Selects the prophet, walks it among the citizens and orders it onto the nearest one until one joins the cult
+        // (a citizen that walks off is given up for the next nearest).
+        private PersonObject ConvertNearestCitizen(Player p1, PersonObject prophet, Dictionary<OnMapObject, HashSet<string>> states)
+        {
+            Host.Program.Run("mouse left " + Xz(prophet.transform.position));
+            Order(new Vector3(-10f, 0f, -5f));
+            Host.Program.Run("wait 8");
+            for (int attempt = 0; attempt < 8; attempt++)
+            {
+                PersonObject citizen = CGC.i.PersonManager.Persons.Where(p => p.Cult.IsNeutral && p.gameObject.activeInHierarchy)
+                    .OrderBy(p => Vector3.Distance(p.transform.position, prophet.transform.position)).First();
+                Order(citizen);
+                Watch(() => citizen.Cult == p1.Cult || prophet.Target != citizen, 40f, states, prophet, citizen);
+                if (citizen.Cult == p1.Cult)
+                {
+                    return citizen;
+                }
+            }
+            throw new InvalidOperationException("no citizen converted");
+        }
+
+        // Walks the selected unit to within sight of a building (one hidden in the fog of war can't be pointed at).
+        private void WalkNear(PersonObject unit, Building building)
+        {
+            Vector3 near = building.transform.position + new Vector3(0f, 0f, -10f);
+            Order(near);
+            for (int i = 0; i < 60 && Vector3.Distance(unit.transform.position, near) > 3f; i++)
+            {
+                Host.Program.Run("wait 0.5");
+            }
+        }
+
+        // A right click on a point of the ground, with the pointer first moved off any unit (a unit stays pointed at for
+        // 0.75 s after the pointer leaves it).
+        private void Order(Vector3 point)
+        {
+            Hover(point);
+            _out.WriteLine(Host.Program.Run("mouse right " + Xz(point)));
+        }
+
+        // A right click on a unit or building where it stands at the moment of the click.
+        private void Order(OnMapObject target)
+        {
+            Hover(new Vector3(-45f, 0f, -45f));
+            _out.WriteLine(Host.Program.Run("mouse right " + Xz(target.transform.position)));
+        }
+
+        // Left-clicks the unit until it alone is selected (a walking unit's wider collider may catch the click first).
+        private void Select(Player p1, OnMapObject unit)
+        {
+            for (int i = 0; i < 40 && !Selected(p1).SequenceEqual(new[] { unit }); i++)
+            {
+                Hover(new Vector3(-45f, 0f, -45f));
+                _out.WriteLine(Host.Program.Run("mouse left " + Xz(unit.transform.position)));
+            }
+            Assert.Equal(new[] { unit }, Selected(p1));
+        }
+
+        private static List<OnMapObject> Selected(Player p1)
+        {
+            return (List<OnMapObject>)typeof(Squad).GetField("_squadList", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(p1.SelectedSquad);
+        }
+
+        private static void Hover(Vector3 point)
+        {
+            Host.Program.Run("move " + Xz(point));
+            Host.Program.Run("wait 1");
+        }
+
+        // Plays on in steps of 0.2 s until done (or the time is up), noting every state the watched units pass through.
+        private static void Watch(Func<bool> done, float seconds, Dictionary<OnMapObject, HashSet<string>> states, params OnMapObject[] watched)
+        {
+            for (float t = 0f; ; t += 0.2f)
+            {
+                foreach (OnMapObject o in watched)
+                {
+                    if (!states.TryGetValue(o, out HashSet<string> seen))
+                    {
+                        states[o] = seen = new HashSet<string>();
+                    }
+                    seen.Add(o.GetComponent<Cult.StateMachine.PersonStateMachine>().CurrentState.GetType().Name);
+                }
+                if (done() || t >= seconds)
+                {
+                    return;
+                }
+                Host.Program.Run("wait 0.2");
+            }
+        }
+
+        private static string Xz(Vector3 p)
+        {
+            return p.x.ToString(CultureInfo.InvariantCulture) + " " + p.z.ToString(CultureInfo.InvariantCulture);
+        }
+    }
+}

@@ -1,0 +1,431 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Cult;
+using Newtonsoft.Json;
+using RentaTro;
+using RentaTro.AchievementsAndLeaderboards;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // The platform, service and world jobs as the program reaches them: booted through the host to the main menu or
+    // into a running skirmish, then checked on the game's own state; platform services on their "not available" stand-ins.
+    [Collection("EngineLoop")]
+    public class PlatformJobsTests
+    {
+        // Boots the host to the main menu, or on into a running skirmish (the steps of host/skirmish.txt up to play).
+        private sealed class Session : IDisposable
+        {
+            private readonly string _data = Path.Combine(Path.GetTempPath(), "platform-jobs-" + Guid.NewGuid().ToString("N"));
+
+            public Session(bool skirmish)
+            {
+                Environment.SetEnvironmentVariable("GAME_DATA_PATH", _data);
+                Host.Program.Start();
+                if (skirmish)
+                {
+                    StartSkirmish();
+                }
+            }
+
+            // From the main menu: the skirmish window, Start, the loading screen and a key press.
+            public void StartSkirmish()
+            {
+                foreach (string line in new[] { "click MainMenu/Skirmish", "click Canvas/PersistentUI/SkirmishWindow/Start", "wait 15", "key Return", "wait 2" })
+                {
+                    Run(line);
+                }
+                Assert.True(CGC.i.NetworkSceneLauncher.gameLaunched);
+            }
+
+            // Quits and starts the program again on the same saved data.
+            public void Restart()
+            {
+                EngineLoop.Reset();
+                Host.Program.Start();
+            }
+
+            public string Run(string line)
+            {
+                return Host.Program.Run(line);
+            }
+
+            public void Dispose()
+            {
+                EngineLoop.Reset();
+                Environment.SetEnvironmentVariable("GAME_DATA_PATH", null);
+                try
+                {
+                    Directory.Delete(_data, true);
+                }
+                catch (IOException)
+                {
+                }
+            }
+        }
+
+        private static object Get(object o, string name)
+        {
+            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            for (Type t = o.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo field = t.GetField(name, flags);
+                if (field != null)
+                {
+                    return field.GetValue(o);
+                }
+                PropertyInfo property = t.GetProperty(name, flags);
+                if (property != null)
+                {
+                    return property.GetValue(o);
+                }
+            }
+            throw new MissingMemberException(o.GetType().Name, name);
+        }
+
+        // What an FMOD event instance handle points at: its event path, or whether it was started / stopped.
+        private static object Event(FMOD.Studio.EventInstance instance, string what)
+        {
+            object state = Get(instance, "state");
+            return state == null ? null : Get(state, what);
+        }
+
+        private static bool Muted(string bus)
+        {
+            return (bool)Get(Get(FMODUnity.RuntimeManager.GetBus(bus), "state"), "mute");
+        }
+
+        private static HQ HqOf(Player player)
+        {
+            return UnityEngine.Object.FindObjectsOfType<HQ>().Single(hq => hq.Cult == player.Cult);
+        }
+
+        // Job 29: the fog shows the local player what its own units and buildings see, and the prophet's walk reveals more.
+        [Fact]
+        public void FogOfWarShowsTheLocalPlayerOnlyWhatItsUnitsSee()
+        {
+            using (Session game = new Session(true))
+            {
+                PlayersControler players = CGC.i.PlayersControler;
+                Player local = players.localPlayer;
+                HQ own = HqOf(local);
+                HQ enemy = HqOf(players.Player2);
+                Assert.True(FogOfWar.initialized);
+                Assert.Equal(local.Faction, FogOfWar.RevealFactionInt);
+                Assert.True(CGC.i.IsPositionRevealedByFaction(own.transform.position, local));
+                Assert.False(CGC.i.IsPositionRevealedByFaction(enemy.transform.position, local));
+                Assert.True((bool)Get(own, "IsShownForLocalPlayer"));
+                Assert.False((bool)Get(enemy, "IsShownForLocalPlayer"));
+
+                game.Run("mouse left -37.6 -34.1");
+                game.Run("move 25 -30");
+                game.Run("wait 1");
+                game.Run("mouse right 25 -30");
+                game.Run("wait 30");
+
+                Assert.True(CGC.i.IsPositionRevealedByFaction(enemy.transform.position, local));
+                Assert.True((bool)Get(enemy, "IsShownForLocalPlayer"));
+            }
+        }
+
+        // Job 30: the citizens spawned at the control points wander between them, and the underground entrance
+        // releases more once its countdown runs out.
+        [Fact]
+        public void CitizensWanderAndTheUndergroundEntranceReleasesMore()
+        {
+            using (Session game = new Session(true))
+            {
+                Player neutral = CGC.i.PlayersControler.Neutral;
+                List<PersonObject> present = CGC.i.PersonManager.Persons.ToList();
+                List<PersonObject> citizens = present.Where(p => p.Cult == neutral.Cult && p.PersonType == EPersonType.ModelCitizen).Take(CGC.i.mapSettings.startingNumberOfPeople).ToList();
+                Assert.Equal(CGC.i.mapSettings.startingNumberOfPeople, citizens.Count);
+                Assert.All(citizens, c => Assert.IsType<IdiotStrategy>(c.person.ActiveStrategy));
+                Vector3[] before = citizens.Select(c => c.transform.position).ToArray();
+                UndergroundEntranceSpawner entrance = UnityEngine.Object.FindObjectOfType<UndergroundEntranceSpawner>();
+
+                game.Run("wait 25");
+
+                Assert.True(citizens.Where((c, i) => Vector3.Distance(c.transform.position, before[i]) > 1f).Count() >= citizens.Count / 2, "citizens walk");
+                int spawned = CGC.i.PersonManager.Persons.Except(present).Count(p => p.PersonType == EPersonType.ModelCitizen);
+                Assert.InRange(spawned, 1, 3 * CGC.i.mapSettings.undergroundStatistics.spawnQuantity);
+                Assert.Matches(@"^\d\d : \d\d$", ((UnityEngine.UI.Text)Get(entrance, "_timer")).text);
+            }
+        }
+
+        // Job 35: lobby music in the menu with the voice and effect buses muted; in the mission the lobby music stops,
+        // the map's music and ambience start, the buses open, selecting the prophet speaks; the VCAs carry the settings.
+        [Fact]
+        public void MusicAmbienceAndVoiceGoThroughFmodAtTheSettingsVolumes()
+        {
+            using (Session game = new Session(false))
+            {
+                FMOD.Studio.EventInstance lobby = AudioController.lobbyMusic;
+                Assert.Equal(AudioController.lobby_musicEv, Event(lobby, "path"));
+                Assert.True(Muted(AudioController.SFX_string));
+                UserSettings settings = GameFlowController.i.userSettings;
+                Assert.Equal(settings.masterVolume, AudioController.GetMasterVolume());
+                Assert.Equal(settings.musicVolume, AudioController.GetMusicVolume());
+
+                game.StartSkirmish();
+
+                Assert.True((bool)Event(lobby, "stopped"));
+                Assert.Contains((string)Event(AudioController.gameplayMusic, "path"), AudioController.gameplayMusicList);
+                Assert.True((bool)Event(AudioController.gameplayMusic, "started"));
+                Assert.Equal(AudioController.ambientEv, Event(AudioController.ambient, "path"));
+                Assert.False(Muted(AudioController.SFX_string));
+                Assert.NotNull(CGC.i.mapSettings.musicSettings);
+
+                game.Run("mouse left -37.6 -34.1");
+                Assert.Equal("event:/VO/Characters/Prophet/gameplay/selection/prophet_selection", Event(AudioController.selectionVO, "path"));
+            }
+        }
+
+        // Back in the main menu from a mission: the mission's music and ambience stop, the lobby music plays again
+        // with the voice and effect buses muted, and the fog's registry is emptied; the next skirmish has both again.
+        [Fact]
+        public void LeavingToTheMenuStopsTheMissionAudioAndFogAndTheNextSkirmishRestartsThem()
+        {
+            using (Session game = new Session(true))
+            {
+                FMOD.Studio.EventInstance music = AudioController.gameplayMusic;
+                FMOD.Studio.EventInstance ambient = AudioController.ambient;
+                game.Run("key Escape");
+                game.Run("click HUD/pauseWindow/MainMenu");
+                game.Run("click Canvas/PersistentUI/Popup/_rightButton");
+                game.Run("wait 10");
+
+                Assert.Contains("text MainMenu/Title: MAIN MENU", game.Run("screen"));
+                Assert.True((bool)Event(music, "stopped"));
+                Assert.True((bool)Event(ambient, "stopped"));
+                Assert.False((bool)Event(AudioController.lobbyMusic, "stopped"));
+                Assert.True((bool)Event(AudioController.lobbyMusic, "started"));
+                Assert.True(Muted(AudioController.SFX_string));
+                Assert.False(FogOfWar.initialized);
+                Assert.Empty(FogOfWar.FogOfWarRevealer);
+
+                game.StartSkirmish();
+                Assert.True(FogOfWar.initialized);
+                Player local = CGC.i.PlayersControler.localPlayer;
+                Assert.True(CGC.i.IsPositionRevealedByFaction(HqOf(local).transform.position, local));
+                Assert.False(CGC.i.IsPositionRevealedByFaction(HqOf(CGC.i.PlayersControler.Player2).transform.position, local));
+                Assert.True((bool)Event(AudioController.lobbyMusic, "stopped"));
+            }
+        }
+
+        // Volumes saved from the settings reach the VCAs when the program starts again.
+        [Fact]
+        public void SavedVolumesReachTheVcasOnTheNextStart()
+        {
+            using (Session game = new Session(false))
+            {
+                GameFlowController.i.userSettings.musicVolume = 0.25f;
+                GameFlowController.i.userSettings.gameplaySfxVolume = 0.5f;
+                SaveGameManager.Instance.SaveUserSettings();
+                game.Restart();
+
+                Assert.Equal(0.25f, GameFlowController.i.userSettings.musicVolume);
+                Assert.Equal(0.25f, AudioController.GetMusicVolume());
+                Assert.Equal(0.5f, AudioController.GetSfxVolume());
+                Assert.Equal(1f, AudioController.GetMasterVolume());
+            }
+        }
+
+        // Job 38: with Steam and GOG not initialised the blank backend is picked and holds the game's name maps;
+        // the platform backends answer with their fallback ids.
+        [Fact]
+        public void AchievementsRunOnTheBlankBackendWithTheGamesNameMaps()
+        {
+            using (new Session(false))
+            {
+                RentaTroManager rt = RentaTroManager.instance;
+                Assert.Same(rt.blankAchievements, rt.achievements);
+                Assert.True(rt.achievements.gameObject.activeSelf);
+                Assert.False(rt.steamAchievements.gameObject.activeSelf);
+                Dictionary<EAchievement, string> names = (Dictionary<EAchievement, string>)Get(rt.achievements, "_achievements");
+                Assert.Equal("FIRST_FOLLOWER", names[EAchievement.FirstFollower]);
+                Dictionary<EStats, StatsAchievement[]> thresholds = (Dictionary<EStats, StatsAchievement[]>)Get(rt.achievements, "_statsAchievements");
+                Assert.Equal(new[] { 250, 1000 }, thresholds[EStats.KilledEnemies].Select(a => a.RequiredValue));
+                Assert.Equal("Steam_UnknownPlayerId", rt.steamAchievements.PlayerId);
+                Assert.Equal("GOG_UnknownPlayerId", rt.gogAchievements.PlayerId);
+                rt.achievements.Unlock(EAchievement.FirstFollower);
+                rt.achievements.IncrementStats(EStats.KilledEnemies, 3);
+            }
+        }
+
+        // Job 39: the analytics manager is the blank one, switched on by the extension manager, and the game's
+        // window and mission logs pass through it on the way into a skirmish.
+        [Fact]
+        public void AnalyticsIsTheBlankManagerTheGameLogsThrough()
+        {
+            using (new Session(true))
+            {
+                RentaTro.Analytics.AnalyticsManager analytics = RentaTroManager.instance.analyticsManager;
+                Assert.IsType<RentaTro.Analytics.BlankAnalyticsManager>(analytics);
+                Assert.True(analytics.isBlankExtension);
+                Assert.True(analytics.gameObject.activeSelf);
+                Assert.Equal("UnknownPlayerId", RentaTroManager.instance.achievements.PlayerId);
+            }
+        }
+
+        // Job 40: every extension service is the blank one, so UI depending on them hides itself, a purchase does
+        // nothing and the connection check fails without a network.
+        [Fact]
+        public void ExtensionLayerIsBlankItsUiHidesAndNothingIsBought()
+        {
+            using (new Session(false))
+            {
+                RentaTroManager rt = RentaTroManager.instance;
+                Assert.All(new ExtensionManager[] { rt.adsManager, rt.iAPsManager, rt.notyficationManager, rt.questsManager, rt.socialMediaManager }, m => Assert.True(m.isBlankExtension));
+                GameObject canvas = GameObject.Find("Canvas");
+                GameObject shop = new GameObject("ShopButton");
+                shop.transform.SetParent(canvas.transform, false);
+                shop.AddComponent<ExtensionDependentHider>().shop = true;
+                GameObject always = new GameObject("ProfileButton");
+                always.transform.SetParent(canvas.transform, false);
+                always.AddComponent<ExtensionDependentHider>();
+                EngineLoop.Step(2);
+                Assert.False(shop.activeSelf);
+                Assert.True(always.activeSelf);
+
+                rt.iAPsManager.Buy("coins");
+                RentaTroManager.isHaveingConnection = 0;
+                Assert.False(rt.HasConnection());
+                EngineLoop.Step(2);
+                Assert.Equal(2, RentaTroManager.isHaveingConnection);
+                Assert.False(rt.HasConnection());
+            }
+        }
+
+        // Job 41: the overlay callback is only registered when Steam runs; here it doesn't, so game time keeps going.
+        [Fact]
+        public void SteamOverlayNeverPausesTheSkirmish()
+        {
+            using (Session game = new Session(true))
+            {
+                PauseOnSteamOverlay pause = UnityEngine.Object.FindObjectOfType<PauseOnSteamOverlay>();
+                Assert.False(SteamManager.Initialized);
+                Assert.Null(Get(pause, "_gameOverlayActivated"));
+                float before = CGC.time;
+                game.Run("wait 5");
+                Assert.True(CGC.time > before + 4f);
+                Assert.True(Time.timeScale > 0f);
+            }
+        }
+
+        // Job 42: online play finds no server, so no room is joined and the game is not hosting; the lobby's ping goes
+        // to the configured server address; a skirmish then still starts offline.
+        [Fact]
+        public void OnlinePlayFailsWithoutAServerAndTheSkirmishStartsOffline()
+        {
+            using (Session game = new Session(false))
+            {
+                CGC.i.networkUI.PhotonPlay();
+                Assert.False(PhotonNetwork.inRoom);
+                Assert.False(PhotonNetwork.connected);
+                Assert.False((bool)Get(CGC.i, "isHosting"));
+                NetworkCondition condition = CGC.i.NetworkCondition;
+                Assert.Equal("127.0.0.1", condition.IP);
+                Assert.Equal(-1f, condition.PingTime);
+                Assert.Equal("-1", condition.pingText.text);
+
+                game.StartSkirmish();
+
+                Assert.True(PhotonNetwork.offlineMode);
+                Assert.Equal("SinglePlayerGame", typeof(PhotonNetwork).GetField("_roomName", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null));
+            }
+        }
+
+        // Job 43: the chat demo connects on waking; the server can't be reached, so the peer reports the disconnect,
+        // the demo shows its intro again and nobody is signed in.
+        [Fact]
+        public void ChatDemoCantConnectAndStaysSignedOut()
+        {
+            using (new Session(false))
+            {
+                GameObject demo = new GameObject("ChatDemo");
+                demo.SetActive(false);
+                SeparateChatDemo chat = demo.AddComponent<SeparateChatDemo>();
+                Transform Window(string name)
+                {
+                    GameObject window = new GameObject(name);
+                    window.transform.SetParent(demo.transform, false);
+                    return window.transform;
+                }
+                chat.IntroduceWindow = Window("Intro");
+                chat.AuthWindow = Window("Auth");
+                chat.UserWindow = Window("User");
+                chat.RosterWindow = Window("Roster");
+                chat.MessageWindow = Window("Message");
+                demo.SetActive(true);
+                EngineLoop.Step(3);
+
+                Assert.False(Telegram.TelegramNetwork.IsUserAuthorized);
+                Assert.Null(Telegram.TelegramNetwork.User);
+                Assert.True(chat.IntroduceWindow.gameObject.activeSelf);
+                Assert.False(chat.RosterWindow.gameObject.activeSelf);
+                Assert.False(chat.AuthWindow.gameObject.activeSelf);
+            }
+        }
+
+        // Job 44: the Drive data types serialize through Newtonsoft without their runtime-only clip.
+        [Fact]
+        public void DriveDataRoundTripsWithoutTheClip()
+        {
+            UnityGoogleDrive.Data.AudioFile file = new UnityGoogleDrive.Data.AudioFile { AudioClip = new AudioClip() };
+            string json = JsonConvert.SerializeObject(file);
+            Assert.DoesNotContain("AudioClip", json);
+            Assert.Contains("\"Kind\":\"drive#file\"", json);
+            Assert.Null(JsonConvert.DeserializeObject<UnityGoogleDrive.Data.AudioFile>(json).AudioClip);
+            Assert.Equal("drive#change", JsonConvert.DeserializeObject<UnityGoogleDrive.Data.Change>(JsonConvert.SerializeObject(new UnityGoogleDrive.Data.Change())).Kind);
+        }
+
+        // Job 45: the RGB lighting controller finds no device, so colouring the lights does nothing and nothing fails.
+        [Fact]
+        public void RgbLightingFindsNoDevice()
+        {
+            using (new Session(false))
+            {
+                AuraLightsController lights = new GameObject("AuraLights").AddComponent<AuraLightsController>();
+                EngineLoop.Step(2);
+                System.Collections.IEnumerable devices = (System.Collections.IEnumerable)Get(lights, "devices");
+                Assert.Empty(devices.Cast<object>());
+                lights.SetAllLightsToColor(Color.blue);
+            }
+        }
+
+        // Job 46: in a production build the cheat key and any typing leave cheats off, so the reveal-fog cheat key
+        // does nothing.
+        [Fact]
+        public void CheatGateRefusesInAProductionBuild()
+        {
+            using (Session game = new Session(true))
+            {
+                GameMechanicsParameters mechanics = GameFlowController.i.GameMechanicsParameters;
+                foreach (KeyCode key in new[] { KeyCode.LeftControl, KeyCode.LeftShift, KeyCode.C })
+                {
+                    Input.PressKey(key);
+                }
+                EngineLoop.Step(30);
+                Assert.False((bool)Get(CGC.i.KeyShortcutsManager, "_typingProcedureActivated"), "no password is even asked for");
+                foreach (KeyCode key in new[] { KeyCode.LeftControl, KeyCode.LeftShift, KeyCode.C })
+                {
+                    Input.ReleaseKey(key);
+                }
+                foreach (string key in new[] { "A", "B", "C", "F9" })
+                {
+                    game.Run("key " + key);
+                }
+                game.Run("wait 2");
+
+                Assert.False(GameFlowController.i.versionSettings.CheatsEnabled);
+                Assert.False(mechanics.enableCheats);
+                Assert.False((bool)Get(CGC.i.KeyShortcutsManager, "_fowRevealed"));
+                Assert.False(CGC.i.IsPositionRevealedByFaction(HqOf(CGC.i.PlayersControler.Player2).transform.position, CGC.i.PlayersControler.localPlayer));
+            }
+        }
+    }
+}

@@ -1,0 +1,291 @@
+using System;
+using System.IO;
+using System.Linq;
+using Cult;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Skills, technology unlocks, dogmas, the prophet's sacrifice and resurrection, stealth and modifiers in a running
+    // skirmish, reached as a user would: clicks, hotkeys and game time.
+    [Collection("EngineLoop")]
+    public class SkillJobsTests
+    {
+        // Job 23: the prophet's gods ray (an area skill) and boiling blood (a point skill), each chosen by its hotkey
+        // and aimed with a click: the cost is paid, the cooldown runs and the effect lands.
+        [Fact]
+        public void ProphetCastsAnAreaSkillAndAPointSkillByHotkeyAndTargetClick()
+        {
+            Skirmish(() =>
+            {
+                Player p1 = CGC.i.PlayersControler.Player1;
+                PersonObject prophet = (PersonObject)p1.prophet;
+                Click("left", prophet);
+                Click("right", -22f, -16f);
+                Host.Program.Run("wait 8");
+
+                PersonObject citizen = CGC.i.PersonManager.Persons.Where(p => p.Cult.IsNeutral && Alive(p)).OrderBy(p => Vector3.Distance(p.transform.position, prophet.transform.position)).First();
+                int faith = p1.Cult.Faith, money = p1.Cult.Money;
+                Host.Program.Run("key Q");
+                Click("left", citizen);
+                Assert.Equal("GodsRayActionState", Get(Get(prophet, "StateMachine"), "CurrentState").GetType().Name);
+                Assert.Equal(money - 50, p1.Cult.Money);
+                Assert.True(p1.Cult.Faith < faith, "the ray's faith is spent");
+                Host.Program.Run("wait 1");
+                Assert.Equal(80, citizen.Hp);
+                Host.Program.Run("wait 2");
+
+                PersonObject enemy = (PersonObject)CGC.i.PlayersControler.Player2.prophet;
+                for (int i = 0; i < 30 && Vector3.Distance(enemy.transform.position, prophet.transform.position) > 25f; i++)
+                {
+                    Click("right", enemy);
+                    Host.Program.Run("wait 2");
+                }
+                money = p1.Cult.Money;
+                Host.Program.Run("key W");
+                Click("left", enemy);
+                Assert.Equal(money - 50, p1.Cult.Money);
+                Assert.Contains((System.Collections.Generic.List<Cooldown>)Get(prophet, "cooldownsList"), c => c.forAction is BoilingBloodAction);
+                Host.Program.Run("wait 1");
+                Assert.False(Alive(enemy));
+            });
+        }
+
+        // Job 22: the HQ, clicked, shows its technology button; its hotkey buys the technology for the cult.
+        [Fact]
+        public void HqUnlocksATechnologyByItsButtonHotkey()
+        {
+            Skirmish(() =>
+            {
+                Player p1 = CGC.i.PlayersControler.Player1;
+                HQ hq = UnityEngine.Object.FindObjectsOfType<HQ>().First(h => h.Cult == p1.Cult);
+                Click("left", hq);
+                Assert.Contains(CGC.i.PersonPanelControl.buttons, b => b.gameObject.activeInHierarchy && b.actionType == ActionBase.PossibleActions.UnlockAreaSmashHitAction);
+                int money = p1.Cult.Money;
+
+                Host.Program.Run("key Q");
+                Assert.Equal(money - 200, p1.Cult.Money);
+                Assert.True((bool)typeof(Cult.Cult).GetMethod("IsTechnologyUnlocked", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(p1.Cult, new object[] { ActionBase.PossibleActions.AreaSmashHitAction }));
+                Assert.DoesNotContain(CGC.i.PersonPanelControl.buttons, b => b.gameObject.activeInHierarchy && b.actionType == ActionBase.PossibleActions.UnlockAreaSmashHitAction);
+            });
+        }
+
+        // Job 28: the prophet's aura, cast by its hotkey, starts its modifier, which raises the prophet's strength
+        // for the skill's duration and then ends.
+        [Fact]
+        public void AuraModifierRaisesStrengthForItsDurationAndEnds()
+        {
+            Skirmish(() =>
+            {
+                PersonObject prophet = (PersonObject)CGC.i.PlayersControler.Player1.prophet;
+                Statistics stats = (Statistics)Get(prophet, "personStats");
+                ModifierController modifiers = prophet.GetComponent<ModifierController>();
+                Click("left", prophet);
+                Assert.Equal(10f, stats.Strength);
+
+                Host.Program.Run("key E");
+                Assert.Equal(15f, stats.Strength);
+                Assert.Contains(modifiers.modifiers, m => m.modifierType == ModifierDescriptor.EModifierType.ProphetAura);
+
+                Host.Program.Run("wait 4");
+                Assert.Equal(10f, stats.Strength);
+                Assert.DoesNotContain(modifiers.modifiers, m => m.modifierType == ModifierDescriptor.EModifierType.ProphetAura);
+            });
+        }
+
+        // Job 27: the HUD's dogma button opens the tree (pausing the game); the first faith dogma is picked, bought
+        // and confirmed; the dogma manager unlocks it and every believer gets its modifier.
+        [Fact]
+        public void DogmaBoughtInTheTreeIsUnlockedAndBuffsBelievers()
+        {
+            Skirmish(() =>
+            {
+                Player p1 = CGC.i.PlayersControler.Player1;
+                PersonObject prophet = (PersonObject)p1.prophet;
+                object dogmas = Get(p1, "DogmaManager");
+                Host.Program.Run("wait 10");
+
+                Host.Program.Run("click HUD/Dogmas");
+                Assert.Equal(0f, Time.timeScale);
+                Host.Program.Run("click Canvas/PersistentUI/DogmaWindow/Trees/GlobalUnitsFaithBuff");
+                Host.Program.Run("click Canvas/PersistentUI/DogmaWindow/_buyDogmaButton");
+                Assert.Equal(0, Get(dogmas, "UnlockedDogmasCount"));
+                Host.Program.Run("click Canvas/PersistentUI/DogmaWindow/_confirmButton");
+                Host.Program.Run("click Canvas/PersistentUI/DogmaWindow/_continueButton");
+
+                Assert.Equal(1, Get(dogmas, "UnlockedDogmasCount"));
+                Assert.Contains(prophet.GetComponent<ModifierController>().modifiers, m => m.modifierType == ModifierDescriptor.EModifierType.FaithBuff);
+                Assert.Equal(120, ((Statistics)Get(prophet, "personStats")).MaxFaith);
+                Assert.Equal(1, CGC.i.userProgress.boughtDogmasCount);
+            });
+        }
+
+        // Job 24: the prophet sacrifices itself by its hotkey and dies; the cult is asked how it comes back and picks
+        // the clones; the HQ's resurrection button then raises the prophet at the HQ.
+        [Fact]
+        public void SacrificedProphetIsResurrectedInClonesAtTheHq()
+        {
+            Skirmish(() =>
+            {
+                Player p1 = CGC.i.PlayersControler.Player1;
+                PersonObject prophet = (PersonObject)p1.prophet;
+                HQ hq = UnityEngine.Object.FindObjectsOfType<HQ>().First(h => h.Cult == p1.Cult);
+                Click("left", prophet);
+
+                Host.Program.Run("key R");
+                Assert.False(Alive(prophet));
+                Assert.Equal(0f, Time.timeScale);
+                Assert.Contains("RESURRECTION|CLONES", Host.Program.Screen());
+
+                Host.Program.Run("click HUD/choiceWindowController/firstChoiceText");
+                Host.Program.Run("wait 3");
+                Assert.True((bool)typeof(DogmaManager).GetMethod("IsDogmaUnlocked", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(Get(p1, "DogmaManager"), new object[] { Dogma.PossibleDogmas.MoralChoiceResurrectInClones }));
+                Assert.False(Alive(prophet));
+
+                Click("left", hq);
+                CultButton resurrect = CGC.i.PersonPanelControl.buttons.Single(b => b.gameObject.activeInHierarchy && b.actionType == ActionBase.PossibleActions.ResurrectInClonesAction);
+                Host.Program.Run("key " + resurrect.buttonShortcut.OnWhatKeycodeToReact);
+                Assert.True(Alive(prophet));
+                Assert.True(Vector3.Distance(prophet.transform.position, hq.transform.position) < 6f);
+            });
+        }
+
+        // Job 25: the cloak, put on by its hotkey, hides the prophet's identity and makes it hide; ordered to fight the
+        // enemy prophet, it shows itself again.
+        [Fact]
+        public void CloakHidesTheProphetUntilItFights()
+        {
+            Skirmish(() =>
+            {
+                Player p1 = CGC.i.PlayersControler.Player1;
+                PersonObject prophet = (PersonObject)p1.prophet;
+                PersonObject enemy = (PersonObject)CGC.i.PlayersControler.Player2.prophet;
+                Click("left", prophet);
+
+                Host.Program.Run("key T");
+                Host.Program.Run("wait 1");
+                Assert.True((bool)Get(prophet, "HasHiddenIdentity"));
+                Assert.IsType<Hide>(Get(Get(prophet, "person"), "ActiveInteraction"));
+
+                for (int i = 0; i < 30 && Vector3.Distance(enemy.transform.position, prophet.transform.position) > 10f; i++)
+                {
+                    Click("right", enemy);
+                    Host.Program.Run("wait 2");
+                }
+                Host.Program.Run("wait 3");
+                Assert.False((bool)Get(prophet, "HasHiddenIdentity"));
+                Assert.IsType<Fight>(Get(Get(prophet, "person"), "ActiveInteraction"));
+            });
+        }
+
+        // The rules a skill is refused by: a skill the cult's faith no longer covers cannot be chosen, and boiling
+        // blood takes only an enemy (a neutral citizen is left alone and nothing is paid).
+        [Fact]
+        public void SkillsAreRefusedForMissingFaithOrAWrongTarget()
+        {
+            Skirmish(() =>
+            {
+                Player p1 = CGC.i.PlayersControler.Player1;
+                PersonObject prophet = (PersonObject)p1.prophet;
+                object orders = Get(p1, "orderGiver");
+                Click("left", prophet);
+                Host.Program.Run("key E");
+                Host.Program.Run("key Q");
+                Click("left", -30f, -30f);
+                Assert.True(p1.Cult.Faith < 10, "the aura and the ray spent the cult's faith");
+                int money = p1.Cult.Money;
+                Host.Program.Run("wait 2");
+                Host.Program.Run("key W");
+                Assert.Null(Get(orders, "SelectedAction"));
+                Assert.Equal(money, p1.Cult.Money);
+
+                Click("right", -22f, -16f);
+                Host.Program.Run("wait 8");
+                Assert.True(p1.Cult.Faith >= 10);
+                PersonObject citizen = CGC.i.PersonManager.Persons.Where(p => p.Cult.IsNeutral && Alive(p)).OrderBy(p => Vector3.Distance(p.transform.position, prophet.transform.position)).First();
+                Host.Program.Run("key W");
+                Assert.IsType<BoilingBloodAction>(Get(orders, "SelectedAction"));
+                Click("left", citizen);
+                Host.Program.Run("wait 1");
+                Assert.True(Alive(citizen));
+                Assert.Equal(money, p1.Cult.Money);
+                Assert.DoesNotContain((System.Collections.Generic.List<Cooldown>)Get(prophet, "cooldownsList"), c => c.forAction is BoilingBloodAction);
+            });
+        }
+
+        // The user's pointer goes to the spot (or unit), rests there a moment, and the button is clicked.
+        private static string Click(string button, float x, float z)
+        {
+            Input.SetMousePosition(Camera.main.WorldToScreenPoint(new Vector3(x, 0f, z)));
+            Host.Program.Run("wait 1");
+            return Host.Program.Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "mouse {0} {1} {2}", button, x, z));
+        }
+
+        private static string Click(string button, Component unit)
+        {
+            Input.SetMousePosition(Camera.main.WorldToScreenPoint(unit.transform.position));
+            Host.Program.Run("wait 1");
+            return Host.Program.Run("mouse " + button + " " + Xz(unit));
+        }
+
+        private static bool Alive(OnMapObject o)
+        {
+            return (bool)typeof(OnMapObject).GetMethod("IsAlive", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).Invoke(o, null);
+        }
+
+        private static string Xz(Component c)
+        {
+            return c.transform.position.x.ToString(System.Globalization.CultureInfo.InvariantCulture) + " " + c.transform.position.z.ToString(System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        // A field or property of the game's own code, public or not.
+        private static object Get(object target, string name)
+        {
+            const System.Reflection.BindingFlags all = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+            for (Type t = target.GetType(); t != null; t = t.BaseType)
+            {
+                System.Reflection.FieldInfo f = t.GetField(name, all | System.Reflection.BindingFlags.DeclaredOnly);
+                if (f != null)
+                {
+                    return f.GetValue(target);
+                }
+                System.Reflection.PropertyInfo p = t.GetProperty(name, all | System.Reflection.BindingFlags.DeclaredOnly);
+                if (p != null)
+                {
+                    return p.GetValue(target);
+                }
+            }
+            throw new MissingMemberException(target.GetType().Name, name);
+        }
+
+        // Boots to the main menu, starts the skirmish, closes the loading screen and runs the body.
+        private static void Skirmish(Action body)
+        {
+            string data = Path.Combine(Path.GetTempPath(), "skill-jobs-test-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("GAME_DATA_PATH", data);
+            try
+            {
+                Host.Program.Start();
+                foreach (string line in new[] { "click MainMenu/Skirmish", "click Canvas/PersistentUI/SkirmishWindow/Start", "wait 15", "key Return", "wait 2" })
+                {
+                    Host.Program.Run(line);
+                }
+                Assert.True(CGC.i.NetworkSceneLauncher.gameLaunched);
+                body();
+            }
+            finally
+            {
+                EngineLoop.Reset();
+                Environment.SetEnvironmentVariable("GAME_DATA_PATH", null);
+                try
+                {
+                    Directory.Delete(data, true);
+                }
+                catch (IOException)
+                {
+                }
+            }
+        }
+    }
+}
