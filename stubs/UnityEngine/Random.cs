@@ -1,4 +1,4 @@
-// Plain stand-in for UnityEngine's Random (part of the engine this project's scripts run in): a deterministic xorshift128 generator with a fixed default seed.
+// Plain stand-in for UnityEngine's Random (part of the engine this project's scripts run in): a deterministic xorshift128 generator with a fixed default seed, seeded afresh when the engine loop is reset.
 using System;
 
 namespace UnityEngine
@@ -17,6 +17,12 @@ namespace UnityEngine
         private const int DefaultSeed = 0x1F2E3D4C;
         private static State current = Seeded(DefaultSeed);
         private static int lastSeed = DefaultSeed;
+
+        static Random()
+        {
+            // A reset starts the engine afresh, and its random numbers with it.
+            EngineLoop.ResetHooks += () => InitState(DefaultSeed);
+        }
 
         private static State Seeded(int seed)
         {
