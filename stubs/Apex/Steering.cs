@@ -419,94 +419,9 @@ namespace Apex.Steering
             }
         }
 
+        // The steering loop itself is the project's: its steerable unit overrides this and runs the loop.
         protected virtual void Steer(float deltaTime)
         {
-            if (!averageActualVelocity)
-            {
-                _actualVelocity = (_transform.position - _lastFramePosition) / deltaTime;
-                _lastFramePosition = _transform.position;
-            }
-
-            _steeringInput.grid = GridManager.instance.GetGrid(_transform.position);
-            _steeringInput.deltaTime = deltaTime;
-
-            _steering.Clear();
-            if (!_waiting)
-            {
-                for (int i = 0; i < _steeringComponents.Count; i++)
-                {
-                    _steeringComponents[i].GetSteering(_steeringInput, _steering);
-                    if (_steering.hasOutput)
-                    {
-                        break;
-                    }
-                }
-
-                if (_steering.pause)
-                {
-                    return;
-                }
-            }
-
-            var acceleration = _steering.desiredAcceleration;
-            if (!_steering.hasOutput && !_stopped)
-            {
-                // Brake to a halt within stopTimeFrame, as hard as the deceleration allows.
-                var timeFrame = Mathf.Max(stopTimeFrame, deltaTime);
-                acceleration = Vector3.ClampMagnitude(-_currentSpatialVelocity / timeFrame, _steeringInput.maxDeceleration);
-            }
-
-            _currentSpatialVelocity += acceleration * deltaTime;
-
-            var minSpeed = _unit != null ? _unit.minimumSpeed : 0f;
-            if (_currentSpatialVelocity.sqrMagnitude < minSpeed * minSpeed && !_steering.hasOutput)
-            {
-                StopMovement();
-            }
-            else if (_stopped)
-            {
-                _stuckCheckLastMove = Time.time;
-                _stopped = false;
-            }
-
-            var speed = Mathf.Max(_steering.maxAllowedSpeed, _steeringInput.desiredSpeed);
-            _currentSpatialVelocity = Vector3.ClampMagnitude(_currentSpatialVelocity, speed);
-            _currentPlanarVelocity = _currentSpatialVelocity.OnlyXZ();
-            _steeringInput.currentSpatialVelocity = _currentSpatialVelocity;
-            _steeringInput.currentPlanarVelocity = _currentPlanarVelocity;
-
-            var heights = _heights.GetHeightOutput(_steeringInput, speed);
-            isGrounded = heights.isGrounded;
-            _currentVelocity = _steering.overrideHeightNavigation ? _currentSpatialVelocity : heights.finalVelocity;
-            if (_steering.verticalForce != 0f)
-            {
-                _currentVelocity.y += _steering.verticalForce * deltaTime;
-            }
-
-            _steeringInput.currentFullVelocity = _currentVelocity;
-
-            _orientation.Clear();
-            for (int i = 0; i < _orientationComponents.Count; i++)
-            {
-                _orientationComponents[i].GetOrientation(_steeringInput, _orientation);
-                if (_orientation.hasOutput)
-                {
-                    break;
-                }
-            }
-
-            if (Mathf.Abs(_orientation.desiredAngularAcceleration) > 0.01f)
-            {
-                _currentAngularSpeed += _orientation.desiredAngularAcceleration * deltaTime;
-                _currentAngularSpeed = Mathf.Clamp(_currentAngularSpeed, 0f, _steeringInput.desiredAngularSpeed);
-                _steeringInput.currentAngularSpeed = _currentAngularSpeed;
-            }
-
-            _mover.Move(_currentVelocity, deltaTime);
-            if (_currentAngularSpeed > AngularSpeedLowerLimit && _orientation.desiredOrientation.sqrMagnitude > 0f)
-            {
-                _mover.Rotate(_orientation.desiredOrientation, _currentAngularSpeed, deltaTime);
-            }
         }
 
         /// <summary>
