@@ -1,17 +1,24 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
 using Apex.AI;
+using Cult;
+using Cult.AI;
+using UnityEngine;
 using Xunit;
+using ApexAction = Apex.AI.ActionBase;
 
 namespace Game.Tests
 {
+    // The AIs shipped in src/Resources/AI, as the AIHQ prefab, the AI squad prefab and the person prefab name them.
+    [Collection("EngineLoop")]
     public class AiBrainsTests
     {
-        // The AIs shipped in src/Resources/AI, as the AIHQ prefab, the AI squad prefab and the
-        // person prefab name them.
         private static readonly string[] Shipped =
         {
-            "Computer Player Economy", "Computer Player Dogmas", "Computer Player Army", "AI Squad", "Unit Skills"
+            "Computer Player Economy", "Computer Player Dogmas", "Computer Player Army", "AI Squad", "Unit Skills", "Unit Observation"
         };
 
         [Fact]
@@ -26,30 +33,108 @@ namespace Game.Tests
                 foreach (Qualifier qualifier in ai.rootSelector.qualifiers)
                 {
                     Assert.NotEmpty(qualifier.scorers);
-                    foreach (IContextualScorer scorer in qualifier.scorers)
+                    Assert.NotNull(qualifier.action);
+                    IEnumerable<object> parts = qualifier.scorers.Cast<object>();
+                    CompositeAction composite = qualifier.action as CompositeAction;
+                    parts = parts.Concat(composite != null ? composite.actions.Cast<object>() : new object[] { qualifier.action });
+                    foreach (object part in parts)
                     {
-                        AssertProjectClass(scorer);
-                    }
-
-                    foreach (ActionBase action in Actions(qualifier.action))
-                    {
-                        AssertProjectClass(action);
+                        string ns = part.GetType().Namespace;
+                        Assert.True(ns == "Cult" || ns == "Cult.AI", part.GetType().FullName + " is not one of the project's classes");
                     }
                 }
             }
         }
 
-        private static IEnumerable<ActionBase> Actions(ActionBase action)
+        // The skirmish the host starts: within 45 s of play the computer player buys the technology its HQ
+        // sells, puts its prophet in a converting squad that explores towards the enemy and makes a further
+        // squad; its prophet casts a skill when an enemy stands beside it.
+        [Fact]
+        public void ComputerPlayerChangesItsCultOverGameTimeInTheSkirmish()
         {
-            Assert.NotNull(action);
-            CompositeAction composite = action as CompositeAction;
-            return composite != null ? composite.actions : new List<ActionBase> { action };
+            string data = Path.Combine(Path.GetTempPath(), "ai-brains-test-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("GAME_DATA_PATH", data);
+            try
+            {
+                // The engine's random numbers and the loaded AIs (whose scorers cache descriptors of the game they
+                // first ran in) carry over from earlier tests: a fixed seed and freshly loaded AIs give this game its own.
+                UnityEngine.Random.InitState(7);
+                foreach (TextAsset file in Resources.LoadAll<TextAsset>("AI"))
+                {
+                    AIManager.LoadFromJson(file.text);
+                }
+                Host.Program.Start();
+                foreach (string line in new[] { "click MainMenu/Skirmish", "click Canvas/PersistentUI/SkirmishWindow/Start", "wait 15" })
+                {
+                    Host.Program.Run(line);
+                }
+                // The loading screen waits for a key; the computer player's AIs start with the game.
+                ComputerPlayer computer = Assert.IsType<ComputerPlayer>(CGC.i.PlayersControler.Player2);
+                Cult.Cult cult = computer.Cult;
+                Vector3 prophetStart = computer.prophet.Position;
+                int money = cult.Money;
+                Assert.False(TechnologyUnlocked(cult, Cult.ActionBase.PossibleActions.AreaSmashHitAction), "the technology is not bought before the game starts");
+
+                Host.Program.Run("key Return");
+                Host.Program.Run("wait 45");
+
+                Assert.True(TechnologyUnlocked(cult, Cult.ActionBase.PossibleActions.AreaSmashHitAction), "the HQ's technology is bought");
+                Assert.True(cult.Money < money, "money is spent");
+                Assert.True(computer.aiSquads.Count >= 2, "a further squad is formed");
+                Assert.NotNull(Get(computer.prophet, "myAiSquad"));
+                Assert.True(Vector3.Distance(prophetStart, computer.prophet.Position) > 20f, "the prophet's squad moves");
+
+                // The enemy prophet stands beside the computer's prophet, which answers with a skill: the cast skill
+                // goes on cooldown, and the prophet's aura leaves its modifier on the prophet.
+                PersonObject enemy = CGC.i.PlayersControler.Player1.prophet;
+                bool skillUsed = false;
+                for (int second = 0; second < 15 && !skillUsed; second++)
+                {
+                    enemy.transform.position = computer.prophet.transform.position + new Vector3(6f, 0f, 0f);
+                    Host.Program.Run("wait 1");
+                    List<Modifier> modifiers = (List<Modifier>)Get(Get(computer.prophet, "modifierController"), "modifiers");
+                    skillUsed = computer.prophet.MyActions.Any(action => (bool)Get(action, "IsOnCooldown"))
+                        || modifiers.Any(modifier => modifier.modifierType == ModifierDescriptor.EModifierType.ProphetAura);
+                }
+                Assert.True(skillUsed, "the computer's prophet casts a skill at the enemy beside it");
+            }
+            finally
+            {
+                EngineLoop.Reset();
+                Environment.SetEnvironmentVariable("GAME_DATA_PATH", null);
+                try
+                {
+                    Directory.Delete(data, true);
+                }
+                catch (IOException)
+                {
+                }
+            }
         }
 
-        private static void AssertProjectClass(object part)
+        private static bool TechnologyUnlocked(Cult.Cult cult, Cult.ActionBase.PossibleActions technology)
         {
-            Type type = part.GetType();
-            Assert.True(type.Namespace == "Cult" || type.Namespace == "Cult.AI", type.FullName + " is not one of the project's classes");
+            MethodInfo method = typeof(Cult.Cult).GetMethod("IsTechnologyUnlocked", BindingFlags.Instance | BindingFlags.NonPublic);
+            return (bool)method.Invoke(cult, new object[] { technology });
+        }
+
+        private static object Get(object target, string name)
+        {
+            const BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            for (Type t = target.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(name, all | BindingFlags.DeclaredOnly);
+                if (f != null)
+                {
+                    return f.GetValue(target);
+                }
+                PropertyInfo p = t.GetProperty(name, all | BindingFlags.DeclaredOnly);
+                if (p != null)
+                {
+                    return p.GetValue(target);
+                }
+            }
+            throw new MissingMemberException(target.GetType().Name, name);
         }
     }
 }

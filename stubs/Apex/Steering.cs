@@ -1,4 +1,4 @@
-// Plain stand-in for the Apex library's steering core (Apex, Apex.Steering, Apex.Steering.HeightNavigation): the steerable unit with its per-frame steering loop, steering input and output, and the default mover and height sampling.
+// Plain stand-in for the Apex library's steering core (Apex, Apex.Steering, Apex.Steering.HeightNavigation): the steerable unit that calls its steering loop each frame (the loop is the project unit's override), steering input and output, and the default mover and height sampling.
 using System.Collections.Generic;
 using Apex.LoadBalancing;
 using Apex.Messages;
