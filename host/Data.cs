@@ -79,6 +79,7 @@ namespace Host
             Story.Prefabs(pm);
             Skills.Prefabs(pm);
             Host.Mechanics.Prefabs(pm);
+            Mechs.Prefabs(pm);
             foreach (object group in new object[] { pm.AbilitiesEffects, pm.Other, pm.Particles, pm.szyki, pm.UI, pm.objectsToCreateIfNeeded, pm.modifierDescriptors })
             {
                 PlainPrefabs(group, 0);

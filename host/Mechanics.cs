@@ -89,6 +89,16 @@ namespace Host
             pm.actionDescriptors.PromoteToHackerAction.promotingToUnitType = EPersonType.Hacker;
             pm.actionDescriptors.PromoteToPreacherAction.promotingToUnitType = EPersonType.Preacher;
             pm.actionDescriptors.PromoteToFighterAction.promotingToUnitType = EPersonType.GodsWarrior;
+            // ... or to a worshipper, who heals wounded allies with its own faith (a citizen, a worshipper or the prophet
+            // may be healed by an ally); the promotion costs no faith, which the cult would draw from its believers.
+            pm.onMapObjectDescriptors.personDescriptors.ModelCitizen.actions.Add(ActionBase.PossibleActions.PromoteToPrayerAction);
+            pm.actionDescriptors.PromoteToPrayerAction.promotingToUnitType = EPersonType.Worshiper;
+            pm.actionDescriptors.PromoteToPrayerAction.faithCost = 0;
+            pm.onMapObjectDescriptors.personDescriptors.Worshiper.WhatCanIDo.Add(Interaction.Interactions.Heal);
+            foreach (PersonTypeDescriptor person in new[] { pm.onMapObjectDescriptors.personDescriptors.ModelCitizen, pm.onMapObjectDescriptors.personDescriptors.Worshiper, pm.onMapObjectDescriptors.personDescriptors.Prophet })
+            {
+                person.WhatAllyCanDoToMe.Add(Interaction.Interactions.Heal);
+            }
             // The "+ 10" that rises over a gatherer: a text.
             GameObject floatingText = EngineLoop.NewAsset("FloatingText");
             floatingText.AddComponent<RectTransform>();

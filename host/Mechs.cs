@@ -1,0 +1,73 @@
+// The war machine's siege mode, as the descriptors and prefabs hold it: a converted citizen can be promoted to a war
+// machine, whose model carries the rocket launcher (its danger zone, rockets and explosion) and whose panel holds the
+// siege mode toggle and the target area choice.
+using Cult;
+using UnityEngine;
+using static Host.Build;
+
+namespace Host
+{
+    public static class Mechs
+    {
+        public static void Prefabs(PrefabsManager pm)
+        {
+            PersonDescriptors persons = pm.onMapObjectDescriptors.personDescriptors;
+            persons.ModelCitizen.actions.Add(ActionBase.PossibleActions.PromoteToTankFighter);
+            pm.actionDescriptors.PromoteToTankFighter.promotingToUnitType = EPersonType.WarMachine;
+
+            PersonTypeDescriptor mech = persons.WarMachine;
+            mech.actions.AddRange(new[] { ActionBase.PossibleActions.ToggleSiegeModeAction, ActionBase.PossibleActions.ChooseSiegeModeTargetAreaAction });
+            mech.models.Clear();
+            mech.models.Add(Model());
+            mech.RedModel = mech.BlueModel = mech.models[0];
+
+            ToggleSiegeModeActionDescriptor siege = pm.actionDescriptors.ToggleSiegeModeAction;
+            siege.faithCost = 0;
+            siege.moneyCost = 0;
+            siege.activationDistance = 40f;
+            siege.scaleOfAction = 6f;
+            siege.powerOfAction = 30f;
+            siege.canTargetUnderFow = true;
+            ActionDescriptor choose = pm.actionDescriptors.ChooseSiegeModeTargetAreaAction;
+            choose.faithCost = 0;
+            choose.moneyCost = 0;
+            choose.instantAction = false;
+            choose.useGroundPosition = true;
+        }
+
+        // The war machine's model: the person model's parts and the rocket launcher.
+        private static GameObject Model()
+        {
+            GameObject model = EngineLoop.NewAsset("WarMachineModel");
+            GameObject body = Go("Body", model);
+            Add<SkinnedMeshRenderer>(body).sharedMaterial = new Material(Shader.Find("Standard"));
+            Add<Animator>(body);
+            CapsuleCollider capsule = Add<CapsuleCollider>(body);
+            capsule.radius = 0.5f;
+            capsule.height = 2f;
+            CorpseManager corpse = Add<CorpseManager>(model);
+            Set(corpse, "_bodyMesh", body);
+            Set(Add<ModelInfo>(model), "corpseManager", corpse);
+
+            GameObject zone = EngineLoop.NewAsset("RocketLaunchVfxDangerZone");
+            RocketLaunchImpact impact = Add<RocketLaunchImpact>(zone);
+            Projector range = Add<Projector>(Go("Range", zone));
+            range.material = new Material(Shader.Find("Standard"));
+            range.orthographicSize = 1f;
+            Set(impact, "_range", range);
+            Set(impact, "_rocketRain", Add<ParticleSystem>(Go("RocketRain", zone)));
+            GameObject rockets = Go("Rockets", zone);
+            RocketHitBehaviour hits = Add<RocketHitBehaviour>(rockets);
+            Set(hits, "_rocketLaunchImpact", impact);
+            Set(hits, "_particleLauncher", Add<ParticleSystem>(rockets));
+            Set(impact, "_rocketHitBehaviour", hits);
+
+            RocketLaunchBehaviour launcher = Add<RocketLaunchBehaviour>(Go("RocketLauncher", model));
+            launcher.rocketLaunchVfxDangerZone = impact;
+            launcher.explosion = Visual(EngineLoop.NewAsset("RocketExplosion"));
+            launcher.rocketLaunchVfxSpecialDangerZone = Visual(EngineLoop.NewAsset("RocketSpecialDangerZone"));
+            WireAll(launcher);
+            return model;
+        }
+    }
+}
