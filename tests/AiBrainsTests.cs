@@ -56,9 +56,8 @@ namespace Game.Tests
             Environment.SetEnvironmentVariable("GAME_DATA_PATH", data);
             try
             {
-                // The engine's random numbers and the loaded AIs (whose scorers cache descriptors of the game they
-                // first ran in) carry over from earlier tests: a fixed seed and freshly loaded AIs give this game its own.
-                UnityEngine.Random.InitState(7);
+                // The loaded AIs carry over from earlier sessions, and their scorers cache descriptors of the game
+                // they first ran in: this session gets freshly loaded ones.
                 foreach (TextAsset file in Resources.LoadAll<TextAsset>("AI"))
                 {
                     AIManager.LoadFromJson(file.text);
