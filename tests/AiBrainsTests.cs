@@ -10,6 +10,8 @@ using UnityEngine;
 using Xunit;
 using ApexAction = Apex.AI.ActionBase;
 
+using static Game.Tests.SkirmishPlay;
+
 namespace Game.Tests
 {
     // The AIs shipped in src/Resources/AI, as the AIHQ prefab, the AI squad prefab and the person prefab name them.
@@ -115,25 +117,6 @@ namespace Game.Tests
         {
             MethodInfo method = typeof(Cult.Cult).GetMethod("IsTechnologyUnlocked", BindingFlags.Instance | BindingFlags.NonPublic);
             return (bool)method.Invoke(cult, new object[] { technology });
-        }
-
-        private static object Get(object target, string name)
-        {
-            const BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(name, all | BindingFlags.DeclaredOnly);
-                if (f != null)
-                {
-                    return f.GetValue(target);
-                }
-                PropertyInfo p = t.GetProperty(name, all | BindingFlags.DeclaredOnly);
-                if (p != null)
-                {
-                    return p.GetValue(target);
-                }
-            }
-            throw new MissingMemberException(target.GetType().Name, name);
         }
     }
 }

@@ -7,6 +7,8 @@ using Cult;
 using UnityEngine;
 using Xunit;
 
+using static Game.Tests.SkirmishPlay;
+
 namespace Game.Tests
 {
     // Healing and the war machine's siege mode in a running skirmish, reached as a user plays them: convert, promote
@@ -19,7 +21,7 @@ namespace Game.Tests
         [Fact]
         public void WorshipperHealsAWoundedAllyWithItsFaith()
         {
-            Skirmish((p1, prophet) =>
+            Skirmish("heal-siege-jobs-test", (p1, prophet) =>
             {
                 // The prophet's gods ray, cast among the citizens, wounds one; the prophet converts it and another.
                 Dictionary<OnMapObject, HashSet<string>> states = new Dictionary<OnMapObject, HashSet<string>>();
@@ -63,7 +65,7 @@ namespace Game.Tests
         [Fact]
         public void WorshipperWhoseFaithTheCultSpentCannotHeal()
         {
-            Skirmish((p1, prophet) =>
+            Skirmish("heal-siege-jobs-test", (p1, prophet) =>
             {
                 Dictionary<OnMapObject, HashSet<string>> states = new Dictionary<OnMapObject, HashSet<string>>();
                 Select(p1, prophet);
@@ -105,7 +107,7 @@ namespace Game.Tests
         [Fact]
         public void WarMachineInSiegeModeFiresAtTheChosenArea()
         {
-            Skirmish((p1, prophet) =>
+            Skirmish("heal-siege-jobs-test", (p1, prophet) =>
             {
                 PersonObject mech = WarMachine(p1, prophet);
                 Assert.DoesNotContain(CGC.i.PersonPanelControl.buttons, b => b.gameObject.activeInHierarchy && b.actionType == ActionBase.PossibleActions.ChooseSiegeModeTargetAreaAction);
@@ -130,7 +132,7 @@ namespace Game.Tests
         [Fact]
         public void SiegeTargetAreaOutOfRangeIsRefused()
         {
-            Skirmish((p1, prophet) =>
+            Skirmish("heal-siege-jobs-test", (p1, prophet) =>
             {
                 PersonObject mech = WarMachine(p1, prophet);
                 Host.Program.Run("key " + Hotkey(ActionBase.PossibleActions.ToggleSiegeModeAction));
@@ -167,35 +169,6 @@ namespace Game.Tests
             return CGC.i.PersonPanelControl.buttons.Single(b => b.gameObject.activeInHierarchy && b.actionType == action).buttonShortcut.OnWhatKeycodeToReact;
         }
 
-        private void Skirmish(Action<Player, PersonObject> body)
-        {
-            string data = Path.Combine(Path.GetTempPath(), "heal-siege-jobs-test-" + Guid.NewGuid().ToString("N"));
-            Environment.SetEnvironmentVariable("GAME_DATA_PATH", data);
-            try
-            {
-                Host.Program.Start();
-                foreach (string line in new[] { "click MainMenu/Skirmish", "click Canvas/PersistentUI/SkirmishWindow/Start", "wait 15", "key Return", "wait 2" })
-                {
-                    Host.Program.Run(line);
-                }
-                Assert.True(CGC.i.NetworkSceneLauncher.gameLaunched);
-                Player p1 = CGC.i.PlayersControler.Player1;
-                body(p1, (PersonObject)p1.prophet);
-            }
-            finally
-            {
-                EngineLoop.Reset();
-                Environment.SetEnvironmentVariable("GAME_DATA_PATH", null);
-                try
-                {
-                    Directory.Delete(data, true);
-                }
-                catch (IOException)
-                {
-                }
-            }
-        }
-
         private static IEnumerable<PersonObject> Citizens(PersonObject prophet)
         {
             return CGC.i.PersonManager.Persons.Where(p => p.Cult.IsNeutral && p.gameObject.activeInHierarchy && !p.IsDead())
@@ -219,86 +192,9 @@ namespace Game.Tests
             throw new InvalidOperationException("no citizen converted");
         }
 
-        // A right click on a point of the ground, with the pointer first moved off any unit.
-        private void Order(Vector3 point)
-        {
-            Hover(point);
-            Host.Program.Run("mouse right " + Xz(point));
-        }
-
-        private void Order(OnMapObject target)
-        {
-            Hover(new Vector3(-45f, 0f, -45f));
-            Host.Program.Run("mouse right " + Xz(target.transform.position));
-        }
-
-        // Left-clicks the unit until it alone is selected.
-        private void Select(Player p1, OnMapObject unit)
-        {
-            List<OnMapObject> selected = (List<OnMapObject>)Get(p1.SelectedSquad, "_squadList");
-            for (int i = 0; i < 40 && !selected.SequenceEqual(new[] { unit }); i++)
-            {
-                Hover(new Vector3(-45f, 0f, -45f));
-                Host.Program.Run("mouse left " + Xz(unit.transform.position));
-            }
-            Assert.Equal(new[] { unit }, selected);
-        }
-
-        private static void Hover(Vector3 point)
-        {
-            Host.Program.Run("move " + Xz(point));
-            Host.Program.Run("wait 1");
-        }
-
-        // Plays on in steps of 0.2 s until done (or the time is up), noting every state the watched units pass through.
-        private static void Watch(Func<bool> done, float seconds, Dictionary<OnMapObject, HashSet<string>> states, params OnMapObject[] watched)
-        {
-            for (float t = 0f; ; t += 0.2f)
-            {
-                foreach (OnMapObject o in watched)
-                {
-                    if (!states.TryGetValue(o, out HashSet<string> seen))
-                    {
-                        states[o] = seen = new HashSet<string>();
-                    }
-                    seen.Add(o.GetComponent<Cult.StateMachine.PersonStateMachine>().CurrentState.GetType().Name);
-                }
-                if (done() || t >= seconds)
-                {
-                    return;
-                }
-                Host.Program.Run("wait 0.2");
-            }
-        }
-
         private static int Faith(OnMapObject o)
         {
             return (int)Get(o, "ContainingFaith");
-        }
-
-        // A field or property of the game's own code, public or not.
-        private static object Get(object target, string name)
-        {
-            const System.Reflection.BindingFlags all = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly;
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                System.Reflection.FieldInfo f = t.GetField(name, all);
-                if (f != null)
-                {
-                    return f.GetValue(target);
-                }
-                System.Reflection.PropertyInfo p = t.GetProperty(name, all);
-                if (p != null)
-                {
-                    return p.GetValue(target);
-                }
-            }
-            throw new MissingMemberException(target.GetType().Name, name);
-        }
-
-        private static string Xz(Vector3 p)
-        {
-            return p.x.ToString(CultureInfo.InvariantCulture) + " " + p.z.ToString(CultureInfo.InvariantCulture);
         }
     }
 }

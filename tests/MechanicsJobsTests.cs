@@ -8,6 +8,8 @@ using UnityEngine;
 using Xunit;
 using Xunit.Abstractions;
 
+using static Game.Tests.SkirmishPlay;
+
 namespace Game.Tests
 {
     // The unit interactions in a running skirmish, reached as a user plays them: convert, promote, conquer, earn and
@@ -25,7 +27,7 @@ namespace Game.Tests
         [Fact]
         public void ProphetOrderedOntoACitizenConvertsItIntoTheCult()
         {
-            Skirmish((p1, prophet) =>
+            Skirmish("mechanics-jobs-test", (p1, prophet) =>
             {
                 int population = p1.Cult.Population;
                 Dictionary<OnMapObject, HashSet<string>> states = new Dictionary<OnMapObject, HashSet<string>>();
@@ -42,7 +44,7 @@ namespace Game.Tests
         [Fact]
         public void ConvertedCitizenSelectedAndPromotedBecomesAHacker()
         {
-            Skirmish((p1, prophet) =>
+            Skirmish("mechanics-jobs-test", (p1, prophet) =>
             {
                 PersonObject citizen = ConvertNearestCitizen(p1, prophet, new Dictionary<OnMapObject, HashSet<string>>());
                 Assert.Equal(EPersonType.ModelCitizen, citizen.PersonType);
@@ -65,7 +67,7 @@ namespace Game.Tests
         [Fact]
         public void HackerOrderedOntoTheNeutralMineTakesItOver()
         {
-            Skirmish((p1, prophet) =>
+            Skirmish("mechanics-jobs-test", (p1, prophet) =>
             {
                 PersonObject hacker = ConvertNearestCitizen(p1, prophet, new Dictionary<OnMapObject, HashSet<string>>());
                 Order(hacker.transform.position + new Vector3(15f, 0f, 0f));
@@ -92,7 +94,7 @@ namespace Game.Tests
         [Fact]
         public void ProphetSentToTheMineAndTheTempleTakesThemAndGathersMoneyAndFaith()
         {
-            Skirmish((p1, prophet) =>
+            Skirmish("mechanics-jobs-test", (p1, prophet) =>
             {
                 Mine mine = UnityEngine.Object.FindObjectsOfType<Mine>().Single();
                 Temple temple = UnityEngine.Object.FindObjectsOfType<Temple>().Single();
@@ -122,7 +124,7 @@ namespace Game.Tests
         [Fact]
         public void ProphetOrderedOntoTheEnemyProphetFightsUntilOneOfThemDies()
         {
-            Skirmish((p1, prophet) =>
+            Skirmish("mechanics-jobs-test", (p1, prophet) =>
             {
                 // The computer's prophet walks its rounds; whenever it holds a place, the local prophet goes for it.
                 PersonObject enemy = (PersonObject)CGC.i.PlayersControler.Player2.prophet;
@@ -149,36 +151,6 @@ namespace Game.Tests
                 Assert.Contains("DeadState", states[dead]);
                 Assert.Equal(0f, dead.Hp);
             });
-        }
-
-        // Boots a skirmish from the main menu and hands over the local player and its prophet.
-        private void Skirmish(Action<Player, PersonObject> body)
-        {
-            string data = Path.Combine(Path.GetTempPath(), "mechanics-jobs-test-" + Guid.NewGuid().ToString("N"));
-            Environment.SetEnvironmentVariable("GAME_DATA_PATH", data);
-            try
-            {
-                Host.Program.Start();
-                foreach (string line in new[] { "click MainMenu/Skirmish", "click Canvas/PersistentUI/SkirmishWindow/Start", "wait 15", "key Return", "wait 2" })
-                {
-                    Host.Program.Run(line);
-                }
-                Assert.True(CGC.i.NetworkSceneLauncher.gameLaunched);
-                Player p1 = CGC.i.PlayersControler.Player1;
-                body(p1, (PersonObject)p1.prophet);
-            }
-            finally
-            {
-                EngineLoop.Reset();
-                Environment.SetEnvironmentVariable("GAME_DATA_PATH", null);
-                try
-                {
-                    Directory.Delete(data, true);
-                }
-                catch (IOException)
-                {
-                }
-            }
         }
 
         // Selects the prophet, walks it among the citizens and orders it onto the nearest one until one joins the cult
@@ -211,69 +183,6 @@ namespace Game.Tests
             {
                 Host.Program.Run("wait 0.5");
             }
-        }
-
-        // A right click on a point of the ground, with the pointer first moved off any unit (a unit stays pointed at for
-        // 0.75 s after the pointer leaves it).
-        private void Order(Vector3 point)
-        {
-            Hover(point);
-            _out.WriteLine(Host.Program.Run("mouse right " + Xz(point)));
-        }
-
-        // A right click on a unit or building where it stands at the moment of the click.
-        private void Order(OnMapObject target)
-        {
-            Hover(new Vector3(-45f, 0f, -45f));
-            _out.WriteLine(Host.Program.Run("mouse right " + Xz(target.transform.position)));
-        }
-
-        // Left-clicks the unit until it alone is selected (a walking unit's wider collider may catch the click first).
-        private void Select(Player p1, OnMapObject unit)
-        {
-            for (int i = 0; i < 40 && !Selected(p1).SequenceEqual(new[] { unit }); i++)
-            {
-                Hover(new Vector3(-45f, 0f, -45f));
-                _out.WriteLine(Host.Program.Run("mouse left " + Xz(unit.transform.position)));
-            }
-            Assert.Equal(new[] { unit }, Selected(p1));
-        }
-
-        private static List<OnMapObject> Selected(Player p1)
-        {
-            return (List<OnMapObject>)typeof(Squad).GetField("_squadList", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(p1.SelectedSquad);
-        }
-
-        private static void Hover(Vector3 point)
-        {
-            Host.Program.Run("move " + Xz(point));
-            Host.Program.Run("wait 1");
-        }
-
-        // Plays on in steps of 0.2 s until done (or the time is up), noting every state the watched units pass through.
-        private static void Watch(Func<bool> done, float seconds, Dictionary<OnMapObject, HashSet<string>> states, params OnMapObject[] watched)
-        {
-            for (float t = 0f; ; t += 0.2f)
-            {
-                foreach (OnMapObject o in watched)
-                {
-                    if (!states.TryGetValue(o, out HashSet<string> seen))
-                    {
-                        states[o] = seen = new HashSet<string>();
-                    }
-                    seen.Add(o.GetComponent<Cult.StateMachine.PersonStateMachine>().CurrentState.GetType().Name);
-                }
-                if (done() || t >= seconds)
-                {
-                    return;
-                }
-                Host.Program.Run("wait 0.2");
-            }
-        }
-
-        private static string Xz(Vector3 p)
-        {
-            return p.x.ToString(CultureInfo.InvariantCulture) + " " + p.z.ToString(CultureInfo.InvariantCulture);
         }
     }
 }

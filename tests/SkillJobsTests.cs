@@ -5,6 +5,8 @@ using Cult;
 using UnityEngine;
 using Xunit;
 
+using static Game.Tests.SkirmishPlay;
+
 namespace Game.Tests
 {
     // Skills, technology unlocks, dogmas, the prophet's sacrifice and resurrection, stealth and modifiers in a running
@@ -237,26 +239,6 @@ namespace Game.Tests
         private static string Xz(Component c)
         {
             return c.transform.position.x.ToString(System.Globalization.CultureInfo.InvariantCulture) + " " + c.transform.position.z.ToString(System.Globalization.CultureInfo.InvariantCulture);
-        }
-
-        // A field or property of the game's own code, public or not.
-        private static object Get(object target, string name)
-        {
-            const System.Reflection.BindingFlags all = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                System.Reflection.FieldInfo f = t.GetField(name, all | System.Reflection.BindingFlags.DeclaredOnly);
-                if (f != null)
-                {
-                    return f.GetValue(target);
-                }
-                System.Reflection.PropertyInfo p = t.GetProperty(name, all | System.Reflection.BindingFlags.DeclaredOnly);
-                if (p != null)
-                {
-                    return p.GetValue(target);
-                }
-            }
-            throw new MissingMemberException(target.GetType().Name, name);
         }
 
         // Boots to the main menu, starts the skirmish, closes the loading screen and runs the body.

@@ -1,0 +1,130 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using Cult;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // What the job tests share: a skirmish started from the main menu, the user's clicks in it and a look at the game's
+    // non-public state.
+    internal static class SkirmishPlay
+    {
+        // Boots to the main menu, starts the skirmish, closes the loading screen and runs the body with the local player
+        // and its prophet; the saves go to a folder of their own, removed afterwards.
+        internal static void Skirmish(string name, Action<Player, PersonObject> body)
+        {
+            string data = Path.Combine(Path.GetTempPath(), name + "-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("GAME_DATA_PATH", data);
+            try
+            {
+                Host.Program.Start();
+                foreach (string line in new[] { "click MainMenu/Skirmish", "click Canvas/PersistentUI/SkirmishWindow/Start", "wait 15", "key Return", "wait 2" })
+                {
+                    Host.Program.Run(line);
+                }
+                Assert.True(CGC.i.NetworkSceneLauncher.gameLaunched);
+                Player p1 = CGC.i.PlayersControler.Player1;
+                body(p1, (PersonObject)p1.prophet);
+            }
+            finally
+            {
+                EngineLoop.Reset();
+                Environment.SetEnvironmentVariable("GAME_DATA_PATH", null);
+                try
+                {
+                    Directory.Delete(data, true);
+                }
+                catch (IOException)
+                {
+                }
+            }
+        }
+
+        // A right click on a point of the ground, with the pointer first moved off any unit (a unit stays pointed at for
+        // 0.75 s after the pointer leaves it).
+        internal static void Order(Vector3 point)
+        {
+            Hover(point);
+            Host.Program.Run("mouse right " + Xz(point));
+        }
+
+        // A right click on a unit or building where it stands at the moment of the click.
+        internal static void Order(OnMapObject target)
+        {
+            Hover(new Vector3(-45f, 0f, -45f));
+            Host.Program.Run("mouse right " + Xz(target.transform.position));
+        }
+
+        // Left-clicks the unit until it alone is selected (a walking unit's wider collider may catch the click first).
+        internal static void Select(Player p1, OnMapObject unit)
+        {
+            for (int i = 0; i < 40 && !Selected(p1).SequenceEqual(new[] { unit }); i++)
+            {
+                Hover(new Vector3(-45f, 0f, -45f));
+                Host.Program.Run("mouse left " + Xz(unit.transform.position));
+            }
+            Assert.Equal(new[] { unit }, Selected(p1));
+        }
+
+        private static List<OnMapObject> Selected(Player p1)
+        {
+            return (List<OnMapObject>)Get(p1.SelectedSquad, "_squadList");
+        }
+
+        internal static void Hover(Vector3 point)
+        {
+            Host.Program.Run("move " + Xz(point));
+            Host.Program.Run("wait 1");
+        }
+
+        // Plays on in steps of 0.2 s until done (or the time is up), noting every state the watched units pass through.
+        internal static void Watch(Func<bool> done, float seconds, Dictionary<OnMapObject, HashSet<string>> states, params OnMapObject[] watched)
+        {
+            for (float t = 0f; ; t += 0.2f)
+            {
+                foreach (OnMapObject o in watched)
+                {
+                    if (!states.TryGetValue(o, out HashSet<string> seen))
+                    {
+                        states[o] = seen = new HashSet<string>();
+                    }
+                    seen.Add(o.GetComponent<Cult.StateMachine.PersonStateMachine>().CurrentState.GetType().Name);
+                }
+                if (done() || t >= seconds)
+                {
+                    return;
+                }
+                Host.Program.Run("wait 0.2");
+            }
+        }
+
+        internal static string Xz(Vector3 p)
+        {
+            return p.x.ToString(CultureInfo.InvariantCulture) + " " + p.z.ToString(CultureInfo.InvariantCulture);
+        }
+
+        // A field or property of the game's own code, public or not.
+        internal static object Get(object target, string name)
+        {
+            const System.Reflection.BindingFlags all = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly;
+            for (Type t = target.GetType(); t != null; t = t.BaseType)
+            {
+                System.Reflection.FieldInfo f = t.GetField(name, all);
+                if (f != null)
+                {
+                    return f.GetValue(target);
+                }
+                System.Reflection.PropertyInfo p = t.GetProperty(name, all);
+                if (p != null)
+                {
+                    return p.GetValue(target);
+                }
+            }
+            throw new MissingMemberException(target.GetType().Name, name);
+        }
+    }
+}
