@@ -2,6 +2,7 @@
 // values that work (positive health, speed and ranges, affordable costs), and the mechanics parameters.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using Cult;
 using UnityEngine;
@@ -127,14 +128,13 @@ namespace Host
             Stats(d.upgradeStatistics, 0);
         }
 
-        // A modifier's prefab carries the modifier class named like its type (Neutral: IsNeutral), when there is one.
+        // A modifier's prefab carries the modifier class named like its type (Neutral: IsNeutral, GodIsWithUs:
+        // GodIsWithUsBuff, DuringAction: DuringActionExecution); a dogma's modifier with no class of its own
+        // (NanoFibers, FavoringGaze) carries Buffed.
         private static void Modifier(ModifierDescriptor d)
         {
-            Type type = typeof(Modifier).Assembly.GetType("Cult." + d.technicalName) ?? typeof(Modifier).Assembly.GetType("Cult.Is" + d.technicalName);
-            if (type == null || !typeof(Modifier).IsAssignableFrom(type) || type.IsAbstract)
-            {
-                return;
-            }
+            Type type = new[] { "Cult." + d.technicalName, "Cult.Is" + d.technicalName, "Cult." + d.technicalName + "Buff", "Cult." + d.technicalName + "Execution" }
+                .Select(typeof(Modifier).Assembly.GetType).FirstOrDefault(t => t != null && typeof(Modifier).IsAssignableFrom(t) && !t.IsAbstract) ?? typeof(Buffed);
             d.prefab = EngineLoop.NewAsset(d.technicalName);
             Modifier modifier = (Modifier)d.prefab.AddComponent(type);
             Fill(modifier);

@@ -138,6 +138,10 @@ namespace Host
                 co.cultType = types[i];
                 co.cultDescriptor = types[i].ToString();
                 co.cult.cultName = types[i].ToString();
+                // The skirmish window labels its creed tiles LightBringers, Legion, Divine_AI with these creeds' names.
+                co.cult.creed = types[i] == global::Cult.Cult.AvailableCults.LightBringers ? Dogma.PossibleDogmas.lightBringers
+                    : types[i] == global::Cult.Cult.AvailableCults.Legion ? Dogma.PossibleDogmas.hands
+                    : types[i] == global::Cult.Cult.AvailableCults.Divine_AI ? Dogma.PossibleDogmas.serpents : Dogma.PossibleDogmas.BlankCreed;
                 pc.cults[i] = co;
             }
         }

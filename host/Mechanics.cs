@@ -72,14 +72,6 @@ namespace Host
         {
             // A unit being converted stands still while the converter works on it (BeingConvertedState's 2 s).
             pm.modifierDescriptors.DuringConvert.duration = 2f;
-            // A unit busy with an action (a promotion) stands still: the modifier's class is DuringActionExecution.
-            ModifierDescriptor duringAction = pm.modifierDescriptors.DuringAction;
-            if (duringAction.prefab == null)
-            {
-                duringAction.prefab = EngineLoop.NewAsset(duringAction.technicalName);
-                Modifier modifier = Add<DuringActionExecution>(duringAction.prefab);
-                modifier.modifierType = duringAction.modifierType;
-            }
             // A converted citizen can be promoted to a hacker, a preacher or a fighter; each promotion names the type it
             // makes.
             pm.onMapObjectDescriptors.personDescriptors.ModelCitizen.actions.AddRange(new[]

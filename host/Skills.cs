@@ -57,9 +57,15 @@ namespace Host
             pm.actionDescriptors.SacrificeNormalAction.powerOfAction = 30f;
             pm.actionDescriptors.ResurrectInClonesAction.faithCost = 0;
 
-            // The faith tree's first dogma costs some faith and lets every believer hold more.
-            Set(pm.dogmaDescriptors.GlobalUnitsFaithBuff, "_skirmishCost", 10);
-            pm.modifierDescriptors.FaithBuff.isInfinite = true;
+            // The prophet tree's combat dogma costs some faith and armours the prophet; a dogma's modifier lasts.
+            Set(pm.dogmaDescriptors.ProphetCombatBuff, "_skirmishCost", 10);
+            foreach (ModifierDescriptor dogmaModifier in new[] { pm.modifierDescriptors.NanoFibers, pm.modifierDescriptors.FaithBuff, pm.modifierDescriptors.ConvertingResistanceBuff, pm.modifierDescriptors.FavoringGaze })
+            {
+                dogmaModifier.isInfinite = true;
+            }
+            Set(pm.modifierDescriptors.NanoFibers.modifiedStatistics, "baseStrength", 0);
+            Set(pm.modifierDescriptors.NanoFibers.modifiedStatistics, "baseArmor", 2);
+            // The faith tree's first dogma lets every believer hold more faith.
             Set(pm.modifierDescriptors.FaithBuff.modifiedStatistics, "baseStrength", 0);
             Set(pm.modifierDescriptors.FaithBuff.modifiedStatistics, "baseMaxFaith", 20);
 
@@ -136,8 +142,8 @@ namespace Host
             resurrect.secondChoiceUnlocks.Add(Dogma.PossibleDogmas.MoralChoiceResurrectInPeople);
         }
 
-        // The dogma window's parts: its header and back button, the tree with its first dogma, and the buy and
-        // confirm buttons.
+        // The dogma window's parts: its header and back button, the tree with a dogma of the local cult's creed, and
+        // the buy and confirm buttons.
         public static void DogmaWindow(GameObject window, DogmaTree tree)
         {
             HeaderWindowControler header = Add<HeaderWindowControler>(window);
@@ -147,11 +153,11 @@ namespace Host
             GameObject trees = (GameObject)Get(tree, "_treesParent");
             trees.name = "Trees";
             trees.SetActive(true);
-            GameObject itemGo = Ui("GlobalUnitsFaithBuff", trees);
+            GameObject itemGo = Ui("ProphetCombatBuff", trees);
             Add<Image>(itemGo);
             Add<Animator>(itemGo);
             DogmaItem item = WireAll(Add<DogmaItem>(itemGo));
-            item.dogmaType = Dogma.PossibleDogmas.GlobalUnitsFaithBuff;
+            item.dogmaType = Dogma.PossibleDogmas.ProphetCombatBuff;
             DogmaButtonDescription description = (DogmaButtonDescription)Get(window.GetComponent<DogmaWindowController>(), "dogmaButtonDescription");
             Add<TextOverTimeWriter>(description.description.gameObject);
             Add<TextOverTimeWriter>(description.mechanicDescription.gameObject);

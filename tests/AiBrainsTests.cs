@@ -49,8 +49,9 @@ namespace Game.Tests
         }
 
         // The skirmish the host starts: within 45 s of play the computer player buys the technology its HQ
-        // sells, puts its prophet in a converting squad that explores towards the enemy and makes a further
-        // squad; its prophet casts a skill when an enemy stands beside it.
+        // sells and the dogmas of its creed, whose modifiers its believers take on, puts its prophet in a
+        // converting squad that explores towards the enemy and makes a further squad; its prophet casts a skill
+        // when an enemy stands beside it.
         [Fact]
         public void ComputerPlayerChangesItsCultOverGameTimeInTheSkirmish()
         {
@@ -74,6 +75,7 @@ namespace Game.Tests
                 Cult.Cult cult = computer.Cult;
                 Vector3 prophetStart = computer.prophet.Position;
                 int money = cult.Money;
+                int dogmas = (int)Get(Get(computer, "DogmaManager"), "UnlockedDogmasCount");
                 Assert.False(TechnologyUnlocked(cult, Cult.ActionBase.PossibleActions.AreaSmashHitAction), "the technology is not bought before the game starts");
 
                 Host.Program.Run("key Return");
@@ -81,6 +83,8 @@ namespace Game.Tests
 
                 Assert.True(TechnologyUnlocked(cult, Cult.ActionBase.PossibleActions.AreaSmashHitAction), "the HQ's technology is bought");
                 Assert.True(cult.Money < money, "money is spent");
+                Assert.True((int)Get(Get(computer, "DogmaManager"), "UnlockedDogmasCount") > dogmas, "a dogma of its creed is unlocked");
+                Assert.Contains((List<Modifier>)Get(Get(computer.prophet, "modifierController"), "modifiers"), m => m.modifierType == ModifierDescriptor.EModifierType.FaithBuff);
                 Assert.True(computer.aiSquads.Count >= 2, "a further squad is formed");
                 Assert.NotNull(Get(computer.prophet, "myAiSquad"));
                 Assert.True(Vector3.Distance(prophetStart, computer.prophet.Position) > 20f, "the prophet's squad moves");

@@ -96,29 +96,31 @@ namespace Game.Tests
             });
         }
 
-        // Job 27: the HUD's dogma button opens the tree (pausing the game); the first faith dogma is picked, bought
-        // and confirmed; the dogma manager unlocks it and every believer gets its modifier.
+        // Job 27: the HUD's dogma button opens the tree (pausing the game); a dogma of the creed's prophet tree is
+        // picked, bought and confirmed; the dogma manager unlocks it and the prophet gets its modifier.
         [Fact]
-        public void DogmaBoughtInTheTreeIsUnlockedAndBuffsBelievers()
+        public void DogmaBoughtInTheTreeIsUnlockedAndBuffsTheProphet()
         {
             Skirmish(() =>
             {
                 Player p1 = CGC.i.PlayersControler.Player1;
                 PersonObject prophet = (PersonObject)p1.prophet;
                 object dogmas = Get(p1, "DogmaManager");
+                int unlocked = (int)Get(dogmas, "UnlockedDogmasCount");
+                int armor = ((Statistics)Get(prophet, "personStats")).Armor;
                 Host.Program.Run("wait 10");
 
                 Host.Program.Run("click HUD/Dogmas");
                 Assert.Equal(0f, Time.timeScale);
-                Host.Program.Run("click Canvas/PersistentUI/DogmaWindow/Trees/GlobalUnitsFaithBuff");
+                Host.Program.Run("click Canvas/PersistentUI/DogmaWindow/Trees/ProphetCombatBuff");
                 Host.Program.Run("click Canvas/PersistentUI/DogmaWindow/_buyDogmaButton");
-                Assert.Equal(0, Get(dogmas, "UnlockedDogmasCount"));
+                Assert.Equal(unlocked, Get(dogmas, "UnlockedDogmasCount"));
                 Host.Program.Run("click Canvas/PersistentUI/DogmaWindow/_confirmButton");
                 Host.Program.Run("click Canvas/PersistentUI/DogmaWindow/_continueButton");
 
-                Assert.Equal(1, Get(dogmas, "UnlockedDogmasCount"));
-                Assert.Contains(prophet.GetComponent<ModifierController>().modifiers, m => m.modifierType == ModifierDescriptor.EModifierType.FaithBuff);
-                Assert.Equal(120, ((Statistics)Get(prophet, "personStats")).MaxFaith);
+                Assert.Equal(unlocked + 1, Get(dogmas, "UnlockedDogmasCount"));
+                Assert.Contains(prophet.GetComponent<ModifierController>().modifiers, m => m.modifierType == ModifierDescriptor.EModifierType.NanoFibers);
+                Assert.Equal(armor + 2, ((Statistics)Get(prophet, "personStats")).Armor);
                 Assert.Equal(1, CGC.i.userProgress.boughtDogmasCount);
             });
         }
