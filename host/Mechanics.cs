@@ -49,6 +49,8 @@ namespace Host
             d.earnDistance = 10f;
             d.prayDistance = 10f;
             d.defaultInteractionActivate = 10f;
+            // A seeking unit (auto-convert) takes targets within this reach.
+            d.agressiveStrategyAproacherDistance = 20f;
             foreach (System.Reflection.FieldInfo f in typeof(GameMechanicsParameters.StateTimes).GetFields())
             {
                 if (f.FieldType == typeof(float))
@@ -81,6 +83,8 @@ namespace Host
             pm.actionDescriptors.PromoteToHackerAction.promotingToUnitType = EPersonType.Hacker;
             pm.actionDescriptors.PromoteToPreacherAction.promotingToUnitType = EPersonType.Preacher;
             pm.actionDescriptors.PromoteToFighterAction.promotingToUnitType = EPersonType.GodsWarrior;
+            // A preacher converts by default.
+            pm.onMapObjectDescriptors.personDescriptors.Preacher.WhatCanIDo.Insert(0, Interaction.Interactions.Convert);
             // ... or to a worshipper, who heals wounded allies with its own faith (a citizen, a worshipper or the prophet
             // may be healed by an ally); the promotion costs no faith, which the cult would draw from its believers.
             pm.onMapObjectDescriptors.personDescriptors.ModelCitizen.actions.Add(ActionBase.PossibleActions.PromoteToPrayerAction);

@@ -17,7 +17,7 @@ namespace Host
             persons.Prophet.models.Clear();
             persons.Prophet.models.Add(ProphetModel());
             persons.Prophet.RedModel = persons.Prophet.BlueModel = persons.Prophet.models[0];
-            persons.Prophet.actions.AddRange(new[] { PossibleActions.GodsRayAction, PossibleActions.BoilingBloodAction, PossibleActions.ProphetAuraAction, PossibleActions.SacrificeNormalAction, PossibleActions.NanoCloakAction });
+            persons.Prophet.actions.AddRange(new[] { PossibleActions.GodsRayAction, PossibleActions.BoilingBloodAction, PossibleActions.ProphetAuraAction, PossibleActions.SacrificeNormalAction, PossibleActions.NanoCloakAction, PossibleActions.AutoConvert });
 
             BuildingDescriptors buildings = pm.onMapObjectDescriptors.buildingDescriptors;
             buildings.HQ.actions.AddRange(new[] { PossibleActions.UnlockAreaSmashHitAction, PossibleActions.ResurrectInClonesAction });
@@ -56,6 +56,9 @@ namespace Host
             pm.actionDescriptors.SacrificeNormalAction.moneyCost = 0;
             pm.actionDescriptors.SacrificeNormalAction.powerOfAction = 30f;
             pm.actionDescriptors.ResurrectInClonesAction.faithCost = 0;
+            // Switching auto conversion on or off is free.
+            pm.actionDescriptors.AutoConvert.faithCost = 0;
+            pm.actionDescriptors.AutoConvert.moneyCost = 0;
 
             // The prophet tree's combat dogma costs some faith and armours the prophet; a dogma's modifier lasts.
             Set(pm.dogmaDescriptors.ProphetCombatBuff, "_skirmishCost", 10);

@@ -41,6 +41,26 @@ namespace Game.Tests
             });
         }
 
+        // The prophet's auto-conversion button: walked among the citizens and switched on, the prophet seeks and converts
+        // them by itself.
+        [Fact]
+        public void ProphetWithAutoConversionOnConvertsCitizensByItself()
+        {
+            Skirmish("mechanics-jobs-test", (p1, prophet) =>
+            {
+                Host.Program.Run("mouse left " + Xz(prophet.transform.position));
+                Order(new Vector3(-10f, 0f, -5f));
+                Host.Program.Run("wait 8");
+                int population = p1.Cult.Population;
+                CultButton autoConvert = CGC.i.PersonPanelControl.buttons.Single(b => b.gameObject.activeInHierarchy && b.actionType == ActionBase.PossibleActions.AutoConvert);
+                Host.Program.Run("key " + autoConvert.buttonShortcut.OnWhatKeycodeToReact);
+                Assert.True(prophet.actionSettings.AutoConvertOn);
+
+                Watch(() => p1.Cult.Population > population, 40f, new Dictionary<OnMapObject, HashSet<string>>(), prophet);
+                Assert.True(p1.Cult.Population > population, "a citizen is converted without an order");
+            });
+        }
+
         [Fact]
         public void ConvertedCitizenSelectedAndPromotedBecomesAHacker()
         {
@@ -61,6 +81,24 @@ namespace Game.Tests
                 Assert.Equal(EPersonType.Hacker, citizen.PersonType);
                 Assert.Contains(citizen, p1.Cult.belivers);
                 Assert.True(p1.Cult.Money < money, "the promotion is paid");
+            });
+        }
+
+        // A citizen promoted to preacher leaves the promotion converting, with auto-conversion on.
+        [Fact]
+        public void CitizenPromotedToPreacherConvertsByItself()
+        {
+            Skirmish("mechanics-jobs-test", (p1, prophet) =>
+            {
+                PersonObject citizen = ConvertNearestCitizen(p1, prophet, new Dictionary<OnMapObject, HashSet<string>>());
+                Select(p1, citizen);
+                CultButton promote = CGC.i.PersonPanelControl.buttons.Single(b => b.gameObject.activeInHierarchy && b.actionType == ActionBase.PossibleActions.PromoteToPreacherAction);
+                Host.Program.Run("key " + promote.buttonShortcut.OnWhatKeycodeToReact);
+                Watch(() => citizen.PersonType != EPersonType.ModelCitizen, 15f, new Dictionary<OnMapObject, HashSet<string>>(), citizen);
+
+                Assert.Equal(EPersonType.Preacher, citizen.PersonType);
+                Assert.True(citizen.actionSettings.AutoConvertOn);
+                Assert.IsType<Cult.Convert>(citizen.person.ActiveInteraction);
             });
         }
 
