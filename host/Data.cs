@@ -98,6 +98,8 @@ namespace Host
             d.WhatEnenmyCanDoToMe = new List<Interaction.Interactions> { Interaction.Interactions.Fight };
             d.WhatCanBeDoneToMeIfImNeutral = new List<Interaction.Interactions> { Interaction.Interactions.Convert };
             d.WhatAllyCanDoToMe = new List<Interaction.Interactions>();
+            // The computer's units are sent to fight or convert their way to a point.
+            d.AIExtraActions.AddRange(new[] { ActionBase.PossibleActions.AttackToPositionAction, ActionBase.PossibleActions.ConvertToPositionAction });
             d.fogOfWarVisualRange = 20;
             d.maxContainingFaith = 100;
             d.models.Add(Persons.Model());

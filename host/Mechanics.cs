@@ -83,6 +83,12 @@ namespace Host
             pm.actionDescriptors.PromoteToHackerAction.promotingToUnitType = EPersonType.Hacker;
             pm.actionDescriptors.PromoteToPreacherAction.promotingToUnitType = EPersonType.Preacher;
             pm.actionDescriptors.PromoteToFighterAction.promotingToUnitType = EPersonType.GodsWarrior;
+            // Orders to fight or convert one's way to a point are free.
+            foreach (ActionDescriptor order in new[] { pm.actionDescriptors.AttackToPositionAction, pm.actionDescriptors.ConvertToPositionAction })
+            {
+                order.faithCost = 0;
+                order.moneyCost = 0;
+            }
             // A preacher converts by default.
             pm.onMapObjectDescriptors.personDescriptors.Preacher.WhatCanIDo.Insert(0, Interaction.Interactions.Convert);
             // ... or to a worshipper, who heals wounded allies with its own faith (a citizen, a worshipper or the prophet
@@ -90,6 +96,11 @@ namespace Host
             pm.onMapObjectDescriptors.personDescriptors.ModelCitizen.actions.Add(ActionBase.PossibleActions.PromoteToPrayerAction);
             pm.actionDescriptors.PromoteToPrayerAction.promotingToUnitType = EPersonType.Worshiper;
             pm.actionDescriptors.PromoteToPrayerAction.faithCost = 0;
+            // Promotions are upgrades (the computer player counts its units being promoted by type).
+            foreach (ActionDescriptor promotion in new[] { pm.actionDescriptors.PromoteToHackerAction, pm.actionDescriptors.PromoteToPreacherAction, pm.actionDescriptors.PromoteToFighterAction, pm.actionDescriptors.PromoteToPrayerAction })
+            {
+                promotion.categoryEntry = ECategoryEntry.Upgrade;
+            }
             pm.onMapObjectDescriptors.personDescriptors.Worshiper.WhatCanIDo.Add(Interaction.Interactions.Heal);
             foreach (PersonTypeDescriptor person in new[] { pm.onMapObjectDescriptors.personDescriptors.ModelCitizen, pm.onMapObjectDescriptors.personDescriptors.Worshiper, pm.onMapObjectDescriptors.personDescriptors.Prophet })
             {

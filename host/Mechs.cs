@@ -14,6 +14,7 @@ namespace Host
             PersonDescriptors persons = pm.onMapObjectDescriptors.personDescriptors;
             persons.ModelCitizen.actions.Add(ActionBase.PossibleActions.PromoteToTankFighter);
             pm.actionDescriptors.PromoteToTankFighter.promotingToUnitType = EPersonType.WarMachine;
+            pm.actionDescriptors.PromoteToTankFighter.categoryEntry = ECategoryEntry.Upgrade;
 
             PersonTypeDescriptor mech = persons.WarMachine;
             mech.actions.AddRange(new[] { ActionBase.PossibleActions.ToggleSiegeModeAction, ActionBase.PossibleActions.ChooseSiegeModeTargetAreaAction });

@@ -51,7 +51,7 @@ namespace Game.Tests
         // The skirmish the host starts: within 45 s of play the computer player buys the technology its HQ
         // sells and the dogmas of its creed, whose modifiers its believers take on, puts its prophet in a
         // converting squad that explores towards the enemy and makes a further squad; its prophet casts a skill
-        // when an enemy stands beside it.
+        // when an enemy stands beside it; citizens joining its cult are promoted.
         [Fact]
         public void ComputerPlayerChangesItsCultOverGameTimeInTheSkirmish()
         {
@@ -102,6 +102,20 @@ namespace Game.Tests
                         || modifiers.Any(modifier => modifier.modifierType == ModifierDescriptor.EModifierType.ProphetAura);
                 }
                 Assert.True(skillUsed, "the computer's prophet casts a skill at the enemy beside it");
+
+                // Citizens that join the computer's cult are promoted by it, and counted as being promoted meanwhile.
+                foreach (PersonObject citizen in CGC.i.PersonManager.Persons.Where(p => p.Cult.IsNeutral && p.gameObject.activeInHierarchy).Take(4).ToList())
+                {
+                    citizen.JoinCult(cult);
+                }
+                bool counted = false;
+                for (int second = 0; second < 60 && !cult.belivers.Any(b => b.PersonType != EPersonType.Prophet && b.PersonType != EPersonType.ModelCitizen); second++)
+                {
+                    Host.Program.Run("wait 1");
+                    counted |= new[] { EPersonType.Preacher, EPersonType.GodsWarrior, EPersonType.Hacker, EPersonType.Worshiper }.Any(type => computer.PromotingCount(type) > 0);
+                }
+                Assert.Contains(cult.belivers, b => b.PersonType != EPersonType.Prophet && b.PersonType != EPersonType.ModelCitizen);
+                Assert.True(counted, "the units being promoted are counted");
             }
             finally
             {
