@@ -159,6 +159,31 @@ namespace Game.Tests
             });
         }
 
+        // Job 22: the cult's own mine, clicked, shows its level-up button; its hotkey pays for the second level.
+        [Fact]
+        public void MineTakenOverIsRaisedToTheSecondLevelByItsButtonHotkey()
+        {
+            Skirmish("mechanics-jobs-test", (p1, prophet) =>
+            {
+                Mine mine = UnityEngine.Object.FindObjectsOfType<Mine>().Single();
+                Host.Program.Run("mouse left " + Xz(prophet.transform.position));
+                WalkNear(prophet, mine);
+                Order(mine);
+                Watch(() => mine.Cult == p1.Cult, 60f, new Dictionary<OnMapObject, HashSet<string>>(), prophet);
+                Order(mine.transform.position + new Vector3(0f, 0f, -20f));
+                Host.Program.Run("wait 6");
+                Select(p1, mine);
+                int money = p1.Cult.Money;
+
+                CultButton levelUp = CGC.i.PersonPanelControl.buttons.Single(b => b.gameObject.activeInHierarchy && b.actionType == ActionBase.PossibleActions.SetSecondLevelMineAction);
+                Host.Program.Run("key " + levelUp.buttonShortcut.OnWhatKeycodeToReact);
+                Host.Program.Run("wait 1");
+
+                Assert.Equal(OnMapObject.ELevel.Second, Get(mine, "Level"));
+                Assert.True(p1.Cult.Money < money, "the level is paid");
+            });
+        }
+
         [Fact]
         public void ProphetOrderedOntoTheEnemyProphetFightsUntilOneOfThemDies()
         {
