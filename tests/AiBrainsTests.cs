@@ -55,17 +55,10 @@ namespace Game.Tests
         [Fact]
         public void ComputerPlayerChangesItsCultOverGameTimeInTheSkirmish()
         {
-            string data = Path.Combine(Path.GetTempPath(), "ai-brains-test-" + Guid.NewGuid().ToString("N"));
-            Environment.SetEnvironmentVariable("GAME_DATA_PATH", data);
-            try
+            // The loaded AIs carry over from earlier sessions, and their scorers cache descriptors of the game they first
+            // ran in: this session gets freshly loaded ones.
+            Booted("ai-brains-test", data =>
             {
-                // The loaded AIs carry over from earlier sessions, and their scorers cache descriptors of the game
-                // they first ran in: this session gets freshly loaded ones.
-                foreach (TextAsset file in Resources.LoadAll<TextAsset>("AI"))
-                {
-                    AIManager.LoadFromJson(file.text);
-                }
-                Host.Program.Start();
                 foreach (string line in new[] { "click MainMenu/Skirmish", "click Canvas/PersistentUI/SkirmishWindow/Start", "wait 15" })
                 {
                     Host.Program.Run(line);
@@ -116,19 +109,13 @@ namespace Game.Tests
                 }
                 Assert.Contains(cult.belivers, b => b.PersonType != EPersonType.Prophet && b.PersonType != EPersonType.ModelCitizen);
                 Assert.True(counted, "the units being promoted are counted");
-            }
-            finally
+            }, data =>
             {
-                EngineLoop.Reset();
-                Environment.SetEnvironmentVariable("GAME_DATA_PATH", null);
-                try
+                foreach (TextAsset file in Resources.LoadAll<TextAsset>("AI"))
                 {
-                    Directory.Delete(data, true);
+                    AIManager.LoadFromJson(file.text);
                 }
-                catch (IOException)
-                {
-                }
-            }
+            });
         }
 
         private static bool TechnologyUnlocked(Cult.Cult cult, Cult.ActionBase.PossibleActions technology)

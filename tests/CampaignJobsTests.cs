@@ -41,7 +41,7 @@ namespace Game.Tests
             }
             finally
             {
-                End(data);
+                SkirmishPlay.End(data);
             }
         }
 
@@ -66,7 +66,7 @@ namespace Game.Tests
             }
             finally
             {
-                End(data);
+                SkirmishPlay.End(data);
             }
         }
 
@@ -93,7 +93,7 @@ namespace Game.Tests
             }
             finally
             {
-                End(data);
+                SkirmishPlay.End(data);
             }
         }
 
@@ -126,7 +126,7 @@ namespace Game.Tests
             }
             finally
             {
-                End(data);
+                SkirmishPlay.End(data);
             }
         }
 
@@ -159,7 +159,7 @@ namespace Game.Tests
             }
             finally
             {
-                End(data);
+                SkirmishPlay.End(data);
             }
         }
 
@@ -197,7 +197,7 @@ namespace Game.Tests
             }
             finally
             {
-                End(data);
+                SkirmishPlay.End(data);
             }
         }
 
@@ -218,7 +218,7 @@ namespace Game.Tests
             }
             finally
             {
-                End(data);
+                SkirmishPlay.End(data);
             }
         }
 
@@ -249,7 +249,7 @@ namespace Game.Tests
             }
             finally
             {
-                End(data);
+                SkirmishPlay.End(data);
             }
         }
 
@@ -260,8 +260,7 @@ namespace Game.Tests
 
         private static string Boot()
         {
-            string data = Path.Combine(Path.GetTempPath(), "campaign-test-" + Guid.NewGuid().ToString("N"));
-            Environment.SetEnvironmentVariable("GAME_DATA_PATH", data);
+            string data = SkirmishPlay.DataFolder("campaign-test");
             Host.Program.Start();
             return data;
         }
@@ -272,19 +271,6 @@ namespace Game.Tests
             Run("click MainMenu/Campaign");
             Run("click Canvas/PersistentUI/LevelSelectionWindow/Start");
             Run("wait 15");
-        }
-
-        private static void End(string data)
-        {
-            EngineLoop.Reset();
-            Environment.SetEnvironmentVariable("GAME_DATA_PATH", null);
-            try
-            {
-                Directory.Delete(data, true);
-            }
-            catch (IOException)
-            {
-            }
         }
     }
 }

@@ -314,31 +314,11 @@ namespace Game.Tests
         // pointer in the middle of the screen.
         private static void Boot(Action play)
         {
-            string data = Path.Combine(Path.GetTempPath(), "control-jobs-test-" + Guid.NewGuid().ToString("N"));
-            Environment.SetEnvironmentVariable("GAME_DATA_PATH", data);
-            try
+            SkirmishPlay.Skirmish("control-jobs-test", (p1, prophet) =>
             {
-                Host.Program.Start();
-                foreach (string line in new[] { "click MainMenu/Skirmish", "click Canvas/PersistentUI/SkirmishWindow/Start", "wait 15", "key Return", "wait 2" })
-                {
-                    Run(line);
-                }
-                Assert.True(CGC.i.NetworkSceneLauncher.gameLaunched);
                 Centre();
                 play();
-            }
-            finally
-            {
-                EngineLoop.Reset();
-                Environment.SetEnvironmentVariable("GAME_DATA_PATH", null);
-                try
-                {
-                    Directory.Delete(data, true);
-                }
-                catch (IOException)
-                {
-                }
-            }
+            });
         }
     }
 }

@@ -15,11 +15,8 @@ namespace Game.Tests
         [Fact]
         public void SkirmishStartedFromTheMainMenuRunsWithBothPlayersOnTheMap()
         {
-            string data = Path.Combine(Path.GetTempPath(), "host-skirmish-test-" + Guid.NewGuid().ToString("N"));
-            Environment.SetEnvironmentVariable("GAME_DATA_PATH", data);
-            try
+            SkirmishPlay.Booted("host-skirmish-test", data =>
             {
-                Host.Program.Start();
                 Assert.Contains("MAIN MENU", Host.Program.Run("screen"));
 
                 string screen = "";
@@ -51,19 +48,7 @@ namespace Game.Tests
                 Assert.Contains("owner AIHQ", screen);
                 Assert.Contains("owner NetworkPlayer", screen);
                 Assert.True(CGC.i.PersonManager.Persons.Count(p => p.Cult.IsNeutral && p.gameObject.activeInHierarchy) >= 6);
-            }
-            finally
-            {
-                EngineLoop.Reset();
-                Environment.SetEnvironmentVariable("GAME_DATA_PATH", null);
-                try
-                {
-                    Directory.Delete(data, true);
-                }
-                catch (IOException)
-                {
-                }
-            }
+            });
         }
 
         private static string Script()

@@ -6,6 +6,8 @@ using UnityEngine;
 using UnityEngine.Video;
 using Xunit;
 
+using static Game.Tests.SkirmishPlay;
+
 namespace Game.Tests
 {
     // The shell's jobs as a user meets them: the start with its titles and version, the main menu, the settings,
@@ -21,45 +23,24 @@ namespace Game.Tests
         // Boots the program with a fresh data folder (and, if given, other StreamingAssets files), runs the test, tidies up.
         private static void Boot(Action test, string buildType = null)
         {
-            string data = Path.Combine(Path.GetTempPath(), "menu-jobs-" + Guid.NewGuid().ToString("N"));
-            Environment.SetEnvironmentVariable("GAME_DATA_PATH", data);
-            if (buildType != null)
-            {
-                string assets = Path.Combine(data, "StreamingAssets");
-                Directory.CreateDirectory(assets);
-                File.WriteAllText(Path.Combine(assets, "type.json"), "{\"buildType\":\"" + buildType + "\"}");
-                File.WriteAllText(Path.Combine(assets, "version.json"), "{\"version\":\"1.0.0.0\"}");
-                Environment.SetEnvironmentVariable("GAME_STREAMING_ASSETS", assets);
-            }
             try
             {
-                Host.Program.Start();
-                test();
+                Booted("menu-jobs", data => test(), data =>
+                {
+                    if (buildType != null)
+                    {
+                        string assets = Path.Combine(data, "StreamingAssets");
+                        Directory.CreateDirectory(assets);
+                        File.WriteAllText(Path.Combine(assets, "type.json"), "{\"buildType\":\"" + buildType + "\"}");
+                        File.WriteAllText(Path.Combine(assets, "version.json"), "{\"version\":\"1.0.0.0\"}");
+                        Environment.SetEnvironmentVariable("GAME_STREAMING_ASSETS", assets);
+                    }
+                });
             }
             finally
             {
-                EngineLoop.Reset();
-                Environment.SetEnvironmentVariable("GAME_DATA_PATH", null);
                 Environment.SetEnvironmentVariable("GAME_STREAMING_ASSETS", null);
-                try
-                {
-                    Directory.Delete(data, true);
-                }
-                catch (IOException)
-                {
-                }
             }
-        }
-
-        // From the main menu into a running skirmish, past the loading screen.
-        private static void StartSkirmish()
-        {
-            Run("click MainMenu/Skirmish");
-            Run("click Canvas/PersistentUI/SkirmishWindow/Start");
-            Run("wait 15");
-            Run("key Return");
-            Run("wait 2");
-            Assert.True(CGC.i.NetworkSceneLauncher.gameLaunched);
         }
 
         [Fact]
@@ -384,13 +365,8 @@ namespace Game.Tests
         [Fact]
         public void UnreadableSettingsFileAndTheRestoreButtonBothGiveTheDefaults()
         {
-            string data = Path.Combine(Path.GetTempPath(), "menu-jobs-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(data);
-            File.WriteAllText(Path.Combine(data, "gameSettings.dat"), "{ not settings");
-            Environment.SetEnvironmentVariable("GAME_DATA_PATH", data);
-            try
+            Booted("menu-jobs", data =>
             {
-                Host.Program.Start();
                 UserSettings settings = GameFlowController.i.userSettings;
                 Assert.Equal(1f, settings.masterVolume);
                 Assert.Contains("\"fileExists\": \"exists\"", File.ReadAllText(Path.Combine(data, "gameSettings.dat")));
@@ -404,13 +380,11 @@ namespace Game.Tests
                 Run("click Canvas/PersistentUI/Popup/_rightButton");
                 Assert.Equal(1f, settings.masterVolume);
                 Assert.Contains("MasterVolume/_currentChoiceText: 100", Run("screen"));
-            }
-            finally
+            }, data =>
             {
-                EngineLoop.Reset();
-                Environment.SetEnvironmentVariable("GAME_DATA_PATH", null);
-                Directory.Delete(data, true);
-            }
+                Directory.CreateDirectory(data);
+                File.WriteAllText(Path.Combine(data, "gameSettings.dat"), "{ not settings");
+            });
         }
 
         [Fact]

@@ -10,6 +10,8 @@ using RentaTro.AchievementsAndLeaderboards;
 using UnityEngine;
 using Xunit;
 
+using static Game.Tests.SkirmishPlay;
+
 namespace Game.Tests
 {
     // The platform, service and world jobs as the program reaches them: booted through the host to the main menu or
@@ -20,26 +22,15 @@ namespace Game.Tests
         // Boots the host to the main menu, or on into a running skirmish (the steps of host/skirmish.txt up to play).
         private sealed class Session : IDisposable
         {
-            private readonly string _data = Path.Combine(Path.GetTempPath(), "platform-jobs-" + Guid.NewGuid().ToString("N"));
+            private readonly string _data = DataFolder("platform-jobs");
 
             public Session(bool skirmish)
             {
-                Environment.SetEnvironmentVariable("GAME_DATA_PATH", _data);
                 Host.Program.Start();
                 if (skirmish)
                 {
                     StartSkirmish();
                 }
-            }
-
-            // From the main menu: the skirmish window, Start, the loading screen and a key press.
-            public void StartSkirmish()
-            {
-                foreach (string line in new[] { "click MainMenu/Skirmish", "click Canvas/PersistentUI/SkirmishWindow/Start", "wait 15", "key Return", "wait 2" })
-                {
-                    Run(line);
-                }
-                Assert.True(CGC.i.NetworkSceneLauncher.gameLaunched);
             }
 
             // Quits and starts the program again on the same saved data.
@@ -56,35 +47,8 @@ namespace Game.Tests
 
             public void Dispose()
             {
-                EngineLoop.Reset();
-                Environment.SetEnvironmentVariable("GAME_DATA_PATH", null);
-                try
-                {
-                    Directory.Delete(_data, true);
-                }
-                catch (IOException)
-                {
-                }
+                End(_data);
             }
-        }
-
-        private static object Get(object o, string name)
-        {
-            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-            for (Type t = o.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo field = t.GetField(name, flags);
-                if (field != null)
-                {
-                    return field.GetValue(o);
-                }
-                PropertyInfo property = t.GetProperty(name, flags);
-                if (property != null)
-                {
-                    return property.GetValue(o);
-                }
-            }
-            throw new MissingMemberException(o.GetType().Name, name);
         }
 
         // What an FMOD event instance handle points at: its event path, or whether it was started / stopped.
@@ -170,7 +134,7 @@ namespace Game.Tests
                 Assert.Equal(settings.masterVolume, AudioController.GetMasterVolume());
                 Assert.Equal(settings.musicVolume, AudioController.GetMusicVolume());
 
-                game.StartSkirmish();
+                StartSkirmish();
 
                 Assert.True((bool)Event(lobby, "stopped"));
                 Assert.Contains((string)Event(AudioController.gameplayMusic, "path"), AudioController.gameplayMusicList);
@@ -207,7 +171,7 @@ namespace Game.Tests
                 Assert.False(FogOfWar.initialized);
                 Assert.Empty(FogOfWar.FogOfWarRevealer);
 
-                game.StartSkirmish();
+                StartSkirmish();
                 Assert.True(FogOfWar.initialized);
                 Player local = CGC.i.PlayersControler.localPlayer;
                 Assert.True(CGC.i.IsPositionRevealedByFaction(HqOf(local).transform.position, local));
@@ -332,7 +296,7 @@ namespace Game.Tests
                 Assert.Equal(-1f, condition.PingTime);
                 Assert.Equal("-1", condition.pingText.text);
 
-                game.StartSkirmish();
+                StartSkirmish();
 
                 Assert.True(PhotonNetwork.offlineMode);
                 Assert.Equal("SinglePlayerGame", typeof(PhotonNetwork).GetField("_roomName", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null));

@@ -19,10 +19,8 @@ namespace Game.Tests
         [Fact]
         public void ProphetCastsAnAreaSkillAndAPointSkillByHotkeyAndTargetClick()
         {
-            Skirmish(() =>
+            Skirmish("skill-jobs-test", (p1, prophet) =>
             {
-                Player p1 = CGC.i.PlayersControler.Player1;
-                PersonObject prophet = (PersonObject)p1.prophet;
                 Click("left", prophet);
                 Click("right", -22f, -16f);
                 Host.Program.Run("wait 8");
@@ -58,9 +56,8 @@ namespace Game.Tests
         [Fact]
         public void HqUnlocksATechnologyByItsButtonHotkey()
         {
-            Skirmish(() =>
+            Skirmish("skill-jobs-test", (p1, prophet) =>
             {
-                Player p1 = CGC.i.PlayersControler.Player1;
                 HQ hq = UnityEngine.Object.FindObjectsOfType<HQ>().First(h => h.Cult == p1.Cult);
                 Click("left", hq);
                 Assert.Contains(CGC.i.PersonPanelControl.buttons, b => b.gameObject.activeInHierarchy && b.actionType == ActionBase.PossibleActions.UnlockAreaSmashHitAction);
@@ -78,9 +75,8 @@ namespace Game.Tests
         [Fact]
         public void AuraModifierRaisesStrengthForItsDurationAndEnds()
         {
-            Skirmish(() =>
+            Skirmish("skill-jobs-test", (p1, prophet) =>
             {
-                PersonObject prophet = (PersonObject)CGC.i.PlayersControler.Player1.prophet;
                 Statistics stats = (Statistics)Get(prophet, "personStats");
                 ModifierController modifiers = prophet.GetComponent<ModifierController>();
                 Click("left", prophet);
@@ -101,10 +97,8 @@ namespace Game.Tests
         [Fact]
         public void DogmaBoughtInTheTreeIsUnlockedAndBuffsTheProphet()
         {
-            Skirmish(() =>
+            Skirmish("skill-jobs-test", (p1, prophet) =>
             {
-                Player p1 = CGC.i.PlayersControler.Player1;
-                PersonObject prophet = (PersonObject)p1.prophet;
                 object dogmas = Get(p1, "DogmaManager");
                 int unlocked = (int)Get(dogmas, "UnlockedDogmasCount");
                 int armor = ((Statistics)Get(prophet, "personStats")).Armor;
@@ -130,10 +124,8 @@ namespace Game.Tests
         [Fact]
         public void SacrificedProphetIsResurrectedInClonesAtTheHq()
         {
-            Skirmish(() =>
+            Skirmish("skill-jobs-test", (p1, prophet) =>
             {
-                Player p1 = CGC.i.PlayersControler.Player1;
-                PersonObject prophet = (PersonObject)p1.prophet;
                 HQ hq = UnityEngine.Object.FindObjectsOfType<HQ>().First(h => h.Cult == p1.Cult);
                 Click("left", prophet);
 
@@ -160,10 +152,8 @@ namespace Game.Tests
         [Fact]
         public void CloakHidesTheProphetUntilItFights()
         {
-            Skirmish(() =>
+            Skirmish("skill-jobs-test", (p1, prophet) =>
             {
-                Player p1 = CGC.i.PlayersControler.Player1;
-                PersonObject prophet = (PersonObject)p1.prophet;
                 PersonObject enemy = (PersonObject)CGC.i.PlayersControler.Player2.prophet;
                 Click("left", prophet);
 
@@ -188,10 +178,8 @@ namespace Game.Tests
         [Fact]
         public void SkillsAreRefusedForMissingFaithOrAWrongTarget()
         {
-            Skirmish(() =>
+            Skirmish("skill-jobs-test", (p1, prophet) =>
             {
-                Player p1 = CGC.i.PlayersControler.Player1;
-                PersonObject prophet = (PersonObject)p1.prophet;
                 object orders = Get(p1, "orderGiver");
                 Click("left", prophet);
                 Host.Program.Run("key E");
@@ -230,46 +218,12 @@ namespace Game.Tests
         {
             Input.SetMousePosition(Camera.main.WorldToScreenPoint(unit.transform.position));
             Host.Program.Run("wait 1");
-            return Host.Program.Run("mouse " + button + " " + Xz(unit));
+            return Host.Program.Run("mouse " + button + " " + Xz(unit.transform.position));
         }
 
         private static bool Alive(OnMapObject o)
         {
             return (bool)typeof(OnMapObject).GetMethod("IsAlive", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).Invoke(o, null);
-        }
-
-        private static string Xz(Component c)
-        {
-            return c.transform.position.x.ToString(System.Globalization.CultureInfo.InvariantCulture) + " " + c.transform.position.z.ToString(System.Globalization.CultureInfo.InvariantCulture);
-        }
-
-        // Boots to the main menu, starts the skirmish, closes the loading screen and runs the body.
-        private static void Skirmish(Action body)
-        {
-            string data = Path.Combine(Path.GetTempPath(), "skill-jobs-test-" + Guid.NewGuid().ToString("N"));
-            Environment.SetEnvironmentVariable("GAME_DATA_PATH", data);
-            try
-            {
-                Host.Program.Start();
-                foreach (string line in new[] { "click MainMenu/Skirmish", "click Canvas/PersistentUI/SkirmishWindow/Start", "wait 15", "key Return", "wait 2" })
-                {
-                    Host.Program.Run(line);
-                }
-                Assert.True(CGC.i.NetworkSceneLauncher.gameLaunched);
-                body();
-            }
-            finally
-            {
-                EngineLoop.Reset();
-                Environment.SetEnvironmentVariable("GAME_DATA_PATH", null);
-                try
-                {
-                    Directory.Delete(data, true);
-                }
-                catch (IOException)
-                {
-                }
-            }
         }
     }
 }

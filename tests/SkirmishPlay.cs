@@ -13,35 +13,66 @@ namespace Game.Tests
     // non-public state.
     internal static class SkirmishPlay
     {
-        // Boots to the main menu, starts the skirmish, closes the loading screen and runs the body with the local player
-        // and its prophet; the saves go to a folder of their own, removed afterwards.
-        internal static void Skirmish(string name, Action<Player, PersonObject> body)
+        // A data folder of the test's own for the program's saves and settings (prepared first, if asked).
+        internal static string DataFolder(string name, Action<string> prepare = null)
         {
             string data = Path.Combine(Path.GetTempPath(), name + "-" + Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("GAME_DATA_PATH", data);
+            if (prepare != null)
+            {
+                prepare(data);
+            }
+            return data;
+        }
+
+        // The program quits: the engine loop is reset and the data folder removed.
+        internal static void End(string data)
+        {
+            EngineLoop.Reset();
+            Environment.SetEnvironmentVariable("GAME_DATA_PATH", null);
+            try
+            {
+                Directory.Delete(data, true);
+            }
+            catch (IOException)
+            {
+            }
+        }
+
+        // Boots to the main menu with a data folder of its own, runs the body with that folder and ends.
+        internal static void Booted(string name, Action<string> body, Action<string> prepare = null)
+        {
+            string data = DataFolder(name, prepare);
             try
             {
                 Host.Program.Start();
-                foreach (string line in new[] { "click MainMenu/Skirmish", "click Canvas/PersistentUI/SkirmishWindow/Start", "wait 15", "key Return", "wait 2" })
-                {
-                    Host.Program.Run(line);
-                }
-                Assert.True(CGC.i.NetworkSceneLauncher.gameLaunched);
-                Player p1 = CGC.i.PlayersControler.Player1;
-                body(p1, (PersonObject)p1.prophet);
+                body(data);
             }
             finally
             {
-                EngineLoop.Reset();
-                Environment.SetEnvironmentVariable("GAME_DATA_PATH", null);
-                try
-                {
-                    Directory.Delete(data, true);
-                }
-                catch (IOException)
-                {
-                }
+                End(data);
             }
+        }
+
+        // From the main menu: the skirmish window, Start, the loading screen and a key press.
+        internal static void StartSkirmish()
+        {
+            foreach (string line in new[] { "click MainMenu/Skirmish", "click Canvas/PersistentUI/SkirmishWindow/Start", "wait 15", "key Return", "wait 2" })
+            {
+                Host.Program.Run(line);
+            }
+            Assert.True(CGC.i.NetworkSceneLauncher.gameLaunched);
+        }
+
+        // Boots to the main menu, starts the skirmish and runs the body with the local player and its prophet.
+        internal static void Skirmish(string name, Action<Player, PersonObject> body)
+        {
+            Booted(name, data =>
+            {
+                StartSkirmish();
+                Player p1 = CGC.i.PlayersControler.Player1;
+                body(p1, (PersonObject)p1.prophet);
+            });
         }
 
         // A right click on a point of the ground, with the pointer first moved off any unit (a unit stays pointed at for

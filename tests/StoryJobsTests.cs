@@ -14,25 +14,7 @@ namespace Game.Tests
         // Boots to the main menu and runs the test; the engine loop is reset after.
         private static void Play(Action test)
         {
-            string data = Path.Combine(Path.GetTempPath(), "story-test-" + Guid.NewGuid().ToString("N"));
-            Environment.SetEnvironmentVariable("GAME_DATA_PATH", data);
-            try
-            {
-                Host.Program.Start();
-                test();
-            }
-            finally
-            {
-                EngineLoop.Reset();
-                Environment.SetEnvironmentVariable("GAME_DATA_PATH", null);
-                try
-                {
-                    Directory.Delete(data, true);
-                }
-                catch (IOException)
-                {
-                }
-            }
+            SkirmishPlay.Booted("story-test", data => test());
         }
 
         private static string Run(params string[] commands)
