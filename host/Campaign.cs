@@ -29,17 +29,8 @@ namespace Host
                 map.transform.SetSiblingIndex(i);
                 Add<MusicSettings>(map.gameObject);
                 Set(map, "missionNumber", i);
-                map.sceneName = scene;
-                map.saveSceneName = scene;
-                map.mainScenes.Add(scene);
                 Set(map, "isUnlocked", i == 1);
-                map.enemysCult = global::Cult.Cult.AvailableCults.Divine_AI;
-                map.startingNumberOfPeople = 6;
-                map.startingMoneyAmount = 1500;
-                map.startingFaithAmount = 20;
-                map.mapCenter = Vector3.zero;
-                map.mapSize = 200f;
-                map.worldMagnitude = 200f;
+                LobbyScene.PlainMap(map, scene);
             }
         }
 

@@ -63,28 +63,16 @@ namespace Host
 
             MissionsControler missions = Add<MissionsControler>("MissionsControler");
             MapSettings tutorial = Add<MapSettings>("Tutorial", missions.gameObject);
-            tutorial.sceneName = "Tutorial";
-            tutorial.saveSceneName = "Tutorial";
-            tutorial.mainScenes.Add("Tutorial");
             Story.TutorialMap(tutorial);
             MapSettings map = Add<MapSettings>(SkirmishScene, missions.gameObject);
             Add<MusicSettings>(map.gameObject);
-            map.sceneName = SkirmishScene;
-            map.saveSceneName = SkirmishScene;
-            map.mainScenes.Add(SkirmishScene);
             map.mapSkirmishID = 0;
             map.isSkirmish = true;
             map.debugMission = true;
             Set(map, "isUnlocked", true);
-            map.enemysCult = global::Cult.Cult.AvailableCults.Divine_AI;
-            map.startingNumberOfPeople = 6;
+            PlainMap(map, SkirmishScene);
             map.aiHasFullControll = true;
-            map.startingMoneyAmount = 1500;
-            map.startingFaithAmount = 20;
             map.boughtDogmaLimit = 3;
-            map.mapCenter = Vector3.zero;
-            map.mapSize = 200f;
-            map.worldMagnitude = 200f;
             map.undergroundStatistics.spawnQuantity = 2;
             map.undergroundStatistics.spawnInterval = 20;
             map.undergroundStatistics.spawnLimit = 12;
@@ -194,6 +182,22 @@ namespace Host
             Campaign.Windows(ui, mainMenu, cgc);
             Menus.Lobby(ui, mainMenu, networkUI);
             Button(mainMenu, "Exit", "EXIT", networkUI.exitGame);
+        }
+
+        // What every mission's map holds: its scene, the computer's cult, the starting people and resources, and the plain
+        // map's size.
+        public static void PlainMap(MapSettings map, string scene)
+        {
+            map.sceneName = scene;
+            map.saveSceneName = scene;
+            map.mainScenes.Add(scene);
+            map.enemysCult = global::Cult.Cult.AvailableCults.Divine_AI;
+            map.startingNumberOfPeople = 6;
+            map.startingMoneyAmount = 1500;
+            map.startingFaithAmount = 20;
+            map.mapCenter = Vector3.zero;
+            map.mapSize = 200f;
+            map.worldMagnitude = 200f;
         }
 
         public static GameObject Label(GameObject parent, string name, string text)

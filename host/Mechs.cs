@@ -39,16 +39,8 @@ namespace Host
         // The war machine's model: the person model's parts and the rocket launcher.
         private static GameObject Model()
         {
-            GameObject model = EngineLoop.NewAsset("WarMachineModel");
-            GameObject body = Go("Body", model);
-            Add<SkinnedMeshRenderer>(body).sharedMaterial = new Material(Shader.Find("Standard"));
-            Add<Animator>(body);
-            CapsuleCollider capsule = Add<CapsuleCollider>(body);
-            capsule.radius = 0.5f;
-            capsule.height = 2f;
-            CorpseManager corpse = Add<CorpseManager>(model);
-            Set(corpse, "_bodyMesh", body);
-            Set(Add<ModelInfo>(model), "corpseManager", corpse);
+            GameObject body;
+            GameObject model = Persons.NewModel("WarMachineModel", out body);
 
             GameObject zone = EngineLoop.NewAsset("RocketLaunchVfxDangerZone");
             RocketLaunchImpact impact = Add<RocketLaunchImpact>(zone);

@@ -43,25 +43,32 @@ namespace Host
 
         private static GameObject s_Model;
 
-        // The unit model the descriptors list (one for every type): a body with its renderer, animator and
-        // collider, and the model's info and corpse handling.
+        // The unit model the descriptors list (one for every type), whose body also tells when it is on screen.
         public static GameObject Model()
         {
             if (s_Model == null)
             {
-                s_Model = EngineLoop.NewAsset("PersonModel");
-                GameObject body = Go("Body", s_Model);
-                Add<SkinnedMeshRenderer>(body).sharedMaterial = new Material(Shader.Find("Standard"));
-                Add<Animator>(body);
+                GameObject body;
+                s_Model = NewModel("PersonModel", out body);
                 Add<CheckIfVisible>(body);
-                CapsuleCollider capsule = Add<CapsuleCollider>(body);
-                capsule.radius = 0.5f;
-                capsule.height = 2f;
-                CorpseManager corpse = Add<CorpseManager>(s_Model);
-                Set(corpse, "_bodyMesh", body);
-                Set(Add<ModelInfo>(s_Model), "corpseManager", corpse);
             }
             return s_Model;
+        }
+
+        // A unit model: a body with its renderer, animator and collider, and the model's info and corpse handling.
+        public static GameObject NewModel(string name, out GameObject body)
+        {
+            GameObject model = EngineLoop.NewAsset(name);
+            body = Go("Body", model);
+            Add<SkinnedMeshRenderer>(body).sharedMaterial = new Material(Shader.Find("Standard"));
+            Add<Animator>(body);
+            CapsuleCollider capsule = Add<CapsuleCollider>(body);
+            capsule.radius = 0.5f;
+            capsule.height = 2f;
+            CorpseManager corpse = Add<CorpseManager>(model);
+            Set(corpse, "_bodyMesh", body);
+            Set(Add<ModelInfo>(model), "corpseManager", corpse);
+            return model;
         }
     }
 }

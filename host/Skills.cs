@@ -107,21 +107,14 @@ namespace Host
         // whose events time the skills.
         private static GameObject ProphetModel()
         {
-            GameObject model = EngineLoop.NewAsset("ProphetModel");
-            GameObject body = Go("Body", model);
-            Add<SkinnedMeshRenderer>(body).sharedMaterial = new Material(Shader.Find("Standard"));
+            GameObject body;
+            GameObject model = Persons.NewModel("ProphetModel", out body);
             RuntimeAnimatorController controller = new RuntimeAnimatorController { name = "Prophet" };
             AnimationClip godsRay = new AnimationClip { name = "Prophet_GodsRay", length = 1f };
             godsRay.events = new[] { new AnimationEvent { functionName = "ShootGodsRay", time = 0.5f } };
             controller.animationClips = new[] { godsRay };
-            Add<Animator>(body).runtimeAnimatorController = controller;
-            CapsuleCollider capsule = Add<CapsuleCollider>(body);
-            capsule.radius = 0.5f;
-            capsule.height = 2f;
+            body.GetComponent<Animator>().runtimeAnimatorController = controller;
             Add<GodsRayBehaviour>(body).godsRayPreparationPlace = Go("Staff", body).transform;
-            CorpseManager corpse = Add<CorpseManager>(model);
-            Set(corpse, "_bodyMesh", body);
-            Set(Add<ModelInfo>(model), "corpseManager", corpse);
             return model;
         }
 

@@ -22,13 +22,7 @@ namespace Host
         public static void TutorialMap(MapSettings map)
         {
             Set(map, "isUnlocked", true);
-            map.enemysCult = global::Cult.Cult.AvailableCults.Divine_AI;
-            map.startingNumberOfPeople = 6;
-            map.startingMoneyAmount = 1500;
-            map.startingFaithAmount = 20;
-            map.mapCenter = Vector3.zero;
-            map.mapSize = 200f;
-            map.worldMagnitude = 200f;
+            LobbyScene.PlainMap(map, "Tutorial");
             map.missionVideoClip_VP8 = new UnityEngine.Video.VideoClip { name = "TutorialVideo", length = 30 };
         }
 

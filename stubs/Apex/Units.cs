@@ -48,7 +48,7 @@ namespace Apex.Units
     /// <summary>
     /// A unit as seen by scripts: its properties and its movement orders.
     /// </summary>
-    public interface IUnitFacade : IPositioned
+    public interface IUnitFacade : IPositioned, IMovingObject
     {
         GameObject gameObject { get; }
 
@@ -63,22 +63,6 @@ namespace Apex.Units
         bool isMovable { get; }
 
         bool isAlive { get; set; }
-
-        Vector3 velocity { get; }
-
-        Vector3? nextNodePosition { get; }
-
-        Path currentPath { get; }
-
-        IEnumerable<Vector3> currentWaypoints { get; }
-
-        void MoveTo(Vector3 position, bool append);
-
-        void Stop();
-
-        void Wait(float? seconds);
-
-        void Resume();
     }
 
     /// <summary>
