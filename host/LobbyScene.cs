@@ -23,7 +23,6 @@ namespace Host
             GameFlowController gfc = Add<GameFlowController>(gfcGo);
             Add<PirateVersionController>(gfcGo);
             gfc.versionSettings = New<VersionSettings>();
-            gfc.versionSettings.BuildType = EBuildType.ProductionBuild;
 
             GameObject cgcGo = Go("CGC");
             CGC cgc = Add<CGC>(cgcGo);

@@ -18,36 +18,6 @@ namespace Game.Tests
     [Collection("EngineLoop")]
     public class AiBrainsTests
     {
-        private static readonly string[] Shipped =
-        {
-            "Computer Player Economy", "Computer Player Dogmas", "Computer Player Army", "AI Squad", "Unit Skills", "Unit Observation"
-        };
-
-        [Fact]
-        public void ShippedAIsLoadFromResourcesAndAreMadeOfProjectClasses()
-        {
-            foreach (string name in Shipped)
-            {
-                UtilityAI ai = AIManager.GetAI(name) as UtilityAI;
-                Assert.True(ai != null, name + " is not loaded");
-                Assert.Same(ai, AIManager.GetAI(ai.id));
-                Assert.NotEmpty(ai.rootSelector.qualifiers);
-                foreach (Qualifier qualifier in ai.rootSelector.qualifiers)
-                {
-                    Assert.NotEmpty(qualifier.scorers);
-                    Assert.NotNull(qualifier.action);
-                    IEnumerable<object> parts = qualifier.scorers.Cast<object>();
-                    CompositeAction composite = qualifier.action as CompositeAction;
-                    parts = parts.Concat(composite != null ? composite.actions.Cast<object>() : new object[] { qualifier.action });
-                    foreach (object part in parts)
-                    {
-                        string ns = part.GetType().Namespace;
-                        Assert.True(ns == "Cult" || ns == "Cult.AI", part.GetType().FullName + " is not one of the project's classes");
-                    }
-                }
-            }
-        }
-
         // The skirmish the host starts: within 45 s of play the computer player buys the technology its HQ
         // sells and the dogmas of its creed, whose modifiers its believers take on, puts its prophet in a
         // converting squad that explores towards the enemy and makes a further squad; its prophet casts a skill

@@ -216,27 +216,6 @@ namespace Game.Tests
             });
         }
 
-        // Selects the prophet, walks it among the citizens and orders it onto the nearest one until one joins the cult
-        // (a citizen that walks off is given up for the next nearest).
-        private PersonObject ConvertNearestCitizen(Player p1, PersonObject prophet, Dictionary<OnMapObject, HashSet<string>> states)
-        {
-            Host.Program.Run("mouse left " + Xz(prophet.transform.position));
-            Order(new Vector3(-10f, 0f, -5f));
-            Host.Program.Run("wait 8");
-            for (int attempt = 0; attempt < 8; attempt++)
-            {
-                PersonObject citizen = CGC.i.PersonManager.Persons.Where(p => p.Cult.IsNeutral && p.gameObject.activeInHierarchy)
-                    .OrderBy(p => Vector3.Distance(p.transform.position, prophet.transform.position)).First();
-                Order(citizen);
-                Watch(() => citizen.Cult == p1.Cult || prophet.Target != citizen, 40f, states, prophet, citizen);
-                if (citizen.Cult == p1.Cult)
-                {
-                    return citizen;
-                }
-            }
-            throw new InvalidOperationException("no citizen converted");
-        }
-
         // Walks the selected unit to within sight of a building (one hidden in the fog of war can't be pointed at).
         private void WalkNear(PersonObject unit, Building building)
         {

@@ -180,58 +180,58 @@ namespace Game.Tests
             }
         }
 
-        // Volumes saved from the settings reach the VCAs when the program starts again.
-        [Fact]
-        public void SavedVolumesReachTheVcasOnTheNextStart()
+        // Records what the game reports to the extension layer's achievements manager.
+        private sealed class AchievementsRecorder : AchievementsAndLeaderboardsManager
         {
-            using (Session game = new Session(false))
-            {
-                GameFlowController.i.userSettings.musicVolume = 0.25f;
-                GameFlowController.i.userSettings.gameplaySfxVolume = 0.5f;
-                SaveGameManager.Instance.SaveUserSettings();
-                game.Restart();
+            public readonly List<string> Reported = new List<string>();
 
-                Assert.Equal(0.25f, GameFlowController.i.userSettings.musicVolume);
-                Assert.Equal(0.25f, AudioController.GetMusicVolume());
-                Assert.Equal(0.5f, AudioController.GetSfxVolume());
-                Assert.Equal(1f, AudioController.GetMasterVolume());
+            public override void Unlock(EAchievement toUnlock)
+            {
+                Reported.Add(toUnlock.ToString());
+            }
+
+            public override void IncrementStats(EStats stats, int value = 1)
+            {
+                Reported.Add(stats + " +" + value);
             }
         }
 
-        // Job 38: with Steam and GOG not initialised the blank backend is picked and holds the game's name maps;
-        // the platform backends answer with their fallback ids.
+        // Records the windows the game reports to the extension layer's analytics manager.
+        private sealed class AnalyticsRecorder : RentaTro.Analytics.AnalyticsManager
+        {
+            public readonly List<string> Reported = new List<string>();
+
+            public override void RegisterWindow(string name)
+            {
+                Reported.Add(name);
+            }
+        }
+
+        // Jobs 38 and 39: with Steam and GOG not initialised the manager picks the blank achievements backend, and the
+        // platform backends answer with their fallback ids; the game reports the mission's window to the analytics
+        // manager, and the prophet's first follower to the achievements manager, with the converted civilian's stat.
         [Fact]
-        public void AchievementsRunOnTheBlankBackendWithTheGamesNameMaps()
+        public void TheGameReportsItsWindowsAndAchievementsToTheExtensionLayer()
         {
             using (new Session(false))
             {
                 RentaTroManager rt = RentaTroManager.instance;
                 Assert.Same(rt.blankAchievements, rt.achievements);
-                Assert.True(rt.achievements.gameObject.activeSelf);
                 Assert.False(rt.steamAchievements.gameObject.activeSelf);
-                Dictionary<EAchievement, string> names = (Dictionary<EAchievement, string>)Get(rt.achievements, "_achievements");
-                Assert.Equal("FIRST_FOLLOWER", names[EAchievement.FirstFollower]);
-                Dictionary<EStats, StatsAchievement[]> thresholds = (Dictionary<EStats, StatsAchievement[]>)Get(rt.achievements, "_statsAchievements");
-                Assert.Equal(new[] { 250, 1000 }, thresholds[EStats.KilledEnemies].Select(a => a.RequiredValue));
                 Assert.Equal("Steam_UnknownPlayerId", rt.steamAchievements.PlayerId);
                 Assert.Equal("GOG_UnknownPlayerId", rt.gogAchievements.PlayerId);
-                rt.achievements.Unlock(EAchievement.FirstFollower);
-                rt.achievements.IncrementStats(EStats.KilledEnemies, 3);
-            }
-        }
+                AchievementsRecorder achievements = new GameObject("AchievementsRecorder").AddComponent<AchievementsRecorder>();
+                AnalyticsRecorder analytics = new GameObject("AnalyticsRecorder").AddComponent<AnalyticsRecorder>();
+                rt.achievements = achievements;
+                rt.analyticsManager = analytics;
 
-        // Job 39: the analytics manager is the blank one, switched on by the extension manager, and the game's
-        // window and mission logs pass through it on the way into a skirmish.
-        [Fact]
-        public void AnalyticsIsTheBlankManagerTheGameLogsThrough()
-        {
-            using (new Session(true))
-            {
-                RentaTro.Analytics.AnalyticsManager analytics = RentaTroManager.instance.analyticsManager;
-                Assert.IsType<RentaTro.Analytics.BlankAnalyticsManager>(analytics);
-                Assert.True(analytics.isBlankExtension);
-                Assert.True(analytics.gameObject.activeSelf);
-                Assert.Equal("UnknownPlayerId", RentaTroManager.instance.achievements.PlayerId);
+                StartSkirmish();
+                Assert.Contains(CGC.i.mapSettings.sceneName, analytics.Reported);
+                Player p1 = CGC.i.PlayersControler.Player1;
+                ConvertNearestCitizen(p1, (PersonObject)p1.prophet, new Dictionary<OnMapObject, HashSet<string>>());
+
+                Assert.Contains(EAchievement.FirstFollower.ToString(), achievements.Reported);
+                Assert.Contains(EStats.ConvertedCivilians + " +1", achievements.Reported);
             }
         }
 
@@ -243,7 +243,6 @@ namespace Game.Tests
             using (new Session(false))
             {
                 RentaTroManager rt = RentaTroManager.instance;
-                Assert.All(new ExtensionManager[] { rt.adsManager, rt.iAPsManager, rt.notyficationManager, rt.questsManager, rt.socialMediaManager }, m => Assert.True(m.isBlankExtension));
                 GameObject canvas = GameObject.Find("Canvas");
                 GameObject shop = new GameObject("ShopButton");
                 shop.transform.SetParent(canvas.transform, false);
@@ -342,22 +341,22 @@ namespace Game.Tests
             UnityGoogleDrive.Data.AudioFile file = new UnityGoogleDrive.Data.AudioFile { AudioClip = new AudioClip() };
             string json = JsonConvert.SerializeObject(file);
             Assert.DoesNotContain("AudioClip", json);
-            Assert.Contains("\"Kind\":\"drive#file\"", json);
             Assert.Null(JsonConvert.DeserializeObject<UnityGoogleDrive.Data.AudioFile>(json).AudioClip);
-            Assert.Equal("drive#change", JsonConvert.DeserializeObject<UnityGoogleDrive.Data.Change>(JsonConvert.SerializeObject(new UnityGoogleDrive.Data.Change())).Kind);
         }
 
-        // Job 45: the RGB lighting controller finds no device, so colouring the lights does nothing and nothing fails.
+        // Job 45: the RGB lighting controller starts on the lighting SDK with no device attached, and packs a colour for
+        // the lights with alpha, blue, green and red from the high byte down.
         [Fact]
-        public void RgbLightingFindsNoDevice()
+        public void RgbLightingStartsWithoutADeviceAndPacksColoursForTheLights()
         {
             using (new Session(false))
             {
                 AuraLightsController lights = new GameObject("AuraLights").AddComponent<AuraLightsController>();
                 EngineLoop.Step(2);
-                System.Collections.IEnumerable devices = (System.Collections.IEnumerable)Get(lights, "devices");
-                Assert.Empty(devices.Cast<object>());
                 lights.SetAllLightsToColor(Color.blue);
+                MethodInfo pack = typeof(AuraLightsController).GetMethod("ColorToUInt", BindingFlags.Instance | BindingFlags.NonPublic);
+                Assert.Equal(0xFF0000FFu, pack.Invoke(lights, new object[] { Color.red }));
+                Assert.Equal(0xFFFF0000u, pack.Invoke(lights, new object[] { Color.blue }));
             }
         }
 

@@ -60,7 +60,7 @@ namespace Cult
             {
                 if (_myTarget == null)
                 {
-                    // Only WAYPOINT points set a target to chase; other types are just approached
+                    // Only WayPoint points set a target to chase; other types are just approached
                     // by position.
                     if (_pathStep < wavePath.Count && wavePath[_pathStep].type == EMovementPoint.WayPoint)
                     {

@@ -1269,10 +1269,6 @@ namespace Cult
     /// nothing, which leaves gameplayMusic pointing at the stopped instance. Counter 15 reuses the
     /// track from counter 2.
     /// </summary>
-    public static void ChangeMusic2(EMusic music) {
-        ChangeMusic2((int)music);
-    }
-
     public static void ChangeMusic2(int musCounter) {
         StopGameplayMusic2();
         switch (musCounter) {
@@ -1368,6 +1364,10 @@ namespace Cult
 
         }
 
+    }
+
+    public static void ChangeMusic2(EMusic music) {
+        ChangeMusic2((int)music);
     }
 
     public static void StartGameplayMusic2(string sceneName) {

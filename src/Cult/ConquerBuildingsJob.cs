@@ -48,8 +48,7 @@ namespace Cult {
 
     public override void activate() {
       base.activate();
-      // Only buildings already spawned at the listed placements are converted, with extra faith
-      // and no faith limit.
+      // Only buildings already spawned at the listed placements are converted.
       foreach (OnMapObject building in _buildings) {
         if (building != null) {
           building.ForceInstantConvert(OwnersCult);

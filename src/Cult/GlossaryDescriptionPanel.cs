@@ -19,7 +19,7 @@ namespace Cult
 
 				// Your own faction uses its translated technical name. The cast assumes every
 				// Factions entry holds a FactionDescriptor; any other type throws here.
-				if (baseDescriptor.glossaryEntryType == GlossaryItemHeader.Category.Factions && (baseDescriptor as FactionDescriptor).cultType == Cult.AvailableCults.ChildrenOfFalin)
+				if (baseDescriptor.glossaryEntryType == GlossaryItemHeader.Category.Factions && (baseDescriptor as FactionDescriptor).cultType == CGC.i.PlayersControler.localPlayer.Cult.cultObject.cultType)
 				{
 					nameToUse = GameFlowController.i.translationTool.GetText(baseDescriptor.technicalName);
 				}

@@ -27,7 +27,7 @@ namespace Cult
             }
             else
             {
-                // A path step of type ONE sets that step's object as the target to walk to.
+                // A path step of type Target sets that step's object as the target to walk to.
                 if (_myTarget == null && wavePath[_pathStep].type == EMovementPoint.Target)
                 {
                     _myTarget = wavePath[_pathStep].target;
