@@ -29,6 +29,8 @@ namespace Host
         public static void Start()
         {
             EngineLoop.Reset();
+            // The pointer starts in the middle of the screen.
+            Input.SetMousePosition(new Vector3(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f, 0f));
             Scenes.Register();
             SceneManager.LoadScene(0);
             EngineLoop.RunFor(1f);
@@ -44,12 +46,14 @@ namespace Host
             switch (a[0])
             {
                 case "click":
-                    GameObject target = GameObject.Find(line.Trim().Substring(6).Trim());
+                case "rclick":
+                    string path = line.Trim().Substring(a[0].Length).Trim();
+                    GameObject target = Find(path);
                     if (target == null)
                     {
-                        return "no active object " + a[1];
+                        return "no active object " + path;
                     }
-                    EventSystem.Click(target);
+                    EventSystem.Click(target, a[0] == "rclick" ? PointerEventData.InputButton.Right : PointerEventData.InputButton.Left);
                     EngineLoop.Step(2);
                     return "clicked " + target.name;
                 case "key":
@@ -59,6 +63,27 @@ namespace Host
                     Input.ReleaseKey(key);
                     EngineLoop.Step();
                     return "pressed " + key;
+                case "hold":
+                case "release":
+                    KeyCode held = (KeyCode)Enum.Parse(typeof(KeyCode), a[1], true);
+                    if (a[0] == "hold")
+                    {
+                        Input.PressKey(held);
+                    }
+                    else
+                    {
+                        Input.ReleaseKey(held);
+                    }
+                    EngineLoop.Step();
+                    return (a[0] == "hold" ? "holding " : "released ") + held;
+                case "scroll":
+                    Input.SetScroll(new Vector2(0f, F(a[1])));
+                    EngineLoop.Step();
+                    return "scrolled " + a[1];
+                case "pointer":
+                    Input.SetMousePosition(new Vector3(F(a[1]), F(a[2]), 0f));
+                    EngineLoop.Step();
+                    return "pointer at screen " + a[1] + " " + a[2];
                 case "mouse":
                     int button = a[1] == "right" ? 1 : 0;
                     Point(F(a[2]), F(a[3]));
@@ -91,6 +116,32 @@ namespace Host
                 default:
                     return "unknown command " + a[0];
             }
+        }
+
+        // The active object at a path of names, as GameObject.Find takes it; a name may end in [n]: the n-th (from 0) of
+        // the same-named children, as a list's clones are.
+        private static GameObject Find(string path)
+        {
+            string[] names = path.Split('/');
+            int first = Array.FindIndex(names, n => n.EndsWith("]"));
+            GameObject found = first < 0 ? GameObject.Find(path) : first > 0 ? GameObject.Find(string.Join("/", names, 0, first)) : null;
+            for (int i = first; first > 0 && i < names.Length && found != null; i++)
+            {
+                int bracket = names[i].LastIndexOf('[');
+                string name = names[i].EndsWith("]") && bracket > 0 ? names[i].Substring(0, bracket) : names[i];
+                int index = name == names[i] ? 0 : int.Parse(names[i].Substring(bracket + 1, names[i].Length - bracket - 2));
+                Transform parent = found.transform;
+                found = null;
+                foreach (Transform child in parent)
+                {
+                    if (child.name == name && index-- == 0)
+                    {
+                        found = child.gameObject;
+                        break;
+                    }
+                }
+            }
+            return found != null && found.activeInHierarchy ? found : null;
         }
 
         private static float F(string s)
@@ -129,10 +180,10 @@ namespace Host
             {
                 try
                 {
-                Vector3 p = o.transform.position;
-                Player player = o.Cult != null ? (Player)typeof(global::Cult.Cult).GetField("player", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(o.Cult) : null;
-                string owner = player != null ? player.name + " (" + o.Cult.cultName + ")" : "none";
-                sb.AppendLine((o is Building ? "building " : "unit ") + o.name + " at (" + p.x.ToString("0.0", CultureInfo.InvariantCulture) + ", " + p.z.ToString("0.0", CultureInfo.InvariantCulture) + ") owner " + owner);
+                    Vector3 p = o.transform.position;
+                    Player player = o.Cult != null ? (Player)typeof(global::Cult.Cult).GetField("player", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(o.Cult) : null;
+                    string owner = player != null ? player.name + " (" + o.Cult.cultName + ")" : "none";
+                    sb.AppendLine((o is Building ? "building " : "unit ") + o.name + " at (" + p.x.ToString("0.0", CultureInfo.InvariantCulture) + ", " + p.z.ToString("0.0", CultureInfo.InvariantCulture) + ") owner " + owner);
                 }
                 catch (Exception e)
                 {

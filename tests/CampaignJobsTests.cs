@@ -173,6 +173,9 @@ namespace Game.Tests
                 Run("key Return");
                 Run("wait 2");
                 HQ enemyHq = UnityEngine.Object.FindObjectsOfType<HQ>().Single(hq => hq.Cult == CGC.i.PlayersControler.Player2.Cult);
+                // The camera is scrolled to the map's corner, so the hit below is one off the screen.
+                Run("pointer 0 0");
+                Run("wait 3");
                 enemyHq.Hp = 0.4f;
                 enemyHq.doDamage(CGC.i.PlayersControler.Player1.prophet.person);
                 Run("wait 10");

@@ -126,6 +126,8 @@ namespace Game.Tests
                 Assert.Contains("text HUD/ResourcesPanel/_people: 1 / ", screen);
 
                 GameObject tooltip = CGC.i.uiController.GetComponentInChildren<DetailPanel>(true).gameObject;
+                Run("move", player.prophet.transform.position + new Vector3(15f, 0f, 15f));
+                Run("wait 1");
                 Assert.False(tooltip.activeSelf);
                 Run("move", player.prophet.transform.position);
                 Assert.True(tooltip.activeSelf, "hovering a unit shows its tooltip");

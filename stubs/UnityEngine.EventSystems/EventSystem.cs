@@ -122,9 +122,9 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        // Host entry: a left click on target at the pointer's position, as a real pointer click: enter, down, up and click. Down and click
-        // go to the nearest handler on the target or its parents; pressing outside the selection deselects it.
-        public static void Click(GameObject target)
+        // Host entry: a click (left unless told) on target at the pointer's position, as a real pointer click: enter, down, up and
+        // click. Down and click go to the nearest handler on the target or its parents; pressing outside the selection deselects it.
+        public static void Click(GameObject target, PointerEventData.InputButton button = PointerEventData.InputButton.Left)
         {
             if (target == null || !target.activeInHierarchy)
             {
@@ -133,11 +133,11 @@ namespace UnityEngine.EventSystems
             SetPointerOver(target);
             PointerEventData data = new PointerEventData(current)
             {
-                button = PointerEventData.InputButton.Left,
+                button = button,
                 position = Input.mousePosition,
                 pointerEnter = target
             };
-            bool held = Input.HoldMouseButton(0, true);
+            bool held = Input.HoldMouseButton((int)button, true);
             try
             {
                 if (ExecuteEvents.GetEventHandler<ISelectHandler>(target) != s_Selected)
@@ -160,7 +160,7 @@ namespace UnityEngine.EventSystems
             {
                 if (held)
                 {
-                    Input.HoldMouseButton(0, false);
+                    Input.HoldMouseButton((int)button, false);
                 }
             }
         }

@@ -1,4 +1,5 @@
 // Plain stand-in for UnityEngine.EventSystems' handler interfaces and ExecuteEvents (part of Unity's UI package): events are really delivered to the enabled components of a GameObject that implement the handler interface.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -89,7 +90,15 @@ namespace UnityEngine.EventSystems
                 {
                     continue;
                 }
-                functor(handler, eventData);
+                // As the engine does, a handler's exception is logged and the event goes on to the others.
+                try
+                {
+                    functor(handler, eventData);
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e, behaviour);
+                }
             }
             return handlers.Count > 0;
         }
