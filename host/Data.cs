@@ -23,6 +23,8 @@ namespace Host
             p.gameMechanics.allowCameraRotations = true;
             p.playerOptionalVariables.CameraRotation = Quaternion.Euler(55f, 0f, 0f);
             GameMechanicsParameters.AIParameters ai = p.aiParameters;
+            // The AI-versus-AI preset puts both sides under the computer's control.
+            ai.aiVsAiSettings.controlledByAi = true;
             ai.rulesTranslator = New<Cult.AI.RulesTranslator>();
             List<Cult.AI.AiDifficulty> difficulties = new List<Cult.AI.AiDifficulty>();
             foreach (ComputerPlayer.EDifficulty d in Enum.GetValues(typeof(ComputerPlayer.EDifficulty)))

@@ -172,8 +172,16 @@ namespace Host
             Set(skirmishWindow, "_headers", new System.Collections.Generic.List<GameObject> { Label(skirmish, "Header", "SKIRMISH") });
             Set(skirmishWindow, "_backButton", Button(skirmish, "Back", "BACK", skirmishWindow.CloseWindow));
             SkirmishWindowController skirmishController = Add<SkirmishWindowController>(skirmish);
-            Set(skirmishController, "_mapImage", Add<Image>(Ui("Map", skirmish)));
+            Set(skirmishController, "_mapImage", Add<Image>(Ui("MapImage", skirmish)));
+            // One tile per setting that the window offers (the controller binds each to its setting), and the AI-versus-AI start.
+            foreach (ESkirmishSetting setting in Enum.GetValues(typeof(ESkirmishSetting)))
+            {
+                SkirmishOptionSelector tile = Add<SkirmishOptionSelector>(Ui(setting.ToString(), skirmish));
+                Set(tile, "_optionType", setting);
+                Set(tile, "_settingNameText", Add<TextFieldTranslater>(Label(tile.gameObject, "Name", setting.ToString())));
+            }
             Button(skirmish, "Start", "START", skirmishController.StartSkirmish).onClick.AddListener(skirmishWindow.CloseWindow);
+            Button(skirmish, "AiVsAi", "AI VS AI", skirmishController.StartDefaultAiVsAi).onClick.AddListener(skirmishWindow.CloseWindow);
             Set(ui, "skirmishWindow", skirmishWindow);
             Set(ui, "skirmishWindowController", skirmishController);
 

@@ -19,7 +19,14 @@ namespace Host
         {
             Prefab(NeutralHQ, go => { Add<PhotonView>(go); Add<NonHumanPlayer>(go); });
             Prefab(AIHQ, go => Computer(go));
-            Prefab(AIImitatingLocalPlayerHQ, go => Computer(go));
+            // The computer player that stands in for the local one (AI versus AI) holds the local player's input, selection and squads.
+            Prefab(AIImitatingLocalPlayerHQ, go =>
+            {
+                Add<UnitInput>(go);
+                Add<MarqueeSelection>(go);
+                Add<SquadManager>(go);
+                Computer(go);
+            });
             Prefab(NetworkPlayer, go =>
             {
                 Add<PhotonView>(go);

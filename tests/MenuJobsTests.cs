@@ -403,5 +403,40 @@ namespace Game.Tests
                 Assert.Equal(GameFlowController.i.GameMechanicsParameters.timePeriods.slowMotionTimeScale, Time.timeScale, 2);
             });
         }
+
+        [Fact]
+        public void SkirmishTilesSetTheComputersDifficultyAndThePlayersCreedOfTheStartedGame()
+        {
+            Boot(() =>
+            {
+                Run("click MainMenu/Skirmish");
+                Run("click Canvas/PersistentUI/SkirmishWindow/Difficulty2/_nextButton");
+                Run("click Canvas/PersistentUI/SkirmishWindow/Difficulty2/_nextButton");
+                Run("click Canvas/PersistentUI/SkirmishWindow/Creed1/_previousButton");
+                Assert.Contains("SkirmishWindow/Creed1/_currentChoiceText: Cult|lightBringers|Name", Run("screen"));
+                StartSkirmish();
+
+                Assert.Equal(global::Cult.Cult.AvailableCults.LightBringers, CGC.i.PlayersControler.Player1.Cult.cultObject.cultType);
+                Assert.Equal(ComputerPlayer.EDifficulty.Hard, ((ComputerPlayer)CGC.i.PlayersControler.Player2).AiDifficulty.difficulty);
+            });
+        }
+
+        [Fact]
+        public void AiVersusAiStartsTwoComputerPlayersThatBothPlay()
+        {
+            Boot(() =>
+            {
+                Run("click MainMenu/Skirmish");
+                Run("click Canvas/PersistentUI/SkirmishWindow/AiVsAi");
+                Run("wait 15");
+                Run("key Return");
+                Run("wait 60");
+
+                Player[] sides = { CGC.i.PlayersControler.Player1, CGC.i.PlayersControler.Player2 };
+                Assert.All(sides, side => Assert.IsAssignableFrom<ComputerPlayer>(side));
+                Assert.Same(sides[0], CGC.i.PlayersControler.localPlayer);
+                Assert.All(sides, side => Assert.True(side.Cult.Money < 1500, side.name + " spends nothing"));
+            });
+        }
     }
 }
