@@ -100,6 +100,10 @@ namespace Host
                 GameObject name = LobbyScene.Label(tile.gameObject, "Name", setting.ToString());
                 Set(tile, "_settingNameText", Add<TextFieldTranslater>(name));
             }
+            // The language row: its arrows step through the languages that the translation data holds.
+            LanguageChanger language = Add<LanguageChanger>(Ui("Language", window));
+            LobbyScene.Button(language.gameObject, "Previous", "<", language.LeftArrowClicked);
+            LobbyScene.Button(language.gameObject, "Next", ">", language.RightArrowClicked);
             LobbyScene.Button(window, "Save", "SAVE", controller.SaveSettings);
             LobbyScene.Button(window, "RestoreDefault", "RESTORE DEFAULTS", controller.RestoreDefaultSettings);
             Set(ui, "settingsWindow", settingsWindow);
@@ -143,9 +147,23 @@ namespace Host
             Entries(pm.actionDescriptors, GlossaryItemHeader.Category.Skills);
             Entries(pm.dogmaDescriptors, GlossaryItemHeader.Category.Dogma);
             Entries(pm.factionDescriptors, GlossaryItemHeader.Category.Factions);
-            // The "new entry" notice is a button that opens the entry.
-            Add<Button>(pm.UI.glossaryDescription.gameObject);
+            // The "new entry" notice is a button that opens the entry; its animator shows it, and the show starts its
+            // letter-by-letter write.
+            GlossaryDescriptionPanel notice = pm.UI.glossaryDescription;
+            Add<Button>(notice.gameObject);
+            notice.animator = Add<Animator>(notice.gameObject);
+            AnimationClip show = new AnimationClip { name = "Show", length = 0.5f, events = new[] { new AnimationEvent { functionName = "WriteText" } } };
+            notice.animator.runtimeAnimatorController = new RuntimeAnimatorController { name = "GlossaryNotice", animationClips = new[] { show }, entryState = show.name };
+            // Each category header's buttons open and close its list.
+            GlossaryItemHeader header = pm.UI.glossaryItemHeader;
+            ((Button)Get(header, "_openButton")).onClick.AddListener(header.Open);
+            ((Button)Get(header, "_closeButton")).onClick.AddListener(header.Close);
             GlossaryWindowController glossary = (GlossaryWindowController)Get(ui, "_glossaryController");
+            // The categories' names, and the name a locked entry shows.
+            foreach (GlossaryItemHeader.Category category in System.Enum.GetValues(typeof(GlossaryItemHeader.Category)))
+            {
+                Set(glossary, "_" + category.ToString().ToLowerInvariant(), category == GlossaryItemHeader.Category.None ? "???" : category.ToString());
+            }
             Set(ui, "glossaryWindow", Window(glossary.gameObject, "GLOSSARY"));
             // The skills and dogmas art sits in a frame of its own, shown and hidden with it.
             Image skillArt = (Image)Get(glossary, "_imageForSkillsAndDogmas");

@@ -1,4 +1,4 @@
-// Plain stand-in for UnityEngine's Animator, legacy Animation and their data types (part of the engine this project's scripts run in): a parameter store and a record of the last played state with its time; no pose is animated.
+// Plain stand-in for UnityEngine's Animator, legacy Animation and their data types (part of the engine this project's scripts run in): a parameter store and a record of the last played state with its time (the controller's entry state when it comes on), whose clip's events are sent as its time passes them; no pose is animated.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -47,6 +47,9 @@ namespace UnityEngine
 
         // Parameters the controller asset declares (filled by whoever builds the controller).
         public AnimatorControllerParameter[] parameters = new AnimatorControllerParameter[0];
+
+        // The state (a clip's name) that the controller enters when its animator comes on, if any.
+        public string entryState = "";
     }
 
     public struct AnimatorStateInfo
@@ -104,6 +107,7 @@ namespace UnityEngine
             public float stateStart;
             public float stateOffset;
             public float manualTime;
+            public float eventsSentUpTo = -1f;
         }
 
         private RuntimeState _rt = new RuntimeState();
@@ -315,6 +319,35 @@ namespace UnityEngine
             _rt.stateStart = Time.time;
             _rt.manualTime = 0f;
             _rt.stateOffset = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime;
+            _rt.eventsSentUpTo = -1f;
+        }
+
+        private void OnEnable()
+        {
+            if (_rt.stateHash == 0 && runtimeAnimatorController != null && !string.IsNullOrEmpty(runtimeAnimatorController.entryState))
+            {
+                Play(runtimeAnimatorController.entryState);
+            }
+        }
+
+        // The events of the playing state's clip go to the object's scripts as the state's time passes them.
+        private void Update()
+        {
+            AnimationClip clip = Clip(_rt.stateName);
+            if (clip == null)
+            {
+                return;
+            }
+            float time = (Time.time - _rt.stateStart + _rt.manualTime) * speed;
+            float sentUpTo = _rt.eventsSentUpTo;
+            _rt.eventsSentUpTo = time;
+            foreach (AnimationEvent e in clip.events)
+            {
+                if (e.time > sentUpTo && e.time <= time)
+                {
+                    SendMessage(e.functionName);
+                }
+            }
         }
 
         public void CrossFade(string stateName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = float.NegativeInfinity)
@@ -342,7 +375,7 @@ namespace UnityEngine
             _rt.manualTime += deltaTime;
         }
 
-        private float ClipLength(string clipName)
+        private AnimationClip Clip(string clipName)
         {
             if (runtimeAnimatorController != null)
             {
@@ -350,11 +383,17 @@ namespace UnityEngine
                 {
                     if (clip != null && clip.name == clipName)
                     {
-                        return clip.length;
+                        return clip;
                     }
                 }
             }
-            return 1f;
+            return null;
+        }
+
+        private float ClipLength(string clipName)
+        {
+            AnimationClip clip = Clip(clipName);
+            return clip != null ? clip.length : 1f;
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)

@@ -1,4 +1,4 @@
-// Plain stand-in for UnityEngine's Screen, Resolution, FullScreenMode and Display (part of the engine this project's scripts run in): a 1920x1080 window by default whose size the host can set.
+// Plain stand-in for UnityEngine's Screen, Resolution, FullScreenMode and Display (part of the engine this project's scripts run in): a 1920x1080 window by default whose size the host can set; the window mode is kept between starts.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -32,7 +32,12 @@ namespace UnityEngine
         public static int width { get { return s_Width; } }
         public static int height { get { return s_Height; } }
         public static float dpi { get; set; } = 96f;
-        public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.FullScreenWindow;
+        // The window mode, kept between starts as the engine keeps it (in the player prefs).
+        public static FullScreenMode fullScreenMode
+        {
+            get { return (FullScreenMode)PlayerPrefs.GetInt("Screenmanager Fullscreen mode", (int)FullScreenMode.FullScreenWindow); }
+            set { PlayerPrefs.SetInt("Screenmanager Fullscreen mode", (int)value); }
+        }
 
         public static bool fullScreen
         {
