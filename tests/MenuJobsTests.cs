@@ -404,6 +404,44 @@ namespace Game.Tests
             });
         }
 
+        // The citizen is one the underground entrance let out, so it is loaded after the prophet that converts it.
+        [Fact]
+        public void ASkirmishSavedWhileACitizenIsBeingConvertedLoadsWithTheConversionUnderWay()
+        {
+            Skirmish("menu-jobs", (p1, prophet) =>
+            {
+                Run("wait 25");
+                Run("mouse left " + Xz(prophet.transform.position));
+                PersonObject citizen = CGC.i.PersonManager.Persons.Skip(CGC.i.PersonManager.Persons.IndexOf(prophet) + 1).First(p => p.Cult.IsNeutral && p.PersonType == EPersonType.ModelCitizen);
+                for (int i = 0; i < 300 && !(citizen.GetComponent<Cult.StateMachine.PersonStateMachine>().CurrentState is Cult.StateMachine.BeingConvertedState); i++)
+                {
+                    if (prophet.Target != citizen)
+                    {
+                        Order(citizen);
+                    }
+                    Run("wait 0.2");
+                }
+                Run("wait 2");
+                foreach (string line in new[] { "key Escape", "click HUD/pauseWindow/Save", "wait 2" })
+                {
+                    Run(line);
+                }
+                string id = citizen.SavingID;
+                foreach (string line in new[] { "click HUD/pauseWindow/MainMenu", "click Canvas/PersistentUI/Popup/_rightButton", "wait 10", "click MainMenu/Continue", "wait 20" })
+                {
+                    Run(line);
+                }
+                Assert.Contains("PRESS ANY KEY", Run("screen"));
+                OnMapObject loaded = CGC.i.PersonManager.FindOnMapObjectBySavingId(id);
+                Assert.Same(loaded, CGC.i.PlayersControler.Player1.prophet.Target);
+                Assert.IsType<Cult.StateMachine.BeingConvertedState>(loaded.GetComponent<Cult.StateMachine.PersonStateMachine>().CurrentState);
+
+                Run("key Return");
+                Run("wait 2");
+                Assert.True(CGC.i.NetworkSceneLauncher.gameLaunched);
+            });
+        }
+
         [Fact]
         public void SkirmishTilesSetTheComputersDifficultyAndThePlayersCreedOfTheStartedGame()
         {

@@ -62,8 +62,6 @@ namespace Cult
                 ActionBase approedAction = actions[approchedActionId];
                 unit.approachedAction = approedAction;
             }
-            var stateMachine = unit.StateMachine;
-            stateMachine.Load(reader);
         }
     }
 }

@@ -15,8 +15,9 @@ namespace Cult
         private PersonObject _unit;
         
         /// <summary>
-        /// The order matters. Person data and custom data must load before the actions and the
-        /// state machine, which may depend on them.
+        /// The order matters. Person data and custom data must load before the actions, which may
+        /// depend on them. The state machine loads with the references (PersonObject.LoadReferences),
+        /// once every person is loaded, since a state acts on the persons it refers to.
         /// </summary>
         public void Load(ES3File reader, PersonObject unit)
         {
@@ -30,7 +31,6 @@ namespace Cult
             LoadCustomData();
             LoadActionSettings();
             LoadActions();
-            unit.StateMachine.Load(_reader);
         }
 
         private void LoadTransform()

@@ -2948,7 +2948,8 @@ namespace Cult
 
         /// <summary>
         /// References are resolved in a separate pass after all objects exist, so the target's
-        /// SavingID can be found.
+        /// SavingID can be found. The state machine loads here too, as its state acts on the
+        /// persons it refers to, which must be loaded by then.
         /// </summary>
         public void LoadReferences(ES3File reader)
         {
@@ -2957,6 +2958,7 @@ namespace Cult
             {
                 Target = CGC.i.PersonManager.FindOnMapObjectBySavingId(loadedTarget);
             }
+            StateMachine.Load(reader);
         }
 
         public override void TurnOffAllRenderers()

@@ -205,7 +205,9 @@ namespace Cult.AI
 
 		public IAIContext GetContext(Guid aiId)
 		{
-			return _aiSquadContext;
+			// Like its computer player, the squad gives its AI no context before that player's AI has
+			// started (a loaded game rebuilds its squads before StartAi makes the map grid).
+			return _computerPlayer.AiInitialized ? _aiSquadContext : null;
 		}
 
 		public Vector3 Position => Squad.Position;
