@@ -205,9 +205,7 @@ namespace Cult.AI
 
 		public IAIContext GetContext(Guid aiId)
 		{
-			// Like its computer player, the squad gives its AI no context before that player's AI has
-			// started (a loaded game rebuilds its squads before StartAi makes the map grid).
-			return _computerPlayer.AiInitialized ? _aiSquadContext : null;
+			return _aiSquadContext;
 		}
 
 		public Vector3 Position => Squad.Position;
