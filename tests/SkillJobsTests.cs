@@ -170,6 +170,13 @@ namespace Game.Tests
                 Host.Program.Run("wait 3");
                 Assert.False((bool)Get(prophet, "HasHiddenIdentity"));
                 Assert.IsType<Fight>(Get(Get(prophet, "person"), "ActiveInteraction"));
+
+                Click("right", -35f, -20f);
+                Host.Program.Run("wait 15");
+                Click("left", prophet);
+                Host.Program.Run("key T");
+                Host.Program.Run("wait 1");
+                Assert.IsType<Hide>(Get(Get(prophet, "person"), "ActiveInteraction"));
             });
         }
 

@@ -341,7 +341,7 @@ namespace UnityEngine
                 return;
             }
             MessageSet m = MessageSet.For(c.GetType());
-            bool active = c.m_GameObject.activeInHierarchy;
+            bool active = c.m_GameObject.activeInHierarchy && !c.m_GameObject.m_IsAsset;
             if (active && !c.m_Awoken)
             {
                 c.m_Awoken = true;

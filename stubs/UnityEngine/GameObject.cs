@@ -72,11 +72,12 @@ namespace UnityEngine
             get { return this; }
         }
 
+        // A prefab asset is judged by its own active flags (its scripts still never run: see EngineLoop.RefreshComponent).
         public bool activeInHierarchy
         {
             get
             {
-                if (m_Destroyed || m_IsAsset || !m_ActiveSelf)
+                if (m_Destroyed || !m_ActiveSelf)
                 {
                     return false;
                 }

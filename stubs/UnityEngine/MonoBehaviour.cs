@@ -16,7 +16,7 @@ namespace UnityEngine
             {
                 return null;
             }
-            if (m_Destroyed || m_GameObject == null || !m_GameObject.activeInHierarchy)
+            if (m_Destroyed || m_GameObject == null || !m_GameObject.activeInHierarchy || m_GameObject.m_IsAsset)
             {
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
                 return null;

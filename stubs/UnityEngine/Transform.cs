@@ -327,7 +327,7 @@ namespace UnityEngine
             Vector3 wp = position;
             Quaternion wr = rotation;
             Vector3 ws = lossyScale;
-            bool wasActive = m_GameObject.activeInHierarchy;
+            bool wasActive = m_GameObject.activeInHierarchy && !m_GameObject.m_IsAsset;
             SceneManagement.SceneData oldScene = root.m_GameObject.m_Scene;
             bool wasAsset = root.m_GameObject.m_IsAsset;
             if (m_Parent != null)
@@ -359,7 +359,7 @@ namespace UnityEngine
                 m_LocalScale = DivideScale(ws, ps);
             }
             hasChanged = true;
-            bool nowActive = m_GameObject.activeInHierarchy;
+            bool nowActive = m_GameObject.activeInHierarchy && !m_GameObject.m_IsAsset;
             if (wasActive != nowActive)
             {
                 EngineLoop.OnHierarchyActiveChanged(m_GameObject, nowActive);
