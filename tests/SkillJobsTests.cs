@@ -35,6 +35,7 @@ namespace Game.Tests
                 Host.Program.Run("wait 1");
                 Assert.Equal(80, citizen.Hp);
                 Host.Program.Run("wait 2");
+                Assert.Contains((System.Collections.Generic.List<Cooldown>)Get(prophet, "cooldownsList"), c => c.forAction is GodsRayAction);
 
                 PersonObject enemy = (PersonObject)CGC.i.PlayersControler.Player2.prophet;
                 for (int i = 0; i < 30 && Vector3.Distance(enemy.transform.position, prophet.transform.position) > 25f; i++)

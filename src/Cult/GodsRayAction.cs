@@ -34,7 +34,7 @@ namespace Cult
                 // The ray itself runs inside GodsRayActionState; this action only starts it after
                 // the base checks pass.
                 ActingPersonObject.StateMachine.ChangeState(new GodsRayActionState(this));
-                UnActivateAction();
+                UnActivateAction(false);
                 return true;
             }
 

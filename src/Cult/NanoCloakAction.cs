@@ -32,7 +32,7 @@ namespace Cult
                 {
                     AudioController.AudioSfxConfessorNanocloack(ActingOnMapObject.Position);
                     ActingPersonObject.ActivateNanoCloak();
-                    UnActivateAction();
+                    UnActivateAction(false);
                     return true;
                 }
             }

@@ -58,7 +58,7 @@ namespace Cult
                 // Registered with the pawn so the particle animator follows the pawn's animations.
                 pawn.AddAnimator(an);
 
-                UnActivateAction();
+                UnActivateAction(false);
                 return true;
             }
 
