@@ -49,10 +49,22 @@ namespace Host
             range.orthographicSize = 1f;
             Set(impact, "_range", range);
             Set(impact, "_rocketRain", Add<ParticleSystem>(Go("RocketRain", zone)));
+            // The rockets fall from above the area onto its ground, a trigger collider that the launcher's trigger module
+            // watches.
             GameObject rockets = Go("Rockets", zone);
+            rockets.transform.localPosition = new Vector3(0f, 10f, 0f);
+            rockets.transform.localRotation = Quaternion.Euler(90f, 0f, 0f);
+            BoxCollider ground = Add<BoxCollider>(Go("Ground", zone));
+            ground.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
+            ground.isTrigger = true;
+            ground.center = new Vector3(0f, -1f, 0f);
+            ground.size = new Vector3(1f, 2f, 1f);
+            ParticleSystem.TriggerModule trigger = Add<ParticleSystem>(rockets).trigger;
+            trigger.enabled = true;
+            trigger.SetCollider(0, ground);
             RocketHitBehaviour hits = Add<RocketHitBehaviour>(rockets);
             Set(hits, "_rocketLaunchImpact", impact);
-            Set(hits, "_particleLauncher", Add<ParticleSystem>(rockets));
+            Set(hits, "_particleLauncher", rockets.GetComponent<ParticleSystem>());
             Set(impact, "_rocketHitBehaviour", hits);
 
             RocketLaunchBehaviour launcher = Add<RocketLaunchBehaviour>(Go("RocketLauncher", model));

@@ -103,18 +103,24 @@ namespace Game.Tests
         }
 
         // Job 26: a converted citizen promoted to a war machine toggles siege mode by its button's hotkey, is given a
-        // target area with a click, and fires a volley there: the rockets' danger zone lands on the area.
+        // target area with a click, and fires a volley there: the rockets' danger zone lands on the area, the rockets
+        // falling into it hurt the unit standing there (a believer sent there), and the zones go.
         [Fact]
         public void WarMachineInSiegeModeFiresAtTheChosenArea()
         {
             Skirmish("heal-siege-jobs-test", (p1, prophet) =>
             {
                 PersonObject mech = WarMachine(p1, prophet);
+                PersonObject believer = Convert(p1, prophet, () => Citizens(prophet).First(), new Dictionary<OnMapObject, HashSet<string>>());
+                Vector3 area = mech.transform.position + (mech.transform.position - prophet.transform.position).normalized * 12f;
+                Select(p1, believer);
+                Order(area);
+                Host.Program.Run("wait 6");
+                Select(p1, mech);
                 Assert.DoesNotContain(CGC.i.PersonPanelControl.buttons, b => b.gameObject.activeInHierarchy && b.actionType == ActionBase.PossibleActions.ChooseSiegeModeTargetAreaAction);
                 Host.Program.Run("key " + Hotkey(ActionBase.PossibleActions.ToggleSiegeModeAction));
                 Assert.IsType<SiegeModeActionState>(mech.GetComponent<Cult.StateMachine.PersonStateMachine>().CurrentState);
                 Assert.DoesNotContain(CGC.i.PersonPanelControl.buttons, b => b.gameObject.activeInHierarchy && b.actionType == ActionBase.PossibleActions.ToggleSiegeModeAction);
-                Vector3 area = mech.transform.position + new Vector3(10f, 0f, 0f);
                 Host.Program.Run("key " + Hotkey(ActionBase.PossibleActions.ChooseSiegeModeTargetAreaAction));
                 Hover(area);
                 Host.Program.Run("mouse left " + Xz(area));
@@ -123,6 +129,10 @@ namespace Game.Tests
                 Assert.NotNull(zone);
                 Assert.True(Vector3.Distance(zone.transform.position, area) < 1f);
                 Assert.Equal(6f, zone.transform.localScale.x);
+                Host.Program.Run("wait 20");
+                Assert.True(believer.Hp < believer.MaxHp, "the rockets hurt the unit in the area");
+                // A volley's zone goes 3 s after its first rocket falls: at most the last two volleys' zones are seen.
+                Assert.True(UnityEngine.Object.FindObjectsOfType<RocketLaunchImpact>().Count(z => z.gameObject.activeInHierarchy) <= 2, "the zones go");
             });
         }
 

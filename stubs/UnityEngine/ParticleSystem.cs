@@ -1,4 +1,4 @@
-// Plain stand-in for UnityEngine's ParticleSystem and its modules (part of the engine this project's scripts run in): settings kept as data (module structs write back to their system), play state and emitted particles tracked over game time; nothing is simulated or drawn.
+// Plain stand-in for UnityEngine's ParticleSystem and its modules (part of the engine this project's scripts run in): settings kept as data (module structs write back to their system), play state and emitted particles tracked over game time, moving at their velocity; particles that come into a collider of the trigger module are reported to the object's scripts (OnParticleTrigger, enter events); nothing is drawn.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -119,6 +119,7 @@ namespace UnityEngine
             public float startLifetime;
             public float startSize;
             public Color32 startColor;
+            internal bool m_InTrigger;
         }
 
         // All module settings live in one value on the system, so module structs write back and clones get their own copy.
@@ -145,6 +146,7 @@ namespace UnityEngine
             public MinMaxCurve trailsLifetime = 1f;
             public bool colorOverLifetimeEnabled;
             public MinMaxGradient colorOverLifetime = Color.white;
+            public bool triggerEnabled;
         }
 
         public struct MainModule
@@ -219,7 +221,30 @@ namespace UnityEngine
             public MinMaxGradient color { get { return ps._settings.colorOverLifetime; } set { ps._settings.colorOverLifetime = value; } }
         }
 
+        public struct TriggerModule
+        {
+            private readonly ParticleSystem ps;
+
+            internal TriggerModule(ParticleSystem system)
+            {
+                ps = system;
+            }
+
+            public bool enabled { get { return ps._settings.triggerEnabled; } set { ps._settings.triggerEnabled = value; } }
+
+            public void SetCollider(int index, Component collider)
+            {
+                while (ps._triggerColliders.Count <= index)
+                {
+                    ps._triggerColliders.Add(null);
+                }
+                ps._triggerColliders[index] = collider;
+            }
+        }
+
         private Settings _settings = new Settings();
+        // The trigger module's colliders (a list, so that a copied system points at the copies of its own tree's colliders).
+        private List<Component> _triggerColliders = new List<Component>();
         // Runtime-only state (a copied system starts fresh, like in the engine).
         private sealed class RuntimeState
         {
@@ -229,6 +254,9 @@ namespace UnityEngine
             public float playStart;
             public float pausedTime;
             public float agedAt;
+            // The particles that came into a trigger collider this frame, and where they stand in the list.
+            public readonly List<Particle> entered = new List<Particle>();
+            public readonly List<int> enteredAt = new List<int>();
         }
 
         private RuntimeState _rt = new RuntimeState();
@@ -238,6 +266,7 @@ namespace UnityEngine
         public ShapeModule shape => new ShapeModule(this);
         public TrailModule trails => new TrailModule(this);
         public ColorOverLifetimeModule colorOverLifetime => new ColorOverLifetimeModule(this);
+        public TriggerModule trigger => new TriggerModule(this);
 
         // Older direct accessor, same setting.
         public Color startColor { get { return _settings.startColor.color; } set { _settings.startColor = value; } }
@@ -424,15 +453,71 @@ namespace UnityEngine
             Stop(false, ParticleSystemStopBehavior.StopEmittingAndClear);
         }
 
-        // No particle physics runs, so there are never trigger or collision events to report.
+        // Each frame, once the particles have moved on, those that came into an enabled collider of the trigger module are
+        // the enter events, and the object's scripts are told (OnParticleTrigger).
+        private void LateUpdate()
+        {
+            _rt.entered.Clear();
+            _rt.enteredAt.Clear();
+            if (!_settings.triggerEnabled)
+            {
+                return;
+            }
+            Age();
+            for (int i = 0; i < _rt.particles.Count; i++)
+            {
+                Particle particle = _rt.particles[i];
+                if (!particle.m_InTrigger && InTriggerCollider(particle.position))
+                {
+                    particle.m_InTrigger = true;
+                    _rt.particles[i] = particle;
+                    _rt.entered.Add(particle);
+                    _rt.enteredAt.Add(i);
+                }
+            }
+            if (_rt.entered.Count > 0)
+            {
+                gameObject.SendMessage("OnParticleTrigger", SendMessageOptions.DontRequireReceiver);
+            }
+        }
+
+        private bool InTriggerCollider(Vector3 point)
+        {
+            foreach (Component c in _triggerColliders)
+            {
+                Collider collider = c as Collider;
+                if (collider != null && Collider.s_Active.Contains(collider) && collider.OverlapsSphere(point, 0f))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        // Only enter events are tracked; the other kinds report none.
         public int GetTriggerParticles(ParticleSystemTriggerEventType type, List<Particle> particles)
         {
             particles.Clear();
-            return 0;
+            if (type == ParticleSystemTriggerEventType.Enter)
+            {
+                particles.AddRange(_rt.entered);
+            }
+            return particles.Count;
         }
 
+        // Writes the enter events' particles, as the script changed them, back into the system.
         public void SetTriggerParticles(ParticleSystemTriggerEventType type, List<Particle> particles)
         {
+            if (type != ParticleSystemTriggerEventType.Enter)
+            {
+                return;
+            }
+            for (int i = 0; i < particles.Count && i < _rt.enteredAt.Count && _rt.enteredAt[i] < _rt.particles.Count; i++)
+            {
+                Particle particle = particles[i];
+                particle.m_InTrigger = true;
+                _rt.particles[_rt.enteredAt[i]] = particle;
+            }
         }
 
         public int GetCollisionEvents(GameObject go, List<ParticleCollisionEvent> collisionEvents)
