@@ -31,7 +31,10 @@ namespace Host
             Add<CultSteeringScanner>(go);
             Add<TargetChooser>(go);
             Add<SpatialAwareness>(go);
-            Add<ModifierController>(go);
+            // The neutral modifier's prefab, which the controller starts on every person but a prophet.
+            IsNeutral neutral = Add<IsNeutral>(EngineLoop.NewAsset("IsNeutral"));
+            neutral.modifierType = ModifierDescriptor.EModifierType.Neutral;
+            Set(Add<ModifierController>(go), "_isNeutralMod", neutral);
             Add<Cult.StateMachine.PersonStateMachine>(go);
             Add<MovementCommander>(go);
             PersonObject person = Add<PersonObject>(go);

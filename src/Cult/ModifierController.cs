@@ -46,7 +46,7 @@ namespace Cult
             // Every person except a prophet starts with the neutral modifier.
             if (!_personObject.IsProphet)
             {
-                StartModifier(ModifierDescriptor.EModifierType.Neutral);
+                StartModifier(_isNeutralMod.modifierType);
             }
 
             _alreadyInitialized = true;
