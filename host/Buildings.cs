@@ -29,6 +29,7 @@ namespace Host
             go.transform.position = position;
             BoxCollider box = Add<BoxCollider>(go);
             box.size = new Vector3(6f, 4f, 6f);
+            Add<MapPointer>(go);
             return WireAll(Add<T>(go));
         }
 
@@ -39,6 +40,7 @@ namespace Host
             GameObject prefab = EngineLoop.NewAsset(name);
             prefab.layer = LayerMask.NameToLayer("SpecialBuildings");
             Add<BoxCollider>(prefab).size = new Vector3(6f, 4f, 6f);
+            Add<MapPointer>(prefab);
             T building = WireAll(Add<T>(prefab));
             building.conquerable = true;
             Mechanics.ConqueringEffects(building);
@@ -54,11 +56,14 @@ namespace Host
             go.transform.position = position;
             go.layer = LayerMask.NameToLayer("SpecialBuildings");
             Add<BoxCollider>(go).size = new Vector3(6f, 4f, 6f);
+            Add<MapPointer>(go);
             HQ hq = Add<HQ>(go);
             hq.teamColor = team;
             hq.playerID = (int)team;
             hq.HqStand = Go("HqStand", go).transform;
             hq.HqStand.position = position + new Vector3(0f, 0f, -5f);
+            // The fallen prophet rises in clones where it first stood.
+            Set(hq, "_resurrectPoints", new[] { hq.HqStand });
             return hq;
         }
     }

@@ -1,5 +1,5 @@
 // The person prefab that LevelControl spawns for citizens and prophets: the unit, its steering and path
-// components, its state machine and AI, as the prefab would carry them.
+// components, its state machine and AI, its minimap pointer, as the prefab would carry them.
 using Apex.AI.Components;
 using Apex.PathFinding;
 using Apex.Steering;
@@ -37,6 +37,7 @@ namespace Host
             Set(Add<ModifierController>(go), "_isNeutralMod", neutral);
             Add<Cult.StateMachine.PersonStateMachine>(go);
             Add<MovementCommander>(go);
+            Add<MapPointer>(go);
             PersonObject person = Add<PersonObject>(go);
             person.membershipParticle = Go("MembershipParticle", go);
             Mesh(person.membershipParticle);

@@ -1,6 +1,7 @@
 // The skills, unlocks and upgrades the descriptors list for each unit and building type, as the inspector holds
 // them (the prophet's skills, the HQ's technology unlock and resurrection, the resource buildings' upgrades), with
-// the parts they use: the prophet's model, the skill button, the dogma window's tree and the resurrection choice.
+// the parts they use: the prophet's model, the minimap pointer, the skill button, the dogma window's tree and the
+// resurrection choice.
 using Cult;
 using UnityEngine;
 using UnityEngine.UI;
@@ -18,6 +19,8 @@ namespace Host
             persons.Prophet.models.Add(ProphetModel());
             persons.Prophet.RedModel = persons.Prophet.BlueModel = persons.Prophet.models[0];
             persons.Prophet.actions.AddRange(new[] { PossibleActions.GodsRayAction, PossibleActions.BoilingBloodAction, PossibleActions.ProphetAuraAction, PossibleActions.SacrificeNormalAction, PossibleActions.NanoCloakAction, PossibleActions.AutoConvert });
+            // A model citizen gives its body to the prophet of a cult that chose resurrection in people.
+            persons.ModelCitizen.actions.Add(PossibleActions.ResurrectInPeopleAction);
 
             BuildingDescriptors buildings = pm.onMapObjectDescriptors.buildingDescriptors;
             buildings.HQ.actions.AddRange(new[] { PossibleActions.UnlockAreaSmashHitAction, PossibleActions.ResurrectInClonesAction });
@@ -56,6 +59,7 @@ namespace Host
             pm.actionDescriptors.SacrificeNormalAction.moneyCost = 0;
             pm.actionDescriptors.SacrificeNormalAction.powerOfAction = 30f;
             pm.actionDescriptors.ResurrectInClonesAction.faithCost = 0;
+            pm.actionDescriptors.ResurrectInPeopleAction.faithCost = 0;
             // Switching auto conversion on or off is free.
             pm.actionDescriptors.AutoConvert.faithCost = 0;
             pm.actionDescriptors.AutoConvert.moneyCost = 0;
@@ -90,6 +94,11 @@ namespace Host
             {
                 pm.Decals.bloodDecals = new[] { Visual(EngineLoop.NewAsset("BloodDecal")) };
             }
+
+            // The minimap's unit and building pointer: an image.
+            GameObject pointer = EngineLoop.NewAsset("mapPointer");
+            pointer.AddComponent<RectTransform>();
+            pm.UI.mapPointer = Add<Image>(pointer).gameObject;
 
             // The skill button prefab, saved inactive (it wakes in its panel slot): the button, its hotkey and
             // its radial cooldown timer.

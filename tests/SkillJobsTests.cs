@@ -121,7 +121,7 @@ namespace Game.Tests
         }
 
         // Job 24: the prophet sacrifices itself by its hotkey and dies; the cult is asked how it comes back and picks
-        // the clones; the HQ's resurrection button then raises the prophet at the HQ.
+        // the clones; the HQ's resurrection button then raises the prophet at the HQ, and it walks again.
         [Fact]
         public void SacrificedProphetIsResurrectedInClonesAtTheHq()
         {
@@ -145,11 +145,52 @@ namespace Game.Tests
                 Host.Program.Run("key " + resurrect.buttonShortcut.OnWhatKeycodeToReact);
                 Assert.True(Alive(prophet));
                 Assert.True(Vector3.Distance(prophet.transform.position, hq.transform.position) < 6f);
+                Walks(p1, prophet);
+            });
+        }
+
+        // Job 24, the other choice: the fallen prophet's cult picks the people; a believer (a model citizen) gives its
+        // body by its button's hotkey, and the prophet rises where it stood and walks again.
+        [Fact]
+        public void SacrificedProphetIsResurrectedInABeliever()
+        {
+            Skirmish("skill-jobs-test", (p1, prophet) =>
+            {
+                Click("left", prophet);
+                Click("right", -22f, -16f);
+                Host.Program.Run("wait 8");
+                PersonObject believer = CGC.i.PersonManager.Persons.Where(p => p.Cult.IsNeutral && Alive(p)).OrderBy(p => Vector3.Distance(p.transform.position, prophet.transform.position)).First();
+                for (int i = 0; i < 60 && believer.Cult != p1.Cult; i++)
+                {
+                    if (i % 10 == 0)
+                    {
+                        Click("right", believer);
+                    }
+                    Host.Program.Run("wait 1");
+                }
+                Assert.Equal(p1.Cult, believer.Cult);
+
+                Select(p1, prophet);
+                Host.Program.Run("key R");
+                Assert.False(Alive(prophet));
+                Host.Program.Run("click HUD/choiceWindowController/secondChoiceText");
+                Host.Program.Run("wait 3");
+                Assert.False(Alive(prophet));
+
+                Select(p1, believer);
+                CultButton resurrect = CGC.i.PersonPanelControl.buttons.Single(b => b.gameObject.activeInHierarchy && b.actionType == ActionBase.PossibleActions.ResurrectInPeopleAction);
+                Vector3 spot = believer.transform.position;
+                Host.Program.Run("key " + resurrect.buttonShortcut.OnWhatKeycodeToReact);
+                Assert.True(Alive(prophet));
+                Assert.False(Alive(believer));
+                Assert.True(Vector3.Distance(prophet.transform.position, spot) < 2f);
+                Host.Program.Run("wait 3");
+                Walks(p1, prophet);
             });
         }
 
         // Job 25: the cloak, put on by its hotkey, hides the prophet's identity and makes it hide; ordered to fight the
-        // enemy prophet, it shows itself again.
+        // enemy prophet, it shows itself again; away from the fight, it puts the cloak on once more.
         [Fact]
         public void CloakHidesTheProphetUntilItFights()
         {
@@ -227,6 +268,16 @@ namespace Game.Tests
             Input.SetMousePosition(Camera.main.WorldToScreenPoint(unit.transform.position));
             Host.Program.Run("wait 1");
             return Host.Program.Run("mouse " + button + " " + Xz(unit.transform.position));
+        }
+
+        // The prophet, selected and ordered 15 m away, walks there.
+        private static void Walks(Player p1, PersonObject prophet)
+        {
+            Vector3 from = prophet.transform.position;
+            Select(p1, prophet);
+            Click("right", from.x + 15f, from.z);
+            Host.Program.Run("wait 6");
+            Assert.True(Vector3.Distance(prophet.transform.position, from) > 10f, "the prophet walks again");
         }
 
         private static bool Alive(OnMapObject o)

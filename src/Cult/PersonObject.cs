@@ -4962,7 +4962,10 @@ namespace Cult
             }
             Hp = MaxHp;
             mapPointer.Set(null);
+            // Undoes what DeadState stopped: the commander, its movement and the stand-still.
+            MovementCommander.enabled = true;
             MovementCommander.EnableMovement();
+            MovementCommander.StandStill(false);
             Target = null;
             GuardPlaceStrategy strategy = new GuardPlaceStrategy(person);
             person.ActiveStrategy = strategy;
