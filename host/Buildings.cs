@@ -41,7 +41,10 @@ namespace Host
             prefab.layer = LayerMask.NameToLayer("SpecialBuildings");
             Add<BoxCollider>(prefab).size = new Vector3(6f, 4f, 6f);
             Add<MapPointer>(prefab);
-            T building = WireAll(Add<T>(prefab));
+            T building = Add<T>(prefab);
+            // Its model until a level's model replaces it: a building leaves no corpse.
+            Set(building, "_currentModel", Add<ModelInfo>(Go("Model", prefab)));
+            WireAll(building);
             building.conquerable = true;
             Mechanics.ConqueringEffects(building);
             GameObject placement = Go(name + " Placement", map);

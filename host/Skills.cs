@@ -172,10 +172,12 @@ namespace Host
             ((Button)Get(tree, "_continueButton")).onClick.AddListener(header.CloseWindow);
         }
 
-        // The prophet comes back after death; the nine skill slots' hotkeys are a row of letters.
+        // The prophet comes back after death and a dead unit's corpse lies a few seconds; the nine skill slots' hotkeys are
+        // a row of letters.
         public static void Lobby(GameFlowController gfc)
         {
             gfc.GameMechanicsParameters.gameMechanics.prophetCanResurrect = true;
+            gfc.GameMechanicsParameters.timePeriods.timeToDestroyCorpse = 5f;
             UserSettings.Shortcuts keys = gfc.userSettings.shortcuts;
             KeyShortcut[] slots = { keys.selectSkillOne, keys.selectSkillTwo, keys.selectSkillThree, keys.selectSkillFour, keys.selectSkillFive, keys.selectSkillSix, keys.selectSkillSeven, keys.selectSkillEight, keys.selectSkillNine };
             KeyCode[] codes = { KeyCode.Q, KeyCode.W, KeyCode.E, KeyCode.R, KeyCode.T, KeyCode.Y, KeyCode.U, KeyCode.I, KeyCode.O };
