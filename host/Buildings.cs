@@ -29,6 +29,7 @@ namespace Host
             go.transform.position = position;
             BoxCollider box = Add<BoxCollider>(go);
             box.size = new Vector3(6f, 4f, 6f);
+            Add<MapPointer>(go);
             return WireAll(Add<T>(go));
         }
 
@@ -39,7 +40,11 @@ namespace Host
             GameObject prefab = EngineLoop.NewAsset(name);
             prefab.layer = LayerMask.NameToLayer("SpecialBuildings");
             Add<BoxCollider>(prefab).size = new Vector3(6f, 4f, 6f);
-            T building = WireAll(Add<T>(prefab));
+            Add<MapPointer>(prefab);
+            T building = Add<T>(prefab);
+            // Its model until a level's model replaces it: a building leaves no corpse.
+            Set(building, "_currentModel", Add<ModelInfo>(Go("Model", prefab)));
+            WireAll(building);
             building.conquerable = true;
             Mechanics.ConqueringEffects(building);
             GameObject placement = Go(name + " Placement", map);
@@ -54,11 +59,14 @@ namespace Host
             go.transform.position = position;
             go.layer = LayerMask.NameToLayer("SpecialBuildings");
             Add<BoxCollider>(go).size = new Vector3(6f, 4f, 6f);
+            Add<MapPointer>(go);
             HQ hq = Add<HQ>(go);
             hq.teamColor = team;
             hq.playerID = (int)team;
             hq.HqStand = Go("HqStand", go).transform;
             hq.HqStand.position = position + new Vector3(0f, 0f, -5f);
+            // The fallen prophet rises in clones where it first stood.
+            Set(hq, "_resurrectPoints", new[] { hq.HqStand });
             return hq;
         }
     }
