@@ -213,9 +213,13 @@ namespace Cult
 			ActiveStrategy = new GuardPlaceStrategy(this);
 			CGC.i.NetworkSceneLauncher.SetCultsRead(true);
 			cult.player.prophet = this.pObj;
-			// A prophet of the neutral cult is registered but its game object is hidden.
+			// A prophet of the neutral cult is registered but its game object is hidden, with its model
+			// made first (a hidden person can't make one).
 			if (cult == Cult.NeutralCult())
+			{
+				pObj.CreateOrUpdateModel();
 				pObj.gameObject.SetActive(false);
+			}
 			pObj.closeToProphetDistance = 10000;
 			pObj.actionSettings = new ActionSettings(pObj);
 			pObj.actionSettings.AutoConvertOn = false;

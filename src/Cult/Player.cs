@@ -499,6 +499,11 @@ namespace Cult {
                     if (CGC.i.PersonManager != null && CGC.i.PersonManager.Persons.Count > prophetIDRaw)
                     {
                         prophet = CGC.i.PersonManager.Persons[prophetIDRaw];
+                        // The neutral cult's prophet is hidden again, as Person.makeProphet hides it.
+                        if (this.Cult == Cult.NeutralCult())
+                        {
+                            prophet.gameObject.SetActive(false);
+                        }
                     }
 
                     this.Cult.cultObject.SavingID = string.Format("{0} cultobject", SavingID);
