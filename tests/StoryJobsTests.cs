@@ -81,6 +81,16 @@ namespace Game.Tests
                 Run("drag -46 -29 -28 -40", "wait 1");
                 Assert.True(step.tutorialCompleted);
                 Assert.Single(CGC.i.StoryControler.activeQuests);
+
+                // The loading finished (the map's fog resistance was found): the squad kept by Control and a number is
+                // listed on the HUD, and the camera follows its keys.
+                Input.PressKey(KeyCode.LeftControl);
+                Run("key Alpha1");
+                Input.ReleaseKey(KeyCode.LeftControl);
+                Assert.NotEmpty((System.Collections.IList)SkirmishPlay.Get(CGC.i.ListVisualizer, "squadList"));
+                Vector3 camera = CGC.i.mouseCamera.transform.position;
+                Run("key H", "wait 3");
+                Assert.True(Vector3.Distance(camera, CGC.i.mouseCamera.transform.position) > 5f, "the camera goes to the HQ");
             });
         }
 
