@@ -25,8 +25,15 @@ namespace Host
                         float angle = i * Mathf.PI / 3f;
                         Go("Spot " + i, spots).transform.localPosition = new Vector3(Mathf.Cos(angle) * 5f, 0f, Mathf.Sin(angle) * 5f);
                     }
+                    // The points on its walls where hits show and a prayer's faith trails end.
+                    GameObject hitPoints = Go("HitPoints", go);
+                    for (int i = 0; i < 4; i++)
+                    {
+                        Go("HitPoint " + i, hitPoints).transform.localPosition = new Vector3(i % 2 == 0 ? 3f - 6f * (i / 2) : 0f, 2f, i % 2 == 1 ? 3f - 6f * (i / 2) : 0f);
+                    }
                     _prefab = Add<ResourceBuildingModelInfo>(go);
                     Set(_prefab, "_holoLocatorsParent", spots.transform);
+                    Set(_prefab, "_onHitVisualizationPointsParent", hitPoints.transform);
                 }
                 return _prefab;
             }

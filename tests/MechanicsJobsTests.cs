@@ -156,6 +156,8 @@ namespace Game.Tests
                 Watch(() => temple.Resources > 20, 30f, states, prophet);
                 Assert.Contains("PrayBuildingPreparationState", states[prophet]);
                 Assert.True(temple.Resources > 20, "praying at the temple gathers faith: " + temple.Resources);
+                // The prayer's faith trails bend toward the point on the temple's walls nearest to it.
+                Assert.True(((RFX1_ParticleGravityPoint)Get(prophet, "prayTrailsVFX")).target.IsChildOf(temple.transform), "the faith trails end on the temple");
             });
         }
 
