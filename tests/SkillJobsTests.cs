@@ -106,6 +106,13 @@ namespace Game.Tests
 
                 Host.Program.Run("click HUD/Dogmas");
                 Assert.Equal(0f, Time.timeScale);
+                DogmaTree tree = UnityEngine.Object.FindObjectOfType<DogmaTree>();
+                string points = tree.DogmaPointsAvailableValue + " points, faith " + ((UnityEngine.UI.Text)Get(tree, "_faithText")).text;
+                Host.Program.Run("click Canvas/PersistentUI/DogmaWindow/Trees/ProphetCombatBuff");
+                Host.Program.Run("click Canvas/PersistentUI/DogmaWindow/_buyDogmaButton");
+                // Cancel gives the staged point and faith back, and the dogma can be bought again.
+                Host.Program.Run("click Canvas/PersistentUI/DogmaWindow/_cancelButton");
+                Assert.Equal(points, tree.DogmaPointsAvailableValue + " points, faith " + ((UnityEngine.UI.Text)Get(tree, "_faithText")).text);
                 Host.Program.Run("click Canvas/PersistentUI/DogmaWindow/Trees/ProphetCombatBuff");
                 Host.Program.Run("click Canvas/PersistentUI/DogmaWindow/_buyDogmaButton");
                 Assert.Equal(unlocked, Get(dogmas, "UnlockedDogmasCount"));

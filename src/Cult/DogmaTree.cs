@@ -124,7 +124,7 @@ public class DogmaTree : MonoBehaviour {
 
     void CreateDogmaItemsList()
     {
-        _dogmaItems = GetComponentsInChildren<DogmaItem>();
+        _dogmaItems = GetComponentsInChildren<DogmaItem>(true);
     }
 
     /// <summary>
