@@ -10,8 +10,9 @@ namespace Host
 {
     public static class Campaign
     {
-        public const string Mission1 = "Mission1";
-        public const string Mission2 = "Mission2";
+        // The missions' names as the code reads them (their music, their story rules): "Mission" and the number.
+        public const string Mission1 = "Mission 1";
+        public const string Mission2 = "Mission 2";
 
         public static void RegisterScenes()
         {

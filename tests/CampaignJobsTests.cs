@@ -21,9 +21,9 @@ namespace Game.Tests
             {
                 Run("click MainMenu/Campaign");
                 string list = Run("screen");
-                Assert.Contains("LevelSelectionWindow/Viewport/Content/LevelItem(Clone)/label: MISSION1", list);
+                Assert.Contains("LevelSelectionWindow/Viewport/Content/LevelItem(Clone)/label: MISSION 1", list);
                 Assert.Contains("LevelItem(Clone)/missionNumber: 2", list);
-                Assert.DoesNotContain("label: MISSION2", list);
+                Assert.DoesNotContain("label: MISSION 2", list);
                 Assert.Equal(Host.Campaign.Mission1, CGC.i.mapSettings.sceneName);
 
                 Run("click Canvas/PersistentUI/LevelSelectionWindow/Start");
@@ -38,6 +38,10 @@ namespace Game.Tests
                 Assert.IsType<ComputerPlayer>(CGC.i.PlayersControler.Player2);
                 Assert.Equal(CGC.i.mapSettings.enemysCult.ToString(), CGC.i.PlayersControler.Player2.Cult.cultName);
                 Assert.Equal(1500, CGC.i.PlayersControler.Player1.Cult.Money);
+                // The first mission's music plays.
+                object music = SkirmishPlay.Get(AudioController.gameplayMusic, "state");
+                Assert.Equal(AudioController.gameplay_musicEv1M1, SkirmishPlay.Get(music, "path"));
+                Assert.True((bool)SkirmishPlay.Get(music, "started"));
             }
             finally
             {
@@ -244,8 +248,8 @@ namespace Game.Tests
                 Run("wait 5");
                 string list = Run("screen");
                 Assert.Contains("MAIN MENU", list);
-                Assert.Contains("LevelItem(Clone)/label: MISSION1", list);
-                Assert.DoesNotContain("label: MISSION2", list);
+                Assert.Contains("LevelItem(Clone)/label: MISSION 1", list);
+                Assert.DoesNotContain("label: MISSION 2", list);
             }
             finally
             {
