@@ -55,6 +55,8 @@ namespace Host
             go.layer = LayerMask.NameToLayer("SpecialBuildings");
             Add<BoxCollider>(go).size = new Vector3(6f, 4f, 6f);
             HQ hq = Add<HQ>(go);
+            // Its sector: the region it stands on, which turns to its owner.
+            Add<Sector>(go);
             hq.teamColor = team;
             hq.playerID = (int)team;
             hq.HqStand = Go("HqStand", go).transform;

@@ -151,7 +151,8 @@ namespace Host
             DetailPanel(hud);
             WireAll(Add<ResourcesPanelController>(Ui("ResourcesPanel", hud)));
             WireAll(Add<CursorManager>(Ui("Cursor", hud)));
-            Minimap(WireAll(Add<MapControler>(Ui("Minimap", hud))));
+            MapControler minimap = WireAll(Add<MapControler>(Ui("Minimap", hud)));
+            Minimap(minimap);
             WireAll(Add<ListVisualizer>(Ui("ListVisualizer", hud)));
             Add<SavingStatusWindow>(Ui("SavingStatus", hud));
             Add<QuestsUIControler>(Ui("Quests", hud));
@@ -163,6 +164,26 @@ namespace Host
             ground.center = new Vector3(0f, -0.5f, 0f);
             ground.size = new Vector3(200f, 1f, 200f);
             Add<MapProperties>(map);
+            // The map's regions: the south-west under the red HQ, the south-east under the blue one and the north under
+            // the neutral one (each HQ's sector finds the region below it), just under the ground; and their images on
+            // the minimap, a set for each map the scene serves (the loaded map's set is shown).
+            string[] regions = { "Region West", "Region East", "Region North" };
+            for (int i = 0; i < regions.Length; i++)
+            {
+                GameObject region = Go(regions[i], map);
+                region.layer = LayerMask.NameToLayer("Regions");
+                region.transform.position = new Vector3(i == 2 ? 0f : i == 0 ? -50f : 50f, -0.75f, i == 2 ? 50f : -50f);
+                Add<BoxCollider>(region).size = new Vector3(i == 2 ? 200f : 100f, 0.5f, 100f);
+                Add<BoundPoint>(region);
+            }
+            foreach (string mapName in new[] { LobbyScene.SkirmishScene, Campaign.Mission1, Campaign.Mission2, Story.Tutorial })
+            {
+                GameObject images = Ui(mapName, minimap.allRegionsParent.gameObject, false);
+                foreach (string region in regions)
+                {
+                    Add<Image>(Ui(region, images));
+                }
+            }
             for (int i = 0; i < 4; i++)
             {
                 Add<DefencePoint>("DefencePoint " + i, map).transform.position = new Vector3(i < 2 ? -30f : 30f, 0f, i % 2 == 0 ? -30f : 30f);

@@ -135,9 +135,12 @@ namespace Game.Tests
             {
                 HQ hq = UnityEngine.Object.FindObjectsOfType<HQ>().First(h => h.Cult == p1.Cult);
                 Click("left", prophet);
+                int faith = p1.Cult.Faith;
 
                 Host.Program.Run("key R");
                 Assert.False(Alive(prophet));
+                // The sacrifice's faith reaches the cult through its believers on its own sector (it has no temple).
+                Assert.True(p1.Cult.Faith >= faith + 30, "the sacrifice gives faith: " + faith + " -> " + p1.Cult.Faith);
                 Assert.Equal(0f, Time.timeScale);
                 Assert.Contains("RESURRECTION|CLONES", Host.Program.Screen());
 
