@@ -242,6 +242,7 @@ namespace Cult
             // cult later.
             personObject.JoinCult(Cult.NeutralCult());
             personObject.person.CreatePerson();
+            personObject.Cult.RefreshBelieversTypes();
             personObject.ContainingFaith = personObject.MaxContainingFaith;
             if (CGC.i.StoryControler.timePaused)
             {
