@@ -126,6 +126,8 @@ namespace Host
             Add<EscapeMenuStack>("EscapeMenuStack", logic);
             Add<KeyShortcutsManager>("KeyShortcutsManager", logic);
             Add<PauseOnSteamOverlay>("PauseOnSteamOverlay", logic);
+            // The path finding's scene part, destroyed with the mission's people on the way back to the menu.
+            Add<ApexDeactivator>("Apex", logic);
             Story.TalkingHeads(logic);
             Add<FloatingTextManager>("FloatingTextManager", logic);
             GameObject speaker = Go("AudioEffectSingleton", logic);
@@ -156,6 +158,8 @@ namespace Host
             WireAll(Add<ListVisualizer>(Ui("ListVisualizer", hud)));
             Add<SavingStatusWindow>(Ui("SavingStatus", hud));
             Add<QuestsUIControler>(Ui("Quests", hud));
+            // The queue that shows the received-dogma and quest-completed notices one at a time.
+            Add<NotificationQueueManager>(Ui("Notifications", hud));
 
             GameObject map = Go("Map");
             GameObject floor = Go("Floor", map);

@@ -177,6 +177,19 @@ namespace Host
             Set(Add<QuestDescriptionPanel>(panel), "_textWriter", Add<TextWritingEffectsScript>(description));
             pm.UI.questPanel = panel;
 
+            // The notice of a completed quest (or a received dogma): it slides in, types its translated text and goes.
+            GameObject notice = EngineLoop.NewAsset("NotificationPanel");
+            notice.AddComponent<RectTransform>();
+            NotificationPanel noticePanel = Add<NotificationPanel>(notice);
+            GameObject noticeText = ((Text)Get(noticePanel, "_notificationText")).gameObject;
+            Set(noticePanel, "_notificationTextTranslator", Add<TextFieldTranslater>(noticeText));
+            Set(noticePanel, "_textWritingEffectsScript", Add<TextWritingEffectsScript>(noticeText));
+            Add<Image>(((RectTransform)Get(noticePanel, "_FG_Part")).gameObject);
+            Set(noticePanel, "_slideDuration", 0.5f);
+            Set(noticePanel, "_writeDuration", 1f);
+            Set(noticePanel, "_totalDisplayDuration", 4f);
+            pm.UI.notificationPanelPrefab = noticePanel;
+
             GameObject pointer = EngineLoop.NewAsset("WorldQuestPointer");
             pointer.AddComponent<RectTransform>();
             Add<UIWorldSpaceObjectFollow>(pointer);
