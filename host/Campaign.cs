@@ -16,8 +16,26 @@ namespace Host
 
         public static void RegisterScenes()
         {
-            UnityEngine.SceneManagement.SceneManager.RegisterScene(Mission1, 3, MissionScenes.Map);
+            UnityEngine.SceneManagement.SceneManager.RegisterScene(Mission1, 3, () =>
+            {
+                MissionScenes.Map();
+                AttackWaves();
+            });
             UnityEngine.SceneManagement.SceneManager.RegisterScene(Mission2, 4, MissionScenes.Map);
+        }
+
+        // The first mission's attack waves: from the north-east corner the enemy sends a growing wave of fighters, first
+        // after half a minute and then every minute, on its path to the player's HQ.
+        private static void AttackWaves()
+        {
+            GameObject go = Go("RandomWavesSpawner");
+            go.transform.position = new Vector3(80f, 0f, 80f);
+            RandomAttackingWavesSpawner waves = Add<RandomAttackingWavesSpawner>(go);
+            waves.owner = Placement.Owner.enemyPlayer;
+            waves.timeToFirstWave = 30;
+            waves.howOftenToSpawn = 60f;
+            waves.amount = 3f;
+            waves.wavePath.Add(new PathPoint(EMovementPoint.Target, GameObject.Find("Map/HQ Red").GetComponent<HQ>()));
         }
 
         // Two campaign missions after the tutorial: the first open, the second opened by finishing the first.
@@ -52,6 +70,13 @@ namespace Host
             pm.UI.levelItem = item;
             pm.UI.bumperLeft = Bumper("BumperLeft");
             pm.UI.bumperRight = Bumper("BumperRight");
+
+            // The person a wave (or the units' spawning) places: an initializer that makes its person at once.
+            GameObject spawned = EngineLoop.NewAsset("SpawnedPerson");
+            PersonObjectInitializer initializer = spawned.AddComponent<PersonObjectInitializer>();
+            Fill(initializer);
+            initializer.ShouldSpawnWhenCloseToPlayer = false;
+            pm.Other.spawnUnitsModePersonPrefab = spawned;
 
             GameObject save = EngineLoop.NewAsset("LoadItem");
             save.AddComponent<RectTransform>();

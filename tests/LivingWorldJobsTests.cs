@@ -32,5 +32,28 @@ namespace Game.Tests
                 Assert.True(blocked, "the entrance shows itself blocked");
             });
         }
+
+        // The first mission's attack waves: a wave of the enemy's fighters comes from its corner of the map to the
+        // player's HQ and fights there.
+        [Fact]
+        public void AttackWaveOfTheFirstMissionComesToThePlayersHq()
+        {
+            Booted("living-world-test", data =>
+            {
+                foreach (string line in new[] { "click MainMenu/Campaign", "click Canvas/PersistentUI/LevelSelectionWindow/Start", "wait 15", "key Return", "wait 2" })
+                {
+                    Host.Program.Run(line);
+                }
+                Player player = CGC.i.PlayersControler.Player1;
+                global::Cult.Cult enemy = CGC.i.PlayersControler.Player2.Cult;
+                HQ hq = Object.FindObjectsOfType<HQ>().First(h => h.Cult == player.Cult);
+                Assert.DoesNotContain(enemy.belivers, u => u.PersonType == EPersonType.GodsWarrior);
+                float hp = ((PersonObject)player.prophet).Hp;
+
+                Host.Program.Run("wait 80");
+                Assert.True(enemy.belivers.Count(u => u.PersonType == EPersonType.GodsWarrior && Vector3.Distance(u.transform.position, hq.transform.position) < 15f) >= 3, "the wave is at the HQ");
+                Assert.True(((PersonObject)player.prophet).Hp < hp, "the wave fights the prophet guarding the HQ");
+            });
+        }
     }
 }
