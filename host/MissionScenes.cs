@@ -182,7 +182,7 @@ namespace Host
             }
             foreach (string mapName in new[] { LobbyScene.SkirmishScene, Campaign.Mission1, Campaign.Mission2, Story.Tutorial })
             {
-                GameObject images = Ui(mapName, minimap.allRegionsParent.gameObject, false);
+                GameObject images = Ui(mapName + " Regions", minimap.allRegionsParent.gameObject, false);
                 foreach (string region in regions)
                 {
                     Add<Image>(Ui(region, images));
