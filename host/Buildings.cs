@@ -61,6 +61,8 @@ namespace Host
             Add<BoxCollider>(go).size = new Vector3(6f, 4f, 6f);
             Add<MapPointer>(go);
             HQ hq = Add<HQ>(go);
+            // Its sector: the region it stands on, which turns to its owner.
+            Add<Sector>(go);
             hq.teamColor = team;
             hq.playerID = (int)team;
             hq.HqStand = Go("HqStand", go).transform;

@@ -107,6 +107,13 @@ namespace Game.Tests
 
                 Host.Program.Run("click HUD/Dogmas");
                 Assert.Equal(0f, Time.timeScale);
+                DogmaTree tree = UnityEngine.Object.FindObjectOfType<DogmaTree>();
+                string points = tree.DogmaPointsAvailableValue + " points, faith " + ((UnityEngine.UI.Text)Get(tree, "_faithText")).text;
+                Host.Program.Run("click Canvas/PersistentUI/DogmaWindow/Trees/ProphetCombatBuff");
+                Host.Program.Run("click Canvas/PersistentUI/DogmaWindow/_buyDogmaButton");
+                // Cancel gives the staged point and faith back, and the dogma can be bought again.
+                Host.Program.Run("click Canvas/PersistentUI/DogmaWindow/_cancelButton");
+                Assert.Equal(points, tree.DogmaPointsAvailableValue + " points, faith " + ((UnityEngine.UI.Text)Get(tree, "_faithText")).text);
                 Host.Program.Run("click Canvas/PersistentUI/DogmaWindow/Trees/ProphetCombatBuff");
                 Host.Program.Run("click Canvas/PersistentUI/DogmaWindow/_buyDogmaButton");
                 Assert.Equal(unlocked, Get(dogmas, "UnlockedDogmasCount"));
@@ -129,9 +136,12 @@ namespace Game.Tests
             {
                 HQ hq = UnityEngine.Object.FindObjectsOfType<HQ>().First(h => h.Cult == p1.Cult);
                 Click("left", prophet);
+                int faith = p1.Cult.Faith;
 
                 Host.Program.Run("key R");
                 Assert.False(Alive(prophet));
+                // The sacrifice's faith reaches the cult through its believers on its own sector (it has no temple).
+                Assert.True(p1.Cult.Faith >= faith + 30, "the sacrifice gives faith: " + faith + " -> " + p1.Cult.Faith);
                 Assert.Equal(0f, Time.timeScale);
                 Assert.Contains("RESURRECTION|CLONES", Host.Program.Screen());
 

@@ -51,7 +51,15 @@ namespace Game.Tests
                 Assert.NotNull(quest.myQuestPanel);
                 Assert.False(Find<UnlockActionJob>().activated);
 
-                Run("mouse right 0 -20", "wait 20");
+                GameFlowController.i.GameMechanicsParameters.gameMechanics.showQuestSucceededWindow = true;
+                Run("mouse right 0 -20");
+                // Done, the quest's notice slides in on the HUD and types its text.
+                bool notice = false;
+                for (int i = 0; i < 40; i++)
+                {
+                    notice |= Run("wait 0.5", "screen").Contains("Quests/receivedWindowParent/NotificationPanel(Clone)/_notificationText:  Menu|Quest");
+                }
+                Assert.True(notice, "the quest's completion is noticed");
                 Assert.Empty(CGC.i.StoryControler.activeQuests);
                 Assert.True(Find<UnlockActionJob>().activated);
             });
@@ -81,6 +89,16 @@ namespace Game.Tests
                 Run("drag -46 -29 -28 -40", "wait 1");
                 Assert.True(step.tutorialCompleted);
                 Assert.Single(CGC.i.StoryControler.activeQuests);
+
+                // The loading finished (the map's fog resistance was found): the squad kept by Control and a number is
+                // listed on the HUD, and the camera follows its keys.
+                Input.PressKey(KeyCode.LeftControl);
+                Run("key Alpha1");
+                Input.ReleaseKey(KeyCode.LeftControl);
+                Assert.NotEmpty((System.Collections.IList)SkirmishPlay.Get(CGC.i.ListVisualizer, "squadList"));
+                Vector3 camera = CGC.i.mouseCamera.transform.position;
+                Run("key H", "wait 3");
+                Assert.True(Vector3.Distance(camera, CGC.i.mouseCamera.transform.position) > 5f, "the camera goes to the HQ");
             });
         }
 
