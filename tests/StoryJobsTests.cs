@@ -96,6 +96,7 @@ namespace Game.Tests
                 Run("key Alpha1");
                 Input.ReleaseKey(KeyCode.LeftControl);
                 Assert.NotEmpty((System.Collections.IList)SkirmishPlay.Get(CGC.i.ListVisualizer, "squadList"));
+                Run("pointer 0 540", "wait 2", "pointer 960 540");
                 Vector3 camera = CGC.i.mouseCamera.transform.position;
                 Run("key H", "wait 3");
                 Assert.True(Vector3.Distance(camera, CGC.i.mouseCamera.transform.position) > 5f, "the camera goes to the HQ");
