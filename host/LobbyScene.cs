@@ -13,7 +13,7 @@ namespace Host
 {
     public static class LobbyScene
     {
-        public const string SkirmishScene = "Mission3Skirmish";
+        public const string SkirmishScene = "Mission5Skirmish";
 
         public static void Build()
         {

@@ -451,7 +451,7 @@ namespace Game.Tests
                 Run("click Canvas/PersistentUI/SkirmishWindow/Difficulty2/_nextButton");
                 Run("click Canvas/PersistentUI/SkirmishWindow/Difficulty2/_nextButton");
                 Run("click Canvas/PersistentUI/SkirmishWindow/Creed1/_previousButton");
-                Assert.Contains("SkirmishWindow/Creed1/_currentChoiceText: Cult|lightBringers|Name", Run("screen"));
+                Assert.Contains("SkirmishWindow/Creed1/_currentChoiceText: Light Bringers", Run("screen"));
                 StartSkirmish();
 
                 Assert.Equal(global::Cult.Cult.AvailableCults.LightBringers, CGC.i.PlayersControler.Player1.Cult.cultObject.cultType);
