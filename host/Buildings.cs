@@ -59,6 +59,10 @@ namespace Host
             hq.playerID = (int)team;
             hq.HqStand = Go("HqStand", go).transform;
             hq.HqStand.position = position + new Vector3(0f, 0f, -5f);
+            // Its model, hidden when it falls and the destroyed model (a plain child, off until then) shows.
+            GameObject model = Go("Model", go);
+            Mesh(model);
+            Set(hq, "_currentModel", Add<ModelInfo>(model));
             return hq;
         }
     }

@@ -110,14 +110,16 @@ namespace Host
         private static void Building(BuildingTypeDescriptor d)
         {
             d.WhatCanIDo = new List<Interaction.Interactions> { Interaction.Interactions.BlankInteraction };
-            d.WhatEnenmyCanDoToMe = new List<Interaction.Interactions> { Interaction.Interactions.Conquer };
+            // An enemy HQ is fought down (Fight takes hostile destroyable buildings), the others are conquered.
+            d.WhatEnenmyCanDoToMe = new List<Interaction.Interactions> { d.type == BuildingTypeDescriptor.TypesOfBuildings.HQ ? Interaction.Interactions.Fight : Interaction.Interactions.Conquer };
             d.WhatCanBeDoneToMeIfImNeutral = new List<Interaction.Interactions> { Interaction.Interactions.Conquer };
             d.WhatAllyCanDoToMe = new List<Interaction.Interactions>
             {
                 d.type == BuildingTypeDescriptor.TypesOfBuildings.Mine ? Interaction.Interactions.Earn : Interaction.Interactions.Pray
             };
             d.isMovable = false;
-            Set(d, "hp", 1000);
+            // An HQ falls to a few units' blows (10 every 10 s each) within minutes.
+            Set(d, "hp", d.type == BuildingTypeDescriptor.TypesOfBuildings.HQ ? 200 : 1000);
             d.fogOfWarVisualRange = 20;
         }
 

@@ -173,13 +173,24 @@ namespace Game.Tests
                 Run("key Return");
                 Run("wait 2");
                 HQ enemyHq = UnityEngine.Object.FindObjectsOfType<HQ>().Single(hq => hq.Cult == CGC.i.PlayersControler.Player2.Cult);
-                enemyHq.Hp = 0.4f;
-                enemyHq.doDamage(CGC.i.PlayersControler.Player1.prophet.person);
+                Player p1 = CGC.i.PlayersControler.Player1;
+                Assert.Equal(enemyHq.MaxHp, enemyHq.Hp);
+                // The prophet walks up to the enemy HQ until it sees it, and is ordered onto it: it fights it down.
+                SkirmishPlay.Select(p1, p1.prophet);
+                SkirmishPlay.Order(enemyHq.transform.position + new Vector3(-12f, 0f, 0f));
+                Run("wait 25");
+                SkirmishPlay.Order(enemyHq);
+                for (int second = 0; second < 300 && !enemyHq.IsDead(); second++)
+                {
+                    Run("wait 1");
+                }
                 Run("wait 10");
                 string screen = Run("screen");
 
                 Assert.True(enemyHq.IsDead());
+                Assert.True(((GameObject)SkirmishPlay.Get(enemyHq, "_destroyedHQModel")).activeSelf, "the HQ shows its destroyed model");
                 Assert.Contains("levelSummaryPanelController/_gameStatusText: - VICTORY -", screen);
+                Assert.Matches("levelSummaryPanelController/_playerStatsView_faithCollected: [1-9]", screen);
                 Assert.Equal(PlayerStatsHolder.GameStatus.WON, CGC.i.PlayersControler.Player1.playerStats.gameStatus);
                 Assert.Equal(0f, Time.timeScale);
                 Assert.Single(Directory.GetFiles(Path.Combine(data, SaveGameManager.SAVE_INNER_FOLDER), "*-Auto-" + Host.Campaign.Mission2));

@@ -246,8 +246,9 @@ namespace Game.Tests
                 Run("key Escape");
                 Run("click HUD/pauseWindow/Glossary");
                 string screen = Run("screen");
-                Assert.Contains("GlossaryWindow/_glossaryItemName: Prophet", screen);
-                Assert.Contains("GlossaryWindow/_firstDescription: Prophet.", screen);
+                // The first category with entries opens: the structures, with the HQ the units saw.
+                Assert.Contains("GlossaryWindow/_glossaryItemName: HQ", screen);
+                Assert.Contains("GlossaryWindow/_firstDescription: HQ.", screen);
             });
         }
 

@@ -179,8 +179,8 @@ namespace Cult
                 ForceInstantConvert(CGC.i.PlayersControler.players[playerID].Cult, true, false);
                 DeactivateOnMouseOverParticle();
                 var tmp = PrefabsManager.onMapObjectDescriptors.buildingDescriptors.Find(this);
-                Hp = tmp.hp;
                 MaxHp = tmp.hp;
+                Hp = tmp.hp;
                 SetCultToken();
                 return true;
             }

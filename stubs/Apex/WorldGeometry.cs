@@ -401,12 +401,13 @@ namespace Apex.WorldGeometry
     }
 
     /// <summary>
-    /// The physics layers of the ground and of units, named as in the project's layer setup.
+    /// The physics layers of the ground and of units, named as in the project's layer setup; the units' scanners also see
+    /// the special buildings (an HQ, a mine or a temple is a target too).
     /// </summary>
     public static class Layers
     {
         public static LayerMask terrain = LayerMask.GetMask("floor");
-        public static LayerMask units = LayerMask.GetMask("Persons");
+        public static LayerMask units = LayerMask.GetMask("Persons", "SpecialBuildings");
     }
 
     public static class GeometryExtensions
