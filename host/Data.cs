@@ -23,7 +23,10 @@ namespace Host
             p.gameMechanics.allowCameraRotations = true;
             p.playerOptionalVariables.CameraRotation = Quaternion.Euler(55f, 0f, 0f);
             GameMechanicsParameters.AIParameters ai = p.aiParameters;
+            // The computer player's rule table, read from its sheet as a data file (a header row, then per rule its check
+            // interval, threshold, scenario weights and economy weights).
             ai.rulesTranslator = New<Cult.AI.RulesTranslator>();
+            ai.rulesTranslator.LoadDataFromSheet(Sheet("Sheets/RulesTranslator"));
             List<Cult.AI.AiDifficulty> difficulties = new List<Cult.AI.AiDifficulty>();
             foreach (ComputerPlayer.EDifficulty d in Enum.GetValues(typeof(ComputerPlayer.EDifficulty)))
             {
@@ -55,6 +58,10 @@ namespace Host
                 }
                 Cult.AI.AiScenario scenario = New<Cult.AI.AiScenario>();
                 scenario.scenario = e;
+                // A scenario starts leaning to itself, and the economy to no spending above another.
+                scenario.defaultScenarioScores = new Cult.AI.ScenarioScores { conquer = 20, defensive = 20, harass = 20, aggressive = 20 };
+                Set(scenario.defaultScenarioScores, e.ToString().ToLowerInvariant(), 40f);
+                scenario.defaultEconomyScores = new Cult.AI.EconomyScores { units = 25, unitSkills = 25, resources = 25, dogmas = 25 };
                 Cult.AI.ArmyComposition composition = new Cult.AI.ArmyComposition();
                 composition.PopulateFromString("VDCA");
                 scenario.armyCompositions.Add(composition);
@@ -65,6 +72,13 @@ namespace Host
                 scenarios.Add(scenario);
             }
             ai.aiScenario = scenarios.ToArray();
+        }
+
+        // A sheet shipped as a text file under src/Resources: a row a line, its cells split by ';'.
+        private static List<Cult.Helper.RowData> Sheet(string path)
+        {
+            return Resources.Load<TextAsset>(path).text.Split('\n').Where(line => line.Trim().Length > 0)
+                .Select(line => new Cult.Helper.RowData(line.Trim().Split(';').Select(cell => new GoogleSheetsToUnity.GSTU_Cell { value = cell.Trim() }).ToList())).ToList();
         }
 
         public static void Prefabs(PrefabsManager pm)
@@ -105,6 +119,8 @@ namespace Host
             d.models.Add(Persons.Model());
             d.RedModel = Persons.Model();
             d.BlueModel = Persons.Model();
+            // The types the combat promotions make (a fighter, a war machine) are combat units.
+            d.isCombatUnit = d.type == EPersonType.GodsWarrior || d.type == EPersonType.WarMachine;
         }
 
         private static void Building(BuildingTypeDescriptor d)

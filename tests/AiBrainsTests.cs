@@ -55,8 +55,6 @@ namespace Game.Tests
         [Fact]
         public void ComputerPlayerChangesItsCultOverGameTimeInTheSkirmish()
         {
-            // The loaded AIs carry over from earlier sessions, and their scorers cache descriptors of the game they first
-            // ran in: this session gets freshly loaded ones.
             Booted("ai-brains-test", data =>
             {
                 foreach (string line in new[] { "click MainMenu/Skirmish", "click Canvas/PersistentUI/SkirmishWindow/Start", "wait 15" })
@@ -109,13 +107,38 @@ namespace Game.Tests
                 }
                 Assert.Contains(cult.belivers, b => b.PersonType != EPersonType.Prophet && b.PersonType != EPersonType.ModelCitizen);
                 Assert.True(counted, "the units being promoted are counted");
-            }, data =>
+            }, FreshStart);
+        }
+
+        // The computer set to play defensively: with no fight going on and more units and dogmas than the player, its rules
+        // (the rows of the rule table) push another scenario past the change bar and it picks that one; the quick save
+        // records it.
+        [Fact]
+        public void ComputerPlayersRulesChangeItsScenario()
+        {
+            Booted("ai-rules-test", data =>
             {
-                foreach (TextAsset file in Resources.LoadAll<TextAsset>("AI"))
+                Host.Program.Run("click MainMenu/Skirmish");
+                // The computer's scenario tile set to Defensive, as a click on it does.
+                GameFlowController.i.skirmishSettingController.GetTileActions()[ESkirmishSetting.AiScenario2].SetValue((int)EComputerScenario.Defensive);
+                foreach (string line in new[] { "click Canvas/PersistentUI/SkirmishWindow/Start", "wait 15", "key Return", "wait 2" })
                 {
-                    AIManager.LoadFromJson(file.text);
+                    Host.Program.Run(line);
                 }
-            });
+                ComputerPlayer computer = Assert.IsType<ComputerPlayer>(CGC.i.PlayersControler.Player2);
+                Assert.Equal(EComputerScenario.Defensive, computer.AiScenario.scenario);
+
+                for (int second = 0; second < 300 && computer.AiScenario.scenario == EComputerScenario.Defensive; second += 5)
+                {
+                    Host.Program.Run("wait 5");
+                }
+                Host.Program.Run("key F5");
+                Host.Program.Run("wait 1");
+
+                Assert.NotEqual(EComputerScenario.Defensive, computer.AiScenario.scenario);
+                string save = File.ReadAllText(Directory.GetFiles(Path.Combine(data, SaveGameManager.SAVE_INNER_FOLDER)).Single());
+                Assert.Contains("\"" + computer.SavingID + "scenario\": " + (int)computer.AiScenario.scenario + ",", save);
+            }, FreshStart);
         }
 
         private static bool TechnologyUnlocked(Cult.Cult cult, Cult.ActionBase.PossibleActions technology)

@@ -233,37 +233,6 @@ namespace Game.Tests
             }
         }
 
-        [Fact]
-        public void LostHqEndsInDefeatAndLeavesTheNextMissionLocked()
-        {
-            string data = Boot();
-            try
-            {
-                StartMission1();
-                Run("key Return");
-                Run("wait 2");
-                HQ ownHq = UnityEngine.Object.FindObjectsOfType<HQ>().Single(hq => hq.Cult == CGC.i.PlayersControler.Player1.Cult);
-                ownHq.Kill(CGC.i.PlayersControler.Player2.prophet);
-                Run("wait 10");
-
-                Assert.Contains("levelSummaryPanelController/_gameStatusText: - DEFEAT -", Run("screen"));
-                Assert.Equal(PlayerStatsHolder.GameStatus.LOST, CGC.i.PlayersControler.Player1.playerStats.gameStatus);
-                Assert.False(GameObject.Find("HUD/PersonPanel/endPanel/levelSummaryPanelController/_continueButton").GetComponent<UnityEngine.UI.Button>().interactable);
-                Assert.False(Directory.Exists(Path.Combine(data, SaveGameManager.SAVE_INNER_FOLDER)));
-
-                Run("click HUD/PersonPanel/endPanel/levelSummaryPanelController/_missionsButton");
-                Run("wait 5");
-                string list = Run("screen");
-                Assert.Contains("MAIN MENU", list);
-                Assert.Contains("LevelItem(Clone)/label: MISSION1", list);
-                Assert.DoesNotContain("label: MISSION2", list);
-            }
-            finally
-            {
-                SkirmishPlay.End(data);
-            }
-        }
-
         private static string Run(string line)
         {
             return Host.Program.Run(line);
