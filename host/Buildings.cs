@@ -69,6 +69,10 @@ namespace Host
             hq.HqStand.position = position + new Vector3(0f, 0f, -5f);
             // The fallen prophet rises in clones where it first stood.
             Set(hq, "_resurrectPoints", new[] { hq.HqStand });
+            // Its model, hidden when it falls and the destroyed model (a plain child, off until then) shows.
+            GameObject model = Go("Model", go);
+            Mesh(model);
+            Set(hq, "_currentModel", Add<ModelInfo>(model));
             return hq;
         }
     }

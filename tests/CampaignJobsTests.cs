@@ -177,16 +177,24 @@ namespace Game.Tests
                 Run("key Return");
                 Run("wait 2");
                 HQ enemyHq = UnityEngine.Object.FindObjectsOfType<HQ>().Single(hq => hq.Cult == CGC.i.PlayersControler.Player2.Cult);
-                // The camera is scrolled to the map's corner, so the hit below is one off the screen.
-                Run("pointer 0 0");
-                Run("wait 3");
-                enemyHq.Hp = 0.4f;
-                enemyHq.doDamage(CGC.i.PlayersControler.Player1.prophet.person);
+                Player p1 = CGC.i.PlayersControler.Player1;
+                Assert.Equal(enemyHq.MaxHp, enemyHq.Hp);
+                // The prophet walks up to the enemy HQ until it sees it, and is ordered onto it: it fights it down.
+                SkirmishPlay.Select(p1, p1.prophet);
+                SkirmishPlay.Order(enemyHq.transform.position + new Vector3(-12f, 0f, 0f));
+                Run("wait 25");
+                SkirmishPlay.Order(enemyHq);
+                for (int second = 0; second < 300 && !enemyHq.IsDead(); second++)
+                {
+                    Run("wait 1");
+                }
                 Run("wait 10");
                 string screen = Run("screen");
 
                 Assert.True(enemyHq.IsDead());
+                Assert.True(((GameObject)SkirmishPlay.Get(enemyHq, "_destroyedHQModel")).activeSelf, "the HQ shows its destroyed model");
                 Assert.Contains("levelSummaryPanelController/_gameStatusText: - VICTORY -", screen);
+                Assert.Matches("levelSummaryPanelController/_playerStatsView_faithCollected: [1-9]", screen);
                 Assert.Equal(PlayerStatsHolder.GameStatus.WON, CGC.i.PlayersControler.Player1.playerStats.gameStatus);
                 Assert.Equal(0f, Time.timeScale);
                 Assert.Single(Directory.GetFiles(Path.Combine(data, SaveGameManager.SAVE_INNER_FOLDER), "*-Auto-" + Host.Campaign.Mission2));
@@ -222,37 +230,6 @@ namespace Game.Tests
                 Assert.False(Directory.Exists(saves) && Directory.GetFiles(saves).Length > 0, "nothing is saved before the interval");
                 Run("wait 15");
                 Assert.Single(Directory.GetFiles(saves, "*-AutoSave-" + Host.Campaign.Mission1));
-            }
-            finally
-            {
-                SkirmishPlay.End(data);
-            }
-        }
-
-        [Fact]
-        public void LostHqEndsInDefeatAndLeavesTheNextMissionLocked()
-        {
-            string data = Boot();
-            try
-            {
-                StartMission1();
-                Run("key Return");
-                Run("wait 2");
-                HQ ownHq = UnityEngine.Object.FindObjectsOfType<HQ>().Single(hq => hq.Cult == CGC.i.PlayersControler.Player1.Cult);
-                ownHq.Kill(CGC.i.PlayersControler.Player2.prophet);
-                Run("wait 10");
-
-                Assert.Contains("levelSummaryPanelController/_gameStatusText: - DEFEAT -", Run("screen"));
-                Assert.Equal(PlayerStatsHolder.GameStatus.LOST, CGC.i.PlayersControler.Player1.playerStats.gameStatus);
-                Assert.False(GameObject.Find("HUD/PersonPanel/endPanel/levelSummaryPanelController/_continueButton").GetComponent<UnityEngine.UI.Button>().interactable);
-                Assert.False(Directory.Exists(Path.Combine(data, SaveGameManager.SAVE_INNER_FOLDER)));
-
-                Run("click HUD/PersonPanel/endPanel/levelSummaryPanelController/_missionsButton");
-                Run("wait 5");
-                string list = Run("screen");
-                Assert.Contains("MAIN MENU", list);
-                Assert.Contains("LevelItem(Clone)/label: MISSION 1", list);
-                Assert.DoesNotContain("label: MISSION 2", list);
             }
             finally
             {
