@@ -59,6 +59,7 @@ namespace Host
             hq.playerID = (int)team;
             hq.HqStand = Go("HqStand", go).transform;
             hq.HqStand.position = position + new Vector3(0f, 0f, -5f);
+            Units.AreaAroundHq(hq);
             return hq;
         }
     }

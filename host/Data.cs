@@ -81,6 +81,7 @@ namespace Host
             Skills.Prefabs(pm);
             Host.Mechanics.Prefabs(pm);
             Mechs.Prefabs(pm);
+            Units.Prefabs(pm);
             foreach (object group in new object[] { pm.AbilitiesEffects, pm.Other, pm.Particles, pm.szyki, pm.UI, pm.objectsToCreateIfNeeded, pm.modifierDescriptors })
             {
                 PlainPrefabs(group, 0);
@@ -95,7 +96,8 @@ namespace Host
         {
             Stats(d.personsStatistics, 1);
             d.WhatCanIDo = new List<Interaction.Interactions> { Interaction.Interactions.Fight, Interaction.Interactions.Convert, Interaction.Interactions.Conquer, Interaction.Interactions.Earn, Interaction.Interactions.Pray };
-            d.WhatEnenmyCanDoToMe = new List<Interaction.Interactions> { Interaction.Interactions.Fight };
+            // An enemy unit may be fought, shot or converted (the first of these the actor can do).
+            d.WhatEnenmyCanDoToMe = new List<Interaction.Interactions> { Interaction.Interactions.Fight, Interaction.Interactions.Shoot, Interaction.Interactions.Convert };
             d.WhatCanBeDoneToMeIfImNeutral = new List<Interaction.Interactions> { Interaction.Interactions.Convert };
             d.WhatAllyCanDoToMe = new List<Interaction.Interactions>();
             // The computer's units are sent to fight or convert their way to a point.

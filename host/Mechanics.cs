@@ -43,6 +43,8 @@ namespace Host
             mods.speed = 1f;
             p.buildingStatistics.maxConquerersCount = 3;
             p.timePeriods.maxBuildingConquer = 10f;
+            // A unit hit within the last minute is not healed at its HQ.
+            p.timePeriods.receiveHealUnderHQAfterTime = 60f;
             GameMechanicsParameters.Distances d = p.distances;
             d.convertDistance = 10f;
             d.conquereDistance = 10f;
@@ -89,8 +91,8 @@ namespace Host
                 order.faithCost = 0;
                 order.moneyCost = 0;
             }
-            // A preacher converts by default.
-            pm.onMapObjectDescriptors.personDescriptors.Preacher.WhatCanIDo.Insert(0, Interaction.Interactions.Convert);
+            // A preacher converts, neutrals and enemies alike; it has no strength to fight with (PersonTypeDescriptor.StatisticsData).
+            pm.onMapObjectDescriptors.personDescriptors.Preacher.WhatCanIDo = new System.Collections.Generic.List<Interaction.Interactions> { Interaction.Interactions.Convert };
             // ... or to a worshipper, who heals wounded allies with its own faith (a citizen, a worshipper or the prophet
             // may be healed by an ally); the promotion costs no faith, which the cult would draw from its believers.
             pm.onMapObjectDescriptors.personDescriptors.ModelCitizen.actions.Add(ActionBase.PossibleActions.PromoteToPrayerAction);

@@ -174,6 +174,8 @@ namespace Host
             {
                 slots[i].keyCodes.Add(codes[i]);
             }
+            // The prophet is switched between fighting and converting (enemies too) with C.
+            keys.prophetConvertModeHardToggle.keyCodes.Add(KeyCode.C);
         }
 
         // The person panel's nine button slots (A1 to C3), each taking the skill hotkey of its place.

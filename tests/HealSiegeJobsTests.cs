@@ -38,6 +38,9 @@ namespace Game.Tests
                 Convert(p1, prophet, () => wounded, states);
                 PersonObject healer = Convert(p1, prophet, () => Citizens(prophet).First(p => p.Hp >= p.MaxHp), states);
                 Assert.Equal(hp, wounded.Hp);
+                // The wounded ally is sent away from the HQ, whose wave heals the wounded that stay by it.
+                Select(p1, wounded);
+                Order(new Vector3(10f, 0f, 10f));
 
                 Order(healer.transform.position + new Vector3(15f, 0f, 0f));
                 Host.Program.Run("wait 4");
@@ -162,11 +165,6 @@ namespace Game.Tests
             Assert.Equal(EPersonType.WarMachine, mech.PersonType);
             Select(p1, mech);
             return mech;
-        }
-
-        private static KeyCode Hotkey(ActionBase.PossibleActions action)
-        {
-            return CGC.i.PersonPanelControl.buttons.Single(b => b.gameObject.activeInHierarchy && b.actionType == action).buttonShortcut.OnWhatKeycodeToReact;
         }
 
         private static IEnumerable<PersonObject> Citizens(PersonObject prophet)

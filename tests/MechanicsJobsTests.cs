@@ -152,7 +152,11 @@ namespace Game.Tests
                 Order(temple);
                 Watch(() => temple.Cult == p1.Cult, 60f, states, prophet);
                 Assert.Same(p1.Cult, temple.Cult);
-                Order(temple);
+                // (a citizen standing at the temple may take the click)
+                for (int i = 0; i < 10 && prophet.Target != temple; i++)
+                {
+                    Order(temple);
+                }
                 Watch(() => temple.Resources > 20, 30f, states, prophet);
                 Assert.Contains("PrayBuildingPreparationState", states[prophet]);
                 Assert.True(temple.Resources > 20, "praying at the temple gathers faith: " + temple.Resources);
@@ -214,6 +218,136 @@ namespace Game.Tests
                 Assert.Contains("DeadState", states[dead]);
                 Assert.Equal(0f, dead.Hp);
             });
+        }
+
+        // Job 18's ranged branch: a citizen promoted to shooter, ordered onto an enemy unit, shoots it from its attack
+        // range, beyond a melee unit's reach.
+        [Fact]
+        public void CitizenPromotedToShooterShootsAnEnemyUnitFromRange()
+        {
+            Skirmish("mechanics-jobs-test", (p1, prophet) =>
+            {
+                PersonObject shooter = ConvertNearestCitizen(p1, prophet, new Dictionary<OnMapObject, HashSet<string>>());
+                Select(p1, shooter);
+                Host.Program.Run("key " + Hotkey(ActionBase.PossibleActions.PromoteToShooterAction));
+                Watch(() => shooter.PersonType != EPersonType.ModelCitizen, 15f, new Dictionary<OnMapObject, HashSet<string>>(), shooter);
+                Assert.Equal(EPersonType.Purifier, shooter.PersonType);
+
+                // The computer's units walk their rounds; whenever the nearest one holds a place, the shooter goes within its
+                // reach and is ordered onto it, until one of its shots (dealt as it enters its active fight state) wounds one
+                // of the computer's units.
+                Cult.Cult enemyCult = CGC.i.PlayersControler.Player2.Cult;
+                Cult.StateMachine.PersonStateMachine machine = shooter.GetComponent<Cult.StateMachine.PersonStateMachine>();
+                float distance = 0f;
+                bool shot = false;
+                Action<float> play = seconds =>
+                {
+                    for (float t = 0f; t < seconds && !shot && !shooter.IsDead(); t += 0.2f)
+                    {
+                        OnMapObject target = shooter.Target;
+                        float hp = target != null ? target.Hp : 0f;
+                        distance = target != null ? Vector3.Distance(shooter.transform.position, target.transform.position) : 0f;
+                        Host.Program.Run("wait 0.2");
+                        shot = target != null && target.Cult == enemyCult && machine.CurrentState is Cult.StateMachine.FightActiveState && target.Hp < hp;
+                    }
+                };
+                for (float end = Time.time + 600f; Time.time < end && !shot && !shooter.IsDead(); )
+                {
+                    PersonObject enemy = enemyCult.belivers.Where(b => !b.IsDead())
+                        .OrderBy(b => Vector3.Distance(b.transform.position, shooter.transform.position)).First();
+                    Vector3 last = enemy.transform.position;
+                    play(2f);
+                    if (shot || Vector3.Distance(last, enemy.transform.position) > 0.5f)
+                    {
+                        continue;
+                    }
+                    Select(p1, shooter);
+                    Order(enemy.transform.position + (shooter.transform.position - enemy.transform.position).normalized * 10f);
+                    play(5f);
+                    Order(enemy);
+                    play(5f);
+                }
+
+                Assert.True(shot, "the shooter wounds an enemy unit");
+                Assert.IsType<Shoot>(shooter.person.ActiveInteraction);
+                Assert.True(distance > 5f, "shot from beyond melee reach: " + distance);
+            });
+        }
+
+        // A promotion is cancelled by the one button the panel shows while it runs: the unit stays a citizen and the
+        // promotion's money is given back.
+        [Fact]
+        public void PromotionCancelledByItsButtonLeavesTheCitizenAndGivesTheMoneyBack()
+        {
+            Skirmish("mechanics-jobs-test", (p1, prophet) =>
+            {
+                PersonObject citizen = ConvertNearestCitizen(p1, prophet, new Dictionary<OnMapObject, HashSet<string>>());
+                Order(citizen.transform.position + new Vector3(15f, 0f, 0f));
+                Host.Program.Run("wait 4");
+                Select(p1, citizen);
+                int money = p1.Cult.Money;
+                Host.Program.Run("key " + Hotkey(ActionBase.PossibleActions.PromoteToHackerAction));
+                Host.Program.Run("wait 1");
+                Assert.IsType<Cult.StateMachine.BeingUpgradedStateActive>(citizen.GetComponent<Cult.StateMachine.PersonStateMachine>().CurrentState);
+                Assert.True(p1.Cult.Money < money, "the promotion is paid");
+
+                Host.Program.Run("key " + Hotkey(ActionBase.PossibleActions.CancelUpgradeAction));
+                Host.Program.Run("wait 20");
+
+                Assert.Equal(EPersonType.ModelCitizen, citizen.PersonType);
+                Assert.IsNotType<Cult.StateMachine.BeingUpgradedStateActive>(citizen.GetComponent<Cult.StateMachine.PersonStateMachine>().CurrentState);
+                Assert.Equal(money, p1.Cult.Money);
+            });
+        }
+
+        // Job 16 against an enemy: the prophet, switched to converting, converts a unit of the computer's cult.
+        [Fact]
+        public void ProphetInConvertModeConvertsAnEnemyUnit()
+        {
+            Skirmish("mechanics-jobs-test", (p1, prophet) =>
+            {
+                // The prophet is switched over and goes among the units the computer converts.
+                Select(p1, prophet);
+                Host.Program.Run("key C");
+                Assert.False(prophet.IsInFightMode);
+                Cult.Cult enemyCult = CGC.i.PlayersControler.Player2.Cult;
+                Dictionary<OnMapObject, HashSet<string>> states = new Dictionary<OnMapObject, HashSet<string>>();
+                PersonObject enemy = null;
+                for (float end = Time.time + 900f; Time.time < end && (enemy == null || enemy.Cult != p1.Cult) && !prophet.IsDead(); )
+                {
+                    // The nearest of its units away from its prophet is walked to until it is in sight, then the prophet is ordered
+                    // onto it.
+                    enemy = EnemyUnitAwayFromItsProphet(prophet);
+                    if (enemy == null)
+                    {
+                        Host.Program.Run("wait 10");
+                        continue;
+                    }
+                    Select(p1, prophet);
+                    if (!(bool)Get(enemy, "IsShownForLocalPlayer"))
+                    {
+                        Order(enemy.transform.position);
+                        Host.Program.Run("wait 3");
+                        continue;
+                    }
+                    Order(enemy);
+                    Watch(() => enemy.Cult == p1.Cult, 10f, states, prophet, enemy);
+                }
+
+                Assert.Same(p1.Cult, enemy.Cult);
+                Assert.DoesNotContain(enemy, enemyCult.belivers);
+                Assert.Contains("ConvertPreparationState", states[prophet]);
+                Assert.Contains("JustConvertedState", states[enemy]);
+            });
+        }
+
+        // The computer's unit (not its prophet) nearest to the given one, among those more than 40 away from the computer's
+        // prophet, whose skills strike down a unit that comes near.
+        private static PersonObject EnemyUnitAwayFromItsProphet(PersonObject from)
+        {
+            Player computer = CGC.i.PlayersControler.Player2;
+            return computer.Cult.belivers.Where(b => !b.IsDead() && !b.IsProphet && Vector3.Distance(b.transform.position, computer.prophet.transform.position) > 40f)
+                .OrderBy(b => Vector3.Distance(b.transform.position, from.transform.position)).FirstOrDefault();
         }
 
         // Selects the prophet, walks it among the citizens and orders it onto the nearest one until one joins the cult

@@ -106,6 +106,12 @@ namespace Game.Tests
             return (List<OnMapObject>)Get(p1.SelectedSquad, "_squadList");
         }
 
+        // The hotkey of the selection's active button for the action.
+        internal static KeyCode Hotkey(ActionBase.PossibleActions action)
+        {
+            return CGC.i.PersonPanelControl.buttons.Single(b => b.gameObject.activeInHierarchy && b.actionType == action).buttonShortcut.OnWhatKeycodeToReact;
+        }
+
         internal static void Hover(Vector3 point)
         {
             Host.Program.Run("move " + Xz(point));

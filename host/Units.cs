@@ -1,0 +1,90 @@
+// The unit types as the descriptors hold them, each with the interactions and actions the code ties to it: the
+// promotions a converted citizen can take (each naming the type it makes), the shooter that fights from range, the
+// stealther that cloaks, the penitent that smashes an area once the HQ sells it, and the cancel of a running promotion;
+// and the HQ's surroundings, where its cult's wounded are healed.
+using System.Collections.Generic;
+using Cult;
+using UnityEngine;
+using static Cult.ActionBase;
+using static Cult.Interaction;
+using static Host.Build;
+
+namespace Host
+{
+    public static class Units
+    {
+        public static void Prefabs(PrefabsManager pm)
+        {
+            PersonDescriptors persons = pm.onMapObjectDescriptors.personDescriptors;
+            ActionDescriptors actions = pm.actionDescriptors;
+            // A citizen can also become a shooter (the purifier), a stealther (the confessor) or a crucified penitent; a
+            // running promotion can be cancelled (its cost is given back), which is the only button while it runs.
+            persons.ModelCitizen.actions.AddRange(new[] { PossibleActions.PromoteToShooterAction, PossibleActions.PromoteToStealtherAction, PossibleActions.PromoteToCrucifiedAction, PossibleActions.CancelUpgradeAction });
+            actions.PromoteToShooterAction.promotingToUnitType = EPersonType.Purifier;
+            actions.PromoteToStealtherAction.promotingToUnitType = EPersonType.Confessor;
+            actions.PromoteToCrucifiedAction.promotingToUnitType = EPersonType.Penitent;
+            foreach (ActionDescriptor promotion in new[] { actions.PromoteToShooterAction, actions.PromoteToStealtherAction, actions.PromoteToCrucifiedAction })
+            {
+                promotion.categoryEntry = ECategoryEntry.Upgrade;
+            }
+            // The cancel button is free and has a slot of its own, the last one, so the key that starts a promotion
+            // does not cancel it in the same frame.
+            actions.CancelUpgradeAction.moneyCost = 0;
+            actions.CancelUpgradeAction.faithCost = 0;
+            actions.CancelUpgradeAction.actionButtonSlot = ActionDescriptor.ActionButtonPosition.C3;
+
+            // The shooters fight from their attack range, a shot every two seconds (the attack time is read from
+            // baseAttackSpeed, Statistics.AttackTime).
+            foreach (PersonTypeDescriptor shooter in new[] { persons.Purifier, persons.Confessor })
+            {
+                shooter.WhatCanIDo = new List<Interactions> { Interactions.Shoot };
+                Set(shooter.personsStatistics, "baseAttackRange", 12);
+                Set(shooter.personsStatistics, "baseAttackSpeed", 2);
+            }
+            // The stealther cloaks itself (NanoCloakAction, the confessor's sound): hidden, it takes the hiding interaction.
+            persons.Confessor.actions.Add(PossibleActions.NanoCloakAction);
+
+            // The penitent smashes the enemies in a cone before it, once the cult has bought the HQ's technology; its
+            // model's smash animation times the impact.
+            persons.Penitent.actions.Add(PossibleActions.AreaSmashHitAction);
+            persons.Penitent.models.Clear();
+            persons.Penitent.models.Add(PenitentModel());
+            persons.Penitent.RedModel = persons.Penitent.BlueModel = persons.Penitent.models[0];
+            AreaSmashHitActionDescriptor smash = actions.AreaSmashHitAction;
+            smash.faithCost = 10;
+            smash.moneyCost = 0;
+            smash.coneAngle = 90f;
+            smash.coneRadius = 6f;
+            smash.powerOfAction = 30f;
+            smash.doesDamageTo = EDoesDamageTo.OnlyEnemies;
+
+            // An enemy fights or shoots the prophet, but does not convert it.
+            persons.Prophet.WhatEnenmyCanDoToMe.Remove(Interactions.Convert);
+        }
+
+        // The HQ's surroundings: a trigger (which clicks pass through) that tracks the cult's units near it and heals the wounded with a wave from
+        // time to time (its reach is set when the HQ gets its cult).
+        public static void AreaAroundHq(HQ hq)
+        {
+            GameObject area = Go("AreaAround", hq.gameObject);
+            area.layer = LayerMask.NameToLayer("Ignore Raycast");
+            Add<SphereCollider>(area).isTrigger = true;
+            AreaAroundHQManager manager = Add<AreaAroundHQManager>(area);
+            manager.hqObject = hq;
+            Set(manager, "_waveParticle", Add<ParticleSystem>(Go("HealWave", area)));
+            Set(manager, "_waveRangeIndicator", Go("HealWaveRange", area));
+            hq.areaAroundManager = manager;
+        }
+
+        // The penitent's model: the person model's parts, with the smash animation whose event tells when it lands.
+        private static GameObject PenitentModel()
+        {
+            GameObject body;
+            GameObject model = Persons.NewModel("PenitentModel", out body);
+            AnimationClip smash = new AnimationClip { name = "Penitent_attackSmash", length = 1f };
+            smash.events = new[] { new AnimationEvent { functionName = "AreaSmashHit_Impact", time = 0.5f } };
+            body.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController { name = "Penitent", animationClips = new[] { smash } };
+            return model;
+        }
+    }
+}
