@@ -44,8 +44,8 @@ namespace Host
             // The stealther cloaks itself (NanoCloakAction, the confessor's sound): hidden, it takes the hiding interaction.
             persons.Confessor.actions.Add(PossibleActions.NanoCloakAction);
 
-            // The penitent smashes the enemies in a cone before it, once the cult has bought the HQ's technology; its
-            // model's smash animation times the impact.
+            // The penitent smashes the enemies in a cone before it, once the cult has bought the HQ's technology; the smash
+            // lasts a second, its model's smash animation times the impact.
             persons.Penitent.actions.Add(PossibleActions.AreaSmashHitAction);
             persons.Penitent.models.Clear();
             persons.Penitent.models.Add(PenitentModel());
@@ -53,6 +53,7 @@ namespace Host
             AreaSmashHitActionDescriptor smash = actions.AreaSmashHitAction;
             smash.faithCost = 10;
             smash.moneyCost = 0;
+            smash.durationTime = 1f;
             smash.coneAngle = 90f;
             smash.coneRadius = 6f;
             smash.powerOfAction = 30f;
