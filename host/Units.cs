@@ -63,8 +63,8 @@ namespace Host
             persons.Prophet.WhatEnenmyCanDoToMe.Remove(Interactions.Convert);
         }
 
-        // The HQ's surroundings: a trigger (which clicks pass through) that tracks the cult's units near it and heals the wounded with a wave from
-        // time to time (its reach is set when the HQ gets its cult).
+        // The HQ's surroundings: a trigger (which clicks pass through) that tracks the cult's units near it and heals the
+        // wounded with a wave from time to time (its reach is set when the HQ gets its cult).
         public static void AreaAroundHq(HQ hq)
         {
             GameObject area = Go("AreaAround", hq.gameObject);
