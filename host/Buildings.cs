@@ -73,6 +73,7 @@ namespace Host
             GameObject model = Go("Model", go);
             Mesh(model);
             Set(hq, "_currentModel", Add<ModelInfo>(model));
+            Units.AreaAroundHq(hq);
             return hq;
         }
     }
