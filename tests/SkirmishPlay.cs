@@ -55,18 +55,13 @@ namespace Game.Tests
         }
 
         // Prepares a boot for the computer player's play as a fresh program start would have it: the AIs loaded in an earlier
-        // session carry over, and their scorers cache descriptors of the game they first ran in, so they are loaded again;
-        // the game clock's offset left by a loaded save and the underground entrances' count (it staggers their first
-        // spawns), both static, start again from 0.
+        // session carry over, and their scorers cache descriptors of the game they first ran in, so they are loaded again.
         internal static void FreshStart(string data)
         {
             foreach (TextAsset file in Resources.LoadAll<TextAsset>("AI"))
             {
                 Apex.AI.AIManager.LoadFromJson(file.text);
             }
-            const System.Reflection.BindingFlags field = System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic;
-            typeof(CGC).GetField("_timeAdjustment", field).SetValue(null, 0f);
-            typeof(UndergroundEntranceSpawner).GetField("_metroMaxId", field).SetValue(null, 0);
         }
 
         // From the main menu: the skirmish window, Start, the loading screen and a key press.

@@ -106,22 +106,53 @@ namespace UnityEngine
             Raise(ResetHooks);
         }
 
-        // Entering play mode reloads the scripts in the engine, so their static fields start afresh: their static
-        // initializers run again. PhotonNetwork is a stand-in that resets itself through ResetHooks.
+        // Entering play mode reloads the scripts in the engine, so their static fields start afresh. The runtime runs a
+        // type's static initializer once, so the first reset runs them all and notes the values they gave; each later
+        // reset puts those values back (a collection empty then is emptied again, or made anew).
+        private static List<KeyValuePair<FieldInfo, object>> s_ScriptStatics;
+
         private static void ReloadScriptStatics()
         {
-            foreach (Type type in typeof(EngineLoop).Assembly.GetTypes())
+            if (s_ScriptStatics == null)
             {
-                Type outer = type;
-                while (outer.DeclaringType != null)
+                s_ScriptStatics = new List<KeyValuePair<FieldInfo, object>>();
+                foreach (Type type in typeof(EngineLoop).Assembly.GetTypes())
                 {
-                    outer = outer.DeclaringType;
+                    Type outer = type;
+                    while (outer.DeclaringType != null)
+                    {
+                        outer = outer.DeclaringType;
+                    }
+                    string ns = outer.Namespace ?? "";
+                    bool script = ns == "Cult" || ns.StartsWith("Cult.") || ns.StartsWith("RentaTro") || (ns.Length == 0 && outer.Name != "PhotonNetwork");
+                    if (script && !type.ContainsGenericParameters)
+                    {
+                        System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+                        foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        {
+                            if (!field.IsLiteral)
+                            {
+                                s_ScriptStatics.Add(new KeyValuePair<FieldInfo, object>(field, field.GetValue(null)));
+                            }
+                        }
+                    }
                 }
-                string ns = outer.Namespace ?? "";
-                bool script = ns == "Cult" || ns.StartsWith("Cult.") || ns.StartsWith("RentaTro") || (ns.Length == 0 && outer.Name != "PhotonNetwork");
-                if (script && type.TypeInitializer != null && !type.ContainsGenericParameters)
+                return;
+            }
+            foreach (KeyValuePair<FieldInfo, object> noted in s_ScriptStatics)
+            {
+                object value = noted.Value;
+                bool empty = value is ICollection collection && collection.Count == 0 || value != null && value.GetType().IsGenericType && value.GetType().GetGenericTypeDefinition() == typeof(HashSet<>) && (int)value.GetType().GetProperty("Count").GetValue(value) == 0;
+                if (noted.Key.IsInitOnly)
                 {
-                    type.TypeInitializer.Invoke(null, null);
+                    if (empty && !(value is Array))
+                    {
+                        value.GetType().GetMethod("Clear", Type.EmptyTypes).Invoke(value, null);
+                    }
+                }
+                else
+                {
+                    noted.Key.SetValue(null, empty && !(value is Array) ? Activator.CreateInstance(value.GetType()) : value);
                 }
             }
         }
