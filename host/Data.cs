@@ -169,10 +169,13 @@ namespace Host
         public static void Stats(Statistics s, int scale)
         {
             Set(s, "baseStrength", 10 * scale);
-            foreach (string f in new[] { "baseCharizma", "baseCunning", "basePiety", "baseConvertingResistance", "baseAttackSpeed", "baseArmor", "baseArmorpiercing", "secondaryAttackStrength", "baseHeal" })
+            foreach (string f in new[] { "baseCharizma", "baseCunning", "basePiety", "baseConvertingResistance", "baseArmorpiercing", "secondaryAttackStrength", "baseHeal" })
             {
                 Set(s, f, 10 * scale);
             }
+            // A blow every 2 s, of which armour takes a fifth.
+            Set(s, "baseAttackSpeed", 2 * scale);
+            Set(s, "baseArmor", 2 * scale);
             Set(s, "baseMaxSpeed", 5 * scale);
             Set(s, "baseAttackRange", 3 * scale);
             Set(s, "baseVisualRange", 20 * scale);
