@@ -6,6 +6,7 @@ using Apex.Steering;
 using Apex.Steering.Components;
 using Apex.Units;
 using Cult;
+using System.Linq;
 using UnityEngine;
 using static Host.Build;
 
@@ -59,13 +60,24 @@ namespace Host
             return s_Model;
         }
 
-        // A unit model: a body with its renderer, animator and collider, and the model's info and corpse handling.
+        // A unit model: a body with its renderer, animator and collider, and the model's info and corpse handling. The
+        // animator's controller holds the fight states that the unit's attacks set on, whose looping clips' hit event
+        // shows the body's HpVisualisation the damage done to the unit's target (a target left with no health dies).
         public static GameObject NewModel(string name, out GameObject body)
         {
             GameObject model = EngineLoop.NewAsset(name);
             body = Go("Body", model);
             Add<SkinnedMeshRenderer>(body).sharedMaterial = new Material(Shader.Find("Standard"));
-            Add<Animator>(body);
+            RuntimeAnimatorController controller = new RuntimeAnimatorController { name = name };
+            EAnimationParameter[] fights = { EAnimationParameter.Fight, EAnimationParameter.FightProphet, EAnimationParameter.StickFight, EAnimationParameter.Shoot };
+            controller.parameters = fights.Select(f => new AnimatorControllerParameter { name = f.ToString(), type = AnimatorControllerParameterType.Bool }).ToArray();
+            controller.animationClips = fights.Select(f => new AnimationClip { name = f.ToString(), length = 1f, isLooping = true, events = new[] { new AnimationEvent { functionName = "Visualize", time = 0.5f } } }).ToArray();
+            foreach (EAnimationParameter fight in fights)
+            {
+                controller.parameterStates[fight.ToString()] = fight.ToString();
+            }
+            Add<Animator>(body).runtimeAnimatorController = controller;
+            Add<HpVisualisation>(body);
             CapsuleCollider capsule = Add<CapsuleCollider>(body);
             capsule.radius = 0.5f;
             capsule.height = 2f;

@@ -3,6 +3,7 @@
 // the parts they use: the prophet's model, the minimap pointer, the skill button, the dogma window's tree and the
 // resurrection choice.
 using Cult;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using static Cult.ActionBase;
@@ -118,11 +119,10 @@ namespace Host
         {
             GameObject body;
             GameObject model = Persons.NewModel("ProphetModel", out body);
-            RuntimeAnimatorController controller = new RuntimeAnimatorController { name = "Prophet" };
+            RuntimeAnimatorController controller = body.GetComponent<Animator>().runtimeAnimatorController;
             AnimationClip godsRay = new AnimationClip { name = "Prophet_GodsRay", length = 1f };
             godsRay.events = new[] { new AnimationEvent { functionName = "ShootGodsRay", time = 0.5f } };
-            controller.animationClips = new[] { godsRay };
-            body.GetComponent<Animator>().runtimeAnimatorController = controller;
+            controller.animationClips = controller.animationClips.Append(godsRay).ToArray();
             Add<GodsRayBehaviour>(body).godsRayPreparationPlace = Go("Staff", body).transform;
             return model;
         }

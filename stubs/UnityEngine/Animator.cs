@@ -1,4 +1,4 @@
-// Plain stand-in for UnityEngine's Animator, legacy Animation and their data types (part of the engine this project's scripts run in): a parameter store and a record of the last played state with its time (the controller's entry state when it comes on), whose clip's events are sent as its time passes them; no pose is animated.
+// Plain stand-in for UnityEngine's Animator, legacy Animation and their data types (part of the engine this project's scripts run in): a parameter store and a record of the last played state with its time (the controller's entry state when it comes on, or the state its parameters lead to), whose clip's events are sent as its time passes them (once a round for a looping clip); no pose is animated.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -39,6 +39,9 @@ namespace UnityEngine
     {
         public float length;
         public AnimationEvent[] events = new AnimationEvent[0];
+
+        // Set by the clip's import settings in the engine: the clip starts over when its time runs out.
+        public bool isLooping;
     }
 
     public class RuntimeAnimatorController : Object
@@ -50,6 +53,10 @@ namespace UnityEngine
 
         // The state (a clip's name) that the controller enters when its animator comes on, if any.
         public string entryState = "";
+
+        // The state (a clip's name) each parameter leads to: entered while its bool is on, or once its trigger is set
+        // (the entry clears it); the controller goes back to its entry state when the bool goes off.
+        public Dictionary<string, string> parameterStates = new Dictionary<string, string>();
     }
 
     public struct AnimatorStateInfo
@@ -330,9 +337,11 @@ namespace UnityEngine
             }
         }
 
-        // The events of the playing state's clip go to the object's scripts as the state's time passes them.
+        // The controller takes the state its parameters lead to, then the events of the playing state's clip go to the
+        // object's scripts as the state's time passes them (a looping clip's once a round).
         private void Update()
         {
+            Transition();
             AnimationClip clip = Clip(_rt.stateName);
             if (clip == null)
             {
@@ -343,10 +352,49 @@ namespace UnityEngine
             _rt.eventsSentUpTo = time;
             foreach (AnimationEvent e in clip.events)
             {
-                if (e.time > sentUpTo && e.time <= time)
+                for (int n = Passes(clip, e, time) - Passes(clip, e, sentUpTo); n > 0; n--)
                 {
                     SendMessage(e.functionName);
                 }
+            }
+        }
+
+        // How many times the clip's time has passed the event by then.
+        private static int Passes(AnimationClip clip, AnimationEvent e, float time)
+        {
+            return time < e.time ? 0 : clip.isLooping && clip.length > 0f ? 1 + (int)((time - e.time) / clip.length) : 1;
+        }
+
+        // The first parameter that is on leads to its state; a state left by its bool goes back to the entry state (or none).
+        private void Transition()
+        {
+            if (runtimeAnimatorController == null)
+            {
+                return;
+            }
+            bool left = false;
+            foreach (KeyValuePair<string, string> leads in runtimeAnimatorController.parameterStates)
+            {
+                AnimatorControllerParameter parameter = Declared(leads.Key);
+                bool trigger = parameter != null && parameter.type == AnimatorControllerParameterType.Trigger;
+                if (Get<bool>(leads.Key))
+                {
+                    if (trigger)
+                    {
+                        ResetTrigger(leads.Key);
+                    }
+                    if (trigger || _rt.stateName != leads.Value)
+                    {
+                        Play(leads.Value);
+                    }
+                    return;
+                }
+                left |= !trigger && _rt.stateName == leads.Value;
+            }
+            if (left)
+            {
+                Rebind();
+                OnEnable();
             }
         }
 
