@@ -40,10 +40,7 @@ namespace Game.Tests
         {
             Booted("living-world-test", data =>
             {
-                foreach (string line in new[] { "click MainMenu/Campaign", "click Canvas/PersistentUI/LevelSelectionWindow/Start", "wait 15", "key Return", "wait 2" })
-                {
-                    Host.Program.Run(line);
-                }
+                StartFirstMission();
                 Player player = CGC.i.PlayersControler.Player1;
                 global::Cult.Cult enemy = CGC.i.PlayersControler.Player2.Cult;
                 HQ hq = Object.FindObjectsOfType<HQ>().First(h => h.Cult == player.Cult);

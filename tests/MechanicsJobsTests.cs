@@ -12,8 +12,8 @@ using static Game.Tests.SkirmishPlay;
 
 namespace Game.Tests
 {
-    // The unit interactions in a running skirmish, reached as a user plays them: convert, promote, conquer, earn and
-    // pray, fight.
+    // The unit interactions in a running skirmish (or mission), reached as a user plays them: convert, promote, conquer,
+    // earn and pray, fight.
     [Collection("EngineLoop")]
     public class MechanicsJobsTests
     {
@@ -216,6 +216,57 @@ namespace Game.Tests
                 Assert.Contains("DeadState", states[dead]);
                 Assert.Equal(0f, dead.Hp);
             });
+        }
+
+        // Two units fighting where the camera looks: the blow that leaves one no health is shown by the attack clip's hit
+        // event, and the unit dies of it. The first mission's enemy prophet stays home converting; the prophet's rays
+        // (hotkey Q, then a click on it) wear it down first, so that the fight is short.
+        [Fact]
+        public void ProphetOrderedOntoTheEnemyProphetOnScreenKillsIt()
+        {
+            Booted("mechanics-jobs-test", data =>
+            {
+                StartFirstMission();
+                Player p1 = CGC.i.PlayersControler.Player1;
+                PersonObject prophet = (PersonObject)p1.prophet;
+                PersonObject enemy = (PersonObject)CGC.i.PlayersControler.Player2.prophet;
+                // The prophet, kept in squad 1, walks up to the enemy prophet; the squad's key pressed twice brings the
+                // camera over it.
+                Select(p1, prophet);
+                foreach (string line in new[] { "hold LeftControl", "key Alpha1", "release LeftControl" })
+                {
+                    Host.Program.Run(line);
+                }
+                Order(enemy.transform.position + new Vector3(-10f, 0f, 0f));
+                Host.Program.Run("wait 25");
+                for (int ray = 0; ray < 4; ray++)
+                {
+                    Host.Program.Run("key Q");
+                    Hover(enemy.transform.position);
+                    Host.Program.Run("mouse left " + Xz(enemy.transform.position));
+                    Host.Program.Run("wait 10");
+                }
+                Order(enemy);
+                foreach (string line in new[] { "pointer 960 540", "key Alpha1", "key Alpha1", "wait 3" })
+                {
+                    Host.Program.Run(line);
+                }
+                Assert.True(OnScreen(enemy), "the camera looks at the fight");
+                for (int second = 0; second < 600 && !enemy.IsDead(); second++)
+                {
+                    Host.Program.Run("wait 1");
+                }
+
+                Assert.True(enemy.IsDead(), "the enemy prophet dies of the blows");
+                Assert.True(OnScreen(enemy), "the fight stays on screen");
+            });
+        }
+
+        // The unit is where the main camera looks.
+        private static bool OnScreen(OnMapObject unit)
+        {
+            Vector3 at = Camera.main.WorldToViewportPoint(unit.transform.position);
+            return at.x > 0f && at.x < 1f && at.y > 0f && at.y < 1f;
         }
 
         // Walks the selected unit to within sight of a building (one hidden in the fog of war can't be pointed at).

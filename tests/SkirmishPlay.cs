@@ -79,6 +79,15 @@ namespace Game.Tests
             Assert.True(CGC.i.NetworkSceneLauncher.gameLaunched);
         }
 
+        // From the main menu: the campaign window, its first mission started, the loading screen and a key press.
+        internal static void StartFirstMission()
+        {
+            foreach (string line in new[] { "click MainMenu/Campaign", "click Canvas/PersistentUI/LevelSelectionWindow/Start", "wait 15", "key Return", "wait 2" })
+            {
+                Host.Program.Run(line);
+            }
+        }
+
         // Boots to the main menu, starts the skirmish and runs the body with the local player and its prophet.
         internal static void Skirmish(string name, Action<Player, PersonObject> body)
         {
