@@ -25,14 +25,14 @@ namespace Host
         }
 
         // The first mission's attack waves: from the north-east corner the enemy sends a growing wave of fighters, first
-        // after half a minute and then every minute, on its path to the player's HQ.
+        // after six minutes and then every minute, on its path to the player's HQ.
         private static void AttackWaves()
         {
             GameObject go = Go("RandomWavesSpawner");
             go.transform.position = new Vector3(80f, 0f, 80f);
             RandomAttackingWavesSpawner waves = Add<RandomAttackingWavesSpawner>(go);
             waves.owner = Placement.Owner.enemyPlayer;
-            waves.timeToFirstWave = 30;
+            waves.timeToFirstWave = 360;
             waves.howOftenToSpawn = 60f;
             waves.amount = 3f;
             waves.wavePath.Add(new PathPoint(EMovementPoint.Target, GameObject.Find("Map/HQ Red").GetComponent<HQ>()));

@@ -104,7 +104,10 @@ namespace Host
             }
             GameObject squad = pm.objectsToCreateIfNeeded.aiSquad.gameObject;
             squad.AddComponent<Apex.AI.Components.UtilityAIComponent>().aiNames.Add("AI Squad");
+            // Each unit type's threat and gain for the computer player, read from its sheet as a data file (a header row, then
+            // per type its threat and gain factors).
             pm.sheetsData.threatGainForPersonData = New<ThreatGainForPersonData>();
+            pm.sheetsData.threatGainForPersonData.LoadDataFromSheet(Sheet("Sheets/ThreatGainForPersons"));
             pm.sheetsData.threatGainForBuildingData = New<ThreatGainForBuildingData>();
         }
 
@@ -123,8 +126,9 @@ namespace Host
             d.models.Add(Persons.Model());
             d.RedModel = Persons.Model();
             d.BlueModel = Persons.Model();
-            // The types the combat promotions make (a fighter, a war machine) are combat units.
-            d.isCombatUnit = d.type == EPersonType.GodsWarrior || d.type == EPersonType.WarMachine;
+            // The types the combat promotions make (a fighter, a shooter, a stealther, a penitent, a war machine) are combat
+            // units.
+            d.isCombatUnit = d.type == EPersonType.GodsWarrior || d.type == EPersonType.Purifier || d.type == EPersonType.Confessor || d.type == EPersonType.Penitent || d.type == EPersonType.WarMachine;
         }
 
         private static void Building(BuildingTypeDescriptor d)
@@ -138,8 +142,7 @@ namespace Host
                 d.type == BuildingTypeDescriptor.TypesOfBuildings.Mine ? Interaction.Interactions.Earn : Interaction.Interactions.Pray
             };
             d.isMovable = false;
-            // An HQ falls to a few units' blows (10 every 10 s each) within minutes.
-            Set(d, "hp", d.type == BuildingTypeDescriptor.TypesOfBuildings.HQ ? 200 : 1000);
+            Set(d, "hp", 1000);
             d.fogOfWarVisualRange = 20;
         }
 

@@ -71,7 +71,7 @@ namespace Host
             RuntimeAnimatorController controller = new RuntimeAnimatorController { name = name };
             EAnimationParameter[] fights = { EAnimationParameter.Fight, EAnimationParameter.FightProphet, EAnimationParameter.StickFight, EAnimationParameter.Shoot };
             controller.parameters = fights.Select(f => new AnimatorControllerParameter { name = f.ToString(), type = AnimatorControllerParameterType.Bool }).ToArray();
-            controller.animationClips = fights.Select(f => new AnimationClip { name = f.ToString(), length = 1f, isLooping = true, events = new[] { new AnimationEvent { functionName = "Visualize", time = 0.5f } } }).ToArray();
+            controller.animationClips = fights.Select(f => new AnimationClip { name = f.ToString(), length = 2f, isLooping = true, events = new[] { new AnimationEvent { functionName = "Visualize", time = 1f } } }).ToArray();
             foreach (EAnimationParameter fight in fights)
             {
                 controller.parameterStates[fight.ToString()] = fight.ToString();

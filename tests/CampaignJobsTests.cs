@@ -216,6 +216,56 @@ namespace Game.Tests
             }
         }
 
+        // The first mission's attack waves come from the enemy's corner of the map to the player's HQ; a player who looks
+        // away and leaves the fallen prophet unraised loses the HQ to them: defeat, and the next mission stays locked.
+        [Fact]
+        public void AttackWavesTakeTheIdlePlayersHqAndTheMissionIsLost()
+        {
+            string data = Boot();
+            try
+            {
+                SkirmishPlay.StartFirstMission();
+                Player player = CGC.i.PlayersControler.Player1;
+                global::Cult.Cult enemy = CGC.i.PlayersControler.Player2.Cult;
+                HQ ownHq = UnityEngine.Object.FindObjectsOfType<HQ>().Single(hq => hq.Cult == player.Cult);
+                Assert.DoesNotContain(enemy.belivers, u => u.PersonType == EPersonType.GodsWarrior);
+                // The player looks away from the HQ (the pointer at the screen's right edge scrolls the camera).
+                Run("pointer 1919 540");
+                Run("wait 1.5");
+                Run("pointer 960 540");
+                for (int second = 0; second < 900 && !enemy.belivers.Any(u => u.PersonType == EPersonType.GodsWarrior && Vector3.Distance(u.transform.position, ownHq.transform.position) < 15f); second += 5)
+                {
+                    Run("wait 5");
+                }
+                Assert.True(enemy.belivers.Count(u => u.PersonType == EPersonType.GodsWarrior && Vector3.Distance(u.transform.position, ownHq.transform.position) < 15f) >= 3, "the wave reaches the HQ");
+                for (int second = 0; second < 900 && !ownHq.IsDead(); second += 5)
+                {
+                    // The prophet falls guarding the HQ: the game waits for the resurrection's choice.
+                    if (Time.timeScale == 0f)
+                    {
+                        Run("click HUD/choiceWindowController/firstChoiceText");
+                    }
+                    Run("wait 5");
+                }
+                Run("wait 10");
+
+                Assert.True(ownHq.IsDead());
+                Assert.Contains("levelSummaryPanelController/_gameStatusText: - DEFEAT -", Run("screen"));
+                Assert.Equal(PlayerStatsHolder.GameStatus.LOST, player.playerStats.gameStatus);
+                Assert.False(GameObject.Find("HUD/PersonPanel/endPanel/levelSummaryPanelController/_continueButton").GetComponent<UnityEngine.UI.Button>().interactable);
+
+                Run("click HUD/PersonPanel/endPanel/levelSummaryPanelController/_missionsButton");
+                Run("wait 5");
+                string list = Run("screen");
+                Assert.Contains("MAIN MENU", list);
+                Assert.DoesNotContain("label: MISSION 2", list);
+            }
+            finally
+            {
+                SkirmishPlay.End(data);
+            }
+        }
+
         [Fact]
         public void AutosaveTimerWritesAnAutosaveAfterTheChosenInterval()
         {

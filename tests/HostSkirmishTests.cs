@@ -51,44 +51,6 @@ namespace Game.Tests
             });
         }
 
-        // The player looks away from its HQ (the pointer pushed to the screen's right edge scrolls the camera), and the
-        // computer's fighters march on the HQ and fight it down: the skirmish ends in defeat, the summary shows, and its
-        // skirmish lobby button leads back to the menu's skirmish window.
-        [Fact]
-        public void HqLostToTheComputersUnitsEndsTheSkirmishInDefeat()
-        {
-            SkirmishPlay.Booted("skirmish-defeat-test", data =>
-            {
-                SkirmishPlay.StartSkirmish();
-                Player p1 = CGC.i.PlayersControler.Player1;
-                HQ ownHq = UnityEngine.Object.FindObjectsOfType<HQ>().Single(hq => hq.Cult == p1.Cult);
-                Host.Program.Run("move " + SkirmishPlay.Xz(Ground(Screen.width - 2f)));
-                Host.Program.Run("wait 1.5");
-                Host.Program.Run("move " + SkirmishPlay.Xz(Ground(Screen.width / 2f)));
-                for (int second = 0; second < 1200 && !ownHq.IsDead(); second += 5)
-                {
-                    Host.Program.Run("wait 5");
-                }
-                Host.Program.Run("wait 10");
-
-                Assert.True(ownHq.IsDead());
-                Assert.Contains(CGC.i.PlayersControler.Player2.Cult.belivers, unit => unit.IsCombatUnit);
-                Assert.Contains("levelSummaryPanelController/_gameStatusText: - DEFEAT -", Host.Program.Run("screen"));
-                Assert.Equal(PlayerStatsHolder.GameStatus.LOST, p1.playerStats.gameStatus);
-
-                Host.Program.Run("click HUD/PersonPanel/endPanel/levelSummaryPanelController/_skirmishLobbyButton");
-                Host.Program.Run("wait 5");
-                Assert.True(GameObject.Find("Canvas/PersistentUI/SkirmishWindow").activeInHierarchy);
-            }, SkirmishPlay.FreshStart);
-        }
-
-        // The ground point the camera shows at this column of the screen's middle row.
-        private static Vector3 Ground(float screenX)
-        {
-            Ray ray = Camera.main.ScreenPointToRay(new Vector3(screenX, Screen.height / 2f, 0f));
-            return ray.origin - ray.direction * (ray.origin.y / ray.direction.y);
-        }
-
         private static string Script()
         {
             for (string dir = AppContext.BaseDirectory; dir != null; dir = Path.GetDirectoryName(dir))

@@ -7,8 +7,8 @@ using static Game.Tests.SkirmishPlay;
 
 namespace Game.Tests
 {
-    // The living world of the maps (job 30), played through the host: the underground entrance's citizens and the
-    // attack waves of a mission.
+    // The living world of the maps (job 30), played through the host: the underground entrance's citizens (the first
+    // mission's attack waves: CampaignJobsTests).
     [Collection("EngineLoop")]
     public class LivingWorldJobsTests
     {
@@ -30,26 +30,6 @@ namespace Game.Tests
                 }
                 Assert.InRange(most, limit - 2, limit);
                 Assert.True(blocked, "the entrance shows itself blocked");
-            });
-        }
-
-        // The first mission's attack waves: a wave of the enemy's fighters comes from its corner of the map to the
-        // player's HQ and fights there.
-        [Fact]
-        public void AttackWaveOfTheFirstMissionComesToThePlayersHq()
-        {
-            Booted("living-world-test", data =>
-            {
-                StartFirstMission();
-                Player player = CGC.i.PlayersControler.Player1;
-                global::Cult.Cult enemy = CGC.i.PlayersControler.Player2.Cult;
-                HQ hq = Object.FindObjectsOfType<HQ>().First(h => h.Cult == player.Cult);
-                Assert.DoesNotContain(enemy.belivers, u => u.PersonType == EPersonType.GodsWarrior);
-                float hp = ((PersonObject)player.prophet).Hp;
-
-                Host.Program.Run("wait 80");
-                Assert.True(enemy.belivers.Count(u => u.PersonType == EPersonType.GodsWarrior && Vector3.Distance(u.transform.position, hq.transform.position) < 15f) >= 3, "the wave is at the HQ");
-                Assert.True(((PersonObject)player.prophet).Hp < hp, "the wave fights the prophet guarding the HQ");
             });
         }
     }

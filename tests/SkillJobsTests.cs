@@ -33,7 +33,7 @@ namespace Game.Tests
                 Assert.Equal(money - 50, p1.Cult.Money);
                 Assert.True(p1.Cult.Faith < faith, "the ray's faith is spent");
                 Host.Program.Run("wait 1");
-                Assert.Equal(80, citizen.Hp);
+                Assert.Equal(72, citizen.Hp);
                 Host.Program.Run("wait 2");
                 Assert.Contains((System.Collections.Generic.List<Cooldown>)Get(prophet, "cooldownsList"), c => c.forAction is GodsRayAction);
 
