@@ -35,6 +35,9 @@ namespace Host
             waves.timeToFirstWave = 360;
             waves.howOftenToSpawn = 60f;
             waves.amount = 3f;
+            // Most of a wave are fighters; the others are stealthers, hidden from the start.
+            waves.spawningPossibilities.Add(new PossibleSpawn { type = EPersonType.GodsWarrior, spawnChance = 60 });
+            waves.spawningPossibilities.Add(new PossibleSpawn { type = EPersonType.Confessor, spawnChance = 40 });
             waves.wavePath.Add(new PathPoint(EMovementPoint.Target, GameObject.Find("Map/HQ Red").GetComponent<HQ>()));
         }
 

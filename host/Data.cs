@@ -134,8 +134,8 @@ namespace Host
         private static void Building(BuildingTypeDescriptor d)
         {
             d.WhatCanIDo = new List<Interaction.Interactions> { Interaction.Interactions.BlankInteraction };
-            // An enemy HQ is fought down (Fight takes hostile destroyable buildings), the others are conquered.
-            d.WhatEnenmyCanDoToMe = new List<Interaction.Interactions> { d.type == BuildingTypeDescriptor.TypesOfBuildings.HQ ? Interaction.Interactions.Fight : Interaction.Interactions.Conquer };
+            // An enemy HQ is fought or shot down (Fight takes hostile destroyable buildings), the others are conquered.
+            d.WhatEnenmyCanDoToMe = d.type == BuildingTypeDescriptor.TypesOfBuildings.HQ ? new List<Interaction.Interactions> { Interaction.Interactions.Fight, Interaction.Interactions.Shoot } : new List<Interaction.Interactions> { Interaction.Interactions.Conquer };
             d.WhatCanBeDoneToMeIfImNeutral = new List<Interaction.Interactions> { Interaction.Interactions.Conquer };
             d.WhatAllyCanDoToMe = new List<Interaction.Interactions>
             {

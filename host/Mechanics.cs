@@ -60,6 +60,8 @@ namespace Host
             d.defaultInteractionActivate = 10f;
             // A seeking unit (auto-convert) takes targets within this reach.
             d.agressiveStrategyAproacherDistance = 20f;
+            // A scanner shows the hidden enemies within this reach.
+            d.hideInCrowdDetectionDistance = 15f;
             foreach (System.Reflection.FieldInfo f in typeof(GameMechanicsParameters.StateTimes).GetFields())
             {
                 if (f.FieldType == typeof(float))

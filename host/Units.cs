@@ -1,7 +1,7 @@
 // The unit types as the descriptors hold them, each with the interactions and actions the code ties to it: the
 // promotions a converted citizen can take (each naming the type it makes), the shooter that fights from range, the
-// stealther that cloaks, the penitent that smashes an area once the HQ sells it, and the cancel of a running promotion;
-// and the HQ's surroundings, where its cult's wounded are healed.
+// stealther that cloaks, the hacker's scanning drone, the penitent that smashes an area once the HQ sells it, and the
+// cancel of a running promotion; and the HQ's surroundings, where its cult's wounded are healed.
 using System.Collections.Generic;
 using Cult;
 using UnityEngine;
@@ -44,6 +44,28 @@ namespace Host
             // The stealther cloaks itself (NanoCloakAction, the confessor's sound): hidden, it takes the hiding interaction.
             persons.Confessor.actions.Add(PossibleActions.NanoCloakAction);
 
+            // The hacker sends a scanning drone to a point of the ground near it: a placeholder fills its progress ring and
+            // leaves the drone, which flies and whose own work is scanning, showing the hidden enemies near it.
+            persons.Hacker.actions.Add(PossibleActions.SendPatrollingDroneAction);
+            ActionDescriptor drone = actions.SendPatrollingDroneAction;
+            drone.faithCost = 0;
+            drone.moneyCost = 50;
+            drone.instantAction = false;
+            drone.useGroundPosition = true;
+            drone.activationDistance = 30f;
+            drone.durationTime = 2f;
+            persons.ScanningDrone.WhatCanIDo = new List<Interactions> { Interactions.ScanForHiden };
+            persons.ScanningDrone.isFlying = true;
+            SkillSpawn appear = Add<SkillSpawn>(EngineLoop.NewAsset("hackerDroneAppearVfx"));
+            Add<Animator>(appear.gameObject);
+            Add<MeshRenderer>(appear.progressBar).sharedMaterial = new Material(Shader.Find("Standard"));
+            pm.Particles.skillsParticles.skillSpawnParticles.hackerDroneAppearVfx = appear;
+            pm.Materials.skillSpawnHologramMaterial = new Material(Shader.Find("Standard"));
+            // The stealther's model takes its cult's colours when it comes alive, and is cloaked only then.
+            persons.Confessor.models.Clear();
+            persons.Confessor.models.Add(ConfessorModel());
+            persons.Confessor.RedModel = persons.Confessor.BlueModel = persons.Confessor.models[0];
+
             // The penitent smashes the enemies in a cone before it, once the cult has bought the HQ's technology; the smash
             // lasts a second, its model's smash animation times the impact.
             persons.Penitent.actions.Add(PossibleActions.AreaSmashHitAction);
@@ -75,6 +97,16 @@ namespace Host
             Set(manager, "_waveParticle", Add<ParticleSystem>(Go("HealWave", area)));
             Set(manager, "_waveRangeIndicator", Go("HealWaveRange", area));
             hq.areaAroundManager = manager;
+        }
+
+        // The stealther's model: the person model's parts, with the colour handler that gives its body its cult's look.
+        private static GameObject ConfessorModel()
+        {
+            GameObject body;
+            GameObject model = Persons.NewModel("ConfessorModel", out body);
+            Material look = body.GetComponent<SkinnedMeshRenderer>().sharedMaterial;
+            Add<ColorHandler>(body).materials = new MaterialsSet { allyMaterials = new List<Material> { look }, neutralMaterials = new List<Material> { look }, enemyMaterials = new List<Material> { look } };
+            return model;
         }
 
         // The penitent's model: the person model's parts, with the smash animation whose event tells when it lands.

@@ -233,11 +233,12 @@ namespace Game.Tests
                 Run("pointer 1919 540");
                 Run("wait 1.5");
                 Run("pointer 960 540");
-                for (int second = 0; second < 900 && !enemy.belivers.Any(u => u.PersonType == EPersonType.GodsWarrior && Vector3.Distance(u.transform.position, ownHq.transform.position) < 15f); second += 5)
+                Func<PersonObject, bool> waveAtHq = u => (u.PersonType == EPersonType.GodsWarrior || u.PersonType == EPersonType.Confessor) && Vector3.Distance(u.transform.position, ownHq.transform.position) < 15f;
+                for (int second = 0; second < 900 && enemy.belivers.Count(waveAtHq) < 3; second += 5)
                 {
                     Run("wait 5");
                 }
-                Assert.True(enemy.belivers.Count(u => u.PersonType == EPersonType.GodsWarrior && Vector3.Distance(u.transform.position, ownHq.transform.position) < 15f) >= 3, "the wave reaches the HQ");
+                Assert.True(enemy.belivers.Count(waveAtHq) >= 3, "the wave reaches the HQ");
                 for (int second = 0; second < 900 && !ownHq.IsDead(); second += 5)
                 {
                     // The prophet falls guarding the HQ: the game waits for the resurrection's choice.

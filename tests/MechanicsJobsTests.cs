@@ -358,11 +358,8 @@ namespace Game.Tests
         [Fact]
         public void ProphetOrderedOntoTheEnemyProphetOnScreenKillsIt()
         {
-            Booted("mechanics-jobs-test", data =>
+            FirstMission("mechanics-jobs-test", (p1, prophet) =>
             {
-                StartFirstMission();
-                Player p1 = CGC.i.PlayersControler.Player1;
-                PersonObject prophet = (PersonObject)p1.prophet;
                 PersonObject enemy = (PersonObject)CGC.i.PlayersControler.Player2.prophet;
                 // The prophet, kept in squad 1, walks up to the enemy prophet; the squad's key pressed twice brings the
                 // camera over it.

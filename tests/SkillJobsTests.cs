@@ -232,6 +232,48 @@ namespace Game.Tests
             });
         }
 
+        // Job 25, the scan: in the first mission a hacker, promoted from a converted citizen, sends its scanning drone
+        // (by its hotkey and a click on the ground) before the HQ; a stealther of the attack waves comes hidden, and near
+        // the drone it is shown, still hiding.
+        [Fact]
+        public void HackersDroneShowsAHiddenStealtherOfTheAttackWave()
+        {
+            FirstMission("skill-jobs-test", (p1, prophet) =>
+            {
+                HQ hq = UnityEngine.Object.FindObjectsOfType<HQ>().Single(h => h.Cult == p1.Cult);
+                PersonObject hacker = ConvertNearestCitizen(p1, prophet, new System.Collections.Generic.Dictionary<OnMapObject, System.Collections.Generic.HashSet<string>>());
+                Select(p1, hacker);
+                Host.Program.Run("key " + Hotkey(ActionBase.PossibleActions.PromoteToHackerAction));
+                Host.Program.Run("wait 12");
+                Assert.Equal(EPersonType.Hacker, hacker.PersonType);
+                Order(hq.transform.position + new Vector3(-8f, 0f, -8f));
+                Host.Program.Run("wait 8");
+                Select(p1, hacker);
+                Host.Program.Run("key " + Hotkey(ActionBase.PossibleActions.SendPatrollingDroneAction));
+                Host.Program.Run("mouse left " + Xz(hq.transform.position + new Vector3(10f, 0f, 10f)));
+                Host.Program.Run("wait 6");
+                PersonObject drone = CGC.i.PersonManager.Persons.Single(p => p.PersonType == EPersonType.ScanningDrone);
+                Assert.Equal(p1.Cult, drone.Cult);
+                // The hacker (whose death takes its drone along) goes back out of the waves' way.
+                Order(hq.transform.position + new Vector3(-20f, 0f, -20f));
+
+                bool seenHidden = false, shown = false;
+                for (float t = 0f; t < 600f && !shown; t += 0.5f)
+                {
+                    Host.Program.Run("wait 0.5");
+                    foreach (PersonObject stealther in CGC.i.PlayersControler.Player2.Cult.belivers.Where(u => u.PersonType == EPersonType.Confessor && u.GetComponent<Cult.StateMachine.PersonStateMachine>().CurrentState is Cult.StateMachine.HideState))
+                    {
+                        bool hidden = (bool)Get(stealther, "HasHiddenIdentity");
+                        bool near = Vector3.Distance(stealther.transform.position, drone.transform.position) <= 15f;
+                        seenHidden |= hidden && !near;
+                        shown |= !hidden && near;
+                    }
+                }
+                Assert.True(seenHidden, "a stealther of the waves comes hidden");
+                Assert.True(shown, "the drone shows it");
+            });
+        }
+
         // The rules a skill is refused by: a skill the cult's faith no longer covers cannot be chosen, and boiling
         // blood takes only an enemy (a neutral citizen is left alone and nothing is paid).
         [Fact]

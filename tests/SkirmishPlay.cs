@@ -94,6 +94,17 @@ namespace Game.Tests
             });
         }
 
+        // Boots to the main menu, starts the first campaign mission and runs the body with the local player and its prophet.
+        internal static void FirstMission(string name, Action<Player, PersonObject> body)
+        {
+            Booted(name, data =>
+            {
+                StartFirstMission();
+                Player p1 = CGC.i.PlayersControler.Player1;
+                body(p1, (PersonObject)p1.prophet);
+            });
+        }
+
         // Selects the prophet, walks it among the citizens and orders it onto the nearest one until one joins the cult
         // (a citizen that walks off is given up for the next nearest).
         internal static PersonObject ConvertNearestCitizen(Player p1, PersonObject prophet, Dictionary<OnMapObject, HashSet<string>> states)
