@@ -143,7 +143,7 @@ namespace Game.Tests
                 // The sacrifice's faith reaches the cult through its believers on its own sector (it has no temple).
                 Assert.True(p1.Cult.Faith >= faith + 30, "the sacrifice gives faith: " + faith + " -> " + p1.Cult.Faith);
                 Assert.Equal(0f, Time.timeScale);
-                Assert.Contains("RESURRECTION|CLONES", Host.Program.Screen());
+                Assert.Contains("firstChoiceText: CLONES", Host.Program.Screen());
 
                 Host.Program.Run("click HUD/choiceWindowController/firstChoiceText");
                 Host.Program.Run("wait 3");
