@@ -22,10 +22,7 @@ namespace Game.Tests
             Skirmish("skill-jobs-test", (p1, prophet) =>
             {
                 Click("left", prophet);
-                Click("right", -22f, -16f);
-                Host.Program.Run("wait 8");
-
-                PersonObject citizen = CGC.i.PersonManager.Persons.Where(p => p.Cult.IsNeutral && Alive(p)).OrderBy(p => Vector3.Distance(p.transform.position, prophet.transform.position)).First();
+                PersonObject citizen = NearestCitizenOnceAmongThem(prophet);
                 int faith = p1.Cult.Faith, money = p1.Cult.Money;
                 Host.Program.Run("key Q");
                 Click("left", citizen);
@@ -167,9 +164,7 @@ namespace Game.Tests
             Skirmish("skill-jobs-test", (p1, prophet) =>
             {
                 Click("left", prophet);
-                Click("right", -22f, -16f);
-                Host.Program.Run("wait 8");
-                PersonObject believer = CGC.i.PersonManager.Persons.Where(p => p.Cult.IsNeutral && Alive(p)).OrderBy(p => Vector3.Distance(p.transform.position, prophet.transform.position)).First();
+                PersonObject believer = NearestCitizenOnceAmongThem(prophet);
                 for (int i = 0; i < 60 && believer.Cult != p1.Cult; i++)
                 {
                     if (i % 10 == 0)
@@ -293,10 +288,8 @@ namespace Game.Tests
                 Assert.Null(Get(orders, "SelectedAction"));
                 Assert.Equal(money, p1.Cult.Money);
 
-                Click("right", -22f, -16f);
-                Host.Program.Run("wait 8");
+                PersonObject citizen = NearestCitizenOnceAmongThem(prophet);
                 Assert.True(p1.Cult.Faith >= 10);
-                PersonObject citizen = CGC.i.PersonManager.Persons.Where(p => p.Cult.IsNeutral && Alive(p)).OrderBy(p => Vector3.Distance(p.transform.position, prophet.transform.position)).First();
                 Host.Program.Run("key W");
                 Assert.IsType<BoilingBloodAction>(Get(orders, "SelectedAction"));
                 Click("left", citizen);
@@ -320,6 +313,14 @@ namespace Game.Tests
             Input.SetMousePosition(Camera.main.WorldToScreenPoint(unit.transform.position));
             Host.Program.Run("wait 1");
             return Host.Program.Run("mouse " + button + " " + Xz(unit.transform.position));
+        }
+
+        // The selected prophet is ordered among the citizens; once there, the living neutral citizen nearest to it.
+        private static PersonObject NearestCitizenOnceAmongThem(PersonObject prophet)
+        {
+            Click("right", -22f, -16f);
+            Host.Program.Run("wait 8");
+            return CGC.i.PersonManager.Persons.Where(p => p.Cult.IsNeutral && Alive(p)).OrderBy(p => Vector3.Distance(p.transform.position, prophet.transform.position)).First();
         }
 
         // The prophet, selected and ordered 15 m away, walks there.
