@@ -7,8 +7,8 @@ namespace Host
 {
     public static class Buildings
     {
-        // A mine, a temple and an underground entrance (releasing citizens) stand neutral on the map; the HQs are listed
-        // for the server to initialize once the players exist (NetworkSceneLauncher.runOnServer).
+        // A mine, a temple and an underground entrance (releasing citizens) stand neutral on the map; the HQs are
+        // listed for the server to initialize once the players exist (NetworkSceneLauncher.runOnServer).
         public static GameObject[] Build(GameObject map)
         {
             Placed<Mine>(map, "Mine", new Vector3(-30f, 0f, 20f));
@@ -73,8 +73,22 @@ namespace Host
             GameObject model = Go("Model", go);
             Mesh(model);
             Set(hq, "_currentModel", Add<ModelInfo>(model));
-            Units.AreaAroundHq(hq);
+            AreaAroundHq(hq);
             return hq;
+        }
+
+        // The HQ's surroundings: a trigger (which clicks pass through) that tracks the cult's units near it and heals
+        // the wounded with a wave from time to time (its reach is set when the HQ gets its cult).
+        private static void AreaAroundHq(HQ hq)
+        {
+            GameObject area = Go("AreaAround", hq.gameObject);
+            area.layer = LayerMask.NameToLayer("Ignore Raycast");
+            Add<SphereCollider>(area).isTrigger = true;
+            AreaAroundHQManager manager = Add<AreaAroundHQManager>(area);
+            manager.hqObject = hq;
+            Set(manager, "_waveParticle", Add<ParticleSystem>(Go("HealWave", area)));
+            Set(manager, "_waveRangeIndicator", Go("HealWaveRange", area));
+            hq.areaAroundManager = manager;
         }
     }
 }

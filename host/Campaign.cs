@@ -24,8 +24,8 @@ namespace Host
             UnityEngine.SceneManagement.SceneManager.RegisterScene(Mission2, 4, MissionScenes.Map);
         }
 
-        // The first mission's attack waves: from the north-east corner the enemy sends a growing wave of fighters, first
-        // after six minutes and then every minute, on its path to the player's HQ.
+        // The first mission's attack waves: from the north-east corner the enemy sends a growing wave of fighters,
+        // first after six minutes and then every minute, on its path to the player's HQ.
         private static void AttackWaves()
         {
             GameObject go = Go("RandomWavesSpawner");

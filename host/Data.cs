@@ -25,8 +25,8 @@ namespace Host
             GameMechanicsParameters.AIParameters ai = p.aiParameters;
             // The AI-versus-AI preset puts both sides under the computer's control.
             ai.aiVsAiSettings.controlledByAi = true;
-            // The computer player's rule table, read from its sheet as a data file (a header row, then per rule its check
-            // interval, threshold, scenario weights and economy weights).
+            // The computer player's rule table, read from its sheet as a data file (a header row, then per rule its
+            // check interval, threshold, scenario weights and economy weights).
             ai.rulesTranslator = New<Cult.AI.RulesTranslator>();
             ai.rulesTranslator.LoadDataFromSheet(Sheet("Sheets/RulesTranslator"));
             List<Cult.AI.AiDifficulty> difficulties = new List<Cult.AI.AiDifficulty>();
@@ -104,8 +104,8 @@ namespace Host
             }
             GameObject squad = pm.objectsToCreateIfNeeded.aiSquad.gameObject;
             squad.AddComponent<Apex.AI.Components.UtilityAIComponent>().aiNames.Add("AI Squad");
-            // Each unit type's threat and gain for the computer player, read from its sheet as a data file (a header row, then
-            // per type its threat and gain factors).
+            // Each unit type's threat and gain for the computer player, read from its sheet as a data file (a header
+            // row, then per type its threat and gain factors).
             pm.sheetsData.threatGainForPersonData = New<ThreatGainForPersonData>();
             pm.sheetsData.threatGainForPersonData.LoadDataFromSheet(Sheet("Sheets/ThreatGainForPersons"));
             pm.sheetsData.threatGainForBuildingData = New<ThreatGainForBuildingData>();
@@ -126,8 +126,8 @@ namespace Host
             d.models.Add(Persons.Model());
             d.RedModel = Persons.Model();
             d.BlueModel = Persons.Model();
-            // The types the combat promotions make (a fighter, a shooter, a stealther, a penitent, a war machine) are combat
-            // units.
+            // The types the combat promotions make (a fighter, a shooter, a stealther, a penitent, a war machine) are
+            // combat units.
             d.isCombatUnit = d.type == EPersonType.GodsWarrior || d.type == EPersonType.Purifier || d.type == EPersonType.Confessor || d.type == EPersonType.Penitent || d.type == EPersonType.WarMachine;
         }
 

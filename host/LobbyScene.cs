@@ -44,7 +44,8 @@ namespace Host
             gfc.userSettings.voiceVolume = gfc.userSettings.voiceDialogueVolumeTEST = gfc.userSettings.interfaceVolume = 1f;
             gfc.userSettings.shortcuts.enableCheats.keyCodes.AddRange(new[] { KeyCode.LeftControl, KeyCode.LeftShift, KeyCode.C });
             gfc.userSettings.shortcuts.revealFFOW.keyCodes.Add(KeyCode.F9);
-            // Unit and camera control: Control with a number key keeps a squad, F1 selects the prophet, H centres on the HQ, Z and X rotate the camera.
+            // Unit and camera control: Control with a number key keeps a squad, F1 selects the prophet, H centres on
+            // the HQ, Z and X rotate the camera.
             gfc.userSettings.shortcuts.createSquad.keyCodes.Add(KeyCode.LeftControl);
             gfc.userSettings.shortcuts.selectProphet.keyCodes.Add(KeyCode.F1);
             gfc.userSettings.shortcuts.centerOnHQ.keyCodes.Add(KeyCode.H);
@@ -91,7 +92,8 @@ namespace Host
             rt.notyficationManager = Add<RentaTro.Notifications.BlankNotificationManager>("Notifications", rt.gameObject);
             rt.questsManager = Add<RentaTro.Quests.BlankQuestManager>("Quests", rt.gameObject);
             rt.socialMediaManager = Add<RentaTro.SocialMedia.BlankSocialManager>("SocialMedia", rt.gameObject);
-            // The blank variants are marked as such, and the platform backends wait inactive until RentaTroManager picks one.
+            // The blank variants are marked as such, and the platform backends wait inactive until RentaTroManager
+            // picks one.
             foreach (RentaTro.ExtensionManager blank in new RentaTro.ExtensionManager[] { rt.blankAchievements, rt.adsManager, rt.analyticsManager, rt.iAPsManager, rt.notyficationManager, rt.questsManager, rt.socialMediaManager })
             {
                 blank.isBlankExtension = true;
@@ -172,7 +174,8 @@ namespace Host
             Set(skirmishWindow, "_backButton", Button(skirmish, "Back", "BACK", skirmishWindow.CloseWindow));
             SkirmishWindowController skirmishController = Add<SkirmishWindowController>(skirmish);
             Set(skirmishController, "_mapImage", Add<Image>(Ui("MapImage", skirmish)));
-            // One tile per setting that the window offers (the controller binds each to its setting), and the AI-versus-AI start.
+            // One tile per setting that the window offers (the controller binds each to its setting), and the
+            // AI-versus-AI start.
             foreach (ESkirmishSetting setting in Enum.GetValues(typeof(ESkirmishSetting)))
             {
                 SkirmishOptionSelector tile = Add<SkirmishOptionSelector>(Ui(setting.ToString(), skirmish));
@@ -191,8 +194,8 @@ namespace Host
             Button(mainMenu, "Exit", "EXIT", networkUI.exitGame);
         }
 
-        // What every mission's map holds: its scene, the computer's cult, the starting people and resources, and the plain
-        // map's size.
+        // What every mission's map holds: its scene, the computer's cult, the starting people and resources, and the
+        // plain map's size.
         public static void PlainMap(MapSettings map, string scene)
         {
             map.sceneName = scene;

@@ -85,8 +85,8 @@ namespace Host
         {
             // A unit being converted stands still while the converter works on it (BeingConvertedState's 2 s).
             pm.modifierDescriptors.DuringConvert.duration = 2f;
-            // A converted citizen can be promoted to a hacker, a preacher or a fighter; each promotion names the type it
-            // makes.
+            // A converted citizen can be promoted to a hacker, a preacher or a fighter; each promotion names the type
+            // it makes.
             pm.onMapObjectDescriptors.personDescriptors.ModelCitizen.actions.AddRange(new[]
             {
                 ActionBase.PossibleActions.PromoteToHackerAction, ActionBase.PossibleActions.PromoteToPreacherAction, ActionBase.PossibleActions.PromoteToFighterAction
@@ -100,10 +100,12 @@ namespace Host
                 order.faithCost = 0;
                 order.moneyCost = 0;
             }
-            // A preacher converts, neutrals and enemies alike; it has no strength to fight with (PersonTypeDescriptor.StatisticsData).
+            // A preacher converts, neutrals and enemies alike; it has no strength to fight with
+            // (PersonTypeDescriptor.StatisticsData).
             pm.onMapObjectDescriptors.personDescriptors.Preacher.WhatCanIDo = new System.Collections.Generic.List<Interaction.Interactions> { Interaction.Interactions.Convert };
-            // ... or to a worshipper, who heals wounded allies with its own faith (a citizen, a worshipper or the prophet
-            // may be healed by an ally); the promotion costs no faith, which the cult would draw from its believers.
+            // ... or to a worshipper, who heals wounded allies with its own faith (a citizen, a worshipper or the
+            // prophet may be healed by an ally); the promotion costs no faith, which the cult would draw from its
+            // believers.
             pm.onMapObjectDescriptors.personDescriptors.ModelCitizen.actions.Add(ActionBase.PossibleActions.PromoteToPrayerAction);
             pm.actionDescriptors.PromoteToPrayerAction.promotingToUnitType = EPersonType.Worshiper;
             pm.actionDescriptors.PromoteToPrayerAction.faithCost = 0;

@@ -49,8 +49,8 @@ namespace Host
             range.orthographicSize = 1f;
             Set(impact, "_range", range);
             Set(impact, "_rocketRain", Add<ParticleSystem>(Go("RocketRain", zone)));
-            // The rockets fall from above the area onto its ground, a trigger collider that the launcher's trigger module
-            // watches.
+            // The rockets fall from above the area onto its ground, a trigger collider that the launcher's trigger
+            // module watches.
             GameObject rockets = Go("Rockets", zone);
             rockets.transform.localPosition = new Vector3(0f, 10f, 0f);
             rockets.transform.localRotation = Quaternion.Euler(90f, 0f, 0f);

@@ -110,8 +110,8 @@ namespace Host
             LobbyScene.Button(mainMenu, "Settings", "SETTINGS", () => window.SetActive(true));
         }
 
-        // The controls window: a list per shortcut category (the debug ones shown with cheats on); each row's key button
-        // listens for a new key when clicked.
+        // The controls window: a list per shortcut category (the debug ones shown with cheats on); each row's key
+        // button listens for a new key when clicked.
         private static void Controls(PrefabsManager pm, PersistentUIController ui, GameObject mainMenu)
         {
             KeyButtonCatcher catcher = (KeyButtonCatcher)Get(pm.UI.shortcutItem, "_changeShortcutButton");

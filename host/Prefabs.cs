@@ -19,7 +19,8 @@ namespace Host
         {
             Prefab(NeutralHQ, go => { Add<PhotonView>(go); Add<NonHumanPlayer>(go); });
             Prefab(AIHQ, go => Computer(go));
-            // The computer player that stands in for the local one (AI versus AI) holds the local player's input, selection and squads.
+            // The computer player that stands in for the local one (AI versus AI) holds the local player's input,
+            // selection and squads.
             Prefab(AIImitatingLocalPlayerHQ, go =>
             {
                 Add<UnitInput>(go);

@@ -118,8 +118,8 @@ namespace Host
             }
         }
 
-        // The active object at a path of names, as GameObject.Find takes it; a name may end in [n]: the n-th (from 0) of
-        // the same-named children, as a list's clones are.
+        // The active object at a path of names, as GameObject.Find takes it; a name may end in [n]: the n-th (from 0)
+        // of the same-named children, as a list's clones are.
         private static GameObject Find(string path)
         {
             string[] names = path.Split('/');
@@ -157,7 +157,8 @@ namespace Host
             Input.SetMousePosition(camera != null ? camera.WorldToScreenPoint(world) : world);
         }
 
-        // What the frame shows: the active UI texts, then each active unit and building with its owner, then the resources.
+        // What the frame shows: the active UI texts, then each active unit and building with its owner, then the
+        // resources.
         public static string Screen()
         {
             StringBuilder sb = new StringBuilder();

@@ -172,8 +172,8 @@ namespace Host
             ((Button)Get(tree, "_continueButton")).onClick.AddListener(header.CloseWindow);
         }
 
-        // The prophet comes back after death and a dead unit's corpse lies a few seconds; the nine skill slots' hotkeys are
-        // a row of letters.
+        // The prophet comes back after death and a dead unit's corpse lies a few seconds; the nine skill slots' hotkeys
+        // are a row of letters.
         public static void Lobby(GameFlowController gfc)
         {
             gfc.GameMechanicsParameters.gameMechanics.prophetCanResurrect = true;

@@ -1,7 +1,7 @@
 // The unit types as the descriptors hold them, each with the interactions and actions the code ties to it: the
 // promotions a converted citizen can take (each naming the type it makes), the shooter that fights from range, the
 // stealther that cloaks, the hacker's scanning drone, the penitent that smashes an area once the HQ sells it, and the
-// cancel of a running promotion; and the HQ's surroundings, where its cult's wounded are healed.
+// cancel of a running promotion.
 using System.Collections.Generic;
 using Cult;
 using UnityEngine;
@@ -17,8 +17,8 @@ namespace Host
         {
             PersonDescriptors persons = pm.onMapObjectDescriptors.personDescriptors;
             ActionDescriptors actions = pm.actionDescriptors;
-            // A citizen can also become a shooter (the purifier), a stealther (the confessor) or a crucified penitent; a
-            // running promotion can be cancelled (its cost is given back), which is the only button while it runs.
+            // A citizen can also become a shooter (the purifier), a stealther (the confessor) or a crucified penitent;
+            // a running promotion can be cancelled (its cost is given back), which is the only button while it runs.
             persons.ModelCitizen.actions.AddRange(new[] { PossibleActions.PromoteToShooterAction, PossibleActions.PromoteToStealtherAction, PossibleActions.PromoteToCrucifiedAction, PossibleActions.CancelUpgradeAction });
             actions.PromoteToShooterAction.promotingToUnitType = EPersonType.Purifier;
             actions.PromoteToStealtherAction.promotingToUnitType = EPersonType.Confessor;
@@ -33,19 +33,19 @@ namespace Host
             actions.CancelUpgradeAction.faithCost = 0;
             actions.CancelUpgradeAction.actionButtonSlot = ActionDescriptor.ActionButtonPosition.C3;
 
-            // The shooters fight from their attack range, a shot every two seconds (the attack time is read from
-            // baseAttackSpeed, Statistics.AttackTime).
+            // The shooters fight from their attack range, a shot every two seconds as every person strikes (the attack
+            // time is read from baseAttackSpeed, Statistics.AttackTime).
             foreach (PersonTypeDescriptor shooter in new[] { persons.Purifier, persons.Confessor })
             {
                 shooter.WhatCanIDo = new List<Interactions> { Interactions.Shoot };
                 Set(shooter.personsStatistics, "baseAttackRange", 12);
-                Set(shooter.personsStatistics, "baseAttackSpeed", 2);
             }
-            // The stealther cloaks itself (NanoCloakAction, the confessor's sound): hidden, it takes the hiding interaction.
+            // The stealther cloaks itself (NanoCloakAction, the confessor's sound): hidden, it takes the hiding
+            // interaction.
             persons.Confessor.actions.Add(PossibleActions.NanoCloakAction);
 
-            // The hacker sends a scanning drone to a point of the ground near it: a placeholder fills its progress ring and
-            // leaves the drone, which flies and whose own work is scanning, showing the hidden enemies near it.
+            // The hacker sends a scanning drone to a point of the ground near it: a placeholder fills its progress ring
+            // and leaves the drone, which flies and whose own work is scanning, showing the hidden enemies near it.
             persons.Hacker.actions.Add(PossibleActions.SendPatrollingDroneAction);
             ActionDescriptor drone = actions.SendPatrollingDroneAction;
             drone.faithCost = 0;
@@ -66,8 +66,8 @@ namespace Host
             persons.Confessor.models.Add(ConfessorModel());
             persons.Confessor.RedModel = persons.Confessor.BlueModel = persons.Confessor.models[0];
 
-            // The penitent smashes the enemies in a cone before it, once the cult has bought the HQ's technology; the smash
-            // lasts a second, its model's smash animation times the impact.
+            // The penitent smashes the enemies in a cone before it, once the cult has bought the HQ's technology; the
+            // smash lasts a second, its model's smash animation times the impact.
             persons.Penitent.actions.Add(PossibleActions.AreaSmashHitAction);
             persons.Penitent.models.Clear();
             persons.Penitent.models.Add(PenitentModel());
@@ -83,20 +83,6 @@ namespace Host
 
             // An enemy fights or shoots the prophet, but does not convert it.
             persons.Prophet.WhatEnenmyCanDoToMe.Remove(Interactions.Convert);
-        }
-
-        // The HQ's surroundings: a trigger (which clicks pass through) that tracks the cult's units near it and heals the
-        // wounded with a wave from time to time (its reach is set when the HQ gets its cult).
-        public static void AreaAroundHq(HQ hq)
-        {
-            GameObject area = Go("AreaAround", hq.gameObject);
-            area.layer = LayerMask.NameToLayer("Ignore Raycast");
-            Add<SphereCollider>(area).isTrigger = true;
-            AreaAroundHQManager manager = Add<AreaAroundHQManager>(area);
-            manager.hqObject = hq;
-            Set(manager, "_waveParticle", Add<ParticleSystem>(Go("HealWave", area)));
-            Set(manager, "_waveRangeIndicator", Go("HealWaveRange", area));
-            hq.areaAroundManager = manager;
         }
 
         // The stealther's model: the person model's parts, with the colour handler that gives its body its cult's look.

@@ -80,9 +80,9 @@ namespace Game.Tests
             }, FreshStart);
         }
 
-        // The computer set to play defensively: with no fight going on and more units and dogmas than the player, its rules
-        // (the rows of the rule table) push another scenario past the change bar and it picks that one; the quick save
-        // records it.
+        // The computer set to play defensively: with no fight going on and more units and dogmas than the player, its
+        // rules (the rows of the rule table) push another scenario past the change bar and it picks that one; the quick
+        // save records it.
         [Fact]
         public void ComputerPlayersRulesChangeItsScenario()
         {

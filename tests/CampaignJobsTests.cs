@@ -80,7 +80,9 @@ namespace Game.Tests
             string data = Boot();
             try
             {
-                StartMission1();
+                Run("click MainMenu/Campaign");
+                Run("click Canvas/PersistentUI/LevelSelectionWindow/Start");
+                Run("wait 15");
                 string screen = Run("screen");
                 Assert.Matches("LoadingScreen/Hint: .+", screen);
                 Assert.Contains("LoadingScreen/PressAnyKey: PRESS ANY KEY", screen);
@@ -107,9 +109,8 @@ namespace Game.Tests
             string data = Boot();
             try
             {
-                StartMission1();
-                Run("key Return");
-                Run("wait 5");
+                SkirmishPlay.StartFirstMission();
+                Run("wait 3");
                 float savedFaith = CGC.i.PlayersControler.Player1.Cult.Faith;
 
                 Run("key F5");
@@ -141,8 +142,7 @@ namespace Game.Tests
             string data = Boot();
             try
             {
-                StartMission1();
-                Run("key Return");
+                SkirmishPlay.StartFirstMission();
                 float newest = 0f;
                 for (int i = 0; i < 2; i++)
                 {
@@ -173,9 +173,7 @@ namespace Game.Tests
             string data = Boot();
             try
             {
-                StartMission1();
-                Run("key Return");
-                Run("wait 2");
+                SkirmishPlay.StartFirstMission();
                 HQ enemyHq = UnityEngine.Object.FindObjectsOfType<HQ>().Single(hq => hq.Cult == CGC.i.PlayersControler.Player2.Cult);
                 Player p1 = CGC.i.PlayersControler.Player1;
                 Assert.Equal(enemyHq.MaxHp, enemyHq.Hp);
@@ -216,8 +214,9 @@ namespace Game.Tests
             }
         }
 
-        // The first mission's attack waves come from the enemy's corner of the map to the player's HQ; a player who looks
-        // away and leaves the fallen prophet unraised loses the HQ to them: defeat, and the next mission stays locked.
+        // The first mission's attack waves come from the enemy's corner of the map to the player's HQ; a player who
+        // looks away and leaves the fallen prophet unraised loses the HQ to them: defeat, and the next mission stays
+        // locked.
         [Fact]
         public void AttackWavesTakeTheIdlePlayersHqAndTheMissionIsLost()
         {
@@ -273,8 +272,7 @@ namespace Game.Tests
             string data = Boot();
             try
             {
-                StartMission1();
-                Run("key Return");
+                SkirmishPlay.StartFirstMission();
                 GameFlowController.i.userSettings.AutoSaveIntervalOption = 1;
                 string saves = Path.Combine(data, SaveGameManager.SAVE_INNER_FOLDER);
                 Run("wait 290");
@@ -298,14 +296,6 @@ namespace Game.Tests
             string data = SkirmishPlay.DataFolder("campaign-test");
             Host.Program.Start();
             return data;
-        }
-
-        // The main menu's campaign window, its first open mission started, and the loading screen's time.
-        private static void StartMission1()
-        {
-            Run("click MainMenu/Campaign");
-            Run("click Canvas/PersistentUI/LevelSelectionWindow/Start");
-            Run("wait 15");
         }
     }
 }

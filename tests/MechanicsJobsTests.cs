@@ -12,8 +12,8 @@ using static Game.Tests.SkirmishPlay;
 
 namespace Game.Tests
 {
-    // The unit interactions in a running skirmish (or mission), reached as a user plays them: convert, promote, conquer,
-    // earn and pray, fight.
+    // The unit interactions in a running skirmish (or mission), reached as a user plays them: convert, promote,
+    // conquer, earn and pray, fight.
     [Collection("EngineLoop")]
     public class MechanicsJobsTests
     {
@@ -41,8 +41,8 @@ namespace Game.Tests
             });
         }
 
-        // The prophet's auto-conversion button: walked among the citizens and switched on, the prophet seeks and converts
-        // them by itself.
+        // The prophet's auto-conversion button: walked among the citizens and switched on, the prophet seeks and
+        // converts them by itself.
         [Fact]
         public void ProphetWithAutoConversionOnConvertsCitizensByItself()
         {
@@ -107,10 +107,7 @@ namespace Game.Tests
         {
             Skirmish("mechanics-jobs-test", (p1, prophet) =>
             {
-                PersonObject hacker = ConvertNearestCitizen(p1, prophet, new Dictionary<OnMapObject, HashSet<string>>());
-                Order(hacker.transform.position + new Vector3(15f, 0f, 0f));
-                Host.Program.Run("wait 4");
-                Select(p1, hacker);
+                PersonObject hacker = ConvertedCitizenSelectedAlone(p1, prophet);
                 Host.Program.Run("key Q");
                 Host.Program.Run("wait 8");
                 Assert.Equal(EPersonType.Hacker, hacker.PersonType);
@@ -235,9 +232,9 @@ namespace Game.Tests
                 Watch(() => shooter.PersonType != EPersonType.ModelCitizen, 15f, new Dictionary<OnMapObject, HashSet<string>>(), shooter);
                 Assert.Equal(EPersonType.Purifier, shooter.PersonType);
 
-                // The computer's units walk their rounds; whenever the nearest one holds a place, the shooter goes within its
-                // reach and is ordered onto it, until one of its shots (dealt as it enters its active fight state) wounds one
-                // of the computer's units.
+                // The computer's units walk their rounds; whenever the nearest one holds a place, the shooter goes
+                // within its reach and is ordered onto it, until one of its shots (dealt as it enters its active fight
+                // state) wounds one of the computer's units.
                 Cult.Cult enemyCult = CGC.i.PlayersControler.Player2.Cult;
                 Cult.StateMachine.PersonStateMachine machine = shooter.GetComponent<Cult.StateMachine.PersonStateMachine>();
                 float distance = 0f;
@@ -283,10 +280,7 @@ namespace Game.Tests
         {
             Skirmish("mechanics-jobs-test", (p1, prophet) =>
             {
-                PersonObject citizen = ConvertNearestCitizen(p1, prophet, new Dictionary<OnMapObject, HashSet<string>>());
-                Order(citizen.transform.position + new Vector3(15f, 0f, 0f));
-                Host.Program.Run("wait 4");
-                Select(p1, citizen);
+                PersonObject citizen = ConvertedCitizenSelectedAlone(p1, prophet);
                 int money = p1.Cult.Money;
                 Host.Program.Run("key " + Hotkey(ActionBase.PossibleActions.PromoteToHackerAction));
                 Host.Program.Run("wait 1");
@@ -317,8 +311,8 @@ namespace Game.Tests
                 PersonObject enemy = null;
                 for (float end = Time.time + 900f; Time.time < end && (enemy == null || enemy.Cult != p1.Cult) && !prophet.IsDead(); )
                 {
-                    // The nearest of its units away from its prophet is walked to until it is in sight, then the prophet is ordered
-                    // onto it.
+                    // The nearest of its units away from its prophet is walked to until it is in sight, then the
+                    // prophet is ordered onto it.
                     enemy = EnemyUnitAwayFromItsProphet(prophet);
                     if (enemy == null)
                     {
@@ -343,8 +337,8 @@ namespace Game.Tests
             });
         }
 
-        // The computer's unit (not its prophet) nearest to the given one, among those more than 40 away from the computer's
-        // prophet, whose skills strike down a unit that comes near.
+        // The computer's unit (not its prophet) nearest to the given one, among those more than 40 away from the
+        // computer's prophet, whose skills strike down a unit that comes near.
         private static PersonObject EnemyUnitAwayFromItsProphet(PersonObject from)
         {
             Player computer = CGC.i.PlayersControler.Player2;
@@ -352,9 +346,9 @@ namespace Game.Tests
                 .OrderBy(b => Vector3.Distance(b.transform.position, from.transform.position)).FirstOrDefault();
         }
 
-        // Two units fighting where the camera looks: the blow that leaves one no health is shown by the attack clip's hit
-        // event, and the unit dies of it. The first mission's enemy prophet stays home converting; the prophet's rays
-        // (hotkey Q, then a click on it) wear it down first, so that the fight is short.
+        // Two units fighting where the camera looks: the blow that leaves one no health is shown by the attack clip's
+        // hit event, and the unit dies of it. The first mission's enemy prophet stays home converting; the prophet's
+        // rays (hotkey Q, then a click on it) wear it down first, so that the fight is short.
         [Fact]
         public void ProphetOrderedOntoTheEnemyProphetOnScreenKillsIt()
         {
@@ -370,13 +364,14 @@ namespace Game.Tests
                 }
                 Order(enemy.transform.position + new Vector3(-10f, 0f, 0f));
                 Host.Program.Run("wait 25");
-                for (int ray = 0; ray < 4; ray++)
+                for (int ray = 0; ray < 3; ray++)
                 {
                     Host.Program.Run("key Q");
                     Hover(enemy.transform.position);
                     Host.Program.Run("mouse left " + Xz(enemy.transform.position));
                     Host.Program.Run("wait 10");
                 }
+                Assert.False(enemy.IsDead(), "the rays leave the enemy prophet alive");
                 Order(enemy);
                 foreach (string line in new[] { "pointer 960 540", "key Alpha1", "key Alpha1", "wait 3" })
                 {
@@ -391,6 +386,16 @@ namespace Game.Tests
                 Assert.True(enemy.IsDead(), "the enemy prophet dies of the blows");
                 Assert.True(OnScreen(enemy), "the fight stays on screen");
             });
+        }
+
+        // A citizen converted by the prophet, which is then ordered 15 m off it; the citizen is selected alone.
+        private static PersonObject ConvertedCitizenSelectedAlone(Player p1, PersonObject prophet)
+        {
+            PersonObject citizen = ConvertNearestCitizen(p1, prophet, new Dictionary<OnMapObject, HashSet<string>>());
+            Order(citizen.transform.position + new Vector3(15f, 0f, 0f));
+            Host.Program.Run("wait 4");
+            Select(p1, citizen);
+            return citizen;
         }
 
         // The unit is where the main camera looks.

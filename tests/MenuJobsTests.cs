@@ -11,7 +11,8 @@ using static Game.Tests.SkirmishPlay;
 namespace Game.Tests
 {
     // The shell's jobs as a user meets them: the start with its titles and version, the main menu, the settings,
-    // glossary and credits windows, the pause menu of a running skirmish, and the build type read from the shipped file.
+    // glossary and credits windows, the pause menu of a running skirmish, and the build type read from the shipped
+    // file.
     [Collection("EngineLoop")]
     public class MenuJobsTests
     {
@@ -20,7 +21,8 @@ namespace Game.Tests
             return Host.Program.Run(line);
         }
 
-        // Boots the program with a fresh data folder (and, if given, other StreamingAssets files), runs the test, tidies up.
+        // Boots the program with a fresh data folder (and, if given, other StreamingAssets files), runs the test,
+        // tidies up.
         private static void Boot(Action test, string buildType = null)
         {
             try

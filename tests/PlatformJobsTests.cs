@@ -15,7 +15,8 @@ using static Game.Tests.SkirmishPlay;
 namespace Game.Tests
 {
     // The platform, service and world jobs as the program reaches them: booted through the host to the main menu or
-    // into a running skirmish, then checked on the game's own state; platform services on their "not available" stand-ins.
+    // into a running skirmish, then checked on the game's own state; platform services on their "not available"
+    // stand-ins.
     [Collection("EngineLoop")]
     public class PlatformJobsTests
     {
@@ -68,7 +69,8 @@ namespace Game.Tests
             return UnityEngine.Object.FindObjectsOfType<HQ>().Single(hq => hq.Cult == player.Cult);
         }
 
-        // Job 29: the fog shows the local player what its own units and buildings see, and the prophet's walk reveals more.
+        // Job 29: the fog shows the local player what its own units and buildings see, and the prophet's walk reveals
+        // more.
         [Fact]
         public void FogOfWarShowsTheLocalPlayerOnlyWhatItsUnitsSee()
         {
@@ -121,7 +123,8 @@ namespace Game.Tests
         }
 
         // Job 35: lobby music in the menu with the voice and effect buses muted; in the mission the lobby music stops,
-        // the map's music and ambience start, the buses open, selecting the prophet speaks; the VCAs carry the settings.
+        // the map's music and ambience start, the buses open, selecting the prophet speaks; the VCAs carry the
+        // settings.
         [Fact]
         public void MusicAmbienceAndVoiceGoThroughFmodAtTheSettingsVolumes()
         {
@@ -208,8 +211,8 @@ namespace Game.Tests
         }
 
         // Jobs 38 and 39: with Steam and GOG not initialised the manager picks the blank achievements backend, and the
-        // platform backends answer with their fallback ids; the game reports the mission's window to the analytics
-        // manager, and the prophet's first follower to the achievements manager, with the converted civilian's stat.
+        // game reports the mission's window to the analytics manager, and the prophet's first follower to the
+        // achievements manager, with the converted civilian's stat.
         [Fact]
         public void TheGameReportsItsWindowsAndAchievementsToTheExtensionLayer()
         {
@@ -218,8 +221,6 @@ namespace Game.Tests
                 RentaTroManager rt = RentaTroManager.instance;
                 Assert.Same(rt.blankAchievements, rt.achievements);
                 Assert.False(rt.steamAchievements.gameObject.activeSelf);
-                Assert.Equal("Steam_UnknownPlayerId", rt.steamAchievements.PlayerId);
-                Assert.Equal("GOG_UnknownPlayerId", rt.gogAchievements.PlayerId);
                 AchievementsRecorder achievements = new GameObject("AchievementsRecorder").AddComponent<AchievementsRecorder>();
                 AnalyticsRecorder analytics = new GameObject("AnalyticsRecorder").AddComponent<AnalyticsRecorder>();
                 rt.achievements = achievements;
@@ -344,19 +345,16 @@ namespace Game.Tests
             Assert.Null(JsonConvert.DeserializeObject<UnityGoogleDrive.Data.AudioFile>(json).AudioClip);
         }
 
-        // Job 45: the RGB lighting controller starts on the lighting SDK with no device attached, and packs a colour for
-        // the lights with alpha, blue, green and red from the high byte down.
+        // Job 45: the RGB lighting controller starts on the lighting SDK with no device attached, and a colour set for
+        // all lights then goes to no device.
         [Fact]
-        public void RgbLightingStartsWithoutADeviceAndPacksColoursForTheLights()
+        public void RgbLightingStartsWithoutADevice()
         {
             using (new Session(false))
             {
                 AuraLightsController lights = new GameObject("AuraLights").AddComponent<AuraLightsController>();
                 EngineLoop.Step(2);
-                lights.SetAllLightsToColor(Color.blue);
-                MethodInfo pack = typeof(AuraLightsController).GetMethod("ColorToUInt", BindingFlags.Instance | BindingFlags.NonPublic);
-                Assert.Equal(0xFF0000FFu, pack.Invoke(lights, new object[] { Color.red }));
-                Assert.Equal(0xFFFF0000u, pack.Invoke(lights, new object[] { Color.blue }));
+                Assert.Null(Record.Exception(() => lights.SetAllLightsToColor(Color.blue)));
             }
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Cult;
@@ -21,7 +22,6 @@ namespace Game.Tests
         {
             Skirmish("skill-jobs-test", (p1, prophet) =>
             {
-                Click("left", prophet);
                 PersonObject citizen = NearestCitizenOnceAmongThem(prophet);
                 int faith = p1.Cult.Faith, money = p1.Cult.Money;
                 Host.Program.Run("key Q");
@@ -32,7 +32,7 @@ namespace Game.Tests
                 Host.Program.Run("wait 1");
                 Assert.Equal(72, citizen.Hp);
                 Host.Program.Run("wait 2");
-                Assert.Contains((System.Collections.Generic.List<Cooldown>)Get(prophet, "cooldownsList"), c => c.forAction is GodsRayAction);
+                Assert.Contains((List<Cooldown>)Get(prophet, "cooldownsList"), c => c.forAction is GodsRayAction);
 
                 PersonObject enemy = (PersonObject)CGC.i.PlayersControler.Player2.prophet;
                 for (int i = 0; i < 30 && Vector3.Distance(enemy.transform.position, prophet.transform.position) > 25f; i++)
@@ -44,7 +44,7 @@ namespace Game.Tests
                 Host.Program.Run("key W");
                 Click("left", enemy);
                 Assert.Equal(money - 50, p1.Cult.Money);
-                Assert.Contains((System.Collections.Generic.List<Cooldown>)Get(prophet, "cooldownsList"), c => c.forAction is BoilingBloodAction);
+                Assert.Contains((List<Cooldown>)Get(prophet, "cooldownsList"), c => c.forAction is BoilingBloodAction);
                 Host.Program.Run("wait 1");
                 Assert.False(Alive(enemy));
             });
@@ -163,17 +163,7 @@ namespace Game.Tests
         {
             Skirmish("skill-jobs-test", (p1, prophet) =>
             {
-                Click("left", prophet);
-                PersonObject believer = NearestCitizenOnceAmongThem(prophet);
-                for (int i = 0; i < 60 && believer.Cult != p1.Cult; i++)
-                {
-                    if (i % 10 == 0)
-                    {
-                        Click("right", believer);
-                    }
-                    Host.Program.Run("wait 1");
-                }
-                Assert.Equal(p1.Cult, believer.Cult);
+                PersonObject believer = ConvertNearestCitizen(p1, prophet, new Dictionary<OnMapObject, HashSet<string>>());
 
                 Select(p1, prophet);
                 Host.Program.Run("key R");
@@ -228,15 +218,15 @@ namespace Game.Tests
         }
 
         // Job 25, the scan: in the first mission a hacker, promoted from a converted citizen, sends its scanning drone
-        // (by its hotkey and a click on the ground) before the HQ; a stealther of the attack waves comes hidden, and near
-        // the drone it is shown, still hiding.
+        // (by its hotkey and a click on the ground) before the HQ; a stealther of the attack waves comes hidden, and
+        // near the drone it is shown, still hiding.
         [Fact]
         public void HackersDroneShowsAHiddenStealtherOfTheAttackWave()
         {
             FirstMission("skill-jobs-test", (p1, prophet) =>
             {
                 HQ hq = UnityEngine.Object.FindObjectsOfType<HQ>().Single(h => h.Cult == p1.Cult);
-                PersonObject hacker = ConvertNearestCitizen(p1, prophet, new System.Collections.Generic.Dictionary<OnMapObject, System.Collections.Generic.HashSet<string>>());
+                PersonObject hacker = ConvertNearestCitizen(p1, prophet, new Dictionary<OnMapObject, HashSet<string>>());
                 Select(p1, hacker);
                 Host.Program.Run("key " + Hotkey(ActionBase.PossibleActions.PromoteToHackerAction));
                 Host.Program.Run("wait 12");
@@ -296,7 +286,7 @@ namespace Game.Tests
                 Host.Program.Run("wait 1");
                 Assert.True(Alive(citizen));
                 Assert.Equal(money, p1.Cult.Money);
-                Assert.DoesNotContain((System.Collections.Generic.List<Cooldown>)Get(prophet, "cooldownsList"), c => c.forAction is BoilingBloodAction);
+                Assert.DoesNotContain((List<Cooldown>)Get(prophet, "cooldownsList"), c => c.forAction is BoilingBloodAction);
             });
         }
 
@@ -313,14 +303,6 @@ namespace Game.Tests
             Input.SetMousePosition(Camera.main.WorldToScreenPoint(unit.transform.position));
             Host.Program.Run("wait 1");
             return Host.Program.Run("mouse " + button + " " + Xz(unit.transform.position));
-        }
-
-        // The selected prophet is ordered among the citizens; once there, the living neutral citizen nearest to it.
-        private static PersonObject NearestCitizenOnceAmongThem(PersonObject prophet)
-        {
-            Click("right", -22f, -16f);
-            Host.Program.Run("wait 8");
-            return CGC.i.PersonManager.Persons.Where(p => p.Cult.IsNeutral && Alive(p)).OrderBy(p => Vector3.Distance(p.transform.position, prophet.transform.position)).First();
         }
 
         // The prophet, selected and ordered 15 m away, walks there.

@@ -54,8 +54,9 @@ namespace Game.Tests
             }
         }
 
-        // Prepares a boot for the computer player's play as a fresh program start would have it: the AIs loaded in an earlier
-        // session carry over, and their scorers cache descriptors of the game they first ran in, so they are loaded again.
+        // Prepares a boot for the computer player's play as a fresh program start would have it: the AIs loaded in an
+        // earlier session carry over, and their scorers cache descriptors of the game they first ran in, so they are
+        // loaded again.
         internal static void FreshStart(string data)
         {
             foreach (TextAsset file in Resources.LoadAll<TextAsset>("AI"))
@@ -94,7 +95,8 @@ namespace Game.Tests
             });
         }
 
-        // Boots to the main menu, starts the first campaign mission and runs the body with the local player and its prophet.
+        // Boots to the main menu, starts the first campaign mission and runs the body with the local player and its
+        // prophet.
         internal static void FirstMission(string name, Action<Player, PersonObject> body)
         {
             Booted(name, data =>
@@ -105,17 +107,23 @@ namespace Game.Tests
             });
         }
 
-        // Selects the prophet, walks it among the citizens and orders it onto the nearest one until one joins the cult
-        // (a citizen that walks off is given up for the next nearest).
-        internal static PersonObject ConvertNearestCitizen(Player p1, PersonObject prophet, Dictionary<OnMapObject, HashSet<string>> states)
+        // Selects the prophet, walks it among the citizens and gives the living citizen nearest to it there.
+        internal static PersonObject NearestCitizenOnceAmongThem(PersonObject prophet)
         {
             Host.Program.Run("mouse left " + Xz(prophet.transform.position));
             Order(new Vector3(-10f, 0f, -5f));
             Host.Program.Run("wait 8");
-            for (int attempt = 0; attempt < 8; attempt++)
+            return NearestCitizen(prophet);
+        }
+
+        // Walks the prophet among the citizens and orders it onto the nearest one until one joins the cult (a citizen
+        // that walks off is given up for the next nearest).
+        internal static PersonObject ConvertNearestCitizen(Player p1, PersonObject prophet,
+            Dictionary<OnMapObject, HashSet<string>> states)
+        {
+            PersonObject citizen = NearestCitizenOnceAmongThem(prophet);
+            for (int attempt = 0; attempt < 8; attempt++, citizen = NearestCitizen(prophet))
             {
-                PersonObject citizen = CGC.i.PersonManager.Persons.Where(p => p.Cult.IsNeutral && p.gameObject.activeInHierarchy)
-                    .OrderBy(p => Vector3.Distance(p.transform.position, prophet.transform.position)).First();
                 Order(citizen);
                 Watch(() => citizen.Cult == p1.Cult || prophet.Target != citizen, 40f, states, prophet, citizen);
                 if (citizen.Cult == p1.Cult)
@@ -126,8 +134,14 @@ namespace Game.Tests
             throw new InvalidOperationException("no citizen converted");
         }
 
-        // A right click on a point of the ground, with the pointer first moved off any unit (a unit stays pointed at for
-        // 0.75 s after the pointer leaves it).
+        private static PersonObject NearestCitizen(PersonObject prophet)
+        {
+            return CGC.i.PersonManager.Persons.Where(p => p.Cult.IsNeutral && p.gameObject.activeInHierarchy && !p.IsDead())
+                .OrderBy(p => Vector3.Distance(p.transform.position, prophet.transform.position)).First();
+        }
+
+        // A right click on a point of the ground, with the pointer first moved off any unit (a unit stays pointed at
+        // for 0.75 s after the pointer leaves it).
         internal static void Order(Vector3 point)
         {
             Hover(point);

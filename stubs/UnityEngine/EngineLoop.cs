@@ -108,7 +108,8 @@ namespace UnityEngine
 
         // Entering play mode reloads the scripts in the engine, so their static fields start afresh. The runtime runs a
         // type's static initializer once, so the first reset runs them all and notes the values they gave; each later
-        // reset puts those values back (a collection empty then is emptied again, or made anew).
+        // reset puts those values back (a collection empty then is emptied again, or made anew). A collection or object
+        // that was not empty then is put back as the same instance, so it keeps the changes made to it since.
         private static List<KeyValuePair<FieldInfo, object>> s_ScriptStatics;
 
         private static void ReloadScriptStatics()
