@@ -128,11 +128,11 @@ namespace Game.Tests
                 Run("click MainMenu/Controls");
                 GameObject row = PauseRow();
                 UnityEngine.UI.Text keyText = row.transform.Find("_changeShortcutButton/_shortcutText").GetComponent<UnityEngine.UI.Text>();
-                Assert.Equal("Controls|Escape", keyText.text);
+                Assert.Equal("Esc", keyText.text);
 
                 UnityEngine.EventSystems.EventSystem.Click(row.transform.Find("_changeShortcutButton").gameObject);
                 Run("key P");
-                Assert.Equal("Controls|P", keyText.text);
+                Assert.Equal("P", keyText.text);
                 Assert.Equal(new[] { KeyCode.P }, GameFlowController.i.userSettings.shortcuts.pauseIngame.keyCodes);
 
                 EngineLoop.Reset();
