@@ -18,6 +18,7 @@ namespace Host
             p.gameMechanics.photonNetwork = true;
             p.gameMechanics.AI = true;
             p.gameMechanics.citizensCantMoveWhenNeutral = false;
+            p.gameMechanics.showQuestSucceededWindow = true;
             Host.Mechanics.Tune(p);
             p.gameMechanics.allowCameraZoom = true;
             p.gameMechanics.allowCameraRotations = true;

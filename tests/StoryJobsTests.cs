@@ -51,13 +51,12 @@ namespace Game.Tests
                 Assert.NotNull(quest.myQuestPanel);
                 Assert.False(Find<UnlockActionJob>().activated);
 
-                GameFlowController.i.GameMechanicsParameters.gameMechanics.showQuestSucceededWindow = true;
                 Run("mouse right 0 -20");
                 // Done, the quest's notice slides in on the HUD and types its text.
                 bool notice = false;
                 for (int i = 0; i < 40; i++)
                 {
-                    notice |= Run("wait 0.5", "screen").Contains("Quests/receivedWindowParent/NotificationPanel(Clone)/_notificationText:  Menu|Quest");
+                    notice |= Run("wait 0.5", "screen").Contains("NotificationPanel(Clone)/_notificationText:  Quest");
                 }
                 Assert.True(notice, "the quest's completion is noticed");
                 Assert.Empty(CGC.i.StoryControler.activeQuests);
