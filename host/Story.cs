@@ -11,6 +11,7 @@ namespace Host
     public static class Story
     {
         public const string Tutorial = "Tutorial";
+        private const ActionBase.PossibleActions Reward = ActionBase.PossibleActions.GodsRayAction;
 
         public static void RegisterScenes()
         {
@@ -18,12 +19,13 @@ namespace Host
         }
 
         // The tutorial's entry under the missions controller: open from the start, played on the plain map, with a
-        // mission video shown after loading.
+        // mission video shown after loading; the prophet's god's ray is blocked until the tutorial's reward.
         public static void TutorialMap(MapSettings map)
         {
             Set(map, "isUnlocked", true);
             LobbyScene.PlainMap(map, "Tutorial");
             map.missionVideoClip_VP8 = new UnityEngine.Video.VideoClip { name = "TutorialVideo", length = 30 };
+            Set(map, "_blockedActions", new System.Collections.Generic.List<ActionBase.PossibleActions> { Reward });
         }
 
         // The talking-head panel: the speaker's face and name and the scrolled line, all inside the panel it opens.
@@ -101,7 +103,7 @@ namespace Host
             FlowDescriptor reward = Flow(descriptors, "Reward", null);
             walk.outs.Add(reward);
             UnlockActionJob unlock = Node<UnlockActionJob>(objects, "Unlock Object", "Unlock", null);
-            unlock.actionToUnblock = ActionBase.PossibleActions.HealAction;
+            unlock.actionToUnblock = Reward;
             reward.refs.Add(Node<JobDescriptor>(descriptors, "Unlock", "Unlock", unlock));
 
             GameObject cutsceneCamera = Go("Cutscene Camera", root, false);

@@ -38,18 +38,21 @@ namespace Game.Tests
             Run("click MainMenu/Tutorial", "wait 15", "key Return", "wait 11", "key Escape", "wait 3");
         }
 
-        // Job 32: the tutorial's story graph runs trigger → flow → job → quest → job as the player plays it.
+        // Job 32: the tutorial's story graph runs trigger → flow → job → quest → job as the player plays it; its
+        // reward unblocks the prophet's god's ray, whose button the panel then shows.
         [Fact]
         public void TutorialStoryGivesTheWalkQuestAndRewardsItsCompletion()
         {
             Play(() =>
             {
                 StartTutorial();
-                Run("click HUD/tutorialSplashWindowController/confirmButton", "wait 4", "drag -46 -29 -28 -40", "wait 1", "key F1", "wait 1");
+                Run("click HUD/tutorialSplashWindowController/confirmButton", "wait 4", "drag -46 -29 -28 -40");
+                string panel = Run("key F1", "wait 1", "screen");
+                Assert.Contains("abilities/Slot 1/BoilingBloodAction", panel);
+                Assert.DoesNotContain("GodsRayAction", panel);
                 Quest quest = Assert.Single(CGC.i.StoryControler.activeQuests);
                 Assert.IsType<RangeQuest>(quest);
                 Assert.NotNull(quest.myQuestPanel);
-                Assert.False(Find<UnlockActionJob>().activated);
 
                 Run("mouse right 0 -20");
                 // Done, the quest's notice slides in on the HUD and types its text.
@@ -60,7 +63,10 @@ namespace Game.Tests
                 }
                 Assert.True(notice, "the quest's completion is noticed");
                 Assert.Empty(CGC.i.StoryControler.activeQuests);
-                Assert.True(Find<UnlockActionJob>().activated);
+                // The cutscene skipped and the prophet clicked again, its panel holds the unblocked ray.
+                Run("key Space", "wait 1", "key Space", "wait 1");
+                Run("mouse left " + SkirmishPlay.Xz(CGC.i.PlayersControler.localPlayer.prophet.transform.position));
+                Assert.Contains("abilities/Slot 1/GodsRayAction", Run("wait 1", "screen"));
             });
         }
 
