@@ -31,8 +31,7 @@ namespace Game.Tests
                 float height = camera.position.y;
                 for (int notch = 0; notch < 3; notch++)
                 {
-                    Input.SetScroll(new Vector2(0f, 1f));
-                    EngineLoop.Step();
+                    Run("scroll 1");
                 }
                 EngineLoop.RunFor(1f);
                 Assert.True(camera.position.y < height - 0.5f, "the wheel zooms in");

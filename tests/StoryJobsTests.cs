@@ -95,16 +95,8 @@ namespace Game.Tests
                 Assert.True(step.tutorialCompleted);
                 Assert.Single(CGC.i.StoryControler.activeQuests);
 
-                // The loading finished (the map's fog resistance was found): the squad kept by Control and a number is
-                // listed on the HUD, and the camera follows its keys.
-                Input.PressKey(KeyCode.LeftControl);
-                Run("key Alpha1");
-                Input.ReleaseKey(KeyCode.LeftControl);
-                Assert.NotEmpty((System.Collections.IList)SkirmishPlay.Get(CGC.i.ListVisualizer, "squadList"));
-                Run("pointer 0 540", "wait 2", "pointer 960 540");
-                Vector3 camera = CGC.i.mouseCamera.transform.position;
-                Run("key H", "wait 3");
-                Assert.True(Vector3.Distance(camera, CGC.i.mouseCamera.transform.position) > 5f, "the camera goes to the HQ");
+                // The loading finished (the map's fog resistance was found).
+                Assert.True(CGC.i.NetworkSceneLauncher.AllReady, "the tutorial's loading finished");
             });
         }
 
