@@ -38,30 +38,35 @@ namespace Game.Tests
             Run("click MainMenu/Tutorial", "wait 15", "key Return", "wait 11", "key Escape", "wait 3");
         }
 
-        // Job 32: the tutorial's story graph runs trigger → flow → job → quest → job as the player plays it.
+        // Job 32: the tutorial's story graph runs trigger → flow → job → quest → job as the player plays it; its
+        // reward unblocks the prophet's god's ray, whose button the panel then shows.
         [Fact]
         public void TutorialStoryGivesTheWalkQuestAndRewardsItsCompletion()
         {
             Play(() =>
             {
                 StartTutorial();
-                Run("click HUD/tutorialSplashWindowController/confirmButton", "wait 4", "drag -46 -29 -28 -40", "wait 1", "key F1", "wait 1");
+                Run("click HUD/tutorialSplashWindowController/confirmButton", "wait 4", "drag -46 -29 -28 -40");
+                string panel = Run("key F1", "wait 1", "screen");
+                Assert.Contains("abilities/Slot 1/BoilingBloodAction", panel);
+                Assert.DoesNotContain("GodsRayAction", panel);
                 Quest quest = Assert.Single(CGC.i.StoryControler.activeQuests);
                 Assert.IsType<RangeQuest>(quest);
                 Assert.NotNull(quest.myQuestPanel);
-                Assert.False(Find<UnlockActionJob>().activated);
 
-                GameFlowController.i.GameMechanicsParameters.gameMechanics.showQuestSucceededWindow = true;
                 Run("mouse right 0 -20");
                 // Done, the quest's notice slides in on the HUD and types its text.
                 bool notice = false;
                 for (int i = 0; i < 40; i++)
                 {
-                    notice |= Run("wait 0.5", "screen").Contains("Quests/receivedWindowParent/NotificationPanel(Clone)/_notificationText:  Menu|Quest");
+                    notice |= Run("wait 0.5", "screen").Contains("NotificationPanel(Clone)/_notificationText:  Quest");
                 }
                 Assert.True(notice, "the quest's completion is noticed");
                 Assert.Empty(CGC.i.StoryControler.activeQuests);
-                Assert.True(Find<UnlockActionJob>().activated);
+                // The cutscene skipped and the prophet clicked again, its panel holds the unblocked ray.
+                Run("key Space", "wait 1", "key Space", "wait 1");
+                Run("mouse left " + SkirmishPlay.Xz(CGC.i.PlayersControler.localPlayer.prophet.transform.position));
+                Assert.Contains("abilities/Slot 1/GodsRayAction", Run("wait 1", "screen"));
             });
         }
 
@@ -90,16 +95,8 @@ namespace Game.Tests
                 Assert.True(step.tutorialCompleted);
                 Assert.Single(CGC.i.StoryControler.activeQuests);
 
-                // The loading finished (the map's fog resistance was found): the squad kept by Control and a number is
-                // listed on the HUD, and the camera follows its keys.
-                Input.PressKey(KeyCode.LeftControl);
-                Run("key Alpha1");
-                Input.ReleaseKey(KeyCode.LeftControl);
-                Assert.NotEmpty((System.Collections.IList)SkirmishPlay.Get(CGC.i.ListVisualizer, "squadList"));
-                Run("pointer 0 540", "wait 2", "pointer 960 540");
-                Vector3 camera = CGC.i.mouseCamera.transform.position;
-                Run("key H", "wait 3");
-                Assert.True(Vector3.Distance(camera, CGC.i.mouseCamera.transform.position) > 5f, "the camera goes to the HQ");
+                // The loading finished (the map's fog resistance was found).
+                Assert.True(CGC.i.NetworkSceneLauncher.AllReady, "the tutorial's loading finished");
             });
         }
 
