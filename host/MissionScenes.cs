@@ -197,6 +197,14 @@ namespace Host
                 Add<ControlPoint>("ControlPoint " + i, map).transform.position = new Vector3(-25f + 10f * i, 0f, (i % 2) * 10f - 5f);
             }
             launcher.runOnServer = Buildings.Build(map);
+            // The neutral HQ's stand, where the neutral cult's prophet waits hidden, is on a patch of the regions' layer
+            // that is no region: a region's people all take the change when a building in it is taken over, and a
+            // hidden one can't.
+            GameObject offRegions = Go("Off Regions", map);
+            offRegions.layer = LayerMask.NameToLayer("Regions");
+            Vector3 stand = launcher.runOnServer[0].GetComponent<HQ>().HqStand.position;
+            offRegions.transform.position = stand + new Vector3(0f, -0.4f, 0f);
+            Add<BoxCollider>(offRegions).size = new Vector3(8f, 0.2f, 8f);
             Campaign.MissionEnd(cameraRig, hud);
         }
     }

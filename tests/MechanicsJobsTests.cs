@@ -165,17 +165,21 @@ namespace Game.Tests
             });
         }
 
-        // Job 22: the cult's own mine, clicked, shows its level-up button; its hotkey pays for the second level.
+        // Job 22: the cult's own mine, clicked, shows its level-up button; its hotkey pays for the second level. The mine
+        // taken raises the cult's money cap, and its second level raises it again.
         [Fact]
         public void MineTakenOverIsRaisedToTheSecondLevelByItsButtonHotkey()
         {
             Skirmish("mechanics-jobs-test", (p1, prophet) =>
             {
                 Mine mine = UnityEngine.Object.FindObjectsOfType<Mine>().Single();
+                int cap = p1.Cult.MaxMoney;
                 Host.Program.Run("mouse left " + Xz(prophet.transform.position));
                 WalkNear(prophet, mine);
                 Order(mine);
                 Watch(() => mine.Cult == p1.Cult, 60f, new Dictionary<OnMapObject, HashSet<string>>(), prophet);
+                Assert.True(p1.Cult.MaxMoney > cap, "the mine taken raises the money cap: " + cap + " -> " + p1.Cult.MaxMoney);
+                cap = p1.Cult.MaxMoney;
                 Order(mine.transform.position + new Vector3(0f, 0f, -20f));
                 Host.Program.Run("wait 6");
                 Select(p1, mine);
@@ -187,6 +191,7 @@ namespace Game.Tests
 
                 Assert.Equal(OnMapObject.ELevel.Second, Get(mine, "Level"));
                 Assert.True(p1.Cult.Money < money, "the level is paid");
+                Assert.True(p1.Cult.MaxMoney > cap, "the second level raises the money cap: " + cap + " -> " + p1.Cult.MaxMoney);
             });
         }
 
