@@ -83,6 +83,11 @@ namespace Host
             capsule.height = 2f;
             CorpseManager corpse = Add<CorpseManager>(model);
             Set(corpse, "_bodyMesh", body);
+            // The body's corpse look for the local player's, an enemy's and a neutral dead (blank materials).
+            foreach (string look in new[] { "_playerCorpseMaterial", "_enemyCorpseMaterial", "_neutralCorpseMaterial" })
+            {
+                Set(corpse, look, new Material(Shader.Find("Standard")));
+            }
             Set(Add<ModelInfo>(model), "corpseManager", corpse);
             return model;
         }
