@@ -17,7 +17,12 @@ namespace Host
             pm.actionDescriptors.PromoteToTankFighter.categoryEntry = ECategoryEntry.Upgrade;
 
             PersonTypeDescriptor mech = persons.WarMachine;
-            mech.actions.AddRange(new[] { ActionBase.PossibleActions.ToggleSiegeModeAction, ActionBase.PossibleActions.ChooseSiegeModeTargetAreaAction });
+            // Siege mode on, its target area, and siege mode off (the weapon change, whose cooldown the toggle starts).
+            mech.actions.AddRange(new[]
+            {
+                ActionBase.PossibleActions.ToggleSiegeModeAction, ActionBase.PossibleActions.ChooseSiegeModeTargetAreaAction,
+                ActionBase.PossibleActions.CrucifiersWeaponChangeAction
+            });
             mech.models.Clear();
             mech.models.Add(Model());
             mech.RedModel = mech.BlueModel = mech.models[0];
@@ -29,6 +34,8 @@ namespace Host
             siege.scaleOfAction = 6f;
             siege.powerOfAction = 30f;
             siege.canTargetUnderFow = true;
+            pm.actionDescriptors.CrucifiersWeaponChangeAction.faithCost = 0;
+            pm.actionDescriptors.CrucifiersWeaponChangeAction.moneyCost = 0;
             ActionDescriptor choose = pm.actionDescriptors.ChooseSiegeModeTargetAreaAction;
             choose.faithCost = 0;
             choose.moneyCost = 0;
