@@ -179,6 +179,12 @@ namespace Host
             }
             foreach (OnMapObject o in UnityEngine.Object.FindObjectsOfType<OnMapObject>())
             {
+                // A person's spawner hides its marker (PersonObjectInitializer.Awake) and is no unit; a skill's spawner
+                // stays once its unit is made, for the code to spawn from again (SkillSpawn.CreatePersonObject).
+                if (o is PersonObjectInitializer)
+                {
+                    continue;
+                }
                 try
                 {
                     Vector3 p = o.transform.position;
