@@ -1,4 +1,7 @@
-// The buildings placed on the skirmish map: an HQ per team, a mine, a temple and an underground entrance.
+// The buildings placed on the skirmish map: an HQ per team, a mine, a temple and an underground entrance; and the
+// starting points that the HQs and prophets are moved onto.
+using System.Collections.Generic;
+using System.Linq;
 using Cult;
 using UnityEngine;
 using static Host.Build;
@@ -14,12 +17,39 @@ namespace Host
             Placed<Mine>(map, "Mine", new Vector3(-30f, 0f, 20f));
             Placed<Temple>(map, "Temple", new Vector3(30f, 0f, 20f));
             Neutral<UndergroundEntranceSpawner>(map, "UndergroundEntrance", new Vector3(0f, 0f, 20f));
-            return new[]
+            HQ[] hqs =
             {
-                Hq(map, PlayersControler.TeamColor.White, new Vector3(0f, 0f, 40f)).gameObject,
-                Hq(map, PlayersControler.TeamColor.Red, new Vector3(-40f, 0f, -30f)).gameObject,
-                Hq(map, PlayersControler.TeamColor.Blue, new Vector3(40f, 0f, -30f)).gameObject
+                Hq(map, PlayersControler.TeamColor.White, new Vector3(0f, 0f, 40f)),
+                Hq(map, PlayersControler.TeamColor.Red, new Vector3(-40f, 0f, -30f)),
+                Hq(map, PlayersControler.TeamColor.Blue, new Vector3(40f, 0f, -30f))
             };
+            // The skirmish's starting points: an HQ placement under each HQ and a prophet placement at each player's HQ
+            // stand (for the neutrals, the local player and the computer); starting at the second point swaps the
+            // players'.
+            Placement.Owner[] owners = { Placement.Owner.neutralPlayer, Placement.Owner.localPlayer,
+                Placement.Owner.enemyPlayer };
+            for (int i = 0; i < hqs.Length; i++)
+            {
+                StartingPoint<HQPlacement>(map, owners[i], hqs[i].Position).OnWhichLevel = Skirmish(owners[i]);
+                if (i > 0)
+                {
+                    ProphetPlacement prophet = StartingPoint<ProphetPlacement>(map, owners[i], hqs[i].HqStand.position);
+                    prophet.OnWhichLevel = Skirmish(owners[i]);
+                }
+            }
+            return hqs.Select(hq => hq.gameObject).ToArray();
+        }
+
+        private static T StartingPoint<T>(GameObject map, Placement.Owner owner, Vector3 position) where T : Placement
+        {
+            GameObject go = Go(typeof(T).Name + " " + owner, map);
+            go.transform.position = position;
+            return Add<T>(go);
+        }
+
+        private static List<OnWhichLevels> Skirmish(Placement.Owner owner)
+        {
+            return new List<OnWhichLevels> { new OnWhichLevels(owner, LobbyScene.SkirmishScene) };
         }
 
         // A neutral building the players can take over; its parts (bars, hologram, models) are plain objects.

@@ -443,8 +443,9 @@ namespace Game.Tests
             });
         }
 
+        // The second starting point puts the player's HQ and prophet where the computer's start at the first (east).
         [Fact]
-        public void SkirmishTilesSetTheComputersDifficultyAndThePlayersCreedOfTheStartedGame()
+        public void SkirmishTilesSetTheComputersDifficultyThePlayersCreedAndStartingPointOfTheStartedGame()
         {
             Boot(() =>
             {
@@ -452,11 +453,19 @@ namespace Game.Tests
                 Run("click Canvas/PersistentUI/SkirmishWindow/Difficulty2/_nextButton");
                 Run("click Canvas/PersistentUI/SkirmishWindow/Difficulty2/_nextButton");
                 Run("click Canvas/PersistentUI/SkirmishWindow/Creed1/_previousButton");
-                Assert.Contains("SkirmishWindow/Creed1/_currentChoiceText: Light Bringers", Run("screen"));
+                Run("click Canvas/PersistentUI/SkirmishWindow/SwitchSides/_nextButton");
+                string screen = Run("screen");
+                Assert.Contains("SkirmishWindow/Creed1/_currentChoiceText: Light Bringers", screen);
+                Assert.Contains("SkirmishWindow/SwitchSides/_currentChoiceText: Second", screen);
                 StartSkirmish();
 
-                Assert.Equal(global::Cult.Cult.AvailableCults.LightBringers, CGC.i.PlayersControler.Player1.Cult.cultObject.cultType);
-                Assert.Equal(ComputerPlayer.EDifficulty.Hard, ((ComputerPlayer)CGC.i.PlayersControler.Player2).AiDifficulty.difficulty);
+                Player p1 = CGC.i.PlayersControler.Player1;
+                Player p2 = CGC.i.PlayersControler.Player2;
+                Assert.Equal(global::Cult.Cult.AvailableCults.LightBringers, p1.Cult.cultObject.cultType);
+                Assert.Equal(ComputerPlayer.EDifficulty.Hard, ((ComputerPlayer)p2).AiDifficulty.difficulty);
+                Assert.Equal(new Vector3(40f, 0f, -30f), ((HQ)Get(p1.Team, "Hq")).transform.position);
+                Assert.Equal(new Vector3(-40f, 0f, -30f), ((HQ)Get(p2.Team, "Hq")).transform.position);
+                Assert.Equal(new Vector3(40f, 0f, -35f), p1.prophet.transform.position);
             });
         }
 
