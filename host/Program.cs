@@ -179,9 +179,10 @@ namespace Host
             }
             foreach (OnMapObject o in UnityEngine.Object.FindObjectsOfType<OnMapObject>())
             {
-                // A person's spawner hides its marker (PersonObjectInitializer.Awake) and is no unit; a skill's spawner
-                // stays once its unit is made, for the code to spawn from again (SkillSpawn.CreatePersonObject).
-                if (o is PersonObjectInitializer)
+                // A person's spawner hides its marker (PersonObjectInitializer.Awake) and is no unit, nor is a starting
+                // point's placement; a skill's spawner stays once its unit is made, for the code to spawn from again
+                // (SkillSpawn.CreatePersonObject).
+                if (o is PersonObjectInitializer || o is Placement)
                 {
                     continue;
                 }
