@@ -87,7 +87,7 @@ namespace Game.Tests
                 Assert.True((bool)Get(own, "IsShownForLocalPlayer"));
                 Assert.False((bool)Get(enemy, "IsShownForLocalPlayer"));
 
-                game.Run("mouse left -37.6 -34.1");
+                game.Run("mouse left -40 -35");
                 game.Run("move 25 -30");
                 game.Run("wait 1");
                 game.Run("mouse right 25 -30");
@@ -146,7 +146,7 @@ namespace Game.Tests
                 Assert.False(Muted(AudioController.SFX_string));
                 Assert.NotNull(CGC.i.mapSettings.musicSettings);
 
-                game.Run("mouse left -37.6 -34.1");
+                game.Run("mouse left -40 -35");
                 Assert.Equal("event:/VO/Characters/Prophet/gameplay/selection/prophet_selection", Event(AudioController.selectionVO, "path"));
             }
         }
