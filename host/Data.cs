@@ -109,6 +109,9 @@ namespace Host
             pm.sheetsData.threatGainForPersonData = New<ThreatGainForPersonData>();
             pm.sheetsData.threatGainForPersonData.LoadDataFromSheet(Sheet("Sheets/ThreatGainForPersons"));
             pm.sheetsData.threatGainForBuildingData = New<ThreatGainForBuildingData>();
+            // The squad AI decides every 10 s, as a scene sets the squad prefab's component: any new move order drops
+            // the citizen the prophet is converting (about 14 s), so a decision each second let no conversion finish.
+            squad.GetComponent<Apex.AI.Components.UtilityAIComponent>().interval = 10f;
         }
 
         private static void Person(PersonTypeDescriptor d)

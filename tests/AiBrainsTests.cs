@@ -20,8 +20,9 @@ namespace Game.Tests
     {
         // The skirmish the host starts: within 45 s of play the computer player buys the technology its HQ
         // sells and the dogmas of its creed, whose modifiers its believers take on, puts its prophet in a
-        // converting squad that explores towards the enemy and makes a further squad; its prophet casts a skill
-        // when an enemy stands beside it; citizens joining its cult are promoted.
+        // converting squad that explores and makes a further squad; within its first minutes the prophet's squad
+        // goes to the citizens it has seen and converts them, and the converted are promoted; its prophet casts a
+        // skill when an enemy stands beside it.
         [Fact]
         public void ComputerPlayerChangesItsCultOverGameTimeInTheSkirmish()
         {
@@ -50,6 +51,21 @@ namespace Game.Tests
                 Assert.NotNull(Get(computer.prophet, "myAiSquad"));
                 Assert.True(Vector3.Distance(prophetStart, computer.prophet.Position) > 20f, "the prophet's squad moves");
 
+                // The prophet's squad goes to the citizens it has seen and stays on them until they join the cult,
+                // which promotes them, counting them as being promoted meanwhile.
+                Func<PersonObject, bool> promoted =
+                    b => b.PersonType != EPersonType.Prophet && b.PersonType != EPersonType.ModelCitizen;
+                EPersonType[] promotions =
+                    { EPersonType.Preacher, EPersonType.GodsWarrior, EPersonType.Hacker, EPersonType.Worshiper };
+                bool counted = false;
+                for (int second = 0; second < 240 && !cult.belivers.Any(promoted); second++)
+                {
+                    Host.Program.Run("wait 1");
+                    counted |= promotions.Any(type => computer.PromotingCount(type) > 0);
+                }
+                Assert.Contains(cult.belivers, b => promoted(b));
+                Assert.True(counted, "the units being promoted are counted");
+
                 // The enemy prophet stands beside the computer's prophet, which answers with a skill: the cast skill
                 // goes on cooldown, and the prophet's aura leaves its modifier on the prophet.
                 PersonObject enemy = CGC.i.PlayersControler.Player1.prophet;
@@ -63,20 +79,6 @@ namespace Game.Tests
                         || modifiers.Any(modifier => modifier.modifierType == ModifierDescriptor.EModifierType.ProphetAura);
                 }
                 Assert.True(skillUsed, "the computer's prophet casts a skill at the enemy beside it");
-
-                // Citizens that join the computer's cult are promoted by it, and counted as being promoted meanwhile.
-                foreach (PersonObject citizen in CGC.i.PersonManager.Persons.Where(p => p.Cult.IsNeutral && p.gameObject.activeInHierarchy).Take(4).ToList())
-                {
-                    citizen.JoinCult(cult);
-                }
-                bool counted = false;
-                for (int second = 0; second < 60 && !cult.belivers.Any(b => b.PersonType != EPersonType.Prophet && b.PersonType != EPersonType.ModelCitizen); second++)
-                {
-                    Host.Program.Run("wait 1");
-                    counted |= new[] { EPersonType.Preacher, EPersonType.GodsWarrior, EPersonType.Hacker, EPersonType.Worshiper }.Any(type => computer.PromotingCount(type) > 0);
-                }
-                Assert.Contains(cult.belivers, b => b.PersonType != EPersonType.Prophet && b.PersonType != EPersonType.ModelCitizen);
-                Assert.True(counted, "the units being promoted are counted");
             }, FreshStart);
         }
 
