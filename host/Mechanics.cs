@@ -42,6 +42,8 @@ namespace Host
         public static void Tune(GameMechanicsParameters p)
         {
             p.personStatistics.baseCultLimit = 20;
+            // Units turn towards where they walk and what they face at the forced turn's speed, in radians a second.
+            p.gameMechanics.angularSpeed = p.personStatistics.angularSpeedOnForcedMovement;
             p.personStatistics.buildingsUpgareLimit = 5;
             GameMechanicsParameters.PersonStatistics.Mods mods = p.personStatistics.mods;
             mods.converting = 1f;
