@@ -22,6 +22,8 @@ namespace Host
             Add<UnitComponent>(go);
             Add<HumanoidSpeedComponent>(go);
             Add<PathOptionsComponent>(go);
+            // Asked before the path: it stops the unit once its target is within reach of its interaction.
+            Add<CultSteerForTarget>(go);
             Add<SteerForPathComponent>(go);
             Add<SteerForVectorFieldComponent>(go);
             Add<SteerForFormationComponent>(go);

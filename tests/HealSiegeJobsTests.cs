@@ -107,15 +107,22 @@ namespace Game.Tests
 
         // Job 26: a converted citizen promoted to a war machine toggles siege mode by its button's hotkey, is given a
         // target area with a click, and fires a volley there: the rockets' danger zone lands on the area, the rockets
-        // falling into it hurt the unit standing there (a believer sent there), and the zones go.
+        // falling into it hurt the unit standing there (a believer sent there), and the zones go. (In the first
+        // mission, whose enemy prophet stays home: the skirmish's comes by the citizens and fights the war machine
+        // down.)
         [Fact]
         public void WarMachineInSiegeModeFiresAtTheChosenArea()
         {
-            Skirmish("heal-siege-jobs-test", (p1, prophet) =>
+            FirstMission("heal-siege-jobs-test", (p1, prophet) =>
             {
                 PersonObject mech = WarMachine(p1, prophet);
                 PersonObject believer = Convert(p1, prophet, () => Citizens(prophet).First(), new Dictionary<OnMapObject, HashSet<string>>());
-                Vector3 area = mech.transform.position + (mech.transform.position - prophet.transform.position).normalized * 12f;
+                // The area is 12 m off the war machine, on the side farthest from any unit (a unit there would take the
+                // clicks).
+                Vector3 area = new[] { Vector3.left, Vector3.right, Vector3.forward, Vector3.back }
+                    .Select(d => mech.transform.position + d * 12f)
+                    .OrderByDescending(a => CGC.i.PersonManager.Persons.Min(u => (u.transform.position - a).magnitude))
+                    .First();
                 Select(p1, believer);
                 Order(area);
                 Host.Program.Run("wait 6");

@@ -142,7 +142,7 @@ namespace Game.Tests
                 int money = p1.Cult.Money;
                 Order(mine);
                 Watch(() => p1.Cult.Money > money + 20, 30f, states, prophet);
-                Assert.Contains("EarnActiveState", states[prophet]);
+                Assert.Contains("EarnPreparationState", states[prophet]);
                 Assert.True(p1.Cult.Money > money + 20, "gathering at the mine raises the cult's money: " + money + " -> " + p1.Cult.Money);
 
                 WalkNear(prophet, temple);

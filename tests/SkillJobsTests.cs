@@ -243,9 +243,10 @@ namespace Game.Tests
                 Order(hq.transform.position + new Vector3(-20f, 0f, -20f));
 
                 bool seenHidden = false, shown = false;
-                for (float t = 0f; t < 600f && !shown; t += 0.5f)
+                // (looked at every tenth of a second: a stealther shown near the drone soon fights, and hides no more)
+                for (float t = 0f; t < 600f && !shown; t += 0.1f)
                 {
-                    Host.Program.Run("wait 0.5");
+                    Host.Program.Run("wait 0.1");
                     foreach (PersonObject stealther in CGC.i.PlayersControler.Player2.Cult.belivers.Where(u => u.PersonType == EPersonType.Confessor && u.GetComponent<Cult.StateMachine.PersonStateMachine>().CurrentState is Cult.StateMachine.HideState))
                     {
                         bool hidden = (bool)Get(stealther, "HasHiddenIdentity");
@@ -305,12 +306,15 @@ namespace Game.Tests
             return Host.Program.Run("mouse " + button + " " + Xz(unit.transform.position));
         }
 
-        // The prophet, selected and ordered 15 m away, walks there.
+        // The prophet, selected and ordered 15 m away (east or west, where no unit stands to take the click), walks
+        // there.
         private static void Walks(Player p1, PersonObject prophet)
         {
             Vector3 from = prophet.transform.position;
             Select(p1, prophet);
-            Click("right", from.x + 15f, from.z);
+            float x = new[] { 15f, -15f }.OrderByDescending(d => CGC.i.PersonManager.Persons.Where(u => u != prophet)
+                .Min(u => Vector3.Distance(u.transform.position, from + new Vector3(d, 0f, 0f)))).First();
+            Click("right", from.x + x, from.z);
             Host.Program.Run("wait 6");
             Assert.True(Vector3.Distance(prophet.transform.position, from) > 10f, "the prophet walks again");
         }
