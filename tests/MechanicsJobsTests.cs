@@ -224,12 +224,13 @@ namespace Game.Tests
             });
         }
 
-        // Job 18's ranged branch: a citizen promoted to shooter, ordered onto an enemy unit, shoots it from its attack
-        // range, beyond a melee unit's reach.
+        // Job 18's ranged branch: a citizen promoted to shooter, ordered from beyond its reach onto an enemy unit (the
+        // first mission's enemy prophet, which stays home), walks in and shoots it from its attack range (12), beyond a
+        // melee unit's reach.
         [Fact]
         public void CitizenPromotedToShooterShootsAnEnemyUnitFromRange()
         {
-            Skirmish("mechanics-jobs-test", (p1, prophet) =>
+            FirstMission("mechanics-jobs-test", (p1, prophet) =>
             {
                 PersonObject shooter = ConvertNearestCitizen(p1, prophet, new Dictionary<OnMapObject, HashSet<string>>());
                 Select(p1, shooter);
@@ -237,44 +238,31 @@ namespace Game.Tests
                 Watch(() => shooter.PersonType != EPersonType.ModelCitizen, 15f, new Dictionary<OnMapObject, HashSet<string>>(), shooter);
                 Assert.Equal(EPersonType.Purifier, shooter.PersonType);
 
-                // The computer's units walk their rounds; whenever the nearest one holds a place, the shooter goes
-                // within its reach and is ordered onto it, until one of its shots (dealt as it enters its active fight
-                // state) wounds one of the computer's units.
-                Cult.Cult enemyCult = CGC.i.PlayersControler.Player2.Cult;
+                PersonObject enemy = (PersonObject)CGC.i.PlayersControler.Player2.prophet;
+                Func<float> apart = () => Vector3.Distance(shooter.transform.position, enemy.transform.position);
+                Select(p1, shooter);
+                // It waits beyond its reach (its range and the two units' radii), within sight (20) of the enemy.
+                Order(enemy.transform.position + new Vector3(-18f, 0f, 0f));
+                Dictionary<OnMapObject, HashSet<string>> states = new Dictionary<OnMapObject, HashSet<string>>();
+                Watch(() => apart() < 19f && !shooter.IsMoving, 40f, states, shooter);
+                Assert.True(apart() > 16f, "the shooter waits beyond its reach: " + apart());
+                Order(enemy);
+                // A shot (dealt as the shooter enters its active fight state) counts while the order holds its target.
                 Cult.StateMachine.PersonStateMachine machine = shooter.GetComponent<Cult.StateMachine.PersonStateMachine>();
                 float distance = 0f;
                 bool shot = false;
-                Action<float> play = seconds =>
+                for (float t = 0f; t < 30f && !shot && !shooter.IsDead(); t += 0.2f)
                 {
-                    for (float t = 0f; t < seconds && !shot && !shooter.IsDead(); t += 0.2f)
-                    {
-                        OnMapObject target = shooter.Target;
-                        float hp = target != null ? target.Hp : 0f;
-                        distance = target != null ? Vector3.Distance(shooter.transform.position, target.transform.position) : 0f;
-                        Host.Program.Run("wait 0.2");
-                        shot = target != null && target.Cult == enemyCult && machine.CurrentState is Cult.StateMachine.FightActiveState && target.Hp < hp;
-                    }
-                };
-                for (float end = Time.time + 600f; Time.time < end && !shot && !shooter.IsDead(); )
-                {
-                    PersonObject enemy = enemyCult.belivers.Where(b => !b.IsDead())
-                        .OrderBy(b => Vector3.Distance(b.transform.position, shooter.transform.position)).First();
-                    Vector3 last = enemy.transform.position;
-                    play(2f);
-                    if (shot || Vector3.Distance(last, enemy.transform.position) > 0.5f)
-                    {
-                        continue;
-                    }
-                    Select(p1, shooter);
-                    Order(enemy.transform.position + (shooter.transform.position - enemy.transform.position).normalized * 10f);
-                    play(5f);
-                    Order(enemy);
-                    play(5f);
+                    float hp = enemy.Hp;
+                    distance = apart();
+                    Host.Program.Run("wait 0.2");
+                    shot = shooter.OrderTargeting && shooter.Target == enemy && enemy.Hp < hp
+                        && machine.CurrentState is Cult.StateMachine.FightActiveState;
                 }
 
-                Assert.True(shot, "the shooter wounds an enemy unit");
+                Assert.True(shot, "the shooter wounds the enemy it was ordered onto");
                 Assert.IsType<Shoot>(shooter.person.ActiveInteraction);
-                Assert.True(distance > 5f, "shot from beyond melee reach: " + distance);
+                Assert.True(distance > 10f, "shot from its range: " + distance);
             });
         }
 
