@@ -68,6 +68,35 @@ namespace Game.Tests
             });
         }
 
+        // The penitent's smash (its hotkey; the HQ's technology bought) strikes the enemies in a cone before it. Sent
+        // to stand west of the first mission's enemy prophet, it turns to it, and the smash hits the enemy to its east.
+        [Fact]
+        public void PenitentsSmashHitsTheEnemyToItsSide()
+        {
+            FirstMission("skill-jobs-test", (p1, prophet) =>
+            {
+                Select(p1, UnityEngine.Object.FindObjectsOfType<HQ>().Single(h => h.Cult == p1.Cult));
+                Host.Program.Run("key " + Hotkey(ActionBase.PossibleActions.UnlockAreaSmashHitAction));
+                Dictionary<OnMapObject, HashSet<string>> states = new Dictionary<OnMapObject, HashSet<string>>();
+                PersonObject penitent = ConvertNearestCitizen(p1, prophet, states);
+                Select(p1, penitent);
+                Host.Program.Run("key " + Hotkey(ActionBase.PossibleActions.PromoteToCrucifiedAction));
+                Watch(() => penitent.PersonType == EPersonType.Penitent, 20f, states, penitent);
+                Assert.Equal(EPersonType.Penitent, penitent.PersonType);
+
+                PersonObject enemy = (PersonObject)CGC.i.PlayersControler.Player2.prophet;
+                Select(p1, penitent);
+                Order(enemy.transform.position + new Vector3(-5f, 0f, 0f));
+                Watch(() => penitent.Target == enemy && !penitent.IsMoving, 40f, states, penitent);
+                Vector3 toEnemy = enemy.transform.position - penitent.transform.position;
+                Assert.True(toEnemy.x > 4f && Mathf.Abs(toEnemy.z) < 2f, "the enemy stands to the east: " + toEnemy);
+                float hp = enemy.Hp;
+                Host.Program.Run("key " + Hotkey(ActionBase.PossibleActions.AreaSmashHitAction));
+                Host.Program.Run("wait 0.7");
+                Assert.True(enemy.Hp <= hp - 20f, "the smash hits the enemy: " + hp + " -> " + enemy.Hp);
+            });
+        }
+
         // Job 28: the prophet's aura, cast by its hotkey, starts its modifier, which raises the prophet's strength
         // for the skill's duration and then ends.
         [Fact]
