@@ -68,6 +68,35 @@ namespace Game.Tests
             });
         }
 
+        // The penitent's smash (its hotkey; the HQ's technology bought) strikes the enemies in a cone before it. Sent
+        // to stand west of the first mission's enemy prophet, it turns to it, and the smash hits the enemy to its east.
+        [Fact]
+        public void PenitentsSmashHitsTheEnemyToItsSide()
+        {
+            FirstMission("skill-jobs-test", (p1, prophet) =>
+            {
+                Select(p1, UnityEngine.Object.FindObjectsOfType<HQ>().Single(h => h.Cult == p1.Cult));
+                Host.Program.Run("key " + Hotkey(ActionBase.PossibleActions.UnlockAreaSmashHitAction));
+                Dictionary<OnMapObject, HashSet<string>> states = new Dictionary<OnMapObject, HashSet<string>>();
+                PersonObject penitent = ConvertNearestCitizen(p1, prophet, states);
+                Select(p1, penitent);
+                Host.Program.Run("key " + Hotkey(ActionBase.PossibleActions.PromoteToCrucifiedAction));
+                Watch(() => penitent.PersonType == EPersonType.Penitent, 20f, states, penitent);
+                Assert.Equal(EPersonType.Penitent, penitent.PersonType);
+
+                PersonObject enemy = (PersonObject)CGC.i.PlayersControler.Player2.prophet;
+                Select(p1, penitent);
+                Order(enemy.transform.position + new Vector3(-5f, 0f, 0f));
+                Watch(() => penitent.Target == enemy && !penitent.IsMoving, 40f, states, penitent);
+                Vector3 toEnemy = enemy.transform.position - penitent.transform.position;
+                Assert.True(toEnemy.x > 4f && Mathf.Abs(toEnemy.z) < 2f, "the enemy stands to the east: " + toEnemy);
+                float hp = enemy.Hp;
+                Host.Program.Run("key " + Hotkey(ActionBase.PossibleActions.AreaSmashHitAction));
+                Host.Program.Run("wait 0.7");
+                Assert.True(enemy.Hp <= hp - 20f, "the smash hits the enemy: " + hp + " -> " + enemy.Hp);
+            });
+        }
+
         // Job 28: the prophet's aura, cast by its hotkey, starts its modifier, which raises the prophet's strength
         // for the skill's duration and then ends.
         [Fact]
@@ -243,9 +272,10 @@ namespace Game.Tests
                 Order(hq.transform.position + new Vector3(-20f, 0f, -20f));
 
                 bool seenHidden = false, shown = false;
-                for (float t = 0f; t < 600f && !shown; t += 0.5f)
+                // (looked at every tenth of a second: a stealther shown near the drone soon fights, and hides no more)
+                for (float t = 0f; t < 600f && !shown; t += 0.1f)
                 {
-                    Host.Program.Run("wait 0.5");
+                    Host.Program.Run("wait 0.1");
                     foreach (PersonObject stealther in CGC.i.PlayersControler.Player2.Cult.belivers.Where(u => u.PersonType == EPersonType.Confessor && u.GetComponent<Cult.StateMachine.PersonStateMachine>().CurrentState is Cult.StateMachine.HideState))
                     {
                         bool hidden = (bool)Get(stealther, "HasHiddenIdentity");
@@ -305,12 +335,15 @@ namespace Game.Tests
             return Host.Program.Run("mouse " + button + " " + Xz(unit.transform.position));
         }
 
-        // The prophet, selected and ordered 15 m away, walks there.
+        // The prophet, selected and ordered 15 m away (east or west, where no unit stands to take the click), walks
+        // there.
         private static void Walks(Player p1, PersonObject prophet)
         {
             Vector3 from = prophet.transform.position;
             Select(p1, prophet);
-            Click("right", from.x + 15f, from.z);
+            float x = new[] { 15f, -15f }.OrderByDescending(d => CGC.i.PersonManager.Persons.Where(u => u != prophet)
+                .Min(u => Vector3.Distance(u.transform.position, from + new Vector3(d, 0f, 0f)))).First();
+            Click("right", from.x + x, from.z);
             Host.Program.Run("wait 6");
             Assert.True(Vector3.Distance(prophet.transform.position, from) > 10f, "the prophet walks again");
         }
