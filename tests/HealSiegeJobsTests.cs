@@ -64,11 +64,12 @@ namespace Game.Tests
         }
 
         // The cult's spending is drawn from its believers' own faith: once the prophet's gods ray has taken the
-        // worshipper's faith below a heal's cost, the worshipper ordered onto a wounded ally heals nothing.
+        // worshipper's faith below a heal's cost, the worshipper ordered onto a wounded ally heals nothing. (In the
+        // first mission, whose enemy prophet stays home: the skirmish's comes converting the same citizens.)
         [Fact]
         public void WorshipperWhoseFaithTheCultSpentCannotHeal()
         {
-            Skirmish("heal-siege-jobs-test", (p1, prophet) =>
+            FirstMission("heal-siege-jobs-test", (p1, prophet) =>
             {
                 Dictionary<OnMapObject, HashSet<string>> states = new Dictionary<OnMapObject, HashSet<string>>();
                 Select(p1, prophet);
