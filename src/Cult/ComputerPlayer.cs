@@ -767,7 +767,7 @@ namespace Cult
 
         public int EnemyUnitObservationsCountOfType(EPersonType counteractingType)
         {
-            return _enemyUnitTypeCounts[counteractingType];
+            return EnemyObservations.Count(obs => obs.PersonObject != null && obs.PersonType == counteractingType);
         }
 
         /// <summary>
