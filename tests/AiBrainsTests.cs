@@ -113,6 +113,51 @@ namespace Game.Tests
             }, FreshStart);
         }
 
+        // The computer takes a promotion only with the faith it needs, whatever it knows of the enemy's units: while
+        // the player's prophet converts the computer's believers, no promotion its rules take for affordable is
+        // refused (the economy then reads the promotion of the believer it chose).
+        [Fact]
+        public void ComputerPromotesOnlyWithTheFaithItNeedsWhileThePlayerConvertsItsBelievers()
+        {
+            List<string> exceptions = new List<string>();
+            Application.LogCallback onLog = (message, stack, type) =>
+            {
+                if (type == LogType.Exception)
+                {
+                    exceptions.Add(message + "\n" + stack);
+                }
+            };
+            Application.logMessageReceived += onLog;
+            try
+            {
+                Booted("ai-faith-test", data =>
+                {
+                    StartSkirmish();
+                    Player p1 = CGC.i.PlayersControler.Player1;
+                    PersonObject prophet = (PersonObject)p1.prophet;
+                    Host.Program.Run("wait 150");
+                    for (int i = 0; i < 6 && !prophet.IsDead(); i++)
+                    {
+                        PersonObject believer = CGC.i.PlayersControler.Player2.Cult.belivers
+                            .Where(b => !b.IsDead() && b.PersonType == EPersonType.ModelCitizen)
+                            .OrderBy(b => Vector3.Distance(b.transform.position, prophet.transform.position)).FirstOrDefault();
+                        if (believer != null)
+                        {
+                            Select(p1, prophet);
+                            Order(believer);
+                        }
+                        Host.Program.Run("wait 10");
+                    }
+                }, FreshStart);
+            }
+            finally
+            {
+                Application.logMessageReceived -= onLog;
+            }
+
+            Assert.DoesNotContain(exceptions, e => e.Contains("AddToPromotingUnits"));
+        }
+
         private static bool TechnologyUnlocked(Cult.Cult cult, Cult.ActionBase.PossibleActions technology)
         {
             MethodInfo method = typeof(Cult.Cult).GetMethod("IsTechnologyUnlocked", BindingFlags.Instance | BindingFlags.NonPublic);
