@@ -45,8 +45,6 @@ namespace Cult
 
         public event Action<AiSquad> OnAiSquadCreated;
 
-        private readonly Dictionary<EPersonType, int> _enemyUnitTypeCounts = new Dictionary<EPersonType, int>();
-
         private Vector3 _aiMapOffset;
         private float _aiMapScale;
 
@@ -397,15 +395,6 @@ namespace Cult
 
             //If we reach this IF statement then we have a Unit on the map with an different cult as the AI so this is a enemy
             AddOrReplaceIfNewer(EnemyObservations, observation);
-            // This check runs after the observation was already added or replaced in
-            // EnemyObservations, so it always finds a match and the type counter is never
-            // incremented here.
-            bool alreadyRegistered = EnemyObservations.Any(obs => obs.PersonObject == observation.PersonObject);
-            //incremeant how many units were already registered as the same type (eg. 5 preachers 2 reapers ....)
-            if (alreadyRegistered == false)
-            {
-                AddToEnemyUnitTypeCounts(observation);
-            }
 
 
             //now if the on map observation is also a fighting unit then we want to add its state to other list so we have them separeted
@@ -440,18 +429,6 @@ namespace Cult
 
             _utilityAiComponent = GetComponent<UtilityAIComponent>();
             CGC.i.PlayersControler.RegisterComputerPlayer(this);
-        }
-
-        private void InitializeEnemyPersonTypeCounts()
-        {
-            var count = Enum.GetValues(typeof(EPersonType)).Length;
-            for (int index = 0;
-                 index < count;
-                 index++)
-            {
-                EPersonType type = (EPersonType)Enum.GetValues(typeof(EPersonType)).GetValue(index);
-                _enemyUnitTypeCounts.Add(type, 0);
-            }
         }
 
         private void Start()
@@ -570,11 +547,6 @@ namespace Cult
                 AddNewAiSquad();
             }
 
-            // Every person type is given a count of 0 so the counts can be incremented and read
-            // without a missing-key error. This runs after the registrations above; Add would
-            // throw if it ran twice.
-            InitializeEnemyPersonTypeCounts();
-
             AiInitialized = true;
         }
 
@@ -662,18 +634,6 @@ namespace Cult
             list.Add(observation);
         }
 
-        private void AddToEnemyUnitTypeCounts(OnMapObjectObservation observation)
-        {
-            var person = observation.PersonObject;
-            if (person != null)
-            {
-                var type = person.PersonType;
-                // This throws if the type is missing from the dictionary, which happens before
-                // InitializeEnemyPersonTypeCounts has run.
-                _enemyUnitTypeCounts[type]++;
-            }
-        }
-
         internal void RemoveFromAllObservations(OnMapObject onMapObject)
         {
             Observations.RemoveAll(x => x.OnMapObject == onMapObject);
@@ -696,18 +656,12 @@ namespace Cult
             if (observation != null)
             {
                 FightingEnemyUnitObservations.Remove(observation);
-                // The type count is decremented only for fighting units found here, while other
-                // enemy observations leave their count unchanged.
-                _enemyUnitTypeCounts[observation.PersonType]--;
             }
         }
 
         internal void RemoveFromEnemyUnitObservations(OnMapObjectObservation observation)
         {
             FightingEnemyUnitObservations.RemoveAll(x => x == observation);
-            // The decrement happens even when the observation was not in the list, so counts can
-            // drop below zero.
-            _enemyUnitTypeCounts[observation.PersonType]--;
         }
 
         public void EnableAI()
