@@ -85,8 +85,11 @@ namespace Host
 
         public static void Prefabs(PrefabsManager pm)
         {
-            // A unit being converted stands still while the converter works on it (BeingConvertedState's 2 s).
-            pm.modifierDescriptors.DuringConvert.duration = 2f;
+            // A unit being converted stands still while the converter works on it: a step's start puts it in
+            // BeingConvertedState for 2 s (not restarted while it runs), and the hold lasts 1 s more, to the next
+            // step's start (a step takes about 1 s), so a walking citizen stays within the reach where its converter
+            // stopped.
+            pm.modifierDescriptors.DuringConvert.duration = 3f;
             // A converted citizen can be promoted to a hacker, a preacher or a fighter; each promotion names the type
             // it makes.
             pm.onMapObjectDescriptors.personDescriptors.ModelCitizen.actions.AddRange(new[]

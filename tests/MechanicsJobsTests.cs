@@ -31,7 +31,22 @@ namespace Game.Tests
             {
                 int population = p1.Cult.Population;
                 Dictionary<OnMapObject, HashSet<string>> states = new Dictionary<OnMapObject, HashSet<string>>();
-                PersonObject citizen = ConvertNearestCitizen(p1, prophet, states);
+                // A citizen walking beyond the prophet's reach, ordered on until the right click takes it: the prophet
+                // stops at its reach, and the citizen must be held between the conversion's steps.
+                NearestCitizenOnceAmongThem(prophet);
+                PersonObject citizen = null;
+                for (int i = 0; i < 80 && (citizen == null || prophet.Target != citizen); i++)
+                {
+                    Host.Program.Run("wait 0.25");
+                    citizen = CGC.i.PersonManager.Persons.FirstOrDefault(p => p.Cult.IsNeutral && p.IsWalking && !p.IsDead()
+                        && Vector3.Distance(p.transform.position, prophet.transform.position) is > 15f and < 25f);
+                    if (citizen != null)
+                    {
+                        Order(citizen);
+                    }
+                }
+                Assert.Same(citizen, prophet.Target);
+                Watch(() => citizen.Cult == p1.Cult, 40f, states, prophet, citizen);
 
                 Assert.Same(p1.Cult, citizen.Cult);
                 Assert.Contains(citizen, p1.Cult.belivers);
