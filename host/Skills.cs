@@ -54,6 +54,11 @@ namespace Host
             pm.actionDescriptors.NanoCloakAction.faithCost = 10;
             pm.actionDescriptors.NanoCloakAction.moneyCost = 0;
             pm.actionDescriptors.NanoCloakAction.activateCooldownManually = true;
+            // The cloak's looks (blank materials) for the local team's wearer and an enemy's, hidden and forced visible.
+            pm.Materials.nanoCloak = new Material(Shader.Find("Standard"));
+            pm.Materials.nanoCloakEnemy = new Material(Shader.Find("Standard"));
+            pm.Materials.nanoCloakVisible = new Material(Shader.Find("Standard"));
+            pm.Materials.nanoCloakVisibleEnemy = new Material(Shader.Find("Standard"));
 
             // The prophet's sacrifice gives its cult faith.
             pm.actionDescriptors.SacrificeNormalAction.faithCost = 0;
