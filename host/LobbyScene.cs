@@ -45,12 +45,25 @@ namespace Host
             gfc.userSettings.shortcuts.enableCheats.keyCodes.AddRange(new[] { KeyCode.LeftControl, KeyCode.LeftShift, KeyCode.C });
             gfc.userSettings.shortcuts.revealFFOW.keyCodes.Add(KeyCode.F9);
             // Unit and camera control: Control with a number key keeps a squad, F1 selects the prophet, H centres on
-            // the HQ, Z and X rotate the camera.
+            // the HQ, Home on what is attacked and F (held) on the selection, Z and X rotate the camera, Tab (with
+            // Shift backwards) steps through the selection's unit types, F2 selects the fighters, F3 those on screen,
+            // F4 the idle adepts and the full stop the next adept, B switches the health and faith bars and M the
+            // minimap's size.
             gfc.userSettings.shortcuts.createSquad.keyCodes.Add(KeyCode.LeftControl);
             gfc.userSettings.shortcuts.selectProphet.keyCodes.Add(KeyCode.F1);
             gfc.userSettings.shortcuts.centerOnHQ.keyCodes.Add(KeyCode.H);
             gfc.userSettings.shortcuts.rotateCameraLeft.keyCodes.Add(KeyCode.Z);
             gfc.userSettings.shortcuts.rotateCameraRight.keyCodes.Add(KeyCode.X);
+            gfc.userSettings.shortcuts.centerOnAttackedEntity.keyCodes.Add(KeyCode.Home);
+            gfc.userSettings.shortcuts.centerOnSelectedUnit.keyCodes.Add(KeyCode.F);
+            gfc.userSettings.shortcuts.toggleSquadUnitType.keyCodes.Add(KeyCode.Tab);
+            gfc.userSettings.shortcuts.toggleBackwardsSquadUnitType.keyCodes.AddRange(new[] { KeyCode.LeftShift, KeyCode.Tab });
+            gfc.userSettings.shortcuts.selectAttackingUnits.keyCodes.Add(KeyCode.F2);
+            gfc.userSettings.shortcuts.selectVisibleAttackingUnits.keyCodes.Add(KeyCode.F3);
+            gfc.userSettings.shortcuts.selectAllAdepts.keyCodes.Add(KeyCode.F4);
+            gfc.userSettings.shortcuts.selectAnAdept.keyCodes.Add(KeyCode.Period);
+            gfc.userSettings.shortcuts.toggleHpAndFaithBars.keyCodes.Add(KeyCode.B);
+            gfc.userSettings.shortcuts.minimapControl.keyCodes.Add(KeyCode.M);
             Skills.Lobby(gfc);
             gfc.userSettings.settingsCanvas.gameObject.SetActive(false);
             gfc.translationTool = Add<TranslationTool>(Go("TranslationTool", gfcGo));

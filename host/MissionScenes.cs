@@ -34,7 +34,8 @@ namespace Host
             return profile;
         }
 
-        // The minimap image in the screen's lower right corner, 200 px for the map's 200 m, and its pointer events.
+        // The minimap image in the screen's lower right corner, 200 px for the map's 200 m, its pointer events, and the
+        // button that switches its size through the minimap's animator.
         private static void Minimap(MapControler minimap)
         {
             RectTransform rect = minimap.MapImage.GetComponent<RectTransform>();
@@ -48,6 +49,10 @@ namespace Host
             Trigger(trigger, UnityEngine.EventSystems.EventTriggerType.PointerClick, mapUi.mapClicked);
             Trigger(trigger, UnityEngine.EventSystems.EventTriggerType.PointerDown, mapUi.mapClickedAndHeld);
             Trigger(trigger, UnityEngine.EventSystems.EventTriggerType.PointerUp, mapUi.mouseButtonUp);
+            GameObject size = Ui("SizeButton", minimap.gameObject);
+            Add<Image>(size);
+            Add<Button>(size);
+            Set(Add<MinimapSizeChanger>(size), "animator", minimap.animator);
         }
 
         private static void Trigger(UnityEngine.EventSystems.EventTrigger trigger, UnityEngine.EventSystems.EventTriggerType type, UnityEngine.Events.UnityAction<UnityEngine.EventSystems.BaseEventData> call)

@@ -185,8 +185,9 @@ namespace Host
             {
                 slots[i].keyCodes.Add(codes[i]);
             }
-            // The prophet is switched between fighting and converting (enemies too) with C.
+            // The prophet is switched between fighting and converting (enemies too) with C, and for as long as V is held.
             keys.prophetConvertModeHardToggle.keyCodes.Add(KeyCode.C);
+            keys.prophetConvertModeSoftToggle.keyCodes.Add(KeyCode.V);
         }
 
         // The person panel's nine button slots (A1 to C3), each taking the skill hotkey of its place.
