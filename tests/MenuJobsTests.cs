@@ -119,7 +119,7 @@ namespace Game.Tests
         private static GameObject PauseRow()
         {
             return GameObject.Find("Canvas/PersistentUI/ControlsWindow/Utilities").GetComponentsInChildren<ShortcutItem>()
-                .First(item => item.transform.Find("_labelText").GetComponent<UnityEngine.UI.Text>().text == "pauseIngame").gameObject;
+                .First(item => item.transform.Find("_labelText").GetComponent<UnityEngine.UI.Text>().text == "Pause").gameObject;
         }
 
         [Fact]
