@@ -55,13 +55,13 @@ namespace Game.Tests
                 Assert.NotNull(quest.myQuestPanel);
 
                 Run("mouse right 0 -20");
-                // Done, the quest's notice slides in on the HUD and types its text.
-                bool notice = false;
+                // Done, the quest's notice slides in on the HUD, types its text and keeps it for most of its 4 s.
+                int shown = 0;
                 for (int i = 0; i < 40; i++)
                 {
-                    notice |= Run("wait 0.5", "screen").Contains("NotificationPanel(Clone)/_notificationText:  Quest");
+                    shown += Run("wait 0.5", "screen").Contains("NotificationPanel(Clone)/_notificationText:  Quest") ? 1 : 0;
                 }
-                Assert.True(notice, "the quest's completion is noticed");
+                Assert.True(shown >= 5, "the quest's completion is noticed for its display time");
                 Assert.Empty(CGC.i.StoryControler.activeQuests);
                 // The cutscene skipped and the prophet clicked again, its panel holds the unblocked ray.
                 Run("key Space", "wait 1", "key Space", "wait 1");

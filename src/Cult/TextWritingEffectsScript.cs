@@ -124,9 +124,6 @@ public class TextWritingEffectsScript : MonoBehaviour
             }
         }
 
-        // Clears the handle even inside a sequence, so IsRunning reads false during the later
-        // steps.
-        _ongoingEffectCoroutine = null;
         _writingEnd = true;
     }
 
