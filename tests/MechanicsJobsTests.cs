@@ -381,6 +381,64 @@ namespace Game.Tests
             });
         }
 
+        // The skirmish won with the camera on the computer's HQ: the prophet converts five citizens, the squad is boxed
+        // and sent onto the HQ from its free side (again once it is there), and a minimap click keeps the camera over
+        // the HQ. In the crowd there every blow is struck in the striker's fight clip, whose hit event shows it on
+        // screen; the HQ falls of the blows and the skirmish is won.
+        [Fact]
+        public void SquadOrderedOntoTheComputersHqOnScreenWinsTheSkirmish()
+        {
+            Skirmish("mechanics-jobs-test", (p1, prophet) =>
+            {
+                HQ hq = UnityEngine.Object.FindObjectsOfType<HQ>().Single(h => h.Cult == CGC.i.PlayersControler.Player2.Cult);
+                List<PersonObject> squad = new List<PersonObject> { prophet };
+                for (int i = 0; i < 5; i++)
+                {
+                    squad.Add(ConvertNearestCitizen(p1, prophet, new Dictionary<OnMapObject, HashSet<string>>()));
+                }
+                Host.Program.Run("wait 3");
+                Vector3 min = new Vector3(squad.Min(u => u.transform.position.x) - 3f, 0f, squad.Min(u => u.transform.position.z) - 3f);
+                Vector3 max = new Vector3(squad.Max(u => u.transform.position.x) + 3f, 0f, squad.Max(u => u.transform.position.z) + 3f);
+                // The minimap shows the 200 m map on 200 px from its lower left corner (1700, 20), turned half round.
+                foreach (string line in new[] { "drag " + Xz(new Vector3(min.x, 0f, max.z)) + " " + Xz(new Vector3(max.x, 0f, min.z)),
+                    "pointer 1760 150", "click HUD/Minimap/MapImage", "pointer 960 540" })
+                {
+                    Host.Program.Run(line);
+                }
+                Order(new Vector3(42f, 0f, -27f));
+                Host.Program.Run("wait 40");
+                Order(new Vector3(42f, 0f, -27f));
+                Dictionary<PersonObject, string> states = squad.ToDictionary(u => u, u => "");
+                int blows = 0;
+                List<string> unshown = new List<string>();
+                for (int frame = 0; frame < 30 * 300 && !hq.IsDead(); frame++)
+                {
+                    EngineLoop.Step();
+                    foreach (PersonObject unit in squad.Where(u => !u.IsDead()))
+                    {
+                        string state = unit.GetComponent<Cult.StateMachine.PersonStateMachine>().CurrentState.GetType().Name;
+                        if (state == "FightActiveState" && states[unit] != state && unit.Target == hq)
+                        {
+                            blows++;
+                            AnimatorStateInfo clip = unit.GetComponentInChildren<Animator>().GetCurrentAnimatorStateInfo(0);
+                            if (!new[] { "Fight", "FightProphet", "StickFight", "Shoot" }.Any(clip.IsName))
+                            {
+                                unshown.Add(unit.name + " at " + Time.time);
+                            }
+                        }
+                        states[unit] = state;
+                    }
+                }
+                Host.Program.Run("wait 3");
+
+                Assert.True(blows > 50, blows + " blows");
+                Assert.Empty(unshown);
+                Assert.True(hq.IsDead(), "the HQ falls");
+                Assert.True(OnScreen(hq), "the camera stays on the HQ");
+                Assert.Contains("levelSummaryPanelController/_gameStatusText: - VICTORY -", Host.Program.Run("screen"));
+            });
+        }
+
         // A citizen converted by the prophet, which is then ordered 15 m off it; the citizen is selected alone.
         private static PersonObject ConvertedCitizenSelectedAlone(Player p1, PersonObject prophet)
         {

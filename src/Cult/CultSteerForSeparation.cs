@@ -4,6 +4,7 @@ using Apex.Common;
 using Apex.Steering;
 using Apex.Steering.Components;
 using Apex.Units;
+using Cult.StateMachine;
 
 namespace Cult
 {
@@ -11,7 +12,9 @@ namespace Cult
     /// Pushes the unit away from units that stand too close, as found by the SteeringScanner on the
     /// same object. Two units are too close when the gap between their radii is below
     /// arrivalDistance. Units whose attributes match enemyUnits are left out, so a unit keeps apart
-    /// from its own side but can still close in on its enemies.
+    /// from its own side but can still close in on its enemies. A unit in the middle of a blow (its fight's
+    /// preparation or active state) keeps its place: a push would make it a moving unit, whose walk takes the
+    /// blow's animation, and with it the hit event that shows the blow.
     /// </summary>
     [ApexComponent("Steering")]
     [AddComponentMenu("Apex/Unit/Navigation/Steering/Cult Steer For Separation", 1051)]
@@ -20,16 +23,19 @@ namespace Cult
         public AttributeMask enemyUnits;
 
         private SteeringScanner _scanner;
+        private PersonStateMachine _stateMachine;
 
         protected void Awake()
         {
             _scanner = GetComponent<SteeringScanner>();
+            _stateMachine = GetComponent<PersonStateMachine>();
         }
 
         public override void GetDesiredSteering(SteeringInput input, SteeringOutput output)
         {
             var self = input.unit;
-            if (_scanner == null || _scanner.units == null || self == null)
+            if (_scanner == null || _scanner.units == null || self == null
+                || _stateMachine.CurrentState is FightPreparationState || _stateMachine.CurrentState is FightActiveState)
             {
                 return;
             }
