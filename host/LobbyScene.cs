@@ -48,7 +48,7 @@ namespace Host
             // the HQ, Home on what is attacked and F (held) on the selection, Z and X rotate the camera, Tab (with
             // Shift backwards) steps through the selection's unit types, F2 selects the fighters, F3 those on screen,
             // F4 the idle adepts and the full stop the next adept, B switches the health and faith bars and M the
-            // minimap's size.
+            // minimap's size; Shift held while a type's icon is clicked takes that type out of the selection.
             gfc.userSettings.shortcuts.createSquad.keyCodes.Add(KeyCode.LeftControl);
             gfc.userSettings.shortcuts.selectProphet.keyCodes.Add(KeyCode.F1);
             gfc.userSettings.shortcuts.centerOnHQ.keyCodes.Add(KeyCode.H);
@@ -64,6 +64,7 @@ namespace Host
             gfc.userSettings.shortcuts.selectAnAdept.keyCodes.Add(KeyCode.Period);
             gfc.userSettings.shortcuts.toggleHpAndFaithBars.keyCodes.Add(KeyCode.B);
             gfc.userSettings.shortcuts.minimapControl.keyCodes.Add(KeyCode.M);
+            gfc.userSettings.shortcuts.modifySquadMembers.keyCodes.Add(KeyCode.LeftShift);
             Skills.Lobby(gfc);
             gfc.userSettings.settingsCanvas.gameObject.SetActive(false);
             gfc.translationTool = Add<TranslationTool>(Go("TranslationTool", gfcGo));

@@ -221,6 +221,7 @@ namespace Host
             LobbyScene.Label(pause, "Title", "PAUSED");
             LobbyScene.Button(pause, "Resume", "RESUME", mainUi.DisablePauseWindow);
             LobbyScene.Button(pause, "Settings", "SETTINGS", mainUi.ShowSettingsWindow);
+            LobbyScene.Button(pause, "Controls", "CONTROLS", mainUi.ShowControlsWindow);
             LobbyScene.Button(pause, "Glossary", "GLOSSARY", mainUi.ShowGlossaryWindow);
             LobbyScene.Button(pause, "Restart", "RESTART", mainUi.RestartGame);
             LobbyScene.Button(pause, "MainMenu", "MAIN MENU", mainUi.GoToMainMenu);

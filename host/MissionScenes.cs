@@ -55,7 +55,7 @@ namespace Host
             Set(Add<MinimapSizeChanger>(size), "animator", minimap.animator);
         }
 
-        private static void Trigger(UnityEngine.EventSystems.EventTrigger trigger, UnityEngine.EventSystems.EventTriggerType type, UnityEngine.Events.UnityAction<UnityEngine.EventSystems.BaseEventData> call)
+        public static void Trigger(UnityEngine.EventSystems.EventTrigger trigger, UnityEngine.EventSystems.EventTriggerType type, UnityEngine.Events.UnityAction<UnityEngine.EventSystems.BaseEventData> call)
         {
             UnityEngine.EventSystems.EventTrigger.Entry entry = new UnityEngine.EventSystems.EventTrigger.Entry { eventID = type };
             entry.callback.AddListener(call);

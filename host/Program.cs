@@ -97,10 +97,23 @@ namespace Host
                     EngineLoop.Step();
                     return "pointer at " + a[1] + " " + a[2];
                 case "drag":
-                    Point(F(a[1]), F(a[2]));
-                    Input.SetMouseButton(0, true);
+                    // From a world point, or from the UI object at a path, to a world point.
+                    if (a.Length == 5)
+                    {
+                        Point(F(a[1]), F(a[2]));
+                        Input.SetMouseButton(0, true);
+                    }
+                    else
+                    {
+                        GameObject dragged = Find(string.Join(" ", a, 1, a.Length - 3));
+                        if (dragged == null)
+                        {
+                            return "no active object " + string.Join(" ", a, 1, a.Length - 3);
+                        }
+                        EventSystem.BeginDrag(dragged);
+                    }
                     EngineLoop.Step();
-                    Point(F(a[3]), F(a[4]));
+                    Point(F(a[a.Length - 2]), F(a[a.Length - 1]));
                     EngineLoop.Step(3);
                     Input.SetMouseButton(0, false);
                     EngineLoop.Step(2);

@@ -203,6 +203,67 @@ namespace Game.Tests
             });
         }
 
+        [Fact]
+        public void ClicksOnASelectionsTypeIconNarrowOrTrimItAndOnASquadsIconSelectOrFindTheSquad()
+        {
+            Boot(() =>
+            {
+                Player player = Local;
+                PersonObject prophet = player.prophet;
+                // The prophet converts by itself among the citizens until it has two adepts.
+                Run("move -8 -14");
+                Run("wait 1");
+                Run("mouse right -8 -14");
+                Run("wait 7");
+                Run("key Y");
+                for (int i = 0; i < 60 && player.Cult.belivers.Count < 3; i++)
+                {
+                    Run("wait 1");
+                }
+                Run("key F2");
+                Run("wait 0.5");
+                PersonObject[] adepts = Selected(player).OfType<PersonObject>().Where(p => p != prophet).ToArray();
+                Assert.Equal(2, adepts.Length);
+                string icon = TypeIcon(adepts[0].PersonType);
+
+                Run("click " + icon);
+                Assert.Equal(adepts[0].PersonType, player.SelectedSquad.DominantType);
+                Assert.Contains(CGC.i.PersonPanelControl.buttons, b => b.gameObject.activeInHierarchy && b.actionType == ActionBase.PossibleActions.PromoteToFighterAction);
+                Assert.True(Has(player.SelectedSquad, prophet), "a click narrows the panel, not the selection");
+
+                Run("key F2");
+                Run("wait 0.5");
+                Run("hold LeftShift");
+                Run("click " + icon);
+                Run("release LeftShift");
+                Assert.Equal(new OnMapObject[] { prophet }, Selected(player));
+
+                Run("key F2");
+                Run("wait 0.5");
+                Run("click " + icon);
+                Run("click " + icon);
+                Assert.Equal(adepts.OrderBy(a => a.name), Selected(player).OrderBy(a => a.name));
+
+                Run("key F2");
+                Run("wait 0.5");
+                Run("hold LeftControl");
+                Run("key Alpha1");
+                Run("release LeftControl");
+                Run("key F1");
+                Run("click HUD/ListVisualizer/_squadsPanel/squadPrefab(Clone)");
+                Assert.Equal(3, Selected(player).Count);
+                Centre();
+                Run("key H");
+                Run("wait 3");
+                Assert.True(Vector3.Distance(Ground(), prophet.transform.position) > 15f);
+                Run("click HUD/ListVisualizer/_squadsPanel/squadPrefab(Clone)");
+                Run("click HUD/ListVisualizer/_squadsPanel/squadPrefab(Clone)");
+                Run("wait 3");
+                Vector3 first = ((OnMapObject)SkirmishPlay.Get(player.Squads[0], "First")).transform.position;
+                Assert.True(Vector3.Distance(Ground(), first) < 10f, "the camera looks at the squad, not at " + Ground());
+            });
+        }
+
         private static Player Local => CGC.i.PlayersControler.localPlayer;
 
         private static string Run(string line)
@@ -279,6 +340,18 @@ namespace Game.Tests
         private static OnMapObject Hovered()
         {
             return (OnMapObject)typeof(UnitInput).GetProperty("MouseOver", Internal).GetValue(Local.GetComponent<UnitInput>());
+        }
+
+        private static System.Collections.Generic.List<OnMapObject> Selected(Player player)
+        {
+            return (System.Collections.Generic.List<OnMapObject>)SkirmishPlay.Get(player.SelectedSquad, "_squadList");
+        }
+
+        // The path of the selection panel's icon for a unit type, by its place among the panel's icons.
+        private static string TypeIcon(EPersonType type)
+        {
+            MinionInfo[] icons = GameObject.Find("HUD/ListVisualizer/attachedPeoplePanel").GetComponentsInChildren<MinionInfo>(true);
+            return "HUD/ListVisualizer/attachedPeoplePanel/minionPrefab(Clone)[" + Array.FindIndex(icons, i => i.gameObject.activeInHierarchy && ((PersonTypeDescriptor)SkirmishPlay.Get(i, "personDescriptor")).type == type) + "]";
         }
 
         private static bool Has(Squad squad, OnMapObject unit)

@@ -1,4 +1,4 @@
-// Plain stand-in for UnityEngine.EventSystems' EventSystem and input modules (part of Unity's UI package): keeps the selection and the object under the pointer, and delivers pointer and selection events for real; the host says where the pointer is (SetPointerOver) and clicks objects (Click).
+// Plain stand-in for UnityEngine.EventSystems' EventSystem and input modules (part of Unity's UI package): keeps the selection and the object under the pointer, and delivers pointer and selection events for real; the host says where the pointer is (SetPointerOver), clicks objects (Click) and starts drags on them (BeginDrag).
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -10,6 +10,7 @@ namespace UnityEngine.EventSystems
         private static GameObject s_Selected;
         private static GameObject s_PointerOver;
         private static bool s_Selecting;
+        private static GameObject s_Dragged;
 
         // The first enabled EventSystem, or null when the scene has none.
         public static EventSystem current
@@ -163,6 +164,37 @@ namespace UnityEngine.EventSystems
                     Input.HoldMouseButton((int)button, false);
                 }
             }
+        }
+
+        // Host entry: the left button pressed on target and a drag begun on its nearest drag handler; each frame while
+        // the button stays down sends that handler a drag at the pointer, and the button's release an end drag.
+        public static void BeginDrag(GameObject target)
+        {
+            SetPointerOver(target);
+            Input.SetMouseButton(0, true);
+            s_Dragged = ExecuteEvents.ExecuteHierarchy(target, Pointer(), ExecuteEvents.beginDragHandler);
+        }
+
+        private void Update()
+        {
+            if (s_Dragged == null || this != current)
+            {
+                return;
+            }
+            if (Input.GetMouseButton(0))
+            {
+                ExecuteEvents.Execute(s_Dragged, Pointer(), ExecuteEvents.dragHandler);
+            }
+            else
+            {
+                ExecuteEvents.Execute(s_Dragged, Pointer(), ExecuteEvents.endDragHandler);
+                s_Dragged = null;
+            }
+        }
+
+        private static PointerEventData Pointer()
+        {
+            return new PointerEventData(current) { position = Input.mousePosition, pointerEnter = s_PointerOver };
         }
 
         private static bool IsUIObject(GameObject go)

@@ -1,4 +1,4 @@
-// Plain stand-in for UnityEngine.EventSystems' EventTrigger (part of Unity's UI package): receives the pointer and selection events of its GameObject and invokes the callbacks of its matching entries.
+// Plain stand-in for UnityEngine.EventSystems' EventTrigger (part of Unity's UI package): receives the pointer, selection and drag events of its GameObject and invokes the callbacks of its matching entries.
 using System.Collections.Generic;
 using UnityEngine.Events;
 
@@ -12,10 +12,13 @@ namespace UnityEngine.EventSystems
         PointerUp,
         PointerClick,
         Select,
-        Deselect
+        Deselect,
+        BeginDrag,
+        Drag,
+        EndDrag
     }
 
-    public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler, ISelectHandler, IDeselectHandler
+    public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler, ISelectHandler, IDeselectHandler, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
         [System.Serializable]
         public class TriggerEvent : UnityEvent<BaseEventData>
@@ -83,6 +86,21 @@ namespace UnityEngine.EventSystems
         public virtual void OnDeselect(BaseEventData eventData)
         {
             Execute(EventTriggerType.Deselect, eventData);
+        }
+
+        public virtual void OnBeginDrag(PointerEventData eventData)
+        {
+            Execute(EventTriggerType.BeginDrag, eventData);
+        }
+
+        public virtual void OnDrag(PointerEventData eventData)
+        {
+            Execute(EventTriggerType.Drag, eventData);
+        }
+
+        public virtual void OnEndDrag(PointerEventData eventData)
+        {
+            Execute(EventTriggerType.EndDrag, eventData);
         }
     }
 }
