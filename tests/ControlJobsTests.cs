@@ -222,7 +222,7 @@ namespace Game.Tests
                 }
                 Run("key F2");
                 Run("wait 0.5");
-                PersonObject[] adepts = Selected(player).OfType<PersonObject>().Where(p => p != prophet).ToArray();
+                PersonObject[] adepts = SkirmishPlay.Selected(player).OfType<PersonObject>().Where(p => p != prophet).ToArray();
                 Assert.Equal(2, adepts.Length);
                 string icon = TypeIcon(adepts[0].PersonType);
 
@@ -236,13 +236,13 @@ namespace Game.Tests
                 Run("hold LeftShift");
                 Run("click " + icon);
                 Run("release LeftShift");
-                Assert.Equal(new OnMapObject[] { prophet }, Selected(player));
+                Assert.Equal(new OnMapObject[] { prophet }, SkirmishPlay.Selected(player));
 
                 Run("key F2");
                 Run("wait 0.5");
                 Run("click " + icon);
                 Run("click " + icon);
-                Assert.Equal(adepts.OrderBy(a => a.name), Selected(player).OrderBy(a => a.name));
+                Assert.Equal(adepts.OrderBy(a => a.name), SkirmishPlay.Selected(player).OrderBy(a => a.name));
 
                 Run("key F2");
                 Run("wait 0.5");
@@ -251,7 +251,7 @@ namespace Game.Tests
                 Run("release LeftControl");
                 Run("key F1");
                 Run("click HUD/ListVisualizer/_squadsPanel/squadPrefab(Clone)");
-                Assert.Equal(3, Selected(player).Count);
+                Assert.Equal(3, SkirmishPlay.Selected(player).Count);
                 Centre();
                 Run("key H");
                 Run("wait 3");
@@ -340,11 +340,6 @@ namespace Game.Tests
         private static OnMapObject Hovered()
         {
             return (OnMapObject)typeof(UnitInput).GetProperty("MouseOver", Internal).GetValue(Local.GetComponent<UnitInput>());
-        }
-
-        private static System.Collections.Generic.List<OnMapObject> Selected(Player player)
-        {
-            return (System.Collections.Generic.List<OnMapObject>)SkirmishPlay.Get(player.SelectedSquad, "_squadList");
         }
 
         // The path of the selection panel's icon for a unit type, by its place among the panel's icons.

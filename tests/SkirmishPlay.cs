@@ -166,7 +166,7 @@ namespace Game.Tests
             Assert.Equal(new[] { unit }, Selected(p1));
         }
 
-        private static List<OnMapObject> Selected(Player p1)
+        internal static List<OnMapObject> Selected(Player p1)
         {
             return (List<OnMapObject>)Get(p1.SelectedSquad, "_squadList");
         }
