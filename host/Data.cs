@@ -109,9 +109,9 @@ namespace Host
             SquadInfo squadIcon = pm.UI.squadPrefab;
             Add<UnityEngine.UI.Button>(squadIcon.gameObject).onClick.AddListener(squadIcon.Clicked);
             UnityEngine.EventSystems.EventTrigger drag = Add<UnityEngine.EventSystems.EventTrigger>(squadIcon.gameObject);
-            MissionScenes.Trigger(drag, UnityEngine.EventSystems.EventTriggerType.BeginDrag, squadIcon.OnBeginDrag);
-            MissionScenes.Trigger(drag, UnityEngine.EventSystems.EventTriggerType.Drag, squadIcon.OnDrag);
-            MissionScenes.Trigger(drag, UnityEngine.EventSystems.EventTriggerType.EndDrag, squadIcon.OnEndDrag);
+            Trigger(drag, UnityEngine.EventSystems.EventTriggerType.BeginDrag, squadIcon.OnBeginDrag);
+            Trigger(drag, UnityEngine.EventSystems.EventTriggerType.Drag, squadIcon.OnDrag);
+            Trigger(drag, UnityEngine.EventSystems.EventTriggerType.EndDrag, squadIcon.OnEndDrag);
             GameObject squad = pm.objectsToCreateIfNeeded.aiSquad.gameObject;
             squad.AddComponent<Apex.AI.Components.UtilityAIComponent>().aiNames.Add("AI Squad");
             // Each unit type's threat and gain for the computer player, read from its sheet as a data file (a header

@@ -116,9 +116,7 @@ namespace Host
         {
             KeyButtonCatcher catcher = (KeyButtonCatcher)Get(pm.UI.shortcutItem, "_changeShortcutButton");
             Add<Button>(catcher.gameObject);
-            UnityEngine.EventSystems.EventTrigger.Entry click = new UnityEngine.EventSystems.EventTrigger.Entry();
-            click.callback.AddListener(catcher.ButtonClicked);
-            Add<UnityEngine.EventSystems.EventTrigger>(catcher.gameObject).triggers.Add(click);
+            Trigger(Add<UnityEngine.EventSystems.EventTrigger>(catcher.gameObject), UnityEngine.EventSystems.EventTriggerType.PointerClick, catcher.ButtonClicked);
 
             GameObject window = Ui("ControlsWindow", ui.gameObject, false);
             HeaderWindowControler controlsWindow = Window(window, "CONTROLS");

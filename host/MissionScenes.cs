@@ -55,13 +55,6 @@ namespace Host
             Set(Add<MinimapSizeChanger>(size), "animator", minimap.animator);
         }
 
-        public static void Trigger(UnityEngine.EventSystems.EventTrigger trigger, UnityEngine.EventSystems.EventTriggerType type, UnityEngine.Events.UnityAction<UnityEngine.EventSystems.BaseEventData> call)
-        {
-            UnityEngine.EventSystems.EventTrigger.Entry entry = new UnityEngine.EventSystems.EventTrigger.Entry { eventID = type };
-            entry.callback.AddListener(call);
-            trigger.triggers.Add(entry);
-        }
-
         // The detail panel (the tooltip): its views, and the stat rows its statistics views list.
         private static void DetailPanel(GameObject hud)
         {

@@ -105,10 +105,11 @@ namespace Host
                     }
                     else
                     {
-                        GameObject dragged = Find(string.Join(" ", a, 1, a.Length - 3));
+                        string from = string.Join(" ", a, 1, a.Length - 3);
+                        GameObject dragged = Find(from);
                         if (dragged == null)
                         {
-                            return "no active object " + string.Join(" ", a, 1, a.Length - 3);
+                            return "no active object " + from;
                         }
                         EventSystem.BeginDrag(dragged);
                     }
