@@ -300,15 +300,15 @@ namespace Cult.AI
             // new objects.
             try
             {
-                defaultScenarioScores.conquer = float.Parse(row[1].value);
-                defaultScenarioScores.defensive = float.Parse(row[2].value);
-                defaultScenarioScores.harass = float.Parse(row[3].value);
-                defaultScenarioScores.aggressive = float.Parse(row[5].value);
+                defaultScenarioScores.conquer = float.Parse(row[1].value, CultureInfo.InvariantCulture);
+                defaultScenarioScores.defensive = float.Parse(row[2].value, CultureInfo.InvariantCulture);
+                defaultScenarioScores.harass = float.Parse(row[3].value, CultureInfo.InvariantCulture);
+                defaultScenarioScores.aggressive = float.Parse(row[5].value, CultureInfo.InvariantCulture);
 
-                defaultEconomyScores.units = float.Parse(row[8].value);
-                defaultEconomyScores.unitSkills = float.Parse(row[9].value);
-                defaultEconomyScores.resources = float.Parse(row[10].value);
-                defaultEconomyScores.dogmas = float.Parse(row[11].value);
+                defaultEconomyScores.units = float.Parse(row[8].value, CultureInfo.InvariantCulture);
+                defaultEconomyScores.unitSkills = float.Parse(row[9].value, CultureInfo.InvariantCulture);
+                defaultEconomyScores.resources = float.Parse(row[10].value, CultureInfo.InvariantCulture);
+                defaultEconomyScores.dogmas = float.Parse(row[11].value, CultureInfo.InvariantCulture);
             }
 
             catch (Exception e)
