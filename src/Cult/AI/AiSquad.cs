@@ -488,6 +488,7 @@ namespace Cult.AI
 		internal void OrderTarget(OnMapObject target)
 		{
 			_target = target;
+			_moveType = EMoveType.FocusTarget;
 			RecalculatePartialDestination();
 			Squad.OrderTarget(target);
 		}
