@@ -47,9 +47,9 @@ namespace Cult.AI
 				}
 			}
 			
-			// maxScore multiplies rather than caps: 3 enemies with scorePerEachEnemy 5, factor 1
-			// and maxScore 100 give 1500.
-			return Mathf.Max(0f, count * scorePerEachEnemy * factor * maxScore);
+			// maxScore caps the result: 3 enemies with scorePerEachEnemy 5, factor 1
+			// and maxScore 100 give 15.
+			return Mathf.Min(maxScore, Mathf.Max(0f, count * scorePerEachEnemy * factor));
 		}
 	}
 }
