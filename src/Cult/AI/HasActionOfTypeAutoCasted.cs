@@ -47,10 +47,12 @@ namespace Cult.AI
 			}
 			else
 			{
-				// The branch scores whether or not the action exists; the lookup result is not
-				// used.
+				// The branch scores only when the action exists and is autocast.
 				ActionBase actionBase2 = ((PersonContext)context).personObject.MyActions.Find((ActionBase x) => x.actionType == this.actionType);
-				return (float)(this.not ? 0 : this.score);
+				if (actionBase2 != null && actionBase2.AutoCastOn)
+				{
+					return (float)(this.not ? 0 : this.score);
+				}
 			}
 			return (float)(this.not ? this.score : 0);
 		}
