@@ -61,7 +61,7 @@ namespace Cult.AI
                 return _not ? _score : 0;
             }
 
-            if (_useScalingScore)
+            if (_useScalingScore && _computerPlayer != null)
             {
                 float emptySpots = EmptySpotsCount();
                 float allSpotsCount = AllSpotsCount();
@@ -103,8 +103,8 @@ namespace Cult.AI
                 var mainTemple = _computerPlayer.Cult.ClosestTempleToHq;
                 if (_buildingImportance == EBuildingImportance.Main)
                 {
-                    // If there is no closest building, the list holds one null entry.
-                    possibleBuildings = new List<ResourceBuilding> {mainTemple};
+                    // If there is no closest building, the list is empty.
+                    possibleBuildings = mainTemple != null ? new List<ResourceBuilding> {mainTemple} : new List<ResourceBuilding>();
 
                 }
                 else
@@ -117,7 +117,7 @@ namespace Cult.AI
                 var mainBank = _computerPlayer.Cult.ClosestMineToHq;
                 if (_buildingImportance == EBuildingImportance.Main)
                 {
-                    possibleBuildings = new List<ResourceBuilding> {mainBank};
+                    possibleBuildings = mainBank != null ? new List<ResourceBuilding> {mainBank} : new List<ResourceBuilding>();
                 }
                 else
                 {
