@@ -18,6 +18,10 @@ namespace Cult.AI
             PersonObject basePerson = _personContext.personObject;
             List<PersonObject> enemyPersons =
                 interestingUnits.FindAll(unit => unit.IsEnemyTo(basePerson));
+            if (enemyPersons.Count == 0)
+            {
+                return false;
+            }
 
             foreach (PersonObject person in enemyPersons)
             {
