@@ -152,7 +152,7 @@ namespace Cult.AI
 					// Added after validation so that later units near this direction are rejected.
 					_validatedUnits.AddUnit(observationPersonObject);
 
-					var castRay = new Ray(position, observationPersonObject.Position);
+					var castRay = new Ray(position, observationPersonObject.Position - position);
 					var threatSum = ThreatSumInDirection(castRay);
 					// On equal threat the earlier direction is kept.
 					if (threatSum > maximalThreat.Key)
