@@ -32,17 +32,17 @@ namespace Cult.AI
 
         /// <summary>
         /// Any HOSTILE bit selects the enemy list; any other relation uses the ally list. Both
-        /// lists come from mObj's own descriptor, not the target's.
+        /// lists come from the target's descriptor.
         /// </summary>
         private bool CheckIfInteractionCanBeDoneToThisOnMapObject(OnMapObject mObj, OnMapObject target, Interaction.Interactions interactionType)
         {
             if ((mObj.GetRelation(target) & CultObject.CultRelation.HOSTILE) != 0)
             {
-                return mObj.DescriptorOfThisObject.WhatEnenmyCanDoToMe.Contains(interactionType);
+                return target.DescriptorOfThisObject.WhatEnenmyCanDoToMe.Contains(interactionType);
             }
             else
             {
-                return mObj.DescriptorOfThisObject.WhatAllyCanDoToMe.Contains(interactionType);
+                return target.DescriptorOfThisObject.WhatAllyCanDoToMe.Contains(interactionType);
             }
         }
     }
