@@ -18,9 +18,10 @@ namespace Cult.AI
 				// Squared distances avoid a square root. With an activation distance of 3 the
 				// limit is 9, so a target 2.9 away (8.41) passes.
 				float num = (personObject.Target.transform.position - personObject.transform.position).sqrMagnitude;
-				// The activation distance is read from ActiveInteraction even when only the
-				// ordered interaction matched, so ActiveInteraction must be non-null.
-				float num2 = personObject.person.ActiveInteraction.ActivationDistance * personObject.person.ActiveInteraction.ActivationDistance;
+				// The activation distance is read from whichever interaction matched, preferring
+				// the active one.
+				var interaction = (personObject.person.ActiveInteraction != null && personObject.person.ActiveInteraction.InteractionType == this.interactionType) ? personObject.person.ActiveInteraction : personObject.person.OrderInteraction;
+				float num2 = interaction.ActivationDistance * interaction.ActivationDistance;
 				if (num < num2)
 				{
 					return (float)(this.not ? 0 : this.score);
