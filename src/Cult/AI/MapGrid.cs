@@ -135,9 +135,8 @@ using UnityEngine;
                 x -= temp;
                 y -= temp2;
                 
-                // A negative x or y passes this check. It can then give a wrong index or an
-                // out-of-range index, and the catch below handles the out-of-range case.
-                if (xCount < x || yCount < y)
+                // Any x or y outside the grid, on either side, is rejected by this check.
+                if (x < 0 || y < 0 || x >= xCount || y >= yCount)
                 {
                     // Units named "HQ White" or containing "prophet" are returned as null without
                     // logging.
@@ -202,6 +201,10 @@ using UnityEngine;
             private void GetCellsInDistance(Vector3 position, float maxDistance, IList cellsInRange)
             {
                 var baseCell = GetMapGridCellFromPosition(position, "GetCellsInDistance()");
+                if (baseCell == null)
+                {
+                    return;
+                }
                 var sqrMaxDistance = maxDistance * maxDistance;
                 foreach (var cellDistanceModifier in _cellDistanceModifiers)
                 {
@@ -209,6 +212,10 @@ using UnityEngine;
                     {
                         var xTemp = baseCell.x + cellDistanceModifier.XModifier;
                         var yTemp = baseCell.y + cellDistanceModifier.YModifier;
+                        if (xTemp < 0 || xTemp >= xCount || yTemp < 0 || yTemp >= yCount)
+                        {
+                            continue;
+                        }
                         // This index multiplies by xCount, while the cell index elsewhere
                         // multiplies by yCount. The two are equal only on a square grid.
                         var tmpIndex = xTemp * xCount + yTemp;
