@@ -13,6 +13,7 @@ namespace Cult.AI
         private BoundPoint _boundPoint;
         private Camera _mainCamera;
         private bool _shouldCellCalculateParameters;
+        private float _cellSize;
 
         public MapGridCell(Vector3 position, float size, int x, int y, BoundPoint boundPoint)
             : base(position, size)
@@ -22,6 +23,7 @@ namespace Cult.AI
             this.x = x;
             this.y = y;
             _boundPoint = boundPoint;
+            _cellSize = size;
             // This is true unless the center and all four corner probes are off the navmesh.
             _shouldCellCalculateParameters = IsCellCompletelyOutsideOfNavmesh();
         }
@@ -32,12 +34,11 @@ namespace Cult.AI
         {
             bool result = true;
 
-            // The corner offsets are half of the cell's grid x and y indices, not half of its
-            // size.
-            Vector3 A = center + new Vector3(-x / (2f), 0, y / (2f));
-            Vector3 B = center + new Vector3(x / (2f), 0, y / (2f));
-            Vector3 C = center + new Vector3(-x / (2f), 0, -y / (2f));
-            Vector3 D = center + new Vector3(x / (2f), 0, -y / (2f));
+            // The corner offsets are half of the cell's size.
+            Vector3 A = center + new Vector3(-_cellSize / (2f), 0, _cellSize / (2f));
+            Vector3 B = center + new Vector3(_cellSize / (2f), 0, _cellSize / (2f));
+            Vector3 C = center + new Vector3(-_cellSize / (2f), 0, -_cellSize / (2f));
+            Vector3 D = center + new Vector3(_cellSize / (2f), 0, -_cellSize / (2f));
 
             if (!MovementCommander.IsWalkable(center) && !MovementCommander.IsWalkable(A) &&
                 !MovementCommander.IsWalkable(B) && !MovementCommander.IsWalkable(C) && !MovementCommander.IsWalkable(D))
