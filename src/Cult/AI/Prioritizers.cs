@@ -129,9 +129,11 @@ namespace Cult.AI
             PersonObject personObject = pContext.personObject;
 
             ComputerPlayer computerPlayer = personObject.Cult.player as ComputerPlayer;
-            // Requires the cult's player to be a ComputerPlayer and at least one observed building
-            // of the needed type.
+            // Requires the cult's player to be a ComputerPlayer; with no observed building of the
+            // needed type nothing is ordered.
             Building bestPriorityBuilding = ProrityBuilding(computerPlayer.NeededPriorityBuilding(), computerPlayer.Observations);
+            if (bestPriorityBuilding == null)
+                return;
             personObject.OrderTarget(bestPriorityBuilding);
             if (setMoveTarget)
                 pContext.moveTarget = bestPriorityBuilding.transform.position;
@@ -140,7 +142,8 @@ namespace Cult.AI
 
         private Building ProrityBuilding(BuildingTypeDescriptor.TypesOfBuildings buildingType, List < OnMapObjectObservation > observations)
         {
-            return observations.Find((OnMapObjectObservation x) => { return x.OnMapObject !=null && x.OnMapObject is Building && (x.OnMapObject as Building).BuildingType == buildingType; }).OnMapObject as Building;
+            var observation = observations.Find((OnMapObjectObservation x) => { return x.OnMapObject !=null && x.OnMapObject is Building && (x.OnMapObject as Building).BuildingType == buildingType; });
+            return observation != null ? observation.OnMapObject as Building : null;
         }
     }
 
