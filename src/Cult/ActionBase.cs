@@ -586,9 +586,9 @@ namespace Cult
         protected bool IsTargetInLineOfSight()
         {
             PersonObject pObj = ActingOnMapObject as PersonObject;
-            // With an activation distance below the configured minimum, this returns false, which
-            // makes HaveToApproach keep approaching even when in range.
-            return activationDistance >= GameFlowController.i.GameMechanicsParameters.distances.minDistanceForLineOfSightCheck && pObj != null && pObj.ObjectInLineOfSight(targetOfAction);
+            // With an activation distance below the configured minimum, the line-of-sight check is
+            // skipped and this returns true.
+            return activationDistance < GameFlowController.i.GameMechanicsParameters.distances.minDistanceForLineOfSightCheck || (pObj != null && pObj.ObjectInLineOfSight(targetOfAction));
         }
 
         private void InitializeFromDescriptor()
@@ -1004,7 +1004,7 @@ namespace Cult
 
         /// <summary>
         /// Refunds the flat costs and lowers the spent-statistics by the same amounts. A flat faith
-        /// cost is refunded even for threshold-based actions, which never spent it.
+        /// cost is not refunded for threshold-based actions, which never spent it.
         /// </summary>
         public void GiveBackResources()
         {
@@ -1014,7 +1014,7 @@ namespace Cult
                 if (ActingOnMapObject.IsLocalPlayerFaction)
                     AchievementsAndLeaderboardsManager.IncrementStats(EStats.MoneySpent, -moneyCost);
             }
-            if (faithCost > 0)
+            if (!_usesFaithPercentageThreshold && faithCost > 0)
             {
                 ActingOnMapObject.Cult.cultObject.Faith += faithCost;
                 if (ActingOnMapObject.IsLocalPlayerFaction)
