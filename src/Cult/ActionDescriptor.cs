@@ -1,5 +1,6 @@
 using MyBox.Utility;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.Serialization;
 
@@ -211,11 +212,11 @@ namespace Cult
         /// </summary>
         public void LoadDataFromSheet(List<string> data)
         {
-            durationTime = float.Parse(data[1]);
-            activationDistance = float.Parse(data[2]);
-            powerOfAction = float.Parse(data[3]);
-            cooldown = float.Parse(data[4]);
-            scaleOfAction = float.Parse(data[5]);
+            durationTime = float.Parse(data[1], CultureInfo.InvariantCulture);
+            activationDistance = float.Parse(data[2], CultureInfo.InvariantCulture);
+            powerOfAction = float.Parse(data[3], CultureInfo.InvariantCulture);
+            cooldown = float.Parse(data[4], CultureInfo.InvariantCulture);
+            scaleOfAction = float.Parse(data[5], CultureInfo.InvariantCulture);
             moneyCost = int.Parse(data[6]);
             faithCost = int.Parse(data[7]);
             faithPercentThresholdToUse = int.Parse(data[8]);
