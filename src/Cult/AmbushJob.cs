@@ -23,7 +23,7 @@ namespace Cult
             {
                 if (VARIABLE != null && VARIABLE.GetComponent<PersonObject>() != null)
                 {
-                    PersonObject person = VARIABLE as PersonObject;
+                    PersonObject person = VARIABLE.GetComponent<PersonObject>();
                     if (person.IsShooting)
                     {
                         person.person.OrderInteraction = new Shoot(person.person);
