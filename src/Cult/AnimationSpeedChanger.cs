@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -29,17 +30,17 @@ namespace Cult
 
 			if (attackInput.text != string.Empty)
 			{
-				// Dots become commas, so parsing expects a comma-decimal culture; bad text makes
+				// Commas become dots and parsing uses the invariant culture; bad text makes
 				// float.Parse throw.
-				attackInput.text = attackInput.text.Replace('.', ',');
-				attack = float.Parse(attackInput.text);
+				attackInput.text = attackInput.text.Replace(',', '.');
+				attack = float.Parse(attackInput.text, CultureInfo.InvariantCulture);
 				globalAnimationAttack = attack;
 			}
 
 			if (speedInput.text != string.Empty)
 			{
-				speedInput.text = speedInput.text.Replace('.', ',');
-				speed = float.Parse(speedInput.text);
+				speedInput.text = speedInput.text.Replace(',', '.');
+				speed = float.Parse(speedInput.text, CultureInfo.InvariantCulture);
 				globalAnimationSpeed = speed;
 			}
 
