@@ -154,9 +154,15 @@ namespace Cult
             var pOBj = other.GetComponent<PersonObject>();
             if (pOBj!=null && pOBj.IsDead() == false)
             {
-                // Add throws if the unit is already tracked, such as a repeated enter without an
-                // exit.
-                _nearestPeople.Add(pOBj, false);
+                // A unit already tracked, such as after a repeated enter without an exit, is
+                // registered afresh.
+                if (_nearestPeople.ContainsKey(pOBj))
+                {
+                    pOBj.UnregisterOnCultChanged(OnCultChanged);
+                    pOBj.UnregisterOnDeath(OnUnitDeath);
+                    RemoveFromNearestBelievers(pOBj);
+                }
+                _nearestPeople[pOBj] = false;
                 pOBj.RegisterOnCultChanged(OnCultChanged);
                 pOBj.RegisterOnDeath(OnUnitDeath);
 
