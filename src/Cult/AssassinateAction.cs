@@ -30,9 +30,11 @@ namespace Cult{
                  
                     // Setting moving to target
                     Vector3 targetPosition = assassinationTarget.transform.position;
-                    // The destination is fixed at the target's position at issue time; the
-                    // coroutine below checks the live distance.
-                    killer.person.OrderStrategy = new MoveToPositionStrategy(killer.person, targetPosition, -1f);
+                    // The destination starts at the target's position at issue time; the
+                    // coroutine below follows the live position, until another order replaces
+                    // this one, and checks the live distance.
+                    _chaseStrategy = new MoveToPositionStrategy(killer.person, targetPosition, -1f);
+                    killer.person.OrderStrategy = _chaseStrategy;
 
                     // This runs on CGC's MonoBehaviour so it outlives this action object.
                     CGC.i.StartCoroutine(GoingToTarget());
@@ -51,12 +53,29 @@ namespace Cult{
         private IEnumerator GoingToTarget()
         {
             float counter = 0;
+            Vector3 lastTargetPosition = assassinationTarget.transform.position;
+            bool isChasing = true;
             // A squared distance of 25 means the strike happens within 5 units. The loop has no
             // timeout, and counter is never read.
-            while ((killer.transform.position - assassinationTarget.transform.position).sqrMagnitude >= 25f)
+            while (assassinationTarget != null && (killer.transform.position - assassinationTarget.transform.position).sqrMagnitude >= 25f)
             {
+                Vector3 liveTargetPosition = assassinationTarget.transform.position;
+                // Once another order has replaced the chase, the killer is no longer steered.
+                if (killer.person.OrderStrategy != _chaseStrategy && killer.person.OrderStrategy != null)
+                    isChasing = false;
+                if (liveTargetPosition != lastTargetPosition && isChasing) {
+                    _chaseStrategy = new MoveToPositionStrategy(killer.person, liveTargetPosition, -1f);
+                    killer.person.OrderStrategy = _chaseStrategy;
+                    lastTargetPosition = liveTargetPosition;
+                }
                 yield return new WaitForSeconds(0.1f);
                 counter += 0.1f;
+            }
+            
+            if (assassinationTarget == null) {
+                killer.person.OrderInteraction = new Shoot(killer.person);
+                killer.person.ActiveInteraction = new Shoot(killer.person);
+                yield break;
             }
             
             killer.StartAnimation(EAnimationParameter.Assassination);
@@ -88,6 +107,7 @@ namespace Cult{
 
         private PersonObject killer;
         private PersonObject assassinationTarget;
+        private MoveToPositionStrategy _chaseStrategy;
 
     }
     
