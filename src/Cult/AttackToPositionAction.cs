@@ -43,9 +43,9 @@ namespace Cult{
 
                     ActingMapObject.OrderStrategy = orderStrategy;
                     if (isWalkable) {
-                        // Movement is sent to the raw point, not the squad offset, and only when
-                        // the offset spot can be walked on.
-                        ActingMapObject.movementCommander.NewDestination(TargetOfActionPosition);
+                        // Movement is sent to the squad offset, and only when the offset spot can
+                        // be walked on.
+                        ActingMapObject.movementCommander.NewDestination(destination);
                     }
                 }
                 else
