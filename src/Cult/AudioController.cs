@@ -346,12 +346,12 @@ namespace Cult
     //hacker move start
     public static void AudioSfxHackerMoveDrone() {
 
-        // Each call creates a new instance without starting it. The value is written to the
-        // parameter handle fetched on the previous call, and then droneMovePar is replaced by the
-        // parameter of the new, unstarted instance.
+        // Each call creates a new instance, fetches its parameter into droneMovePar, writes the
+        // value and starts the instance.
         droneMoveEv = RuntimeManager.CreateInstance(droneMoveEv_string);
-        droneMovePar.setValue(1);
      	droneMoveEv.getParameter("hackerDroneMove",out droneMovePar);
+        droneMovePar.setValue(1);
+        droneMoveEv.start();
 
     }
 
@@ -359,7 +359,8 @@ namespace Cult
     //hacker move stop
     public static void AudioSfxHackerStopDrone() {
 
-        // Same sequence as AudioSfxHackerMoveDrone, but it writes 0.
+        // Creates a new instance, writes 0 to the parameter handle fetched on the previous call,
+        // then replaces droneMovePar with the parameter of the new instance.
         droneMoveEv = RuntimeManager.CreateInstance(droneMoveEv_string);
         droneMovePar.setValue(0);
 	    droneMoveEv.getParameter("hackerDroneMove", out droneMovePar);
@@ -1750,19 +1751,18 @@ namespace Cult
         switch (character) {
             case "Prophet":
                 characterIsDyingEv = RuntimeManager.CreateInstance(characterIsDying_string);
-                // The value goes to the handle from the previous dying event. The handle is
-                // fetched again from the new instance only afterwards, so the new instance's
-                // parameter is not set by this line.
-                characterIsDyingPar.setValue(1);
+                // The handle is fetched from the new instance first, so the value is set on the
+                // instance that is about to start.
      	        characterIsDyingEv.getParameter("isDyingParameter", out characterIsDyingPar);
+                characterIsDyingPar.setValue(1);
                 characterIsDyingEv.start();
                 Debug.Log("prophet is dying");
                 break;
 
             case "Eljon":
                 characterIsDyingEv = RuntimeManager.CreateInstance(characterIsDying_string);
-                characterIsDyingPar.setValue(1);
      	        characterIsDyingEv.getParameter("isDyingParameter", out characterIsDyingPar);
+                characterIsDyingPar.setValue(1);
                 characterIsDyingEv.start();
                 Debug.Log("prophet is dying");
                 break;
@@ -1773,32 +1773,32 @@ namespace Cult
 
             case "FalinRessurected":
                 characterIsDyingEv = RuntimeManager.CreateInstance(characterIsDying_string);
-                characterIsDyingPar.setValue(2);
      	        characterIsDyingEv.getParameter("isDyingParameter", out characterIsDyingPar);
+                characterIsDyingPar.setValue(2);
                 characterIsDyingEv.start();
                 Debug.Log("falin is dying");
                 break;
 
             case "FalinAtStart":
                 characterIsDyingEv = RuntimeManager.CreateInstance(characterIsDying_string);
-                characterIsDyingPar.setValue(2);
      	        characterIsDyingEv.getParameter("isDyingParameter", out characterIsDyingPar);
+                characterIsDyingPar.setValue(2);
                 characterIsDyingEv.start();
                 Debug.Log("falin is dying");
                 break;
 
             case "Shirin":
                 characterIsDyingEv = RuntimeManager.CreateInstance(characterIsDying_string);
-                characterIsDyingPar.setValue(3);
      	        characterIsDyingEv.getParameter("isDyingParameter", out characterIsDyingPar);
+                characterIsDyingPar.setValue(3);
                 characterIsDyingEv.start();
                 Debug.Log("shereen is dying");
                 break;
 
             case "Phreak":
                 characterIsDyingEv = RuntimeManager.CreateInstance(characterIsDying_string);
-                characterIsDyingPar.setValue(4);
      	        characterIsDyingEv.getParameter("isDyingParameter", out characterIsDyingPar);
+                characterIsDyingPar.setValue(4);
                 characterIsDyingEv.start();
                 Debug.Log("phreak is dying");
                 break;
@@ -1816,18 +1816,18 @@ namespace Cult
         switch (character) {
             case "Prophet":
                 characterIsUnderAttackEv = RuntimeManager.CreateInstance(characterIsUnderAttack_string);
-                // As in the dying VO, the value is written before the new instance's parameter
-                // handle is fetched.
-                characterIsUnderAttackPar.setValue(1);
+                // As in the dying VO, the new instance's parameter handle is fetched before the
+                // value is written.
      	        characterIsUnderAttackEv.getParameter("isUnderAttackParameter", out characterIsUnderAttackPar);
+                characterIsUnderAttackPar.setValue(1);
                 characterIsUnderAttackEv.start();
                 Debug.Log("prophet is dying");
                 break;
 
             case "Eljon":
                 characterIsUnderAttackEv = RuntimeManager.CreateInstance(characterIsUnderAttack_string);
-                characterIsUnderAttackPar.setValue(1);
      	        characterIsUnderAttackEv.getParameter("isUnderAttackParameter", out characterIsUnderAttackPar);
+                characterIsUnderAttackPar.setValue(1);
                 characterIsUnderAttackEv.start();
                 Debug.Log("prophet is dying");
                 break;
@@ -1838,32 +1838,32 @@ namespace Cult
 
             case "FalinRessurected":
                 characterIsUnderAttackEv = RuntimeManager.CreateInstance(characterIsUnderAttack_string);
-                characterIsUnderAttackPar.setValue(2);
      	        characterIsUnderAttackEv.getParameter("isUnderAttackParameter", out characterIsUnderAttackPar);
+                characterIsUnderAttackPar.setValue(2);
                 characterIsUnderAttackEv.start();
                 Debug.Log("falin is dying");
                 break;
 
             case "FalinAtStart":
                 characterIsUnderAttackEv = RuntimeManager.CreateInstance(characterIsUnderAttack_string);
-                characterIsUnderAttackPar.setValue(2);
      	        characterIsUnderAttackEv.getParameter("isUnderAttackParameter", out characterIsUnderAttackPar);
+                characterIsUnderAttackPar.setValue(2);
                 characterIsUnderAttackEv.start();
                 Debug.Log("falin is dying");
                 break;
 
             case "Shirin":
                 characterIsUnderAttackEv = RuntimeManager.CreateInstance(characterIsUnderAttack_string);
-                characterIsUnderAttackPar.setValue(3);
      	        characterIsUnderAttackEv.getParameter("isUnderAttackParameter", out characterIsUnderAttackPar);
+                characterIsUnderAttackPar.setValue(3);
                 characterIsUnderAttackEv.start();
                 Debug.Log("shereen is dying");
                 break;
 
             case "Phreak":
                 characterIsUnderAttackEv = RuntimeManager.CreateInstance(characterIsUnderAttack_string);
-                characterIsUnderAttackPar.setValue(4);
      	        characterIsUnderAttackEv.getParameter("isUnderAttackParameter", out characterIsUnderAttackPar);
+                characterIsUnderAttackPar.setValue(4);
                 characterIsUnderAttackEv.start();
                 Debug.Log("phreak is dying");
                 break;
