@@ -87,10 +87,7 @@ namespace Cult
         /// </summary>
         IEnumerator Start()
         {
-            if (!onWhichSceneToAppear.Contains(CGC.i.mapSettings.sceneName))
-            {
-                gameObject.SetActive(false);
-            }
+            bool hideAfterSearch = !onWhichSceneToAppear.Contains(CGC.i.mapSettings.sceneName);
             while (!CGC.i.NetworkSceneLauncher.LevelInitialized)
             {
                 yield return new WaitForSeconds(1f);
@@ -143,7 +140,10 @@ namespace Cult
                     }
                     break;
             }
-
+            if (hideAfterSearch)
+            {
+                gameObject.SetActive(false);
+            }
         }
 
         internal override void TryPassiveConvert(Cult newCult, int convertValue)
