@@ -55,7 +55,7 @@ namespace Cult
 			} 
 		}
 
-		internal bool Usable => _resourceBuilding.IsNullOrEmpty();
+		internal bool Usable => !_resourceBuilding.IsNullOrEmpty();
 		
 		/// <summary>
 		/// Indexes the per-level array with the level's integer value. The array must hold an entry
