@@ -110,6 +110,7 @@ namespace Cult
 			{
 				if (rows[j].IsNullOrEmpty()) continue;
 				string[] values = rows[j].Split(separator[0]);
+				if (values.Length < 3) continue;
 				string name = values[2];
 				// Rows with no name, or only the '\r' left by splitting on '\n', are dropped and
 				// leave the current category unchanged.
