@@ -88,9 +88,11 @@ namespace Cult {
 						// the warped time.
 						newPos += direction * Time.deltaTime * Mathf.Sin(time * speed) * damper * range /2f * multiplier * 1;
 						// Velocity is set so SmoothDamp reaches newPos in about one frame; a zero
-						// deltaTime here would divide by zero.
-						velocity = (newPos - transform.position) / Time.deltaTime;
-					   transform.position = Vector3.SmoothDamp(transform.position, newPos, ref velocity, Time.deltaTime);
+						// deltaTime (paused game) skips the move.
+						if (Time.deltaTime > 0f) {
+							velocity = (newPos - transform.position) / Time.deltaTime;
+						   transform.position = Vector3.SmoothDamp(transform.position, newPos, ref velocity, Time.deltaTime);
+						}
 					   
 					   // If something else rotated the camera since the last frame, the base
 					   // rotation is taken from the camera again.
