@@ -42,7 +42,7 @@ namespace Cult {
 
         // The spot is 4 units from the prophet on shereen's side, so she stops in front of him
         // instead of walking onto him.
-        _targetPosition = prophet.transform.position - (shereen.transform.position - prophet.transform.position).normalized * 4;
+        _targetPosition = prophet.transform.position + (shereen.transform.position - prophet.transform.position).normalized * 4;
         _shereenObject = shereen as PersonObject;
         if (_shereenObject != null) {
           _shereenObject.person.OrderStrategy = new MoveToPositionStrategy(_shereenObject.person, _targetPosition);
