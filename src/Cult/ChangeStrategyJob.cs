@@ -15,8 +15,8 @@ namespace Cult {
     }
 
     public override void activate() {
-      // Nothing changes unless objectToFollow is set, even for strategies that do not use it.
-      if (objectToFollow != null) {
+      // Nothing changes for the follow strategy unless objectToFollow is set.
+      if (whatStrategy != Strategy.PossibleStrategies.FollowObjectWithOffsetStrategy || objectToFollow != null) {
         for (int i = 0; i < forWho.Length; i++) {
           var personObject = forWho[i] as PersonObject;
           if (personObject != null) {
