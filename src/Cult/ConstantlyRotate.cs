@@ -14,9 +14,9 @@ namespace Cult
         // Update is called once per frame
         void Update()
         {
-            // Edits the stored quaternion's raw z component, not an Euler angle. The result is
+            // Applies a small rotation about the z axis to the stored quaternion. The result is
             // assigned as the rotation every frame.
-            originalRotation.z += 5 * Time.deltaTime;
+            originalRotation *= Quaternion.AngleAxis(5 * Time.deltaTime, Vector3.forward);
             transform.rotation = originalRotation;
         }
     }
