@@ -29,10 +29,10 @@ namespace Cult
         public override bool IsRealized()
         {
             int peopleCounter = 0;
-            // Unlike isFailed, this loop has no null check on believers.
+            // Like isFailed, this loop skips null believers.
             foreach (PersonObject beliver in CGC.i.PlayersControler.localPlayer.Cult.belivers)
             {
-                if (beliver.PersonType == whatsNeeded.type)
+                if (beliver != null && beliver.PersonType == whatsNeeded.type)
                 {
                     peopleCounter++;
                 }
