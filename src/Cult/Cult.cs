@@ -1171,10 +1171,9 @@ namespace Cult
                     var faithAddedToBelievers = AddFaithToBelievers(believersList, availableFaith, faithPerUnit);
                     if (faithAddedToBelievers > 0)
                     {
-                        // This hands availableFaith back to the temples, not only the part the
-                        // believers did not absorb. The whole release is cancelled as soon as any
-                        // amount was left over.
-                        AddFaithToTemples(availableFaith);
+                        // This hands back to the temples only the part the believers did not
+                        // absorb.
+                        AddFaithToTemples(faithAddedToBelievers);
                     }
 
                     SpawnFaithReleaseParticles(believersList, availableFaith, faithReleaseTemples);
