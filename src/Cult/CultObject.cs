@@ -190,6 +190,12 @@ public class CultObject : PunBehaviour, ISavable {
 				cult.CalculateStats ();
 				_lastTimeRecalculateStats = CGC.time;
 			}
+			if (CGC.time - _lastTimeIncomeCalculated > INCOME_CALCULATION_INTERVAL)
+			{
+				_lastTimeIncomeCalculated = CGC.time;
+				CalculateFaithIncome();
+				CalculateMoneyIncome();
+			}
 
 			cult.UpdateConvertedCitizens();
 		}
@@ -218,7 +224,6 @@ public class CultObject : PunBehaviour, ISavable {
 		if (changeAmount > 0)
 		{
 			_sumOfMoneyIncome += changeAmount;
-			CalculateMoneyIncome();
 		}
 		OnMoneyChanged();
 	}
@@ -228,7 +233,6 @@ public class CultObject : PunBehaviour, ISavable {
 		if (changeAmount > 0)
 		{
 			_sumOfFaithIncome += changeAmount;
-			CalculateFaithIncome();
 		}
 		OnFaithChanged();
 	}
