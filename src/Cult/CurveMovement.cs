@@ -21,6 +21,7 @@ namespace Cult
         private bool setAlready = false;
         private Vector3 startingPos;
         private float time = 0;
+        private int lastFrame = -1;
 
         public bool backToPosition = false;
 
@@ -39,6 +40,8 @@ namespace Cult
         public void Set(GameObject target, GameObject startingObject)
         {
             BackToPosition(); //Back In case it was during action
+            time = 0;
+            setAlready = false;
 
             targetObj = target;
             startingPos = startingObject.transform.position;
@@ -72,8 +75,12 @@ namespace Cult
                     startingPos = transform.position;
                 }
 
-                // OnRenderObject can run once per rendering camera, and each call adds deltaTime.
-                time += Time.deltaTime;
+                // OnRenderObject can run once per rendering camera, so deltaTime is added once per frame.
+                if (Time.frameCount != lastFrame)
+                {
+                    lastFrame = Time.frameCount;
+                    time += Time.deltaTime;
+                }
 
                 // Lerp clamps at 1, so after transitionTime the object sits on the target.
                 transform.position = Vector3.Lerp(startingPos, targetObj.transform.position, time / transitionTime);
@@ -84,9 +91,10 @@ namespace Cult
                     // reach 0 at 5 s. The curves take absolute seconds, not a 0–1 fraction.
                     if (time / transitionTime >= percentageOfPathToDecay / 100)
                     {
-                        transform.position += (1 - (time / transitionTime)) * curveX.Evaluate(time) * transform.right;
-                        transform.position += (1 - (time / transitionTime)) * curveY.Evaluate(time) * transform.up;
-                        transform.position += (1 - (time / transitionTime)) * curveZ.Evaluate(time) * transform.forward;
+                        float decay = (1 - (time / transitionTime)) / (1 - percentageOfPathToDecay / 100);
+                        transform.position += decay * curveX.Evaluate(time) * transform.right;
+                        transform.position += decay * curveY.Evaluate(time) * transform.up;
+                        transform.position += decay * curveZ.Evaluate(time) * transform.forward;
                     }
                     else
                     {
