@@ -162,7 +162,7 @@ namespace Cult
 				// the tooltip moves to _parent; re-parenting keeps the world position, so scale
 				// and rotation are reset afterwards.
 				DescriptionObject.transform.SetParent(base.transform);
-				DescriptionObject.transform.localPosition = base.transform.localPosition + new Vector3(offsetX, offsetY);
+				DescriptionObject.transform.localPosition = new Vector3(offsetX, offsetY);
 				DescriptionObject.transform.SetParent(_parent);
 				DescriptionObject.transform.localScale = Vector3.one;
 				DescriptionObject.transform.localRotation = Quaternion.Euler(Vector3.zero);
@@ -230,6 +230,7 @@ namespace Cult
 			if (customDescription)
 			{
 				customDescription.SetActive(false);
+				HideDescription();
 			}
 			else
 			{
