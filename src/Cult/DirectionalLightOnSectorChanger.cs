@@ -22,9 +22,9 @@ namespace Cult
 		{
 			if (changingColors)
 			{
-				if (interpolationLevel > 1)
+				if (interpolationLevel > transitionTime)
 				{
-					interpolationLevel = 1;
+					interpolationLevel = transitionTime;
 				}
 					// The factor is elapsed time / transitionTime; with 0.5 s, 0.25 s in gives the
 					// halfway colour. Lerp clamps the factor at 1, so the exact target is reached
