@@ -53,10 +53,10 @@ namespace Cult
                             _enemyPlayer.Cult.belivers[_index].ForceInstantConvert(_localCult, false, false);                        
                         }                    
                 }
-                // Walks backwards because converting can take a believer out of the list; stopping
-                // at 0 means index 0 is never converted.
+                // Walks backwards because converting can take a believer out of the list; stops
+                // once index 0 has been handled.
                 _index--;
-                if(_index <= 0)
+                if(_index < 0)
                 {
                     _jobStarted = false;
                 }
