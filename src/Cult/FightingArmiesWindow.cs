@@ -36,6 +36,7 @@ namespace Cult{
         private IReadOnlyList<PersonTypeDescriptor> _personDescriptors;
 
         private Coroutine spawnLastGroup;
+        private Dictionary<InputField, int> inputDescriptorIndex = new Dictionary<InputField, int>();
 
         /// <summary>
         /// The descriptor list is cached on first read. This relies on pbm being set, which
@@ -66,7 +67,9 @@ namespace Cult{
             }
             // Each time the window is enabled, every spawning window's inputs and labels are
             // rebuilt from the descriptor list.
+            inputDescriptorIndex.Clear();
             foreach(SpawningWindow sw in spawningWindows) {
+                sw.inputs.Clear();
 
                 // Destroy is deferred to the end of the frame, so childCount stays the same during
                 // this loop and GetChild(a) stays valid.
@@ -85,6 +88,7 @@ namespace Cult{
                         GameObject text = Instantiate(textPrefab, sw.textsParent.transform);
                         text.GetComponentInChildren<Text>().text = typedes.DisplayedName;
                         sw.inputs.Add(obj.GetComponent<InputField>());
+                        inputDescriptorIndex[obj.GetComponent<InputField>()] = a;
                     }
                 }
             }
@@ -165,8 +169,8 @@ namespace Cult{
                         initializers.Add(ini);
                         ini.sidesSwitchingEnabled = false;
                         ini.OwnersCult = ownersCult;
-                        // The input's sibling index selects which descriptor type to spawn.
-                        ini.personType = PersonDescriptors[a.transform.GetSiblingIndex()].type;
+                        // The descriptor index recorded for the input selects which type to spawn.
+                        ini.personType = PersonDescriptors[inputDescriptorIndex[a]].type;
                         ini.overrideToStrategy = Strategy.PossibleStrategies.StandStrategy;
                         ini.onWhichMissionsToAppear.Find(x => x.levelName == CGC.i.mapSettings.sceneName).dontSpawnImmediately = false;
                         // One unit is spawned every 0.02 s, so 10 units take about 0.2 s.
@@ -211,7 +215,7 @@ namespace Cult{
                         initializers.Add(ini);
                         ini.sidesSwitchingEnabled = false;
                         ini.OwnersCult = ownersCult;
-                        ini.personType = PersonDescriptors[a.transform.GetSiblingIndex()].type;
+                        ini.personType = PersonDescriptors[inputDescriptorIndex[a]].type;
                         ini.overrideToStrategy = Strategy.PossibleStrategies.StandStrategy;
                         ini.onWhichMissionsToAppear.Find(x => x.levelName == CGC.i.mapSettings.sceneName).dontSpawnImmediately = false;
                         yield return new WaitForSeconds(0.02f);
