@@ -40,7 +40,8 @@ namespace Cult
             RandomAttackingWavesSpawner waveSpawner = null;
             // If the scene is not loaded, the scene struct is invalid and no spawner is found, so
             // only the error is logged.
-            List<GameObject> allRootsObjects = SceneManager.GetSceneByName(OnWhichSectorToLook.ToString()).GetRootGameObjects().ToList();
+            Scene sectorScene = SceneManager.GetSceneByName(OnWhichSectorToLook.ToString());
+            List<GameObject> allRootsObjects = sectorScene.IsValid() && sectorScene.isLoaded ? sectorScene.GetRootGameObjects().ToList() : new List<GameObject>();
             foreach (GameObject gameObject in allRootsObjects)
             {
                 if (gameObject != null)
