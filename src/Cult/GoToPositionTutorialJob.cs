@@ -53,6 +53,7 @@ namespace Cult
 
 				if (needAny)
 				{
+					result = true;
 					break;
 				}
 			}
