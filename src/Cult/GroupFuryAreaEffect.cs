@@ -57,7 +57,10 @@ namespace Cult
             for (int i = _objectsToAffect.Count - 1; i >= 0; --i)
             {
                 PersonObject val = _objectsToAffect[i] as PersonObject;
-                val.StopModifier(ModifierDescriptor.EModifierType.GodIsWithUs);
+                if (val != null)
+                {
+                    val.StopModifier(ModifierDescriptor.EModifierType.GodIsWithUs);
+                }
                 _objectsToAffect.Remove(val);
             }
         }
