@@ -25,6 +25,7 @@ namespace Cult
         [SerializeField] private GameObject _destroyedHQModel;
         internal List<PersonObject> nearestBelievers = new List<PersonObject>();
         private bool _died;
+        private bool _destructionStarted;
 
         private bool readyv;
         private GameObject _token;
@@ -113,18 +114,19 @@ namespace Cult
 
         public override void Die()
         {
-            // Guards against running the destruction more than once, for example locally and again
-            // by RPC.
-            if (_died) return;
+            // Guards against running the destruction more than once; a later call by RPC only runs
+            // what an earlier local call skipped.
+            if (_died && (!diedByRpc || _destructionStarted)) return;
 
+            var firstCall = !_died;
             _died = true;
 
             if (_token != null) _token.gameObject.SetActive(false);
 
-            if (Cult.IsEnemy)
+            if (firstCall && Cult.IsEnemy)
                 Achievements.Unlock(EAchievement.DestroyEnemySanctuary);
 
-            base.Die();
+            if (firstCall) base.Die();
 
             // The master client tells the others about the death. Any other client only goes on to
             // the explosion and game end when Die was reached through that RPC.
@@ -132,6 +134,8 @@ namespace Cult
                 photonView.RPC("Rpcdie", PhotonTargets.Others);
             else if (!diedByRpc)
                 return;
+
+            _destructionStarted = true;
 
             var hqExplosion = GameFlowController.i.PrefabsManager.Other.HQExplosion;
             var vertisalOffset = new Vector3(0,11.8f,0);
