@@ -21,8 +21,8 @@ namespace Cult
 
         internal void ChangeBackButtonMethod(UnityEngine.Events.UnityAction method)
         {
-            // Adds a listener rather than replacing one, so every call adds another handler to the
-            // back button.
+            // Replaces the runtime listeners, so only the latest handler runs on the back button.
+            _backButton.onClick.RemoveAllListeners();
             _backButton.onClick.AddListener(method);
         }
 
@@ -85,14 +85,14 @@ namespace Cult
         public void DeactivateHeader(HeaderButton headerToDeactivate)
         {
             headerToDeactivate.gameObject.SetActive(false);
-            // If the main tab is removed, the first other header that has a HeaderButton is
-            // promoted, even if that header is inactive.
+            // If the main tab is removed, the first other active header that has a HeaderButton is
+            // promoted.
             if (headerToDeactivate.IsMain())
             {
                 foreach (GameObject header in _headers)
                 {
                     HeaderButton headerButton = header.GetComponent<HeaderButton>();
-                    if (headerButton != null && headerToDeactivate.gameObject != header)
+                    if (headerButton != null && headerToDeactivate.gameObject != header && header.activeSelf)
                     {
                         headerButton.ChangeState(HeaderButton.EState.Enlarged);
                         break;
