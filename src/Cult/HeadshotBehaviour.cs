@@ -65,6 +65,7 @@ namespace Cult {
         internal void Shoot(OnMapObject target, IAtackable damageSource) {
             _shooting = true;
             InternalShoot(target, damageSource, _sniperShotMuzleFlash, _sniperShotProjectile, _sniperShotMuzleFlashPreparation);
+            _shooting = false;
             // Line and marker are removed even when InternalShoot skipped the shot for lack of a
             // shooter or target.
             HideLine();
@@ -116,6 +117,8 @@ namespace Cult {
         }
 
         internal void HideMarkers() {
+            // An aim ended before the shot also returns the preparation effect to the normal one.
+            _shooting = false;
             HideLine();
             DespawnMarker();
         }
