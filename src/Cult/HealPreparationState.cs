@@ -14,9 +14,10 @@ namespace Cult
             if (personTarget != null && actingPersonObject.CanUseFaithToHeal())
             {
                 AutoHealParticle particleInfo = PrefabsManager.Particles.skillsParticles.autohealparticle;
-                // The healer particle is used for a fully healed target, and the burst and text
-                // for one still wounded; the branches are checked in that order.
-                if (personTarget.IsFullyHealed())
+                // A wounded target gets the healer particle, the being-healed effect (stopped once
+                // it is fully healed), and the burst and text of the coming heal; a fully healed
+                // target, which HealActiveState does not heal, gets none of them.
+                if (!personTarget.IsFullyHealed())
                 {
                     if (actingPersonObject.healerParticle == null)
                     {
@@ -25,10 +26,6 @@ namespace Cult
                     }
                     
                     personTarget.EffectsHandler.StartHealing(actingPersonObject);
-                    
-                }
-                else
-                {
                     actingPersonObject.ForceImmediateAnimation(EAnimationParameter.PrayPerson);
                     MakeFloatingText();
                     personTarget.EffectsHandler.BurstEffect(particleInfo.burst);
