@@ -74,8 +74,10 @@ namespace Cult.Helper
             catch (Exception e)
             {
                 Debug.LogError(e);
-                // Returning here leaves _loadingInProgress set, which blocks every later load
-                // until ResetStatus is called.
+                // An unreadable sheet is only logged: its callback is dropped and the busy flag
+                // cleared, so later loads still run.
+                _onSheetLoadedCallback = null;
+                _loadingInProgress = false;
                 return;
             }
 
