@@ -31,6 +31,7 @@ namespace Cult
                     actualEscapePoint = escapePoints[0];
                     hereticPobj.MovementCommander.NewDestination(actualEscapePoint.transform.position);
                     initialized = true;
+                    return;
                 }                
                 else
                 {
@@ -38,8 +39,7 @@ namespace Cult
                     return;
                 }
             }
-            // The first call falls through here too, so the heretic is at once sent on to point 1,
-            // or back to 0 when there is one point.
+            // Later calls send the heretic on to the next point, or back to 0 after the last one.
             int index = escapePoints.IndexOf(actualEscapePoint);
             if (index == (escapePoints.Count - 1))
             {
