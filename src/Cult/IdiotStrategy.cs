@@ -25,7 +25,8 @@ namespace Cult
 		public IdiotStrategy(Person person = null) : base(person)
 		{
 			StrategyName = "Passive";
-			FindNextPosition();
+			if (person != null)
+				FindNextPosition();
 		}
 
 		public override PossibleStrategies StrategyType
@@ -80,7 +81,7 @@ namespace Cult
 			Vector3 newPosition = CurrentDestination;
 
 			_randomPointInRange = Random.insideUnitSphere;
-			_randomPointInRange.y = _person.pObj.transform.position.y;
+			_randomPointInRange.y = 0;
 
 			if (CGC.i.LevelControl.ControlPoints.Count != 0)
 			{
