@@ -25,6 +25,7 @@ namespace Cult
         {
             PersonObject personObject = ActingOnMapObject as PersonObject;
             PersonObject person = targetOfAction as PersonObject;
+            int baseFaithCost = faithCost;
             // Prophets and scanning drones are rejected outright, as is any non-person caster or
             // target.
             if (personObject != null && person != null && !person.IsProphet &&
@@ -37,13 +38,13 @@ namespace Cult
                     return false;
                 }
 
-                if (!targetOfAction.IsAllyTo(ActingOnMapObject))
+                if (targetOfAction.IsAllyTo(ActingOnMapObject))
                 {
                     UnActivateAction(true);
                     return false;
                 }
 
-                // Doubles the stored cost on every attempt; the field is not restored afterwards.
+                // Doubles the stored cost for this attempt; the field is restored afterwards.
                 // For a police guard the cost is instead activationDistance times 1.125, e.g. 8
                 // gives 9.
                 faithCost *= 2;
@@ -60,8 +61,10 @@ namespace Cult
 
             // Conversion is attempted only after the base execute has accepted and charged the
             // action.
-            if (person.CanBeConverted(ActingOnMapObject.Cult) && base.TryToExecute() &&
-                person.TryInstantConvert(ActingOnMapObject.Cult))
+            bool converted = person.CanBeConverted(ActingOnMapObject.Cult) && base.TryToExecute() &&
+                person.TryInstantConvert(ActingOnMapObject.Cult);
+            faithCost = baseFaithCost;
+            if (converted)
             {
                 UnActivateAction();
                 return true;
