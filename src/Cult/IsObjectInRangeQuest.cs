@@ -63,9 +63,9 @@ namespace Cult
             // point fails it at once.
             if (forWho2 == null || forWho2.IsDead() ||
                 (targetPointObject != null && (forWho2.transform.position - targetPointObject.transform.position).sqrMagnitude > range * range) ||
-                (isTargetNeedsToBeConverted && targetPointObject.GetComponent<OnMapObject>().Cult != CGC.i.PlayersControler.localPlayer.Cult))
+                (isTargetNeedsToBeConverted && forWho2.Cult != CGC.i.PlayersControler.localPlayer.Cult))
             {
-                if (defeatReasonOnFail)
+                if (defeatReasonOnFail && forWho2 != null)
                 {
                     // Passes the object's displayed name to the summary panel as extra defeat
                     // text.
