@@ -127,14 +127,17 @@ namespace Cult
                     }
 
                     player.prophet = hqProphet as PersonObject;
-                    // The prophet stores the player's index, so the index order of players must
-                    // stay fixed.
-                    player.prophet.prophetOf = i;
-                    player.prophet.gameObject.SetActive(true);
-
-                    if (player.prophet.IsProphet == false)
+                    if (player.prophet != null)
                     {
-                        player.prophet.person.makeProphet(player.Cult);
+                        // The prophet stores the player's index, so the index order of players must
+                        // stay fixed.
+                        player.prophet.prophetOf = i;
+                        player.prophet.gameObject.SetActive(true);
+
+                        if (player.prophet.IsProphet == false)
+                        {
+                            player.prophet.person.makeProphet(player.Cult);
+                        }
                     }
                 }
 
