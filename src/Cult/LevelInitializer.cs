@@ -103,6 +103,7 @@ namespace Cult
                 {
                     FowManager.dontDoAnything = true;
                     DestroyImmediate(gameObject);
+                    return;
                 }
 
                 FowManager.FogOfWarDynamicBlockers = GameFlowController.i.GameMechanicsParameters.gameMechanics.FogOfWarDynamicBlockers;
@@ -265,9 +266,10 @@ namespace Cult
                         }
                         else if (fi.GetValue(element) is GameObject && (fi.GetValue(element) as GameObject) != null && (fi.GetValue(element) as GameObject).GetComponent<PersonObjectInitializer>() != null)
                         {
-                            // The mission entry is looked up without a null check, so any
-                            // GameObject that has an initializer must list the current scene.
-                            if (!(fi.GetValue(element) as GameObject).GetComponent<PersonObjectInitializer>().onWhichMissionsToAppear.Find(x => x.levelName == CGC.i.mapSettings.sceneName).dontSpawnImmediately)
+                            // The GameObject is swapped only when its initializer lists the current
+                            // scene and is not marked dontSpawnImmediately.
+                            var missionEntry = (fi.GetValue(element) as GameObject).GetComponent<PersonObjectInitializer>().onWhichMissionsToAppear.Find(x => x.levelName == CGC.i.mapSettings.sceneName);
+                            if (missionEntry != null && !missionEntry.dontSpawnImmediately)
                             {
                                 PersonObjectInitializer objectInitializer = (fi.GetValue(element) as GameObject).GetComponent<PersonObjectInitializer>();
                                 fi.SetValue(element, objectInitializer.PersonView.gameObject);
