@@ -117,10 +117,13 @@ namespace Cult {
 				}
 			}
 			_squadsPanel.gameObject.SetActive(!shouldHideSquadsPanel);
-			// Trims pool entries past the length of the incoming list. Trimmed entries are dropped
-			// from the list but not destroyed.
-			if (squadList.Count - objectList.Count > 0) {
-				squadList.RemoveRange(objectList.Count, squadList.Count - objectList.Count);
+			// Trims pool entries past the last widget used in this call. Trimmed entries are dropped
+			// from the list and destroyed.
+			if (squadList.Count - squadListPosition > 0) {
+				for (int i = squadListPosition; i < squadList.Count; i++) {
+					Destroy(squadList[i].gameObject);
+				}
+				squadList.RemoveRange(squadListPosition, squadList.Count - squadListPosition);
 			}
 		}
 
