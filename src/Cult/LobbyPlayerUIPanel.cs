@@ -149,6 +149,12 @@ namespace Cult
                 return;
             }
 
+            if (lobbyPlayer == null)
+            {
+                ready.interactable = false;
+                return;
+            }
+
             ready.interactable = true;
 			nickLabel.text = lobbyPlayer.nick;
             SwitchRole.GetComponentInChildren<Text>().text = lobbyPlayer.nick;
