@@ -712,6 +712,7 @@ namespace Cult {
 			float distanceFromPointInCenter = Mathf.Tan(cameraTiltRad) * transform.position.y;
 			Vector3 fix = distanceFromPointInCenter * CameraParameters.minimapOffsetMultiplier * forward.normalized;
 			Vector3 newPosition = worldPosition + fix;
+			newPosition.y = transform.position.y;
 			transform.position = ClampCameraPosition(newPosition);
 		}
 	}
