@@ -27,9 +27,9 @@ namespace Cult
             }
             set
             {
-                // Setting null twice overwrites _lastPointingAt with null, ending the grace period
-                // early.
-                if (value == null)
+                // Only the first null after a target records the timestamp and the remembered
+                // object.
+                if (value == null && _pointingAt != null)
                 {
                     _nullifiedTimeStamp = CGC.time;
                     _lastPointingAt = _pointingAt;
