@@ -172,14 +172,16 @@ namespace Cult
             else
             {
                 base.UseAction(action, overrideExecutingUnitOrSquad, isSquadMember);
-                photonView.RPC("RpcPickAction", PhotonTargets.Others, action.GetHashCode(), overrideExecutingUnitOrSquad);
+                var executor = overrideExecutingUnitOrSquad ?? action.ActingOnMapObject;
+                photonView.RPC("RpcPickAction", PhotonTargets.Others, action.GetHashCode(), executor != null ? executor.netId : 0);
             }
         }
 
         [PunRPC]
         private void RpcPickAction(int actionId, int wyb)
         {
-            var uo = PhotonView.Find(wyb).GetComponent<OnMapObject>();
+            var view = PhotonView.Find(wyb);
+            var uo = view != null ? view.GetComponent<OnMapObject>() : null;
             var action = (uo != null)
                         ? uo.GetAction((ActionBase.PossibleActions)actionId)
                         : ActionBase.ActionFactory((ActionBase.PossibleActions)actionId);
