@@ -536,7 +536,19 @@ namespace Cult
                 onMapObject.InitializeFoWRevealerFromDescriptor();
             }
 
-            SceneManager.SetActiveScene(SceneManager.GetSceneByName("ControllingObjectsScene"));
+            Scene scene = SceneManager.GetSceneByName("ControllingObjectsScene");
+
+            if (scene.isLoaded)
+            {
+                SceneManager.SetActiveScene(scene);
+            }
+
+            scene = SceneManager.GetSceneByName("ControllingObjectsSceneWithoutStory");
+
+            if (scene.isLoaded)
+            {
+                SceneManager.SetActiveScene(scene);
+            }
 
             ReadyForLoading = true;
 
