@@ -185,7 +185,7 @@ namespace Cult
         {
             if (_photonStartingCoroutine != null)
             {
-                StopCoroutine(_photonStartingCoroutine);
+                GameFlowController.i.StopCoroutine(_photonStartingCoroutine);
                 _photonStartingCoroutine = null;
             }
             // The coroutine runs on GameFlowController so that it survives this object. Any
