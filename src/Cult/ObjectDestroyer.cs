@@ -17,13 +17,26 @@ namespace Cult{
         private bool decalSpawned;
         private float passedTimeOfDisappearing;
         ParticleSystem myParticle;
+        Color myParticleStartColor;
         GameObject decal;
 
         void Awake()
         {
-            // startingTime is set only in Awake.
+            // startingTime is set in Awake and again each time the object is enabled.
             startingTime = CGC.time;
             myParticle = GetComponent<ParticleSystem>();
+            if (myParticle != null)
+                myParticleStartColor = myParticle.startColor;
+        }
+
+        void OnEnable()
+        {
+            startingTime = CGC.time;
+            decalSpawned = false;
+            passedTimeOfDisappearing = 0f;
+            // A reused object starts again with the alpha its particle had before fading.
+            if (myParticle != null)
+                myParticle.startColor = myParticleStartColor;
         }
 
 
