@@ -237,6 +237,7 @@ namespace Cult {
 			Gizmos.DrawIcon(transform.position + Vector3.up, "Revealer.png");
 		}
 
+		[PunRPC]
 		private void RpcChangeFaction(int _Faction) {
 			if (!PhotonNetwork.isMasterClient) {
 				ChangeFaction(_Faction);
@@ -270,7 +271,7 @@ namespace Cult {
 					InitializeFoWRevealerFromDescriptor();
 					
 					if (PhotonNetwork.isMasterClient) {
-						this.RpcChangeFaction(_faction);
+						photonView.RPC("RpcChangeFaction", PhotonTargets.Others, _faction);
 					}
 				}
 			}
@@ -1974,6 +1975,7 @@ namespace Cult {
 			if (stream.isWriting) //declares who will send data, this prop will be filled only on clientie that is owner
 			{
 				// Written only by the owning client.
+				stream.SendNext(closeToProphetDistance);
 				stream.SendNext(_hp);
 				stream.SendNext(_maxhp);
 				stream.SendNext(Cult);
