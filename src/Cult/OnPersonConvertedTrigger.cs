@@ -5,7 +5,7 @@ using UnityEngine;
 namespace Cult{
     /// <summary>
     /// Once the level is initialized, checks whomToConvert's cult every timeInterval seconds. It
-    /// fires when that cult differs from the target cult.
+    /// fires when that cult matches the target cult.
     /// </summary>
     public class OnPersonConvertedTrigger : MonoBehaviour
     {
@@ -50,8 +50,8 @@ namespace Cult{
 
         public void activationCheck()
         {
-            // Fires on every check while the cult differs, not only once.
-            if (whomToConvert.Cult != targetCult)
+            // Fires on every check while the cult matches, not only once.
+            if (whomToConvert.Cult == targetCult)
             {
                 OnConverted();
             }
@@ -59,7 +59,7 @@ namespace Cult{
 
 
         /// <summary>
-        /// Animation enables a disabled Animator, Rigidbody sets isKinematic to true, and
+        /// Animation enables a disabled Animator, Rigidbody sets isKinematic to false, and
         /// GameObject activates an inactive object.
         /// </summary>
         internal virtual void OnConverted() {
@@ -78,8 +78,8 @@ namespace Cult{
                 if (triggerTargets.Exists(x => x == TriggerTarget.Rigidbody)) {
                     if (obj.GetComponent<Rigidbody>()) {
                         {
-                            if (!obj.GetComponent<Rigidbody>().isKinematic) {
-                                obj.GetComponent<Rigidbody>().isKinematic = true;
+                            if (obj.GetComponent<Rigidbody>().isKinematic) {
+                                obj.GetComponent<Rigidbody>().isKinematic = false;
 
                             }
                         }
