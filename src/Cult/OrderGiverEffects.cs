@@ -62,7 +62,7 @@ namespace Cult
         private void OnTargetOrdered(OnMapObject target)
         {
             PersonObject dominant = SelectedSquad.Dominant as PersonObject;
-            if (dominant != null && !dominant.Cult.IsLocalPlayerFaction)
+            if (dominant != null && dominant.Cult.IsLocalPlayerFaction)
             {
                 AudioController.AudioVoCharacterAttack(dominant.TruePersonType.ToString(), target.transform.position);
             }
