@@ -273,11 +273,11 @@ namespace Cult
         public void goToProphet()
         {
             var tmp = CGC.i.PlayersControler.localPlayer.prophet;
-            perspos = tmp.transform.position;
-            nextPosition = FindNextPerson();
-            goingToObject = true;
             if (tmp != null)
             {
+                perspos = tmp.transform.position;
+                nextPosition = FindNextPerson();
+                goingToObject = true;
                 CGC.i.PlayersControler.localPlayer.SelectProphet();
             }
         }
@@ -517,7 +517,7 @@ namespace Cult
 
         IEnumerator CreateLists()
         {
-            while (CGC.i.NetworkSceneLauncher == null || CGC.i.NetworkSceneLauncher.AllReady)
+            while (CGC.i.NetworkSceneLauncher == null || !CGC.i.NetworkSceneLauncher.AllReady)
             {
                 yield return null;
             }
@@ -694,6 +694,7 @@ namespace Cult
 
         public void Save(ES3File writer)
         {
+            Persons.RemoveAll(x => x == null);
             for (int i = 0; i < Persons.Count; i++)
             {
                 // Every person is numbered before anything is written, so all saves in this pass,
@@ -705,7 +706,6 @@ namespace Cult
                 Buildings[i].Save(writer);
             }
 
-            Persons.RemoveAll(x => x == null);
             writer.Save("countOfPersons", Persons.Count);
 
             for (int i = 0; i < Persons.Count; i++)
@@ -796,7 +796,7 @@ namespace Cult
                 return null;
             // IDs starting with "Person" are resolved by list index, matching the "Person{i}"
             // numbering written in Save, instead of by scanning the map object lists.
-            if (ID.Substring(0, 6) == "Person")
+            if (ID.StartsWith("Person", StringComparison.Ordinal))
                 return FindPersonBySavingId(ID);
             for (int i = 0; i < OnMapObjects.Count; i++)
             {
