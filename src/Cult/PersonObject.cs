@@ -3237,7 +3237,7 @@ namespace Cult
                     // If person is under attack by believer (no more protected from pure priests)
                     Cult.player.LastPersonAttackedTimeStamp = CGC.time;
                 }
-                if (shieldOfGod == null || !personObject.defaultInteraction.IsRange)
+                if (shieldOfGod == null || personObject == null || !personObject.defaultInteraction.IsRange)
                 {
                     lastReceivedDmgTime = CGC.time;
                     base.doDamage(attacker, notFromInteraction);
