@@ -625,12 +625,15 @@ namespace Cult
                 // Icons are reused by position: slot N shows the Nth displayed modifier, so a list
                 // shorter than needed grows and nothing is recreated when modifiers merely change
                 // values.
-                if (buffInfoList.Count - pObj.modifierController.modifiers.Count > 0)
+                if (buffInfoList.Count - index > 0)
                 {
-                    // Trims by the total modifier count, not by the number of displayed icons, so
-                    // surplus icons survive when some modifiers are hidden or null; RemoveRange
-                    // only drops list entries and does not destroy their GameObjects.
-                    buffInfoList.RemoveRange(pObj.modifierController.modifiers.Count, buffInfoList.Count - pObj.modifierController.modifiers.Count);
+                    // Trims to the number of displayed icons, destroying the surplus GameObjects
+                    // before their list entries are dropped.
+                    for (int i = buffInfoList.Count - 1; i >= index; i--)
+                    {
+                        Destroy(buffInfoList[i].gameObject);
+                    }
+                    buffInfoList.RemoveRange(index, buffInfoList.Count - index);
                 }
                 yield return new WaitForSeconds(0.05f);
             }
