@@ -191,6 +191,11 @@ namespace Cult
 
                 case EShowNext.Squad:
                 {
+                    if (_computerPlayer.aiSquads.Count == 0)
+                    {
+                        break;
+                    }
+
                     _actualSquadIndex++;
                     if (_actualSquadIndex >= _computerPlayer.aiSquads.Count)
                     {
@@ -234,7 +239,7 @@ namespace Cult
                     {
                         List<PersonObject> list = _cult.GetListOfUnitsOfType(_currentPersonType);
                         _actualPersonIndex--;
-                        if (_actualPersonIndex < 0)
+                        if (_actualPersonIndex < 0 || _actualPersonIndex >= list.Count)
                         {
                             _actualPersonIndex = list.Count - 1;
                         }
@@ -247,8 +252,13 @@ namespace Cult
 
                 case EShowNext.Squad:
                 {
+                    if (_computerPlayer.aiSquads.Count == 0)
+                    {
+                        break;
+                    }
+
                     _actualSquadIndex--;
-                    if (_actualSquadIndex < 0)
+                    if (_actualSquadIndex < 0 || _actualSquadIndex >= _computerPlayer.aiSquads.Count)
                     {
                         _actualSquadIndex = _computerPlayer.aiSquads.Count - 1;
                     }
