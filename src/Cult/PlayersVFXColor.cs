@@ -20,6 +20,7 @@ namespace Cult
         private List<Renderer> _renderers;
         
         private Color _playerColor;
+        private bool _projectorMaterialsCopied;
 
         internal void Initialize(Player forWhichPlayer)
         {
@@ -59,9 +60,14 @@ namespace Cult
             {
                 if (projector != null)
                 {
+                    // Projector.material is shared, so this projector gets its own copy (once, as the
+                    // pooled effect is tinted again on every spawn) before tinting.
+                    if (!_projectorMaterialsCopied)
+                        projector.material = new Material(projector.material);
                     projector.material.color = _playerColor;
                 }
             }
+            _projectorMaterialsCopied = true;
 
             foreach (var renderer in _renderers)
             {
