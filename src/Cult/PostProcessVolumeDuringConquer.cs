@@ -71,8 +71,8 @@ namespace Cult
             
             if (GameFlowController.i.GameMechanicsParameters.gameMechanics.enablePostProcessEffectDuringConquer == true)
             {
-                // The coroutine handle is kept only here; if the mechanic is disabled, the stop
-                // handler gets a handle that was never set.
+                // The coroutine handle is kept only here; if the mechanic is disabled it stays
+                // null and the stop handler skips stopping it.
                 _lerpCoroutine = StartCoroutine(LerpYPosition(VOLUME_OUT_OF_CAMERA, VOLUME_IN_CAMERA));
             }
         }
@@ -81,7 +81,11 @@ namespace Cult
         {
             // Only the Y coordinate is reset; X and Z are kept as they are.
             Vector3 currentRotation = transform.position;
-            StopCoroutine(_lerpCoroutine);
+            if (_lerpCoroutine != null)
+            {
+                StopCoroutine(_lerpCoroutine);
+                _lerpCoroutine = null;
+            }
             transform.position = new Vector3(currentRotation.x, VOLUME_OUT_OF_CAMERA, currentRotation.z);
         }
         
