@@ -37,7 +37,12 @@ namespace Cult
             get
             {
                 if (_isBlocked)
-                    return TargetWithShieldPosition + ShieldNormal * TargetShieldSize;
+                {
+                    if (_target != null && !_target.Equals(null) && _shooter != null && !_shooter.Equals(null))
+                        _lastCachedPosition = TargetWithShieldPosition + ShieldNormal * TargetShieldSize;
+
+                    return _lastCachedPosition;
+                }
 
                 if (_targetModelPoint != null)
                     _lastCachedPosition = _targetModelPoint.Position;
@@ -205,7 +210,7 @@ namespace Cult
                 // scale. The particle is parented to the target, so local scale is relative to it.
                 var scale = TargetShieldSize + 1 / _target.transform.lossyScale.x;
                 collisionParticle.transform.localScale = Vector3.one * scale;
-                collisionParticle.transform.LookAt(TargetPosition + ShieldNormal);
+                collisionParticle.transform.LookAt(TargetPosition + (TargetPosition - TargetWithShieldPosition).normalized);
             }
             else
             {
