@@ -204,7 +204,9 @@ namespace Cult
 
                     // Lerp keeps the projector at least 0.01 so its orthographic size never
                     // reaches zero.
+                    bool wasIncreasing = increasing;
                     projectorSize = Mathf.Lerp(0.01f, magnitude, actualSize / magnitude);
+                    increasing = wasIncreasing;
                     
                     ChangeObjects();
                 }
@@ -266,8 +268,9 @@ namespace Cult
                         leftToChange[i].increasing = increasing;
                         leftToChange[i].ChangeObjectDuringConvert(actualTargetCult, increasing, false);
                         // Removing inside the forward loop shifts the next entry into index i,
-                        // which this pass then skips until the next frame.
+                        // so i is stepped back to visit it in this pass.
                         leftToChange.Remove(leftToChange[i]);
+                        i--;
                         
                     }
                 }
