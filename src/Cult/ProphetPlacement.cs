@@ -44,7 +44,8 @@ namespace Cult
                                     CGC.i.PlayersControler.localPlayer.prophet = prophet;
                                 }
                                 OverrideTransform(prophet);
-                                CGC.i.PersonManager.goToMyProphetPosition();
+                                if (CGC.i.PlayersControler.localPlayer.prophet != null)
+                                    CGC.i.PersonManager.goToMyProphetPosition();
                                 break;
                             }
                         case Placement.Owner.neutralPlayer:
@@ -75,6 +76,7 @@ namespace Cult
 
         private void OverrideTransform(PersonObject found)
         {
+            if (!found) return;
             found.transform.position = this.transform.position;
             found.transform.rotation = this.transform.rotation ;
         }
