@@ -62,7 +62,7 @@ namespace Cult
         /// </summary>
         private void FillQualityLevelValues()
         {
-            int oldLevel = UserSettings.GraphicsQuality;
+            int oldLevel = UserSettings.GraphicsQuality == 5 ? UserSettings.lastGraphicsQuality : UserSettings.GraphicsQuality;
             int n = QualitySettings.names.Length;
             _qualityPresets = new QualityPreset[n];
             for (int i = 0; i < n; i++)
