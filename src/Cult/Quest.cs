@@ -317,10 +317,11 @@ namespace Cult
 				return;
 			}
 			CGC.i.StoryControler.activeQuests.Remove(this);
-			// This assumes the panel exists. A quest created without a description panel would
-			// throw here.
-			myQuestPanel.HideAndDestroy();
-			myQuestPanel = null;
+			if (myQuestPanel != null)
+			{
+				myQuestPanel.HideAndDestroy();
+				myQuestPanel = null;
+			}
 			UnityEngine.Object.Destroy(base.gameObject);
 		}
 
