@@ -190,8 +190,8 @@ namespace Cult
             else if (isActive && HasTimeToFirstWaveElapsed)
             {
                 // The first wave spawns as soon as the delay passes; later waves follow every
-                // _spawningInterval.
-                if (!_firstWaveSpawned || CGC.time - _lastWaveSpawnTime >= _spawningInterval)
+                // _spawningInterval once the previous wave has finished spawning.
+                if (!_spawnWave && (!_firstWaveSpawned || CGC.time - _lastWaveSpawnTime >= _spawningInterval))
                 {
                     SpawnWave();
                     _lastWaveSpawnTime = CGC.time;
@@ -212,6 +212,10 @@ namespace Cult
                 if (_unitCounter >= Mathf.RoundToInt(_amountToSpawn))
                 {
                     _spawnWave = false;
+                    if (_spawnedInitializers.Count == _currentlySpawnedUnits.Count)
+                    {
+                        OnAllUnitsSpawned();
+                    }
                 }
             }
         }
@@ -342,13 +346,13 @@ namespace Cult
 
         /// <summary>
         /// Scales the wave by buildings held now against at start: 5 units with 6 of 4 buildings
-        /// gives 7.5. A start count of zero divides by zero.
+        /// gives 7.5. A start count of zero leaves the amount unscaled.
         /// </summary>
         private void CalculateAmountOfUnitsToSpawn()
         {
             if (amountOfSpawnedUnitsIsDependingOnOwnedBuildingCount)
             {
-                float unitsAmountModificator = (float)OwnersCult.buildings.Count / (float)_startBuildingsCount;
+                float unitsAmountModificator = _startBuildingsCount > 0 ? (float)OwnersCult.buildings.Count / (float)_startBuildingsCount : 1f;
                 _amountToSpawn = amount * unitsAmountModificator;
             }
             else
@@ -405,14 +409,13 @@ namespace Cult
         }
 
         /// <summary>
-        /// The wave is launched only when the spawned count exactly equals the rounded amount; with
-        /// fewer units it never launches.
+        /// The wave is launched once spawning has ended and every created unit has reported in.
         /// </summary>
         private void OnUnitSpawned(PersonObject obj)
         {
             _currentlySpawnedUnits.Add(obj);
 
-            if (Mathf.RoundToInt(_amountToSpawn) == _currentlySpawnedUnits.Count)
+            if (!_spawnWave && _spawnedInitializers.Count == _currentlySpawnedUnits.Count)
             {
                 OnAllUnitsSpawned();
             }
@@ -492,7 +495,7 @@ namespace Cult
                     if (pathPoint.type == EMovementPoint.Target)
                     {
                         var testedTarget = pathPoint.target;
-                        bool isEnemy = (EnemyPlayer.Cult.cultObject.GetRelation(testedTarget.Cult.cultObject) & CultObject.CultRelation.ENEMY) != 0;
+                        bool isEnemy = EnemyPlayer != null && (EnemyPlayer.Cult.cultObject.GetRelation(testedTarget.Cult.cultObject) & CultObject.CultRelation.ENEMY) != 0;
                         if ((testedTarget.transform.position - spawnPointPosition).sqrMagnitude < minDistance && isEnemy)
                         {
                             foundTarget = testedTarget;
