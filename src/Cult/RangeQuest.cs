@@ -43,7 +43,7 @@ namespace Cult
             }
             else if(onlyForProphet)
             {
-                if ((CGC.i.PlayersControler.localPlayer.prophet.transform.position - transform.position).sqrMagnitude < SqrActivationRange)
+                if (CGC.i.PlayersControler.localPlayer.prophet != null && (CGC.i.PlayersControler.localPlayer.prophet.transform.position - transform.position).sqrMagnitude < SqrActivationRange)
                 {
                     return true;
                 }
