@@ -70,7 +70,7 @@ namespace Cult
             {
                 // The prophet's own distance uses the same range, so the prophet must be outside
                 // it.
-                if ((CGC.i.PlayersControler.localPlayer.prophet.transform.position - transform.position).magnitude > activationRange)
+                if (CGC.i.PlayersControler.localPlayer.prophet == null || (CGC.i.PlayersControler.localPlayer.prophet.transform.position - transform.position).magnitude > activationRange)
                 {
                     var bs = CGC.i.PlayersControler.localPlayer.Cult.belivers;
                     // Squared distances avoid a square root: a range of 20 compares against 400.
