@@ -426,7 +426,10 @@ namespace Cult
             CGC.i.PlayersControler.localPlayer.DogmaManager.SavingID = "Player1 dogmaManager";
             CGC.i.PlayersControler.localPlayer.DogmaManager.Save(writter);
             writter.Sync();
-            chosenSlot.SetCurrentDate();
+            if (chosenSlot != _mainAutoSave)
+            {
+                chosenSlot.SetCurrentDate();
+            }
         }
 
         internal void LoadMainAutoSave()
