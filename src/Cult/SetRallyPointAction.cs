@@ -7,12 +7,12 @@ namespace Cult{
         public SetRallyPointAction (OnMapObject actingOnMapObject, PossibleActions actionType) :
             base(actingOnMapObject, actionType)
         {
-            // This is null when the actor is not a Building; TryToExecute checks for that, but
-            // IsSelected does not.
+            // This is null when the actor is not a Building; TryToExecute and
+            // IsSelected check for that.
             _actingBuilding = ActingOnMapObject as Building;
         }
 
-        internal override bool IsSelected => _actingBuilding.isRallyPoint;
+        internal override bool IsSelected => _actingBuilding != null && _actingBuilding.isRallyPoint;
 
         public override bool TryToExecute ()
         {
