@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Cult.Helper;
 using GoogleSheetsToUnity;
@@ -39,11 +40,10 @@ namespace Cult
                 var stringList = list.Select(cell => cell.value).ToList();
                 descriptor.personsStatistics.LoadStatisticsFromSheet(stringList);
                 // Index 16 counts from after the three dropped columns, so it is sheet column 19.
-                // The dot is swapped for a comma so "0.5" parses as 0,5 under a culture with a
-                // decimal comma; under a dot culture the comma is read as a group separator
-                // instead.
-                var parsableDamageServicePercent = stringList[16].Replace('.', ',');
-                descriptor.damageDealingAttackTimePercentage = float.Parse(parsableDamageServicePercent);
+                // A comma is swapped for a dot and the value parsed with the invariant culture,
+                // so "0.5" and "0,5" both read as one half whatever the machine's culture.
+                var parsableDamageServicePercent = stringList[16].Replace(',', '.');
+                descriptor.damageDealingAttackTimePercentage = float.Parse(parsableDamageServicePercent, CultureInfo.InvariantCulture);
             }
 
             // Clear runs after the loop, so the lookups above still see the full list; clearing
@@ -168,13 +168,13 @@ namespace Cult
 
                 descriptor.hitPoints = int.Parse(dataRow[1].value);
                 descriptor.damage = int.Parse(dataRow[2].value);
-                // Decimal point swapped for a comma before parsing, as in the unit loader.
-                var parsableRange = dataRow[3].value.Replace('.', ',');
-                descriptor.range = float.Parse(parsableRange);
-                var parsableChainDelay = dataRow[4].value.Replace('.', ',');
-                descriptor.chainExplosionDelay = float.Parse(parsableChainDelay);
-                var parsableDespawnTime = dataRow[5].value.Replace('.', ',');
-                descriptor.decalDespawnTime = float.Parse(parsableDespawnTime);
+                // Decimal comma swapped for a dot and parsed invariantly, as in the unit loader.
+                var parsableRange = dataRow[3].value.Replace(',', '.');
+                descriptor.range = float.Parse(parsableRange, CultureInfo.InvariantCulture);
+                var parsableChainDelay = dataRow[4].value.Replace(',', '.');
+                descriptor.chainExplosionDelay = float.Parse(parsableChainDelay, CultureInfo.InvariantCulture);
+                var parsableDespawnTime = dataRow[5].value.Replace(',', '.');
+                descriptor.decalDespawnTime = float.Parse(parsableDespawnTime, CultureInfo.InvariantCulture);
             }
 
             if (clearDescriptorsList)
