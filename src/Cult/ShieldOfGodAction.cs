@@ -39,14 +39,16 @@ namespace Cult
         }
         
         /// <summary>
-        /// A second cast before this fires overwrites shieldOfGod, so only the newest shield is
-        /// despawned.
+        /// Each call despawns the shield that was current when it started; shieldOfGod is cleared
+        /// only if no newer shield has replaced it.
         /// </summary>
         private static IEnumerator TurnOffShield(PersonObject pObj, float time)
         {
+            var shield = pObj.shieldOfGod;
             yield return new WaitForSeconds(time);
-            CGC.i.poolManager.Despawn(pObj.shieldOfGod);
-            pObj.shieldOfGod = null;
+            CGC.i.poolManager.Despawn(shield);
+            if(pObj.shieldOfGod == shield)
+                pObj.shieldOfGod = null;
         }
     }
 }
