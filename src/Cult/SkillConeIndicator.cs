@@ -48,8 +48,9 @@ namespace Cult
                 return _descriptor;
             }
         }
-        private void Awake()
+        private new void Awake()
         {
+            base.Awake();
             _personsLayerMask = GameFlowController.i.GameMechanicsParameters.layers.persons;
             // Only the parent's x scale is divided out, keeping unit world scale under a uniform
             // parent scale.

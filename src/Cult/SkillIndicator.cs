@@ -77,7 +77,7 @@ namespace Cult
         /// Each projector gets its own material copy so SetColor tints this marker only, not every
         /// projector sharing the asset.
         /// </summary>
-        void Awake()
+        protected void Awake()
         {
             var projectors = GetComponentsInChildren<Projector>();
             foreach (var projector in projectors)
