@@ -219,7 +219,7 @@ namespace Cult
         /// <summary>
         /// Grows or shrinks the projector from changedScale to scaleOfAction in steps of 0.01 s
         /// over 0.037 s: fractions 0.27, 0.54 and 0.81. The last step falls outside the guard, so
-        /// the final size is never set here.
+        /// the final size is set after the loop.
         /// </summary>
         IEnumerator StartLerpIndicatorSize(float scaleOfAction, float changedScale)
         {
@@ -235,6 +235,7 @@ namespace Cult
 
                 yield return new WaitForSeconds(step);
             }
+            SetOrthographicSize(scaleOfAction);
             _startLerpIndicatorSize = null;
         }
 
