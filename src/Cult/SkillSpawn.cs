@@ -21,6 +21,8 @@ namespace Cult
         private SkillRangeIndicator _rangeIndicator;
         private Material _progressBarMaterial;
         private PersonObject _spawnedObject;
+        private bool _unitInstantiated;
+        private bool _ownerDiedDuringSpawn;
 
         private SkillRangeIndicator RangeIndicator
         {
@@ -62,6 +64,11 @@ namespace Cult
             // After creation the handle is null, so a late death callback does nothing.
             if (_skillSpawnProcess != null)
             {
+                if (_unitInstantiated)
+                {
+                    _ownerDiedDuringSpawn = true;
+                    return;
+                }
                 StopCoroutine(_skillSpawnProcess);
                 Destroy(gameObject);
             }
@@ -125,6 +132,7 @@ namespace Cult
             PersonObjectInitializer initializer =  Instantiate(personPrefab, 
                 transform.position, Quaternion.identity).GetComponent<PersonObjectInitializer>();
 
+            _unitInstantiated = true;
             initializer.spawnWithoutOffset = true;
             initializer.overrideToStrategy = Strategy.PossibleStrategies.GuardPlaceStrategy;
             initializer.sidesSwitchingEnabled = false;
@@ -146,6 +154,13 @@ namespace Cult
             // Swaps the handler for death during spawn with OnOwnerDeath, which kills the spawned
             // unit.
             _owner.UnregisterOnDeath(OnOwnerDeathDuringSpawn);
+
+            if (_ownerDiedDuringSpawn)
+            {
+                _spawnedObject.Die();
+                Destroy(gameObject);
+                yield break;
+            }
 
             _onSpawned?.Invoke(this, _spawnedObject);
             
