@@ -143,8 +143,8 @@ namespace Cult
 			{
 				case 0:
 					// Enemy is the first player whose cult is neither neutral nor the local one;
-					// Find returns null if none exists, which throws here.
-					ownersCult = CGC.i.PlayersControler.players.ToList().Find(x => x.Cult != Cult.NeutralCult() && x.Cult != CGC.i.PlayersControler.localPlayer.Cult).Cult;
+					// Find returns null if none exists, which leaves the owner null.
+					ownersCult = CGC.i.PlayersControler.players.ToList().Find(x => x.Cult != Cult.NeutralCult() && x.Cult != CGC.i.PlayersControler.localPlayer.Cult)?.Cult;
 					break;
 				case 1:
 					ownersCult = CGC.i.PlayersControler.localPlayer.Cult;
