@@ -68,22 +68,23 @@ namespace Cult
 				if (checkIfFmodInitialized && !IsInitialized)
 				{
 					gameObject.SetActive(false);
+					return;
 				}
 			}
 			catch (Exception ex)
 			{
 				gameObject.SetActive(false);
 				Debug.LogException(ex);
+				return;
 			}
-			if (CGC.i != null && CGC.i.uiController != null)
-			{
-				CGC.i.uiController.CanPause = false;
-			}
-
 			if (!GameFlowController.i.GameMechanicsParameters.gameMechanics.playVideoClips)
 			{
 				gameObject.SetActive(false);
 				return;
+			}
+			if (CGC.i != null && CGC.i.uiController != null)
+			{
+				CGC.i.uiController.CanPause = false;
 			}
 			_videoPlayer.targetCameraAlpha = 1f;
 			_backgroundCanvasGroup.alpha = 1f;
