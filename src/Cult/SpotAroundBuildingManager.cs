@@ -89,7 +89,7 @@ namespace Cult
 
         /// <summary>
         /// When all spots are full, a new outer ring is added and the search repeats. If a ring
-        /// yields no walkable spot, this keeps recursing with ever larger radii.
+        /// yields no walkable spot, null is returned.
         /// </summary>
         public SpotAroundBuilding OccupySpot()
         {
@@ -102,8 +102,12 @@ namespace Cult
             else
             {
                 Debug.Log("Spawning additional spots!");
+                int spotsBefore = _spots.Count;
                 SpawnAdditionalSpots();
-                spot = OccupySpot();
+                if (_spots.Count > spotsBefore)
+                {
+                    spot = OccupySpot();
+                }
             }
 
             return spot;
