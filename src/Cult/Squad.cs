@@ -387,33 +387,33 @@ namespace Cult
 
 
         /// <summary>
-        /// Adds several objects at once. Rejected objects are removed from the caller's list, so
-        /// the later AddRange appends only the accepted ones. The list is walked backwards so that
-        /// RemoveAt does not skip entries. Accepted objects are registered and selected before they
-        /// enter _squadList.
+        /// Adds several objects at once. Rejected objects are removed from the caller's list, and
+        /// the index steps back so that RemoveAt does not skip entries. Accepted objects are
+        /// registered, selected and put into _squadList at once, in list order, so later entries
+        /// are checked against them.
         /// </summary>
         internal void TryToAdd(List<OnMapObject> onMapObjects)
         {
             var atLeastOneAdded = false;
-            for (var i = onMapObjects.Count - 1; i >= 0; i--)
+            for (var i = 0; i < onMapObjects.Count; i++)
             {
                 OnMapObject mapObject = onMapObjects[i];
                 if (ValidateNewMember(mapObject))
                 {
                     RegisterNewSquadMember(mapObject);
                     mapObject.Select();
+                    _squadList.Add(mapObject);
                     atLeastOneAdded = true;
                 }
                 else
                 {
-                    onMapObjects.RemoveAt(i);
+                    onMapObjects.RemoveAt(i--);
                 }
             }
 
             // Dominants and listeners are updated once for the whole batch, not per object.
             if (atLeastOneAdded)
             {
-                _squadList.AddRange(onMapObjects);
                 RecalculateDominants();
                 OnSquadChanged(null);
             }
@@ -932,6 +932,7 @@ namespace Cult
             }
 
             _squadList.Clear();
+            _dominants.Clear();
         }
         #endregion
 
@@ -1048,7 +1049,7 @@ namespace Cult
 
                 // Instant actions run right after activation. Members not in the local player's
                 // faction execute immediately, because no one will pick a target for them.
-                if (memberActivated && memberAction.isInstantAction || !member.IsLocalPlayerFaction)
+                if (memberAction != null && (memberActivated && memberAction.isInstantAction || !member.IsLocalPlayerFaction))
                 {
                     memberAction.TryToExecute();
                 }
@@ -1137,7 +1138,7 @@ namespace Cult
             {
                 // Gives the action the member's offset from the dominant before execution, so the
                 // effect can be spread across the formation.
-                action.SetActorPositionInSquad(PositionInSquad(mapObject));
+                mapObjectAction.SetActorPositionInSquad(PositionInSquad(mapObject));
                 executed = mapObjectAction.TryToExecute();
             }
 
@@ -1419,16 +1420,20 @@ namespace Cult
 
             if (IsAnySelected)
             {
+                int countedMembers = 0;
                 foreach (OnMapObject member in _squadList)
                 {
                     if (member != null && member.ShouldBeCountedToSquadCenter)
+                    {
                         massCenter += member.transform.position;
+                        countedMembers++;
+                    }
                 }
 
-                // Divides by the full member count, including members excluded from the sum. With
-                // 3 members of which one is not counted, the center is the sum of two positions
-                // divided by 3.
-                massCenter /= _squadList.Count;
+                // Divides by the number of members included in the sum. With 3 members of which
+                // one is not counted, the center is the mean of the two counted positions.
+                if (countedMembers > 0)
+                    massCenter /= countedMembers;
                 _closestMemberToMassCenter = Calculator.WithClosestPositionTo(_squadList, massCenter);
                 _closestMemberPositionToMassCenter = _closestMemberToMassCenter.Position;
             }
