@@ -102,6 +102,10 @@ namespace Cult.StateMachine
                 {
                     _currentState = _currentClientState;
                 }
+                else
+                {
+                    _currentState = state;
+                }
                 _currentStateName = name;
             }
         }
