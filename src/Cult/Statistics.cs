@@ -1,6 +1,7 @@
 using Sirenix.Serialization;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 namespace Cult
@@ -104,6 +105,7 @@ namespace Cult
                 baseValues[i] = s.baseValues[i];
                 modValues[i] = s.modValues[i];
             }
+            _attackMod = s._attackMod;
             CalculateBaseValues();
         }
 
@@ -430,10 +432,10 @@ namespace Cult
             baseMaxFaith = int.Parse(loadedStatistics[12]);
             secondaryAttackStrength = int.Parse(loadedStatistics[13]);
             baseHeal = int.Parse(loadedStatistics[14]);
-            // Decimal point becomes comma before parsing, so this only parses under a culture
-            // using a comma separator.
-            string  attackMod = loadedStatistics[15].Replace('.',',');
-            _attackMod = float.Parse(attackMod);
+            // Decimal comma becomes a point before parsing, so either separator parses under
+            // any culture.
+            string  attackMod = loadedStatistics[15].Replace(',','.');
+            _attackMod = float.Parse(attackMod, CultureInfo.InvariantCulture);
         }
     }
 }
