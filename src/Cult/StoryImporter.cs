@@ -91,7 +91,7 @@ namespace Cult {
                                 var str = description.ChildNodes[i].InnerXml;
                                 if (str.Contains("CDATA"))
                                 {
-                                    str = str.Substring(10, str.Length - 10 - 4);
+                                    str = str.Substring(9, str.Length - 8 - 4);
                                 }
 
                                 item.SetValue(objectToFill, str);
@@ -425,7 +425,7 @@ namespace Cult {
                         talking.delay = 4f;
                         if (generateTranslations)
                         {
-                            addMissionsData(talking.missionName, MissionInfoType.dialogues, talking.ID, talking.textToSay, getPersonNameWithStoryID(talking.refs[0].ID),
+                            addMissionsData(talking.missionName, MissionInfoType.dialogues, talking.ID, talking.textToSay, talking.refs.Count > 0 ? getPersonNameWithStoryID(talking.refs[0].ID) : string.Empty,
                                 talking.x, talking.y);
                         }
                     }
