@@ -31,7 +31,7 @@ namespace Cult
             {
                 if (from.GetType().GetField(field.Name) != null && (to).GetType().GetField(field.Name) != null)
                 {
-                    field.SetValue(to, field.GetValue(from));
+                    to.GetType().GetField(field.Name).SetValue(to, field.GetValue(from));
                 }
             }
         }
