@@ -6,6 +6,7 @@ using UnityEngine;
 
 namespace Cult
 {
+    [System.Serializable]
     public class ThreatGainForBuildingEntry
     {
         public BuildingTypeDescriptor.TypesOfBuildings buildingType;
