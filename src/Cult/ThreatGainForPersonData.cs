@@ -6,6 +6,7 @@ using UnityEngine;
 
 namespace Cult
 {
+    [System.Serializable]
     public class ThreatGainForPersonEntry
     {
         public EPersonType personType;
