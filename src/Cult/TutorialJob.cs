@@ -231,6 +231,7 @@ namespace Cult
             }
 
             // Everything starts hidden; Update reveals it once the units are selected.
+            _mainTutorialIsBeingShown = true;
             ToggleMainTutorial(false);
         }
 
@@ -258,6 +259,7 @@ namespace Cult
                     Destroy(selectionPointer.gameObject);
                 }
             }
+            _selectionPointers.Clear();
 
             if (_selectionTextWindow != null)
             {
