@@ -21,7 +21,7 @@ namespace Cult
 
             // Zero-length sweep used as an overlap test: units within 40 units on layer 16 at
             // start form the group to convert.
-            RaycastHit[] visibleUnits = Physics.SphereCastAll(transform.position, 40, Vector3.up, 1 << 16);
+            RaycastHit[] visibleUnits = Physics.SphereCastAll(transform.position, 40, Vector3.up, 0f, 1 << 16);
             cultistGroup = new List<PersonObject>();
 
             foreach (RaycastHit hit in visibleUnits)
@@ -51,7 +51,7 @@ namespace Cult
 
             lastTime = CGC.time;
 
-            RaycastHit[] visibleUnits = Physics.SphereCastAll(transform.position, 40, Vector3.up,  1 << 16);
+            RaycastHit[] visibleUnits = Physics.SphereCastAll(transform.position, 40, Vector3.up, 0f, 1 << 16);
             foreach (RaycastHit hit in visibleUnits)
             {
                 if (hit.collider.GetComponent<PersonObject>() != null
