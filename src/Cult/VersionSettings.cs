@@ -63,7 +63,8 @@ namespace Cult
         {
             get
             {
-                return _buildType == EBuildType.ShowcaseBuild || _buildType == EBuildType.ProductionBuild;
+                EBuildType buildType = BuildType;
+                return buildType == EBuildType.ShowcaseBuild || buildType == EBuildType.ProductionBuild;
             }
         }
 
