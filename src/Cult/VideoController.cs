@@ -31,7 +31,7 @@ namespace Cult
         {
             // Escape or reaching the last frame hides the video; Start must have found a
             // VideoPlayer first.
-            if (Input.GetKey(KeyCode.Escape) || videoPlayer.frame == (long)videoPlayer.frameCount)
+            if (Input.GetKey(KeyCode.Escape) || (videoPlayer.frameCount > 0 && videoPlayer.frame >= (long)videoPlayer.frameCount - 1))
             {
                 Fade();
             }
