@@ -64,6 +64,9 @@ namespace Cult
             {
                 if (_rallyPointBuilding == null)
                 {
+                    // A spot held on a destroyed building is dropped, so a new one is taken on the
+                    // fallback building.
+                    _mySpot = null;
                     _rallyPointBuilding = FindClosestAllyBuilding();
                 }
                 return _rallyPointBuilding;
@@ -79,10 +82,13 @@ namespace Cult
         {
             get
             {
+                // RallyPointBuilding is read first, so a destroyed building's spot is dropped before
+                // the check.
+                Building rallyPointBuilding = RallyPointBuilding;
                 if (_mySpot == null)
                 {
-                    // Reserves a spot on first use, and OnStrategyChange frees it again.
-                    _mySpot = RallyPointBuilding.OccupySpot();
+                    // Reserves a spot on first use or when the rally building changes, and OnStrategyChange frees it again.
+                    _mySpot = rallyPointBuilding.OccupySpot();
                 }
 
                 return _mySpot;
@@ -111,7 +117,8 @@ namespace Cult
         }
         public override void FindNextPosition()
         {            
-            if (IsStandingTooFarFromMySpot() && (CGC.time - _timeFromDestinationSet) > TIME_TO_RECALCULATE_DESTINATION)
+            // OccupySpot gives null when no walkable spot is left around the building.
+            if (MySpot != null && IsStandingTooFarFromMySpot() && (CGC.time - _timeFromDestinationSet) > TIME_TO_RECALCULATE_DESTINATION)
             {
                 TryToSetDestination(MySpot.Position);
             }
@@ -139,9 +146,10 @@ namespace Cult
 
         private void FreeMySpot(OnMapObject obj = null)
         {
-            // Reading MySpot here reserves a spot if none was held, and frees it right away.
-            if(MySpot != null)
-                RallyPointBuilding.FreeSpot(MySpot);
+            // Frees the held spot, if any, on the building that gave it out.
+            if(_mySpot != null && _rallyPointBuilding != null)
+                _rallyPointBuilding.FreeSpot(_mySpot);
+            _mySpot = null;
         }
 
         public override void Save(ES3File writer)
