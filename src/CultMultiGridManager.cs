@@ -113,9 +113,9 @@ public class CultMultiGridManager : MonoBehaviour
                         callback();
                     }
                 }
-                // The index comes from the loop variable captured when each callback runs.
-                _initializedGrids[i].Connect(NeighbourPosition.Left);
-                _initializedGrids[i].Connect(NeighbourPosition.Right);
+                // Connects the grid that has just finished initializing.
+                gc.Connect(NeighbourPosition.Left);
+                gc.Connect(NeighbourPosition.Right);
             });
         }
     }
