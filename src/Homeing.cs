@@ -29,5 +29,6 @@ public class Homeing : MonoBehaviour
 
         var q = Quaternion.LookRotation(target.position - transform.position);
         homingMissile.MoveRotation(Quaternion.RotateTowards(transform.rotation, q, turn));
+        homingMissile.velocity = transform.forward * missileVelocity;
     }
 }
