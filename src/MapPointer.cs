@@ -158,6 +158,7 @@ public class MapPointer : MonoBehaviour {
         CGC.i.mapPointerController.RemovePointer(this);
         if (pointer != null) {
             CGC.i.poolManager.Despawn(pointer);
+            pointer = null;
         }
     }
 
