@@ -7,7 +7,7 @@ namespace MyNamespace
         public bool makeUntargetable = true;
 
         /// <summary>
-        /// Assigns makeUntargetable straight to targetable, so true sets targetable to true;
+        /// Assigns the inverse of makeUntargetable to targetable, so true sets targetable to false;
         /// non-person targets are skipped.
         /// </summary>
         public override void activate()
@@ -17,7 +17,7 @@ namespace MyNamespace
                 var desiredObject = forWho[i] as Cult.PersonObject;
                 if (desiredObject != null)
                 {
-                    desiredObject.targetable = makeUntargetable;
+                    desiredObject.targetable = !makeUntargetable;
                 }
             }
             base.activate();
