@@ -24,7 +24,7 @@ namespace RentaTro.AchievementsAndLeaderboards
 		private const ELeaderboardUploadScoreMethod LEADERBOARD_METHOD = ELeaderboardUploadScoreMethod.k_ELeaderboardUploadScoreMethodKeepBest;
 
 		/// <summary>
-		/// Handles are filled in the order the find callbacks arrive, indexed by LeaderboardType.
+		/// Handles are stored at the index their find was issued for, indexed by LeaderboardType.
 		/// </summary>
 		private static SteamLeaderboard_t[] _currentLeaderboards;
 
@@ -159,7 +159,12 @@ namespace RentaTro.AchievementsAndLeaderboards
 			foreach (string name in _leaderboardNames)
 			{
 				SteamAPICall_t call = SteamUserStats.FindLeaderboard(name);
-				_findResults[leaderboard++].Set(call, OnLeaderboardFindResult);
+				int index = leaderboard++;
+				_findResults[index].Set(call, (result, failure) =>
+				{
+					_fetchedLeaderboards = index;
+					OnLeaderboardFindResult(result, failure);
+				});
 			}
 		}
 
@@ -219,8 +224,8 @@ namespace RentaTro.AchievementsAndLeaderboards
 		private static void OnLeaderboardFindResult(LeaderboardFindResult_t pCallback, bool failure)
 		{
 			Debug.Log("STEAM LEADERBOARDS: Found - " + pCallback.m_bLeaderboardFound + " leaderboardID - " + pCallback.m_hSteamLeaderboard.m_SteamLeaderboard);
-			// Stored in arrival order, not by the index the find was issued for.
-			_currentLeaderboards[_fetchedLeaderboards++] = pCallback.m_hSteamLeaderboard;
+			// Stored at the index the find was issued for.
+			_currentLeaderboards[_fetchedLeaderboards] = pCallback.m_hSteamLeaderboard;
 			// Set even when the leaderboard was not found, so uploads may then use an empty
 			// handle.
 			_initializedLeaderboards = true;
