@@ -49,7 +49,14 @@ namespace RentaTro.Quests
             }
             if (activeQuest==null)
             {
-                GenerateOrdinaryQuest();
+                if (dailyQuests)
+                {
+                    GenerateDailyQuest();
+                }
+                else
+                {
+                    GenerateOrdinaryQuest();
+                }
             }
 
             // Remembered so the next ordinary pick skips this type and the same kind does not
@@ -95,8 +102,13 @@ namespace RentaTro.Quests
         protected List<Quest> GetAppropriateQuestsList(Quest.Difficulty difficulty)
         {
             // Excluding the last type can leave the list empty when only one quest type is
-            // appropriate.
-            return quests.FindAll(x=>x.IsAppropriate(difficulty) && x.questType != lastQuestType);
+            // appropriate, so the last type is allowed again in that case.
+            var list = quests.FindAll(x=>x.IsAppropriate(difficulty) && x.questType != lastQuestType);
+            if (list.Count == 0)
+            {
+                list = quests.FindAll(x=>x.IsAppropriate(difficulty));
+            }
+            return list;
         }
         
         public override void Initialize()
