@@ -61,7 +61,14 @@ public class ScreenshotPublicationDemo : MonoBehaviour
         StatusText.gameObject.SetActive(true);
         SendButton.gameObject.SetActive(false);
 
-        ScreenCapture.CaptureScreenshot("screenshot.png");
+        StartCoroutine(CaptureAndUpload());
+    }
+
+    private System.Collections.IEnumerator CaptureAndUpload() {
+        yield return new WaitForEndOfFrame();
+        Texture2D texture = ScreenCapture.CaptureScreenshotAsTexture();
+        File.WriteAllBytes("screenshot.png", texture.EncodeToPNG());
+        Destroy(texture);
         // The return value is kept because SaveFileCallback attaches it to the photo, while the
         // callback's own argument is not used.
         this.fileResult = (TLInputFile) TelegramRequest.Upload.SaveFile(
