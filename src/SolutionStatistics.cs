@@ -143,7 +143,7 @@ public class SolutionStatisticsSystem
     /// </summary>
     public void useModifier(SolutionStatisticsModifier m, bool use = true)
     {
-        if(!modifiers.Contains(m))
+        if(use && !modifiers.Contains(m))
         {
             modifiers.Add(m);
         }
