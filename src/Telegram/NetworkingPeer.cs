@@ -127,6 +127,7 @@ namespace Telegram
 
         private void OnResponseUpdates(TLUpdates response) {
             foreach (TLAbsChat lf in response.chats.lists) {
+                if (!(lf is TLChat)) continue;
                 // Chats that were left report only their title, while the others pass the whole
                 // TLChat.
                 if (((TLChat) lf).left) {
