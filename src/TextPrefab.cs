@@ -27,8 +27,8 @@ public class TextPrefab : MonoBehaviour
 
     private void OnEnable()
     {
-        // The coroutine runs only on the first enable.
-        if(!activated)
+        // The coroutine runs on the first enable, and again on a later enable if it was interrupted before finishing.
+        if(!activated || active)
         {
             StartCoroutine("StartingText");
             activated = true;
