@@ -14,11 +14,11 @@ public class TouchRotate : MonoBehaviour
         {
             touchZero = Input.GetTouch(0);
 
-            // This is the previous touch position's distance from the screen origin, so it is
+            // This is the distance the touch moved since the last frame, so it is
             // never negative.
-            float magnitude = (touchZero.position - touchZero.deltaPosition).magnitude;
+            float magnitude = touchZero.deltaPosition.magnitude;
 
-            // The rotation adds up on every frame that a single touch is held.
+            // The rotation adds up on every frame that a single touch moves.
             transform.localEulerAngles += new Vector3(magnitude * sensitivityX, magnitude * sensitivityY, magnitude * sensitivityZ);
         }
     }
