@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Cult.Helper;
 using GoogleSheetsToUnity;
 using UnityEngine;
@@ -70,14 +71,14 @@ namespace Cult.AI
 
             float ParseInterval(string valueWord)
             {
-                Single.TryParse(valueWord, out float result);
+                Single.TryParse(valueWord, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out float result);
                 return result;
             }
 
             void TryAddScenarioScore(EComputerScenario scenario, string valueWord)
             {
                 // Zero or blank cells are skipped so rows only list the weights that matter.
-                if (Single.TryParse(valueWord, out var result) &&
+                if (Single.TryParse(valueWord, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var result) &&
                     Math.Abs(result) > Single.Epsilon)
                 {
                     AddScenarioScore(new ScenarioScore(scenario, result));
@@ -91,7 +92,7 @@ namespace Cult.AI
             
             void TryAddEconomyScore(EEconomySpending economySpending, string valueWord)
             {
-                if (Single.TryParse(valueWord, out var result) &&
+                if (Single.TryParse(valueWord, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var result) &&
                     Math.Abs(result) > Single.Epsilon)
                 {
                     AddEconomyScore(new EconomyScore(economySpending, result));
