@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using Cult.Helper;
 using GoogleSheetsToUnity;
 using Sirenix.OdinInspector;
@@ -72,10 +73,9 @@ namespace Cult
 
                 // Enum.Parse throws on an unknown person type name, stopping the whole import.
                 EPersonType personType = (EPersonType)System.Enum.Parse(typeof(EPersonType), cells[personTypeCollumn].value);
-                // float.Parse follows the current culture, so decimal separators must match the
-                // machine's locale.
-                float threatFactor = float.Parse(cells[threatFactorCollumn].value);
-                float gainFactor = float.Parse(cells[gainFactorCollumn].value);
+                // Invariant culture so a decimal point parses the same on any locale.
+                float threatFactor = float.Parse(cells[threatFactorCollumn].value, CultureInfo.InvariantCulture);
+                float gainFactor = float.Parse(cells[gainFactorCollumn].value, CultureInfo.InvariantCulture);
 
                 var entry = new ThreatGainForPersonEntry(
                     personType,
