@@ -28,7 +28,7 @@ namespace Cult
             foreach (var beliver in CGC.i.PlayersControler.localPlayer.Cult.belivers)
             {
                 // Only one place is cleared per believer per check, even if several are in range.
-                if (places.Exists(x => (beliver.transform.position - x.transform.position).magnitude < activationRange))
+                if (beliver != null && places.Exists(x => (beliver.transform.position - x.transform.position).magnitude < activationRange))
                 {
                     var go = places.Find(x => (beliver.transform.position - x.transform.position).magnitude < activationRange);
                     places.Remove(go);
