@@ -20,7 +20,7 @@ namespace Cult
             {
                 foreach (var unit in CGC.i.PlayersControler.localPlayer.Cult.belivers)
                 {
-                    if ((unit.transform.position - transform.position).sqrMagnitude < sqrActivationRange)
+                    if (unit != null && (unit.transform.position - transform.position).sqrMagnitude < sqrActivationRange)
                     {
                         activate();
                         return;
