@@ -40,7 +40,7 @@ namespace Cult{
 
         /// <summary>
         /// Virtual so subclasses can change what is triggered. Animation enables a disabled
-        /// Animator, Rigidbody sets isKinematic to true, and GameObject activates an inactive
+        /// Animator, Rigidbody sets isKinematic to false, and GameObject activates an inactive
         /// object. Repeated calls change nothing further.
         /// </summary>
         internal virtual void OnBeingRendered() {
@@ -59,8 +59,8 @@ namespace Cult{
                 if(triggerTargets.Exists(x=>x == TriggerTarget.Rigidbody)) {
                     if(obj.GetComponent<Rigidbody>()) {
                         {
-                            if(!obj.GetComponent<Rigidbody>().isKinematic) {
-                                obj.GetComponent<Rigidbody>().isKinematic = true;
+                            if(obj.GetComponent<Rigidbody>().isKinematic) {
+                                obj.GetComponent<Rigidbody>().isKinematic = false;
 
                             }
                         }
