@@ -12,8 +12,9 @@ namespace Cult
 
         protected override int Count { get => _count; set => _count = value; }
 
-        void Awake()
+        new void Awake()
         {
+            base.Awake();
             // Cancels the parent's scale so the marker keeps unit world scale.
             transform.localScale = 1 / transform.parent.lossyScale.x * Vector3.one;
         }
