@@ -14,6 +14,10 @@ namespace Cult
             {
                 return true;
             }
+            if (CGC.i.PlayersControler.localPlayer.prophet == null)
+            {
+                return false;
+            }
             var distance = (CGC.i.PlayersControler.localPlayer.prophet.transform.position -
                             CGC.i.PlayersControler.localPlayer.Team.Hq.transform.position).sqrMagnitude;
             if (distance < 40 * 40)
