@@ -28,7 +28,7 @@ namespace Cult
                 // With andrew assigned, it only fires while andrew is still neutral.
                 if (andrew.Cult == Cult.NeutralCult())
                 {
-                    if ((CGC.i.PlayersControler.localPlayer.prophet.transform.position - andrew.transform.position).magnitude > prophetAwayDistance)
+                    if (CGC.i.PlayersControler.localPlayer.prophet == null || (CGC.i.PlayersControler.localPlayer.prophet.transform.position - andrew.transform.position).magnitude > prophetAwayDistance)
                     {
                         // Same layer mask as the other range checks: bits 16 and 17.
                         Collider[] affected = Physics.OverlapSphere(andrew.transform.position, activationRange, 196608);
@@ -50,7 +50,7 @@ namespace Cult
             else
             {
                 // Without andrew, this object's own position is the centre.
-                if ((CGC.i.PlayersControler.localPlayer.prophet.transform.position - transform.position).magnitude > prophetAwayDistance)
+                if (CGC.i.PlayersControler.localPlayer.prophet == null || (CGC.i.PlayersControler.localPlayer.prophet.transform.position - transform.position).magnitude > prophetAwayDistance)
                 {
                     Collider[] affected = Physics.OverlapSphere(transform.position, activationRange, 196608);
 
