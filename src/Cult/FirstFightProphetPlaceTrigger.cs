@@ -29,7 +29,7 @@ namespace Cult
             if (neededOneOfTriggers.FindAll((x) => { return x.activated; }).Count != 1) return;
 
             Vector3 point = neededOneOfTriggers.Find((x) => { return x.activated; }).transform.position;
-            bool prophetInRange = ((CGC.i.PlayersControler.localPlayer.prophet.transform.position - point).magnitude <= range);
+            bool prophetInRange = CGC.i.PlayersControler.localPlayer.prophet != null && ((CGC.i.PlayersControler.localPlayer.prophet.transform.position - point).magnitude <= range);
 
             // Fires when the prophet's distance agrees with the wanted side; the range boundary
             // counts as inside.
