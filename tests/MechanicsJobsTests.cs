@@ -177,6 +177,37 @@ namespace Game.Tests
             });
         }
 
+        // A believer converted at home (with little faith) is refilled from the praying prophet's temple at each release
+        // until full, and the temple loses just what the believer took (none of it comes back to the temple).
+        [Fact]
+        public void BelieverAtHomeRefilledFromTheTempleTakesWhatTheTempleLoses()
+        {
+            Skirmish("mechanics-jobs-test", (p1, prophet) =>
+            {
+                Temple temple = UnityEngine.Object.FindObjectsOfType<Temple>().Single();
+                Dictionary<OnMapObject, HashSet<string>> states = new Dictionary<OnMapObject, HashSet<string>>();
+                PersonObject believer = ConvertNearestCitizen(p1, prophet, states);
+                Host.Program.Run("mouse left " + Xz(prophet.transform.position));
+                WalkNear(prophet, temple);
+                Order(temple);
+                Watch(() => temple.Cult == p1.Cult, 60f, states, prophet);
+                for (int i = 0; i < 10 && prophet.Target != temple; i++)
+                {
+                    Order(temple);
+                }
+                Watch(() => temple.Resources > 150, 40f, states, prophet);
+                // The prophet comes home (its own faith refilled) and stops praying: the temple's faith now only flows out.
+                Order(new Vector3(-20f, 0f, -15f));
+                Watch(() => (int)Get(prophet, "ContainingFaith") == (int)Get(prophet, "MaxContainingFaith"), 60f, states, prophet);
+                int templeFaith = temple.Resources, believerFaith = (int)Get(believer, "ContainingFaith");
+                Watch(() => (int)Get(believer, "ContainingFaith") == (int)Get(believer, "MaxContainingFaith"), 120f, states, prophet);
+
+                Assert.Equal(Get(believer, "MaxContainingFaith"), Get(believer, "ContainingFaith"));
+                Assert.True(believerFaith < (int)Get(believer, "ContainingFaith"), "the believer is refilled at home");
+                Assert.Equal(templeFaith - temple.Resources, (int)Get(believer, "ContainingFaith") - believerFaith);
+            });
+        }
+
         // Job 22: the cult's own mine, clicked, shows its level-up button; its hotkey pays for the second level. The mine
         // taken raises the cult's money cap, and its second level raises it again.
         [Fact]
