@@ -13,12 +13,12 @@ namespace Cult.AI
 		{
 			PersonContext personContext = (PersonContext)context;
 			PersonObject personObject = personContext.personObject;
-			bool flag = personObject.SpatialAwareness.HasAnyPossibleTargets(personObject.MyInteractions);
+			bool hasPossibleTargets = personObject.SpatialAwareness.HasAnyPossibleTargets(personObject.MyInteractions);
 			if (this.not)
 			{
-				return (float)(flag ? 0 : this.score);
+				return hasPossibleTargets ? 0 : this.score;
 			}
-			return (float)(flag ? this.score : 0);
+			return hasPossibleTargets ? this.score : 0;
 		}
 
 		[ApexSerialization]

@@ -49,12 +49,12 @@ namespace Cult.AI
             return not ? score : 0f;
         }
 
-        private bool IsEnemyAround(GameObject obj, OnMapObjectObservation observation)
+        private bool IsEnemyAround(GameObject observerObject, OnMapObjectObservation observation)
         {
             // Only living HQs and persons count. Squared distances are compared, so the default
             // range of 30 means a squared distance under 900.
             if (!observation.OnMapObject.IsDead()
-                && (obj.transform.position - observation.Position).sqrMagnitude < range * range
+                && (observerObject.transform.position - observation.Position).sqrMagnitude < range * range
                 && (observation.OnMapObject is HQ || observation.OnMapObject is PersonObject))
                     return true;
             return false;

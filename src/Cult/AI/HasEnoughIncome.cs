@@ -13,19 +13,19 @@ namespace Cult.AI
 		public override float Score(IAIContext context)
 		{
 			NonHumanPlayerContext nonHumanPlayerContext = (NonHumanPlayerContext)context;
-			float num = 0f;
+			float totalIncome = 0f;
 			// Any other building type leaves the sum at zero, so it passes only when the threshold
 			// is zero or below.
 			if (this.buildingsType == BuildingTypeDescriptor.TypesOfBuildings.Mine)
 			{
-				num = this.SumIncomeFrom<Mine>(nonHumanPlayerContext.Cult.mines);
+				totalIncome = this.SumIncomeFrom<Mine>(nonHumanPlayerContext.Cult.mines);
 			}
 			else if (this.buildingsType == BuildingTypeDescriptor.TypesOfBuildings.Temple)
 			{
-				num = this.SumIncomeFrom<Temple>(nonHumanPlayerContext.Cult.temples);
+				totalIncome = this.SumIncomeFrom<Temple>(nonHumanPlayerContext.Cult.temples);
 			}
 			// Inclusive: with a threshold of 10, a total of exactly 10 counts as enough.
-			if (num >= (float)this.treshold)
+			if (totalIncome >= (float)this.treshold)
 			{
 				return (float)(this.not ? 0 : this.score);
 			}
@@ -34,12 +34,12 @@ namespace Cult.AI
 
 		private float SumIncomeFrom<T>(IEnumerable<T> resourceBuildings) where T : ResourceBuilding
 		{
-			float num = 0f;
-			foreach (T t in resourceBuildings)
+			float totalIncome = 0f;
+			foreach (T resourceBuilding in resourceBuildings)
 			{
-				num += t.ActiveIncomeInInterval;
+				totalIncome += resourceBuilding.ActiveIncomeInInterval;
 			}
-			return num;
+			return totalIncome;
 		}
 
 		[ApexSerialization]

@@ -143,7 +143,7 @@ namespace Cult.AI
             }
         }
 
-        private bool IsGroupAround(GameObject obj, OnMapObjectObservation observation)
+        private bool IsGroupAround(GameObject observerObject, OnMapObjectObservation observation)
         {
             var unit = observation.OnMapObject as PersonObject;
             if (unit == null)

@@ -13,12 +13,12 @@ namespace Cult.AI
 			PersonContext personContext = (PersonContext)context;
 			Person person = personContext.personObject.person;
 			// ActiveInteraction is dereferenced directly, so it has to be set.
-			bool flag = person.ActiveInteraction.InteractionType == this._interactionType;
+			bool hasInteractionType = person.ActiveInteraction.InteractionType == this._interactionType;
 			if (this._not)
 			{
-				flag = !flag;
+				hasInteractionType = !hasInteractionType;
 			}
-			return (float)(flag ? this.score : 0);
+			return hasInteractionType ? this.score : 0;
 		}
 
 		[ApexSerialization]

@@ -12,12 +12,12 @@ namespace Cult.AI
 		{
 			PersonContext personContext = (PersonContext)context;
 			PersonObject personObject = personContext.personObject;
-			bool flag = personObject.person.OrderStrategy != null;
+			bool hasOrderStrategy = personObject.person.OrderStrategy != null;
 			if (this._not)
 			{
-				flag = !flag;
+				hasOrderStrategy = !hasOrderStrategy;
 			}
-			return (float)(flag ? this.score : 0);
+			return hasOrderStrategy ? this.score : 0;
 		}
 
 		[ApexSerialization]

@@ -17,12 +17,12 @@ namespace Cult.AI
 			{
 				return 0f;
 			}
-			bool flag = personObject.TargetChooser.HasAnyInteractableTargets();
+			bool hasValidTargets = personObject.TargetChooser.HasAnyInteractableTargets();
 			if (this.not)
 			{
-				return (float)(flag ? 0 : this.score);
+				return hasValidTargets ? 0 : this.score;
 			}
-			return (float)(flag ? this.score : 0);
+			return hasValidTargets ? this.score : 0;
 		}
 
 		[ApexSerialization]

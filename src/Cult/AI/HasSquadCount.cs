@@ -23,17 +23,17 @@ namespace Cult.AI
 		{
 			NonHumanPlayerContext nonHumanPlayerContext = (NonHumanPlayerContext)context;
 			ComputerPlayer computerPlayer = nonHumanPlayerContext.ComputerPlayer;
-			int num = computerPlayer.Squads.Count;
+			int squadCount = computerPlayer.Squads.Count;
 
 			if(ignoreDefaultGroup)
 			{
 				// Takes one off the count for the default group before comparing.
-				num--;
+				squadCount--;
 			}
 
 			// The comparison reads as count, operator, threshold: for example, count greater than
 			// threshold.
-			if (CultUtils.IsOperatorTrue(this.comparison, num, this.threshold))
+			if (CultUtils.IsOperatorTrue(this.comparison, squadCount, this.threshold))
 			{
 				return this.score;
 			}

@@ -12,12 +12,12 @@ namespace Cult.AI
 		{
 			NonHumanPlayerContext nonHumanPlayerContext = (NonHumanPlayerContext)context;
 			int convertedCitizensInInterval = nonHumanPlayerContext.Cult.ConvertedCitizensInInterval;
-			bool flag = convertedCitizensInInterval >= this._treshold;
+			bool isConvertingEnough = convertedCitizensInInterval >= this._treshold;
 			if (this._not)
 			{
-				flag = !flag;
+				isConvertingEnough = !isConvertingEnough;
 			}
-			return (float)(flag ? this.score : 0);
+			return isConvertingEnough ? this.score : 0;
 		}
 
 		[ApexSerialization]

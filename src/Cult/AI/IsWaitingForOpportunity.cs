@@ -11,12 +11,12 @@ namespace Cult.AI
 		public override float Score(IAIContext context)
 		{
 			PersonContext personContext = (PersonContext)context;
-			bool flag = personContext.IsWaitingForOpportunity;
+			bool isWaiting = personContext.IsWaitingForOpportunity;
 			if (this._not)
 			{
-				flag = !flag;
+				isWaiting = !isWaiting;
 			}
-			return (float)(flag ? this.score : 0);
+			return isWaiting ? this.score : 0;
 		}
 
 		[ApexSerialization]

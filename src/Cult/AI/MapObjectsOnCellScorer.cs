@@ -37,16 +37,16 @@ namespace Cult.AI
 
             float score = 0;
 
-            foreach (var obj in cell.mObjs)
+            foreach (var mapObject in cell.mObjs)
             {
-                var cult = obj.Cult;
+                var cult = mapObject.Cult;
 
                 // Enemy means neither the computer player's cult nor neutral. An object passes if
                 // any enabled owner group matches.
                 if ((includeEnemy && (cult != cPlayer.Cult && !cult.IsNeutral) || (includeNeutral && cult.IsNeutral) || ( includeMy && cult == cPlayer.Cult)))
                 {
                     // Objects that are not people, such as buildings, are never counted.
-                    PersonObject person = obj as PersonObject;
+                    PersonObject person = mapObject as PersonObject;
                     if (person != null)
                     {
                         if (limitToPersonType == EPersonType.None || limitToPersonType == person.PersonType)

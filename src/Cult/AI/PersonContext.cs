@@ -103,7 +103,7 @@ namespace Cult.AI
 		private void ProphetCalculateNearestOpportunity()
 		{
 			bool flag = true;
-			float num = float.MaxValue;
+			float nearestSqrDistance = float.MaxValue;
 			if (flag)
 			{
 				foreach (OnMapObjectObservation onMapObjectObservation in base.ComputerPlayer.Observations)
@@ -111,9 +111,9 @@ namespace Cult.AI
 					if (CGC.i.IsPositionRevealedByFaction(onMapObjectObservation.OnMapObject.transform.position, this.personObject.Cult.player))
 					{
 						float sqrMagnitude = (onMapObjectObservation.OnMapObject.transform.position - this.personObject.transform.position).sqrMagnitude;
-						if (sqrMagnitude < num && this.PossibleConvertTarget(this.personObject, onMapObjectObservation.OnMapObject))
+						if (sqrMagnitude < nearestSqrDistance && this.PossibleConvertTarget(this.personObject, onMapObjectObservation.OnMapObject))
 						{
-							num = sqrMagnitude;
+							nearestSqrDistance = sqrMagnitude;
 							this.NearestOpportunity = onMapObjectObservation.OnMapObject;
 						}
 					}
@@ -134,16 +134,16 @@ namespace Cult.AI
 				this.ProphetCalculateNearestOpportunity();
 				return;
 			}
-			float num = float.MaxValue;
+			float nearestSqrDistance = float.MaxValue;
 			foreach (OnMapObjectObservation onMapObjectObservation in base.ComputerPlayer.Observations)
 			{
 				if (CGC.i.IsPositionRevealedByFaction(onMapObjectObservation.OnMapObject.Position, this.personObject.Cult.player))
 				{
 					float sqrMagnitude = (onMapObjectObservation.OnMapObject.transform.position - this.personObject.transform.position).sqrMagnitude;
 					// A strict less-than keeps the first of several objects at the same distance.
-					if (sqrMagnitude < num && this.personObject.WhatShouldIDoToYou(onMapObjectObservation.OnMapObject) == interactionType)
+					if (sqrMagnitude < nearestSqrDistance && this.personObject.WhatShouldIDoToYou(onMapObjectObservation.OnMapObject) == interactionType)
 					{
-						num = sqrMagnitude;
+						nearestSqrDistance = sqrMagnitude;
 						this.NearestOpportunity = onMapObjectObservation.OnMapObject;
 					}
 				}

@@ -53,13 +53,13 @@ namespace Cult.AI
 
             grid.ClearEntityLists();
 
-            foreach (OnMapObject obj in filteredObservations)
+            foreach (OnMapObject onMapObject in filteredObservations)
             {
                 // Objects whose position gives no cell are dropped.
-                MapGridCell mapGridCell = grid.GetMapGridCellFromPosition(obj.Position, obj.transform);
+                MapGridCell mapGridCell = grid.GetMapGridCellFromPosition(onMapObject.Position, onMapObject.transform);
                 if (mapGridCell != null)
                 {
-                    mapGridCell.mObjs.Add(obj);
+                    mapGridCell.mObjs.Add(onMapObject);
                     mapGridCell.lastSeen = time;
                 }
             }

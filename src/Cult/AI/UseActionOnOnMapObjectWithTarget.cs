@@ -17,23 +17,23 @@ namespace Cult.AI
 		{
 			PersonContext personContext = (PersonContext)context;
 			PersonObject personObject = personContext.personObject;
-			IList<OnMapObject> list = personObject.SpatialAwareness.ProperToInteractUnits(this.unitsToInteract);
-			List<PersonObject> list2 = list.Where((OnMapObject x) => x is PersonObject).Cast<PersonObject>().ToList<PersonObject>();
+			IList<OnMapObject> interactableUnits = personObject.SpatialAwareness.ProperToInteractUnits(this.unitsToInteract);
+			List<PersonObject> interactablePersons = interactableUnits.Where((OnMapObject x) => x is PersonObject).Cast<PersonObject>().ToList<PersonObject>();
 			// Units with a hidden identity are dropped before scoring, so they are never picked as
 			// targets here.
-			list2 = list2.Where((PersonObject x) => !x.HasHiddenIdentity).ToList<PersonObject>();
-			PersonObject best = this.GetBest(personContext, list2);
+			interactablePersons = interactablePersons.Where((PersonObject x) => !x.HasHiddenIdentity).ToList<PersonObject>();
+			PersonObject best = this.GetBest(personContext, interactablePersons);
 			// The total starts at zero, so an empty scorer list can never exceed a minimal score
 			// of zero or more.
-			float num = 0f;
+			float totalScore = 0f;
 			if (best != null)
 			{
 				foreach (IOptionScorer<PersonObject> optionScorer in this.scorers)
 				{
-					num += optionScorer.Score(personContext, best);
+					totalScore += optionScorer.Score(personContext, best);
 				}
 				// Strictly greater: a total equal to minimalScore does not trigger the action.
-				if (num > (float)this.minimalScore)
+				if (totalScore > (float)this.minimalScore)
 				{
 					this.ActivateActionWithTarget(personObject, best);
 				}
