@@ -18,9 +18,9 @@ namespace Cult
 
         protected override bool CheckCondition()
         {
-            foreach (var VARIABLE in units)
+            foreach (var unit in units)
             {
-                if (VARIABLE == null || VARIABLE.IsDead())
+                if (unit == null || unit.IsDead())
                 {
                     return false;
                 }

@@ -41,9 +41,9 @@ namespace Cult
 
             // Drops destroyed or dead persons before damaging the rest.
             personsInArea.RemoveAll(x => x == null || x.IsDead());
-            foreach (var VARIABLE in personsInArea)
+            foreach (var person in personsInArea)
             {
-                VARIABLE.doDamage(this, true);
+                person.doDamage(this, true);
             }
         }
 

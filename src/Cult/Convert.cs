@@ -51,26 +51,26 @@ namespace Cult
 			PersonObject pObj = _person.pObj;
 			if ((Object)targetToValidate != (Object)null && targetToValidate is PersonObject && targetToValidate.CanBeingConverted(pObj.Cult))
 			{
-				bool flag = pObj.IsAutoConvertOn;
-				bool flag2 = pObj.IsAllyTo(targetToValidate);
+				bool isAutoConvertOn = pObj.IsAutoConvertOn;
+				bool isAlly = pObj.IsAllyTo(targetToValidate);
 				if (pObj.HasEnoughFaithToConvert(targetToValidate))
 				{
 					if ((Object)pObj.Target == (Object)targetToValidate)
 					{
 						// The current target stays valid when ordered, when not an ally, or when
 						// an ally's faith is below the auto-convert limit.
-						result = (pObj.OrderTargeting || !flag2 || targetToValidate.ContainingFaith < EconomyParameters.allyAutoConvertFaithLimit);
+						result = (pObj.OrderTargeting || !isAlly || targetToValidate.ContainingFaith < EconomyParameters.allyAutoConvertFaithLimit);
 					}
 					else if (pObj.DoesntHaveTarget || (pObj.Target.IsNeutralTo(pObj) && targetToValidate.IsHostileTo(pObj)))
 					{
 						// A new target is picked when there is none, or to swap a neutral target
 						// for a hostile one.
-						bool flag3 = flag && (targetToValidate.IsNeutralCivilian || targetToValidate.IsFuriousAggressiveCivilian);
-						bool flag4 = !flag2 && _person.ActiveStrategy.IsAgressivePreaching;
-						result = (flag3 || flag4);
+						bool isAutoConvertibleCivilian = isAutoConvertOn && (targetToValidate.IsNeutralCivilian || targetToValidate.IsFuriousAggressiveCivilian);
+						bool isEnemyForAggressivePreaching = !isAlly && _person.ActiveStrategy.IsAgressivePreaching;
+						result = (isAutoConvertibleCivilian || isEnemyForAggressivePreaching);
 					}
 				}
-				else if (flag && !pObj.OrderTargeting)
+				else if (isAutoConvertOn && !pObj.OrderTargeting)
 				{
 					// With too little faith under auto-convert, the unit falls back to its default
 					// strategy unless it has an explicit order.
@@ -92,12 +92,12 @@ namespace Cult
 
 		internal override bool TryChangeStrategyAfterResetTarget()
 		{
-			bool flag = base.TryChangeStrategyAfterResetTarget();
-			if (!flag)
+			bool strategyChanged = base.TryChangeStrategyAfterResetTarget();
+			if (!strategyChanged)
 			{
-				flag = TryRefreshDefaultStrategy();
+				strategyChanged = TryRefreshDefaultStrategy();
 			}
-			return flag;
+			return strategyChanged;
 		}
 
 		private bool TryRefreshDefaultStrategy()

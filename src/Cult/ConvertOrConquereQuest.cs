@@ -103,7 +103,7 @@ namespace Cult
 
         public override bool IsRealized()
         {
-            bool flag = true;
+            bool allConverted = true;
             int destroyedBuildings = 0;
             for (int i = 0; i < forWho2.Count; i++)
             {
@@ -113,7 +113,7 @@ namespace Cult
                 {
                     if (forWho2[i].Cult != CGC.i.PlayersControler.localPlayer.Cult)
                     {
-                        flag = false;
+                        allConverted = false;
                     }
                     else
                     {
@@ -136,7 +136,7 @@ namespace Cult
                 myQuestPanel.UpdateCounter(convertedCounter, _neededAmount);
             }
 
-            return flag;
+            return allConverted;
         }
 
         public override bool isFailed(Player p)

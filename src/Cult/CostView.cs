@@ -42,30 +42,30 @@ namespace Cult
 		/// </summary>
 		protected override void FillContent(CostData data)
 		{
-			ResourceData data2 = null;
-			ResourceData data3 = null;
+			ResourceData moneyData = null;
+			ResourceData faithData = null;
 			if (data.MoneyCost.HasValue)
 			{
-				data2 = new ResourceData(data.MoneyCost.Value, false);
+				moneyData = new ResourceData(data.MoneyCost.Value, false);
 			}
 			if (data.FaithCost.HasValue)
 			{
-				data3 = new ResourceData(data.FaithCost.Value, data.IsPercentageFaith);
+				faithData = new ResourceData(data.FaithCost.Value, data.IsPercentageFaith);
 			}
-			_moneyView.SetVisibilityAndFillContent(data2);
-			_faithView.SetVisibilityAndFillContent(data3);
+			_moneyView.SetVisibilityAndFillContent(moneyData);
+			_faithView.SetVisibilityAndFillContent(faithData);
 		}
 
 		internal void SetState(EDescriptionState descriptionState)
 		{
 			// InsufficientFunds blocks both money and faith; the cost caption turns blocked if
 			// either one is blocked.
-			bool flag = descriptionState == EDescriptionState.InsufficientMoney || descriptionState == EDescriptionState.InsufficientFunds;
-			bool flag2 = descriptionState == EDescriptionState.InsufficientFaith || descriptionState == EDescriptionState.InsufficientFunds;
-			Color color = ((!flag2 && !flag) ? Colors.cultButtons.availableIdle : Colors.blocked);
+			bool isMoneyBlocked = descriptionState == EDescriptionState.InsufficientMoney || descriptionState == EDescriptionState.InsufficientFunds;
+			bool isFaithBlocked = descriptionState == EDescriptionState.InsufficientFaith || descriptionState == EDescriptionState.InsufficientFunds;
+			Color color = ((!isFaithBlocked && !isMoneyBlocked) ? Colors.cultButtons.availableIdle : Colors.blocked);
 			_costText.color = color;
-			_moneyView.SetBlocked(flag);
-			_faithView.SetBlocked(flag2);
+			_moneyView.SetBlocked(isMoneyBlocked);
+			_faithView.SetBlocked(isFaithBlocked);
 		}
 
 		internal void BlinkColors(EDescriptionState descriptionState)

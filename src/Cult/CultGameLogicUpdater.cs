@@ -62,18 +62,18 @@ namespace Cult
 			List<PersonObject> persons = _personManager.Persons;
 			// Walking backwards lets an object remove itself from the list during its update
 			// without skipping the next entry.
-			for (int num = persons.Count - 1; num >= 0; num--)
+			for (int personIndex = persons.Count - 1; personIndex >= 0; personIndex--)
 			{
 				try
 				{
-					if (persons[num].enabled)
+					if (persons[personIndex].enabled)
 					{
-						persons[num].CustomFixedUpdate();
+						persons[personIndex].CustomFixedUpdate();
 					}
 				}
-				catch (Exception exception2)
+				catch (Exception exception)
 				{
-					Debug.LogException(exception2);
+					Debug.LogException(exception);
 				}
 			}
 		}
@@ -99,18 +99,18 @@ namespace Cult
 				}
 			}
 			List<OnMapObject> onMapObjects = _personManager.OnMapObjects;
-			for (int num = onMapObjects.Count - 1; num >= 0; num--)
+			for (int objectIndex = onMapObjects.Count - 1; objectIndex >= 0; objectIndex--)
 			{
 				try
 				{
-					if (onMapObjects[num].shouldBeUpdated && onMapObjects[num].enabled)
+					if (onMapObjects[objectIndex].shouldBeUpdated && onMapObjects[objectIndex].enabled)
 					{
-						onMapObjects[num].CustomUpdate();
+						onMapObjects[objectIndex].CustomUpdate();
 					}
 				}
-				catch (Exception exception2)
+				catch (Exception exception)
 				{
-					Debug.LogException(exception2);
+					Debug.LogException(exception);
 				}
 			}
 			// Runs after all map objects have updated this frame.
@@ -124,13 +124,13 @@ namespace Cult
 				return;
 			}
 			List<PersonObject> persons = _personManager.Persons;
-			for (int num = persons.Count - 1; num >= 0; num--)
+			for (int personIndex = persons.Count - 1; personIndex >= 0; personIndex--)
 			{
 				try
 				{
-					if (persons[num].enabled)
+					if (persons[personIndex].enabled)
 					{
-						persons[num].CustomLateUpdate();
+						persons[personIndex].CustomLateUpdate();
 					}
 				}
 				catch (Exception exception)

@@ -47,18 +47,18 @@ namespace Cult
             if(hideUI)
                 CGC.i.uiController.HideHudUi();
             
-            foreach (var VARIABLE in objectsToActivate)
+            foreach (var objectToActivate in objectsToActivate)
             {
-                if (VARIABLE != null)
-                    VARIABLE.gameObject.SetActive(true);
+                if (objectToActivate != null)
+                    objectToActivate.gameObject.SetActive(true);
             }
 
             CutsceneController.instance.duringCutscene = true;
             List<Quest> currentQuests = CGC.i.StoryControler.activeQuests;
-            foreach (var VARIABLE in currentQuests)
+            foreach (var quest in currentQuests)
             {
-                if (VARIABLE != null)
-                    VARIABLE.SetWorldPointerActive(false);
+                if (quest != null)
+                    quest.SetWorldPointerActive(false);
                 
             }
 

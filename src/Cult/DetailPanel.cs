@@ -135,12 +135,12 @@ namespace Cult
 			_lastDescriptionState = state;
 			_costView.SetState(state);
 			// Any state other than Available greys out the whole panel.
-			bool flag = state != EDescriptionState.Available;
-			_background.color = (flag ? UiColors.detailPanelBgDisabled : UiColors.detailPanelBgDefault);
-			_foreground.color = (flag ? CultButtonColors.disabledMouseover : CultButtonColors.availableIdle);
-			_labelView.SetBlocked(flag);
-			_factionSymbolView.SetBlocked(flag);
-			_shortcutView.SetBlocked(flag);
+			bool isBlocked = state != EDescriptionState.Available;
+			_background.color = (isBlocked ? UiColors.detailPanelBgDisabled : UiColors.detailPanelBgDefault);
+			_foreground.color = (isBlocked ? CultButtonColors.disabledMouseover : CultButtonColors.availableIdle);
+			_labelView.SetBlocked(isBlocked);
+			_factionSymbolView.SetBlocked(isBlocked);
+			_shortcutView.SetBlocked(isBlocked);
 		}
 
 		private void Update()

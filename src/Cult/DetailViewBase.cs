@@ -41,9 +41,9 @@ namespace Cult
 
 		internal void SetVisibilityAndFillContent(TData data)
 		{
-			bool flag = DoesDataHaveValue(data);
-			base.gameObject.SetActive(flag);
-			if (flag)
+			bool hasValue = DoesDataHaveValue(data);
+			base.gameObject.SetActive(hasValue);
+			if (hasValue)
 			{
 				FillContent(data);
 			}

@@ -17,9 +17,9 @@ namespace Cult
 
         protected override bool CheckCondition()
         {
-            foreach (var VARIABLE in dogmasToCheck)
+            foreach (var dogma in dogmasToCheck)
             {
-               if(!CGC.i.PlayersControler.localPlayer.DogmaManager.IsDogmaUnlocked(VARIABLE))
+               if(!CGC.i.PlayersControler.localPlayer.DogmaManager.IsDogmaUnlocked(dogma))
                { return false; }
             }
 

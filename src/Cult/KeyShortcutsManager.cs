@@ -813,8 +813,8 @@ namespace Cult {
         }
 
         void UnlockAllSkillsAndRemoveCooldownsShortcut() {
-            var flag = GameFlowController.i.GameMechanicsParameters.gameMechanics;
-            flag.playerHasUnlockedAllSkillsAndRemoveCooldowns = !flag.playerHasUnlockedAllSkillsAndRemoveCooldowns;
+            var gameMechanics = GameFlowController.i.GameMechanicsParameters.gameMechanics;
+            gameMechanics.playerHasUnlockedAllSkillsAndRemoveCooldowns = !gameMechanics.playerHasUnlockedAllSkillsAndRemoveCooldowns;
             // Cooldowns are reset for every skill of local-faction persons on both on and off
             // toggles.
             foreach (PersonObject person in CGC.i.PersonManager.Persons) {

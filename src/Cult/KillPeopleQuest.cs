@@ -25,7 +25,7 @@ namespace Cult
 
 		public override bool IsRealized()
 		{
-			bool flag = true;
+			bool allKilled = true;
 			int peopleKilled = 0;
 			for (int i = 0; i < forWho.Length; i++)
 			{
@@ -33,7 +33,7 @@ namespace Cult
 				// toward the total.
 				if (forWho[i] != null && !forWho[i].IsDead() && forWho[i].Cult != CGC.i.PlayersControler.localPlayer.Cult)
 				{
-					flag = false;
+					allKilled = false;
 				}
 				else
 				{
@@ -53,7 +53,7 @@ namespace Cult
 				}
 			}
 			
-			return flag;
+			return allKilled;
 		}
 	}
 }

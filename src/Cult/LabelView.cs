@@ -34,27 +34,26 @@ namespace Cult
 		{
 			// Here data is never null because the base already hides null data, so this check only
 			// repeats that one.
-			bool flag = data != null;
-			base.gameObject.SetActive(flag);
-			if (flag)
+			bool hasData = data != null;
+			base.gameObject.SetActive(hasData);
+			if (hasData)
 			{
-				string text = string.Empty;
+				string valueSuffix = string.Empty;
 				string translationKey = data.TranslationKey;
-				string text2 = GameFlowController.i.translationTool.GetText(translationKey);
+				string translatedLabel = GameFlowController.i.translationTool.GetText(translationKey);
 				float? time = data.Time;
 				int? value = data.Value;
 				if (time.HasValue)
 				{
 					// Time is shown with one decimal, e.g. 3.25 becomes " 3.3"; values are printed
 					// after a space.
-					text = $" {time:F1}";
+					valueSuffix = $" {time:F1}";
 				}
 				else if (value.HasValue)
 				{
-					text = $" {value}";
+					valueSuffix = $" {value}";
 				}
-				string text3 = string.Format("{0}{1}", text2, text);
-				_label.text = text3;
+				_label.text = string.Format("{0}{1}", translatedLabel, valueSuffix);
 			}
 		}
 

@@ -34,11 +34,11 @@ namespace Cult
             // Sweeps a sphere of radius range upward by range, so it also reaches objects up to
             // range above the point.
             var hits = Physics.SphereCastAll(this.transform.position, range, Vector3.up, range);
-            foreach (var VARIABLE in hits)
+            foreach (var hit in hits)
             {
-                if (VARIABLE.collider.GetComponent<Renderer>() != null)
+                if (hit.collider.GetComponent<Renderer>() != null)
                 {
-                    renderers.Add(VARIABLE.collider.GetComponent<Renderer>());
+                    renderers.Add(hit.collider.GetComponent<Renderer>());
                 }
             }
 

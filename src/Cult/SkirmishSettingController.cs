@@ -221,19 +221,19 @@ namespace Cult
 		{
 			Func<int> func = delegate ()
 			{
-				int num = (int)this.Players[i].scenario;
-				if (num == 5)
+				int storedScenario = (int)this.Players[i].scenario;
+				if (storedScenario == 5)
 				{
-					num = 4;
+					storedScenario = 4;
 				}
-				return num;
+				return storedScenario;
 			};
 			Action<int> action = delegate (int value)
 			{
-				int num = (int)this.Players[i].scenario;
+				int storedScenario = (int)this.Players[i].scenario;
 				if (value == 3)
 				{
-					value = ((num == 2) ? 5 : 2);
+					value = ((storedScenario == 2) ? 5 : 2);
 				}
 				if (value == 4)
 				{

@@ -41,26 +41,26 @@ namespace Cult
       transparentShader = Shader.Find("RalnoFen/Transparent");
       renderers = transform.GetComponentsInChildren<Renderer>();
       allRenderers = new List<Renderer>();
-      Renderer[] component = transform.GetComponents<Renderer>();
-      foreach (Renderer item in component)
+      Renderer[] ownRenderers = transform.GetComponents<Renderer>();
+      foreach (Renderer ownRenderer in ownRenderers)
       {
-        allRenderers.Add(item);
+        allRenderers.Add(ownRenderer);
       }
-      foreach (Renderer item2 in renderers)
+      foreach (Renderer rendererInChildren in renderers)
       {
-        allRenderers.Add(item2);
+        allRenderers.Add(rendererInChildren);
       }
-      foreach (Renderer item3 in allRenderers)
+      foreach (Renderer objectRenderer in allRenderers)
       {
         // renderer.materials creates per-renderer instances, so the shader swap changes only this
         // object.
-        foreach (Material item4 in item3.materials)
+        foreach (Material material in objectRenderer.materials)
         {
-          if (!materialNames.Contains(item4.name))
+          if (!materialNames.Contains(material.name))
           {
             // allMaterials and allShaders must be non-null before Start, because they are appended
             // to and not created here.
-            allMaterials.Add(item4);
+            allMaterials.Add(material);
           }
         }
       }
@@ -91,13 +91,13 @@ namespace Cult
       {
         particle.SetActive(value: true);
       }
-      int num = 0;
+      int materialIndex = 0;
       foreach (Material allMaterial in allMaterials)
       {
         // Restores each material's own shader by matching position in the list.
-        allMaterial.shader = allShaders[num];
+        allMaterial.shader = allShaders[materialIndex];
         allMaterial.SetColor("_Transparent", new Color(0f, 0f, 0f, 0f));
-        num++;
+        materialIndex++;
       }
     }
 
