@@ -145,9 +145,9 @@ public class KeyButtonCatcher : MonoBehaviour
         if (pressedKeycode.Any())
         {
             // Each key's label is looked up under the key "Controls|" plus the KeyCode name.
-            var text = pressedKeycode.Select(keyCode => GameFlowController.i.translationTool.GetText($"Controls|{keyCode.ToString()}"));
+            var keyLabels = pressedKeycode.Select(keyCode => GameFlowController.i.translationTool.GetText($"Controls|{keyCode.ToString()}"));
 
-            SetText(string.Join(" + ", text));
+            SetText(string.Join(" + ", keyLabels));
         }
         else
         {

@@ -92,24 +92,24 @@ public class MessageWindow : MonoBehaviour
         TelegramRequest.Messages.GetHistory(inputPeer, 0, 0, 0, 5, -1, 0, new System.Action<TLAbsMessages>(this.GetHistoryCallback));
     }
 
-    private void GetHistoryCallback(TLAbsMessages obj)
+    private void GetHistoryCallback(TLAbsMessages history)
     {
-        System.Collections.Generic.List<TLAbsMessage> l;
-        if (obj is TLMessagesSlice) 
+        System.Collections.Generic.List<TLAbsMessage> messages;
+        if (history is TLMessagesSlice) 
         {
-            l = ((TLMessagesSlice) obj).messages.lists;
+            messages = ((TLMessagesSlice) history).messages.lists;
         }
         else 
         {
-            l = ((TLMessages) obj).messages.lists;
+            messages = ((TLMessages) history).messages.lists;
         }
         // Walked backwards, so the last entry of the list becomes the topmost row.
-        for (int i = l.Count-1; i >= 0; i--)
+        for (int i = messages.Count-1; i >= 0; i--)
         {            
             // Entries of other message types carry no text to show.
-            if (l[i] is TLMessage) 
+            if (messages[i] is TLMessage) 
             {
-                ShowMessage(l[i] as TLMessage);
+                ShowMessage(messages[i] as TLMessage);
             }
         }
     }

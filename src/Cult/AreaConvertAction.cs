@@ -59,10 +59,10 @@ namespace Cult{
             // neutral convertibles are added.
             enemies.RemoveAll(x => x == null || x is Building);
 
-            foreach (var obj in surroundingObjects) {
+            foreach (var surroundingObject in surroundingObjects) {
                  // The same object can be added twice if it is already among the enemies.
-                 if (PossibleConvertTarget(actingObject, obj)) {
-                     enemies.Add(obj);
+                 if (PossibleConvertTarget(actingObject, surroundingObject)) {
+                     enemies.Add(surroundingObject);
                  }
             }
 

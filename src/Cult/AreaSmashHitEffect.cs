@@ -39,11 +39,11 @@ namespace Cult
             {
                 if (CGC.time - _timeOfAwake >= 0.5f)
                 {
-                    foreach (OnMapObject obj in _objectsToAffect)
+                    foreach (OnMapObject objectToAffect in _objectsToAffect)
                     {
-                        if (obj != null && _caster != null && _caster.Cult != obj.Cult)
+                        if (objectToAffect != null && _caster != null && _caster.Cult != objectToAffect.Cult)
                         {
-                            obj.doDamage(this, true);
+                            objectToAffect.doDamage(this, true);
                         }
                     }
                     Die();

@@ -37,10 +37,10 @@ namespace Cult
 		}
 
 
-		void ChangeMission(GameObject obj)
+		void ChangeMission(GameObject missionObject)
 		{
 			moveToTarget = true;
-			currentTarget = obj;
+			currentTarget = missionObject;
 			// The time of the change is kept so the snap is held off briefly after each selection.
 			lastChange = CGC.time;
 		}

@@ -61,9 +61,9 @@ namespace Cult
             confirmButton.interactable = true;
             confirmButtonColorChanger.UnlockState();
 
-            foreach (var text in descriptionFull)
+            foreach (var descriptionText in descriptionFull)
             {
-                text.gameObject.SetActive(false);
+                descriptionText.gameObject.SetActive(false);
             }
 
         }
@@ -103,9 +103,9 @@ namespace Cult
             // before one is shown.
             _choiceController.SetCurrentChoice(this);
 
-            foreach (var text in _choiceController.descriptionFull)
+            foreach (var descriptionText in _choiceController.descriptionFull)
             {
-                text.gameObject.SetActive(false);
+                descriptionText.gameObject.SetActive(false);
             }
 
             int i;

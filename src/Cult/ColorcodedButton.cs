@@ -173,8 +173,8 @@ namespace Cult
 				yield return null;
 			}
 
-			GameObject obj = EventSystem.current.currentSelectedGameObject;
-			if (obj == null)
+			GameObject selectedObject = EventSystem.current.currentSelectedGameObject;
+			if (selectedObject == null)
 			{
 				buttonToToggle.gameObject.SetActive(false);
 			}

@@ -22,9 +22,9 @@ namespace Cult
             // Drops destroyed units and any no longer neutral, so converted units stop being
             // processed.
             _objectsToAffect.RemoveAll(x => x == null || x.Cult != Cult.NeutralCult());
-            foreach (OnMapObject obj in _objectsToAffect)
+            foreach (OnMapObject objectToAffect in _objectsToAffect)
             {
-                var personObject = obj.GetComponent<PersonObject>();
+                var personObject = objectToAffect.GetComponent<PersonObject>();
                 if ((personObject.transform.position - _caster.transform.position).sqrMagnitude <= distanceToConvert * distanceToConvert)
                 {
                     // Power is truncated to an int, e.g. 2.9 becomes 2.

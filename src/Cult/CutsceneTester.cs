@@ -32,9 +32,9 @@ namespace Cult
 
 		public GameObject AddTargetObject()
 		{
-			var obj = new GameObject("targetPoint");
-			obj.transform.position = transform.position;
-			return _targetPositionObject = obj;
+			var targetPoint = new GameObject("targetPoint");
+			targetPoint.transform.position = transform.position;
+			return _targetPositionObject = targetPoint;
 		}
 
 		

@@ -49,11 +49,11 @@ namespace Cult
             _registeredOnSettingChanged = true;
         }
 
-        private void UpdateTranslations(ESetting obj)
+        private void UpdateTranslations(ESetting changedSetting)
         {
             // None is treated as a change that can touch every setting, so it also rewrites the
             // text.
-            if (obj == ESetting.None || obj == ESetting.Language)
+            if (changedSetting == ESetting.None || changedSetting == ESetting.Language)
             {
                 SetWriterText();
             }

@@ -156,18 +156,18 @@ namespace Cult
             var processedObjs = new List<OnMapObject>();
             foreach (Collider col in allColliders)
             {
-                OnMapObject obj = col.GetComponent<OnMapObject>();
+                OnMapObject hitObject = col.GetComponent<OnMapObject>();
                 
-                if (obj && !processedObjs.Contains(obj))
+                if (hitObject && !processedObjs.Contains(hitObject))
                 {
-                    processedObjs.Add(obj);
+                    processedObjs.Add(hitObject);
                     
                     // The explosion hits every object in range, including allies and other
                     // explosives. Those explosives then die through this same path.
-                    obj.doDamage(this);
+                    hitObject.doDamage(this);
                     
                     //Damage is always null because it already is applied
-                    obj.DamageVisualisation(null);
+                    hitObject.DamageVisualisation(null);
                 }
             }
 

@@ -36,13 +36,13 @@ namespace Cult
         private void CreateText(Vector3 pos, string message, int playerId, float r, float g, float b, float a)
         {
             Color c = new Color(r, g, b, a);
-            var text = CGC.i.poolManager.Spawn(GameFlowController.i.PrefabsManager.Other.FloatingText, pos, Quaternion.identity);
-            Text t = text.GetComponent<Text>();
+            var floatingTextObject = CGC.i.poolManager.Spawn(GameFlowController.i.PrefabsManager.Other.FloatingText, pos, Quaternion.identity);
+            Text t = floatingTextObject.GetComponent<Text>();
             t.text = message;
             t.color = c;
             // Sets local position after spawning, so pos plus _offset is taken relative to the
             // parent.
-            text.transform.localPosition = pos + _offset;
+            floatingTextObject.transform.localPosition = pos + _offset;
 
             //hide texts that belong to another player
             if (playerId != -1 && CGC.i.PlayersControler.localPlayer.playerId != playerId)
@@ -51,7 +51,7 @@ namespace Cult
             }
 
             // Pooled object returns to the pool after destroyAfterTime seconds.
-            CGC.i.poolManager.Despawn(text, destroyAfterTime);
+            CGC.i.poolManager.Despawn(floatingTextObject, destroyAfterTime);
         }
     }
 }

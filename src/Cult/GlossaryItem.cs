@@ -73,10 +73,10 @@ namespace Cult
 			GameFlowController.i.userSettings.OnSettingsChanged += UpdateTranslations;
 		}
 
-		private void UpdateTranslations(ESetting obj)
+		private void UpdateTranslations(ESetting changedSetting)
 		{
 			// Only language changes, or a change of any setting, trigger retranslation.
-			if (obj == ESetting.Any || obj == ESetting.Language)
+			if (changedSetting == ESetting.Any || changedSetting == ESetting.Language)
 			{
 				bool shouldSwapDescriptions = GlossaryWindowController.CheckIfShouldSwapDescriptions(glossaryDescriptor);
 

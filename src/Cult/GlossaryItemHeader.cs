@@ -62,9 +62,9 @@ namespace Cult
 			GameFlowController.i.userSettings.OnSettingsChanged -= UpdateTranslations;
 		}
 
-		private void UpdateTranslations(ESetting obj)
+		private void UpdateTranslations(ESetting changedSetting)
 		{
-			if (obj == ESetting.Any || obj == ESetting.Language)
+			if (changedSetting == ESetting.Any || changedSetting == ESetting.Language)
 			{
 				_label.text = GameFlowController.i.translationTool.GetText(_headerName);
 			}

@@ -57,11 +57,11 @@ namespace Cult
             GameFlowController.i.userSettings.OnSettingsChanged -= UpdateTranslations;
         }
 
-        void UpdateTranslations(ESetting obj)
+        void UpdateTranslations(ESetting changedSetting)
         {
             // Both None and Language refresh the label, so the translated text follows a language
             // change.
-            if (obj == ESetting.None || obj == ESetting.Language)
+            if (changedSetting == ESetting.None || changedSetting == ESetting.Language)
             {
                 ResizeLabel(_currentState);
             }

@@ -58,17 +58,17 @@ namespace Cult {
 
 		private void AssignMissionName()
 		{
-			string text = string.Empty;
+			string missionName = string.Empty;
 			// Falls back to the untranslated scene name when the mission has no display name.
 			if (MissionObject.misionFluffName != string.Empty)
 			{
-				text = GameFlowController.i.translationTool.GetText(MissionObject.misionFluffName);
+				missionName = GameFlowController.i.translationTool.GetText(MissionObject.misionFluffName);
 			}
 			else
 			{
-				text = MissionObject.sceneName;
+				missionName = MissionObject.sceneName;
 			}
-            _label.text = text.ToUpper();
+            _label.text = missionName.ToUpper();
         }
 
         private void SetMissionArt()

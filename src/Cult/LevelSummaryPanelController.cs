@@ -146,22 +146,22 @@ namespace Cult {
 		/// EDefeatReason.None maps to an empty key.
 		/// </summary>
 		string WhatWasDefeatReason(EDefeatReason defeatReason) {
-			string text = string.Empty;
+			string defeatReasonLabel = string.Empty;
 			switch (defeatReason) {
 				case EDefeatReason.FalinEscaped: {
-						text = labelFalinEscaped;
+						defeatReasonLabel = labelFalinEscaped;
 						break;
 					}
 				case EDefeatReason.StoryUnitDied: {
-						text = labelStoryUnitDied;
+						defeatReasonLabel = labelStoryUnitDied;
 						break;
 					}
 				case EDefeatReason.SanctuaryDestroyed: {
-						text = labelSanctuaryDestroyed;
+						defeatReasonLabel = labelSanctuaryDestroyed;
 						break;
 					}
 			}
-			return text;
+			return defeatReasonLabel;
 		}
 
 		void ToggleContinueButton(bool enable) {

@@ -24,8 +24,8 @@ namespace Cult
             // The resource is a list of LightInfo JSON objects separated by ", ". Duplicate
             // entries are dropped, so the indices refer to unique lights only.
             TextAsset textAsset = Resources.Load("lightsColorsList", typeof(TextAsset)) as TextAsset;
-            string text = Encoding.UTF8.GetString(textAsset.bytes);
-            string[] entries = text.Split(new string[] { ", " }, StringSplitOptions.RemoveEmptyEntries);
+            string lightsListText = Encoding.UTF8.GetString(textAsset.bytes);
+            string[] entries = lightsListText.Split(new string[] { ", " }, StringSplitOptions.RemoveEmptyEntries);
 
             foreach (string entry in entries)
             {

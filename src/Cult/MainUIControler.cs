@@ -411,9 +411,9 @@ namespace Cult
 
         private void ToggleCheatObjects(bool show)
         {
-            foreach (var obj in objectsToActivateIfCheatsEnabled)
+            foreach (var cheatObject in objectsToActivateIfCheatsEnabled)
             {
-                obj.SetActive(show);
+                cheatObject.SetActive(show);
             }
         }
 

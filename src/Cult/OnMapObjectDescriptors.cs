@@ -170,10 +170,10 @@ namespace Cult
             return ans;
         }
 
-        internal Interaction.Interactions GetInteractionFromMatrix(OnMapObject onMapObject, OnMapObject obj, int matrixIndex)
+        internal Interaction.Interactions GetInteractionFromMatrix(OnMapObject onMapObject, OnMapObject target, int matrixIndex)
         {
             return _interactionsMatrix[onMapObject.DescriptorOfThisObject.inMatrixIndex,
-                obj.DescriptorOfThisObject.inMatrixIndex, matrixIndex];
+                target.DescriptorOfThisObject.inMatrixIndex, matrixIndex];
         }
     }
 }

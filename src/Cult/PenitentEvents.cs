@@ -34,9 +34,9 @@ namespace Cult
             Animator animator = GetComponentInParent<Animator>();
             if (animator != null)
             {
-                GameObject obj = GameFlowController.i.PrefabsManager.Particles.DustParticle;
+                GameObject dustParticle = GameFlowController.i.PrefabsManager.Particles.DustParticle;
 
-                CGC.i.poolManager.SpawnAndDespawnAfter(obj, animator.transform.position, 5f, default);
+                CGC.i.poolManager.SpawnAndDespawnAfter(dustParticle, animator.transform.position, 5f, default);
             }
         }
         public void Start()

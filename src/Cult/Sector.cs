@@ -24,11 +24,11 @@ namespace Cult
             { 
                 _color = value;
                 
-                foreach (var obj in this.BoundPoints)
+                foreach (var boundPoint in this.BoundPoints)
                 {
-                    if (obj != null && obj.gameObject.GetComponent<BoundPoint>() != null)
+                    if (boundPoint != null && boundPoint.gameObject.GetComponent<BoundPoint>() != null)
                     {
-                        obj.gameObject.GetComponent<BoundPoint>().currentColorOwner = value;
+                        boundPoint.gameObject.GetComponent<BoundPoint>().currentColorOwner = value;
                     }
                 }
             }
@@ -91,16 +91,16 @@ namespace Cult
                 {
                     if (GameFlowController.i.PrefabsManager.Particles.terainConqueredBlue != null)
                     {
-                        UnityEngine.GameObject obj = UnityEngine.GameObject.Instantiate(GameFlowController.i.PrefabsManager.Particles.terainConqueredBlue, this.transform.position + 20 * Vector3.up, Quaternion.identity);
-                        Destroy(obj, 2);
+                        UnityEngine.GameObject conquerParticle = UnityEngine.GameObject.Instantiate(GameFlowController.i.PrefabsManager.Particles.terainConqueredBlue, this.transform.position + 20 * Vector3.up, Quaternion.identity);
+                        Destroy(conquerParticle, 2);
                     }
                 }
                 else
                 {
                     if (GameFlowController.i.PrefabsManager.Particles.terainConqueredRed != null)
                     {
-                        UnityEngine.GameObject obj = UnityEngine.GameObject.Instantiate(GameFlowController.i.PrefabsManager.Particles.terainConqueredRed, this.transform.position + 20 * Vector3.up, Quaternion.identity);
-                        Destroy(obj, 2);
+                        UnityEngine.GameObject conquerParticle = UnityEngine.GameObject.Instantiate(GameFlowController.i.PrefabsManager.Particles.terainConqueredRed, this.transform.position + 20 * Vector3.up, Quaternion.identity);
+                        Destroy(conquerParticle, 2);
                     }
                 }
             }
@@ -139,10 +139,10 @@ namespace Cult
             {
                  currentColor = new Color(r, g, b, a);
 
-                foreach (var obj in ColorObjects)
+                foreach (var colorObject in ColorObjects)
                 {
                     // Every ColorObjects entry must carry a ColorChangeableObject, or this throws.
-                    obj.gameObject.GetComponent<ColorChangeableObject>().ChangeToOwnColor(new Color(r, g, b, a));
+                    colorObject.gameObject.GetComponent<ColorChangeableObject>().ChangeToOwnColor(new Color(r, g, b, a));
                 }
 
                 if (isEnd)
@@ -153,16 +153,16 @@ namespace Cult
                         {
                             // Spawned at ground level, unlike the master, which spawns 20 units
                             // higher.
-                            UnityEngine.GameObject obj = UnityEngine.GameObject.Instantiate(GameFlowController.i.PrefabsManager.Particles.terainConqueredBlue, this.transform.position, Quaternion.identity);
-                            Destroy(obj, 2);
+                            UnityEngine.GameObject conquerParticle = UnityEngine.GameObject.Instantiate(GameFlowController.i.PrefabsManager.Particles.terainConqueredBlue, this.transform.position, Quaternion.identity);
+                            Destroy(conquerParticle, 2);
                         }
                     }
                     else
                     {
                         if (GameFlowController.i.PrefabsManager.Particles.terainConqueredRed != null)
                         {
-                            UnityEngine.GameObject obj = UnityEngine.GameObject.Instantiate(GameFlowController.i.PrefabsManager.Particles.terainConqueredRed, this.transform.position, Quaternion.identity);
-                            Destroy(obj, 2);
+                            UnityEngine.GameObject conquerParticle = UnityEngine.GameObject.Instantiate(GameFlowController.i.PrefabsManager.Particles.terainConqueredRed, this.transform.position, Quaternion.identity);
+                            Destroy(conquerParticle, 2);
                         }
                     }
                 }

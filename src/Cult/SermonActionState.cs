@@ -190,14 +190,14 @@ namespace Cult
             }
         }
 
-        private void GoBackToPreviousOrder(Person obj)
+        private void GoBackToPreviousOrder(Person person)
         {
             // Unsubscribes first so the callback runs only once per order change.
-            obj.OnOrderStrategyChange -= GoBackToPreviousOrder;
+            person.OnOrderStrategyChange -= GoBackToPreviousOrder;
 
-            if (obj.pObj.myAiSquad != null)
+            if (person.pObj.myAiSquad != null)
             {
-                obj.pObj.myAiSquad.SendUnitToCorrectPositionInSquad(obj.pObj);
+                person.pObj.myAiSquad.SendUnitToCorrectPositionInSquad(person.pObj);
             }
         }
 

@@ -167,10 +167,10 @@ namespace Cult
                 // Iterates backwards so removing an entry does not skip the next one.
                 for (int i = units.Count - 1; i >= 0; i--)
                 {
-                    OnMapObject obj = units[i];
-                    if (!_myMapObject.CanIDoThistToYou(obj, interaction))
+                    OnMapObject unit = units[i];
+                    if (!_myMapObject.CanIDoThistToYou(unit, interaction))
                     {
-                        units.Remove(obj);
+                        units.Remove(unit);
                     }
                 }
 

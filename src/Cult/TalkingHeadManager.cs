@@ -200,7 +200,7 @@ namespace Cult
         private IEnumerator HideAfterDelay(float step, bool startedDuringCutscene)
         {
             float toWait = Time.deltaTime;
-            string text = string.Empty;
+            string markedText = string.Empty;
             int state = 0;
             bool dontChangedColor = false;
             Color col = Color.white;
@@ -209,21 +209,21 @@ namespace Cult
             {
                 if (_message[i] == '$')
                 {
-                    if (text.Length > 0)
+                    if (markedText.Length > 0)
                     {
-                        text = string.Empty;
+                        markedText = string.Empty;
                         dontChangedColor = false;
                     }
                     if (state > 0)
                         state--;
-                    else if (text.Length == 0)
+                    else if (markedText.Length == 0)
                         state++;
                 }
                 else
                 {
                     if (state > 0)
                     {
-                        text = text + _message[i];
+                        markedText = markedText + _message[i];
                         if (!dontChangedColor)
                         {
                             switch (state)

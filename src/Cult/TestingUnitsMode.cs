@@ -133,8 +133,8 @@ namespace Cult
             _initializers.Add(po);
         }
 
-        private void AddPersonToList(PersonObject obj) {
-            _spawnedUnits.Add(obj);
+        private void AddPersonToList(PersonObject spawnedPerson) {
+            _spawnedUnits.Add(spawnedPerson);
         }
 
         private void StartFighting ()

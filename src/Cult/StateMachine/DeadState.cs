@@ -198,7 +198,7 @@ namespace Cult.StateMachine
             freshModelCitizen.onWhichMissionsToAppear[0].dontSpawnImmediately = false;
         }
 
-        private void OnUnitSpawned(PersonObject obj)
+        private void OnUnitSpawned(PersonObject spawnedUnit)
         {
             StateMachine.ChangeState(new ProphetResurrectState());
         }
