@@ -36,13 +36,13 @@ namespace Cult
 			if ((Object)targetToValidate != (Object)null)
 			{
 				PersonObject personObject = _person.pObj;
-				PersonObject personObject2 = targetToValidate as PersonObject;
+				PersonObject targetPerson = targetToValidate as PersonObject;
 				Building building = targetToValidate as Building;
-				if ((Object)personObject2 != (Object)null)
+				if ((Object)targetPerson != (Object)null)
 				{
 					// Units already being converted cannot be attacked.
 					result = (!targetToValidate.IsDuringConverting && (targetToValidate.IsHostileTo(personObject) || targetToValidate.CanFightAsNeutral(personObject)));
-					if (result && personObject2.IsFlying)
+					if (result && targetPerson.IsFlying)
 					{
 						// Flying units are valid only for subclasses that override
 						// CanTargetFlyingUnits.

@@ -22,11 +22,11 @@ namespace Cult
 
                 foreach (var foundObject in affected)
                 {
-                    var onMapObject2 = foundObject.GetComponent<OnMapObject>();
+                    var nearbyObject = foundObject.GetComponent<OnMapObject>();
 
                     // May call activate more than once in one check, because the loop does not
                     // stop after a match.
-                    if (onMapObject2 != null && onMapObject2.Cult == CGC.i.PlayersControler.localPlayer.Cult)
+                    if (nearbyObject != null && nearbyObject.Cult == CGC.i.PlayersControler.localPlayer.Cult)
                     {
                         activate();
                     }

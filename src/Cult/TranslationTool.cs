@@ -84,71 +84,71 @@ namespace Cult
       for (int index = 0; index < this._content.Length; ++index)
         this._content[index] = new Dictionary<string, string>();
       TextAsset textAsset = Resources.Load<TextAsset>("Translate/storyTranslate");
-      string[] strArray = textAsset.ToString().Split('\n');
-      for (int index1 = 0; index1 < strArray.Length; ++index1)
+      string[] lines = textAsset.ToString().Split('\n');
+      for (int lineIndex = 0; lineIndex < lines.Length; ++lineIndex)
       {
         // Skips lines too short to carry one column per language; with 8 languages a line needs
         // more than 16 chars.
-        if (strArray[index1].Length > 2 * this._languages.Length)
+        if (lines[lineIndex].Length > 2 * this._languages.Length)
         {
-          string[] strArray2 = strArray[index1].Split(';');
-          if (strArray2.Length >= 1 + this._languages.Length)
+          string[] columns = lines[lineIndex].Split(';');
+          if (columns.Length >= 1 + this._languages.Length)
           {
-            for (int index2 = 0; index2 < this._languages.Length; ++index2)
+            for (int languageIndex = 0; languageIndex < this._languages.Length; ++languageIndex)
             {
               // Only the last '/'-separated segment of the first column becomes the key, so
               // "a/b/Key" is stored as "Key".
-              string[] strArray3 = strArray2[0].Split('/');
-              this._content[index2].Add(strArray3[strArray3.Length - 1], strArray2[1 + index2]);
+              string[] keyPath = columns[0].Split('/');
+              this._content[languageIndex].Add(keyPath[keyPath.Length - 1], columns[1 + languageIndex]);
             }
           }
         }
       }
       textAsset = Resources.Load<TextAsset>("Translate/Mechanics Descriptions");
-      strArray = textAsset.ToString().Split('\n');
-      for (int index3 = 0; index3 < strArray.Length; ++index3)
+      lines = textAsset.ToString().Split('\n');
+      for (int lineIndex = 0; lineIndex < lines.Length; ++lineIndex)
       {
         // Lines under 10 chars are treated as blank or filler and skipped.
-        if (strArray[index3].Length >= 10)
+        if (lines[lineIndex].Length >= 10)
         {
-          string[] strArray4 = strArray[index3].Split(';');
-          if (strArray4.Length >= 1 + this._languages.Length)
+          string[] columns = lines[lineIndex].Split(';');
+          if (columns.Length >= 1 + this._languages.Length)
           {
-            for (int index4 = 0; index4 < this._languages.Length; ++index4)
+            for (int languageIndex = 0; languageIndex < this._languages.Length; ++languageIndex)
             {
-              Dictionary<string, string> dictionary = this._content[index4];
-              string key = strArray4[0];
+              Dictionary<string, string> dictionary = this._content[languageIndex];
+              string key = columns[0];
               if (dictionary.ContainsKey(key))
                 Debug.LogError((object) $"Translation key already exists: {key}");
               else
-                dictionary.Add(key, strArray4[1 + index4]);
+                dictionary.Add(key, columns[1 + languageIndex]);
             }
           }
         }
       }
       textAsset = Resources.Load<TextAsset>("Translate/ControlKeys");
-      strArray = textAsset.ToString().Split('\n');
-      for (int index5 = 0; index5 < strArray.Length; ++index5)
+      lines = textAsset.ToString().Split('\n');
+      for (int lineIndex = 0; lineIndex < lines.Length; ++lineIndex)
       {
-        if (strArray[index5].Length >= 10)
+        if (lines[lineIndex].Length >= 10)
         {
-          string[] strArray5 = strArray[index5].Split(';');
-          if (strArray5.Length > 1)
+          string[] columns = lines[lineIndex].Split(';');
+          if (columns.Length > 1)
           {
             // Control key names are not translated: column 1 is copied into every language.
-            for (int index6 = 0; index6 < this._languages.Length; ++index6)
-              this._content[index6].Add(strArray5[0], strArray5[1].Trim());
+            for (int languageIndex = 0; languageIndex < this._languages.Length; ++languageIndex)
+              this._content[languageIndex].Add(columns[0], columns[1].Trim());
           }
         }
       }
       textAsset = Resources.Load<TextAsset>("Translate/duplicatedEntries");
-      strArray = textAsset.ToString().Split('\n');
-      for (int index = 0; index < strArray.Length; ++index)
+      lines = textAsset.ToString().Split('\n');
+      for (int lineIndex = 0; lineIndex < lines.Length; ++lineIndex)
       {
-        string[] strArray6 = strArray[index].Split(';');
+        string[] columns = lines[lineIndex].Split(';');
         // A line with a key but no ';' throws here on index 1.
-        if (strArray6[0].Length > 0)
-          this._duplicatedEntries.Add(strArray6[0].Trim(), strArray6[1].Trim());
+        if (columns[0].Length > 0)
+          this._duplicatedEntries.Add(columns[0].Trim(), columns[1].Trim());
       }
     }
 
