@@ -92,9 +92,9 @@ namespace Cult
             if (newTarget != null)
             {
                 var pos = _person.pObj.Position;
-                var v1 = new Vector2(ReferencePoint.x - pos.x, ReferencePoint.z - pos.z);
-                var v2 = new Vector2(newTarget.Position.x - pos.x, newTarget.Position.z - pos.z);
-                float angle = Vector2.Angle(v1, v2);
+                var toReferencePoint = new Vector2(ReferencePoint.x - pos.x, ReferencePoint.z - pos.z);
+                var toTarget = new Vector2(newTarget.Position.x - pos.x, newTarget.Position.z - pos.z);
+                float angle = Vector2.Angle(toReferencePoint, toTarget);
                 float sqrDistance = (_person.pObj.Position - newTarget.Position).sqrMagnitude;
 
                 // Squared approach distance; SQR_DISTANCE_TO_ATTACK is already squared.

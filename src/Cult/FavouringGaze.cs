@@ -18,8 +18,8 @@ namespace Cult
 			{
 				while (enumerator.MoveNext())
 				{
-					PersonObject current = enumerator.Current;
-					current.StartModifier(ModifierDescriptor.EModifierType.FavoringGaze);
+					PersonObject believer = enumerator.Current;
+					believer.StartModifier(ModifierDescriptor.EModifierType.FavoringGaze);
 				}
 			}
 			finally

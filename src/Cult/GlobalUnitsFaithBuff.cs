@@ -18,8 +18,8 @@ namespace Cult
 			{
 				while (enumerator.MoveNext())
 				{
-					PersonObject current = enumerator.Current;
-					current.StartModifier(ModifierDescriptor.EModifierType.FaithBuff);
+					PersonObject believer = enumerator.Current;
+					believer.StartModifier(ModifierDescriptor.EModifierType.FaithBuff);
 				}
 			}
 			finally

@@ -23,8 +23,8 @@ namespace Cult
         /// </summary>
         private bool IsAllyInRange()
         {
-            List<PersonObject> list = CGC.i.PlayersControler.localPlayer.Cult.belivers;
-            return list.Any(believer =>
+            List<PersonObject> believers = CGC.i.PlayersControler.localPlayer.Cult.belivers;
+            return believers.Any(believer =>
                 !believer.HasHiddenIdentity &&
                 (believer.transform.position - targetPointObject.transform.position).sqrMagnitude < range * range);
         }

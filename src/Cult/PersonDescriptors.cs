@@ -73,59 +73,59 @@ namespace Cult {
         /// order here only decides which descriptor's stats are computed first.
         /// </summary>
         public override void Add() {
-            System.Collections.Generic.List<PersonTypeDescriptor> list = new System.Collections.Generic.List<PersonTypeDescriptor>();
-            list.Add(this.Prophet);
-            list.Add(this.Priest);
-            list.Add(this.Hacker);
-            list.Add(this.Worshiper);
-            list.Add(this.Preacher);
-            list.Add(this.GodsWarrior);
-            list.Add(this.DefenderOfFaith);
-            list.Add(this.Penitent);
-            list.Add(this.Martyr);
-            list.Add(this.Purifier);
-            list.Add(this.Confessor);
-            list.Add(this.AscendedOne);
-            list.Add(this.ModelCitizen);
-            list.Add(this.WomanCitizen);
-            list.Add(this.Security);
-            list.Add(this.CorporationCEO);
-            list.Add(this.VIP);
-            list.Add(this.Heretic);
-            list.Add(this.StoryHeretic);
-            list.Add(this.Dealer);
-            list.Add(this.StoryDealer);
-            list.Add(this.PoliceGuard);
-            list.Add(this.PoliceShooter);
-            list.Add(this.PoliceDrone);
-            list.Add(this.ScanningDrone);
-            list.Add(this.PolicePatrolMan);
-            list.Add(this.PoliceCar);
-            list.Add(this.Eljon);
-            list.Add(this.Falin);
-            list.Add(this.Neo);
-            list.Add(this.Shirin);
-            list.Add(this.ElionAtStart);
-            list.Add(this.FalinAtStart);
-            list.Add(this.Cyberdog);
-            list.Add(this.Turret);
-            list.Add(this.WarMachine);
-            list.Add(this.Icarus);
-            list.Add(this.FalinArmless);
-            list.Add(this.BlackClinicDoctor);
-            list.Add(this.Philip);
-            list.Add(this.FalinResurrected);
-            list.Add(this.targetDummy);
+            System.Collections.Generic.List<PersonTypeDescriptor> allDescriptors = new System.Collections.Generic.List<PersonTypeDescriptor>();
+            allDescriptors.Add(this.Prophet);
+            allDescriptors.Add(this.Priest);
+            allDescriptors.Add(this.Hacker);
+            allDescriptors.Add(this.Worshiper);
+            allDescriptors.Add(this.Preacher);
+            allDescriptors.Add(this.GodsWarrior);
+            allDescriptors.Add(this.DefenderOfFaith);
+            allDescriptors.Add(this.Penitent);
+            allDescriptors.Add(this.Martyr);
+            allDescriptors.Add(this.Purifier);
+            allDescriptors.Add(this.Confessor);
+            allDescriptors.Add(this.AscendedOne);
+            allDescriptors.Add(this.ModelCitizen);
+            allDescriptors.Add(this.WomanCitizen);
+            allDescriptors.Add(this.Security);
+            allDescriptors.Add(this.CorporationCEO);
+            allDescriptors.Add(this.VIP);
+            allDescriptors.Add(this.Heretic);
+            allDescriptors.Add(this.StoryHeretic);
+            allDescriptors.Add(this.Dealer);
+            allDescriptors.Add(this.StoryDealer);
+            allDescriptors.Add(this.PoliceGuard);
+            allDescriptors.Add(this.PoliceShooter);
+            allDescriptors.Add(this.PoliceDrone);
+            allDescriptors.Add(this.ScanningDrone);
+            allDescriptors.Add(this.PolicePatrolMan);
+            allDescriptors.Add(this.PoliceCar);
+            allDescriptors.Add(this.Eljon);
+            allDescriptors.Add(this.Falin);
+            allDescriptors.Add(this.Neo);
+            allDescriptors.Add(this.Shirin);
+            allDescriptors.Add(this.ElionAtStart);
+            allDescriptors.Add(this.FalinAtStart);
+            allDescriptors.Add(this.Cyberdog);
+            allDescriptors.Add(this.Turret);
+            allDescriptors.Add(this.WarMachine);
+            allDescriptors.Add(this.Icarus);
+            allDescriptors.Add(this.FalinArmless);
+            allDescriptors.Add(this.BlackClinicDoctor);
+            allDescriptors.Add(this.Philip);
+            allDescriptors.Add(this.FalinResurrected);
+            allDescriptors.Add(this.targetDummy);
             // Each descriptor's base stats are computed here, before the dictionary is built, so
             // any lookup through FindByType already sees prepared statistics. A null field in the
             // list fails here with a null reference.
-            foreach (PersonTypeDescriptor descriptor in list) {
+            foreach (PersonTypeDescriptor descriptor in allDescriptors) {
                 descriptor.personsStatistics.CalculateBaseValues(false);
             }
             // ToDictionary throws if two descriptors share the same type, so every listed
             // descriptor needs a distinct type value. A field left out of the list above cannot be
             // found by type.
-            this.DescriptorsDictionary = list.ToDictionary<PersonTypeDescriptor, EPersonType, PersonTypeDescriptor>(descriptor => descriptor.type, descriptor => descriptor);
+            this.DescriptorsDictionary = allDescriptors.ToDictionary<PersonTypeDescriptor, EPersonType, PersonTypeDescriptor>(descriptor => descriptor.type, descriptor => descriptor);
             // Set only after both the stats pass and the dictionary build finish, so a failure
             // partway through leaves this false.
             this.DescriptorsReady = true;

@@ -43,19 +43,19 @@ namespace Cult
 
         private List<SubtitleTimesDouble> CreateTimesList()
         {
-            var list = new List<SubtitleTimesDouble>();
+            var timesList = new List<SubtitleTimesDouble>();
 
             foreach (var subtitle in subtitlesTimes)
             {
-                SubtitleTimesDouble item = new SubtitleTimesDouble();
+                SubtitleTimesDouble subtitleTimes = new SubtitleTimesDouble();
 
-                item.startingTime = ConvertToNumbers(subtitle.startingTime);
-                item.endingTime = ConvertToNumbers(subtitle.endingTime);
+                subtitleTimes.startingTime = ConvertToNumbers(subtitle.startingTime);
+                subtitleTimes.endingTime = ConvertToNumbers(subtitle.endingTime);
 
-                list.Add(item);
+                timesList.Add(subtitleTimes);
             }
 
-            return list;
+            return timesList;
         }
 
         /// <summary>

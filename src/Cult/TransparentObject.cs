@@ -31,8 +31,8 @@ namespace Cult
       {
         for (int j = 0; j < 25; j++)
         {
-          string str = "Billboard" + i + "_" + j + " (Instance)";
-          materialNames.Add(str);
+          string billboardMaterialName = "Billboard" + i + "_" + j + " (Instance)";
+          materialNames.Add(billboardMaterialName);
         }
       }
 
@@ -115,8 +115,8 @@ namespace Cult
         Ray ray = CGC.i.mainCamera.ScreenPointToRay(Input.mousePosition);
         var hits = Physics.RaycastAll(ray, 1000f);
 
-        var list = new List<RaycastHit>(hits);
-        list.Sort((a, b) => a.distance > b.distance ? -1 : 1);
+        var sortedHits = new List<RaycastHit>(hits);
+        sortedHits.Sort((a, b) => a.distance > b.distance ? -1 : 1);
 
         // Loops over the unsorted hits array, so every OnMapObject hit by the ray is offered for
         // selection.

@@ -158,9 +158,9 @@ namespace Cult
         public override void activationCheck()
         {
             bool conquered = true;
-            foreach (var b in haveToBeConquered)
+            foreach (var mapObject in haveToBeConquered)
             {
-                if(b != null && b.Cult != CGC.i.PlayersControler.localPlayer.Cult)
+                if(mapObject != null && mapObject.Cult != CGC.i.PlayersControler.localPlayer.Cult)
                 {
                     conquered = false;
                 }

@@ -19,15 +19,15 @@ namespace Cult.AI
         public override void Execute(IAIContext context)
         {
             PersonContext personContext = (PersonContext)context;
-            IList<Vector3> list = personContext.sampledPositions;
-            if (list.Count == 0)
+            IList<Vector3> sampledPositions = personContext.sampledPositions;
+            if (sampledPositions.Count == 0)
             {
                 return;
             }
 
             //move best tactical position
             personContext.CalculateNearestOpportunity();
-            Vector3 target = GetBest(personContext, list);
+            Vector3 target = GetBest(personContext, sampledPositions);
 
             PersonObject personObject = personContext.personObject;
 

@@ -16,17 +16,17 @@ namespace Cult.AI
         {
             NonHumanPlayerContext nonHumanPlayerContext = (NonHumanPlayerContext)context;
 
-            List<Building> list = new List<Building>();
+            List<Building> otherCultBuildings = new List<Building>();
             foreach (Building building in CGC.i.PersonManager.Buildings)
             {
                 if (building.Cult != nonHumanPlayerContext.ComputerPlayer.Cult)
                 {
-                    list.Add(building);
+                    otherCultBuildings.Add(building);
                 }
             }
 
-            var scored = ListBufferPool.GetBuffer<ScoredOption<Building>>(list.Count);
-            GetAllScores(nonHumanPlayerContext, list, scored);
+            var scored = ListBufferPool.GetBuffer<ScoredOption<Building>>(otherCultBuildings.Count);
+            GetAllScores(nonHumanPlayerContext, otherCultBuildings, scored);
             ListBufferPool.ReturnBuffer(scored);
         }
     }

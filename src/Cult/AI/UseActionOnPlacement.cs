@@ -19,10 +19,10 @@ namespace Cult.AI
 			// Selection happens before the null check, so it occurs even when no placement target
 			// exists.
 			player.TryToSelect(personObject);
-			Vector3? vector = personContext.skillsData.placementTarget;
-			if (vector != null)
+			Vector3? placementTarget = personContext.skillsData.placementTarget;
+			if (placementTarget != null)
 			{
-				personObject.UseAction(this.actionType, null, new Vector3?(vector.Value));
+				personObject.UseAction(this.actionType, null, new Vector3?(placementTarget.Value));
 			}
 		}
 
