@@ -1168,12 +1168,12 @@ namespace Cult
                     UseTemplesFaith(desiredFaith);
                     // faithPerUnit caps how much each believer may receive, so one unit cannot
                     // drain the temples. The return value is the part nobody could take.
-                    var faithAddedToBelievers = AddFaithToBelievers(believersList, availableFaith, faithPerUnit);
-                    if (faithAddedToBelievers > 0)
+                    var faithNotAbsorbed = AddFaithToBelievers(believersList, availableFaith, faithPerUnit);
+                    if (faithNotAbsorbed > 0)
                     {
                         // This hands back to the temples only the part the believers did not
                         // absorb.
-                        AddFaithToTemples(faithAddedToBelievers);
+                        AddFaithToTemples(faithNotAbsorbed);
                     }
 
                     SpawnFaithReleaseParticles(believersList, availableFaith, faithReleaseTemples);
