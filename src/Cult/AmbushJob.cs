@@ -19,11 +19,11 @@ namespace Cult
 
         public override void activate()
         {
-            foreach (var VARIABLE in unitsAmbushing)
+            foreach (var ambushingUnit in unitsAmbushing)
             {
-                if (VARIABLE != null && VARIABLE.GetComponent<PersonObject>() != null)
+                if (ambushingUnit != null && ambushingUnit.GetComponent<PersonObject>() != null)
                 {
-                    PersonObject person = VARIABLE.GetComponent<PersonObject>();
+                    PersonObject person = ambushingUnit.GetComponent<PersonObject>();
                     if (person.IsShooting)
                     {
                         person.person.OrderInteraction = new Shoot(person.person);

@@ -182,10 +182,10 @@ namespace Cult
         /// <summary>
         /// Only unregisters the cult callback; the unit stays in _nearestPeople until trigger exit.
         /// </summary>
-        private void OnUnitDeath(OnMapObject obj)
+        private void OnUnitDeath(OnMapObject deadUnit)
         {
-            RemoveFromNearestBelievers(obj);
-            obj.UnregisterOnCultChanged(OnCultChanged);
+            RemoveFromNearestBelievers(deadUnit);
+            deadUnit.UnregisterOnCultChanged(OnCultChanged);
         }
 
         private void RemoveFromNearestBelievers(OnMapObject onMapObject)
@@ -307,8 +307,8 @@ namespace Cult
             _waveParticle.Play();
             _healWaveUpdate = true;
 
-            PersonObject[] array = _nearestPeople.Keys.ToArray();
-            foreach (var personObject in array)
+            PersonObject[] nearestPeople = _nearestPeople.Keys.ToArray();
+            foreach (var personObject in nearestPeople)
             {
                 _nearestPeople[personObject] = false;
             }

@@ -1373,10 +1373,10 @@ namespace Cult
 
     public static void StartGameplayMusic2(string sceneName) {
 
-     // Random.Range with int arguments never returns the upper bound, so num is a valid index for
-     // any non-empty list. If the list is empty, num is 0, and the skirmish cases below throw when
+     // Random.Range with int arguments never returns the upper bound, so trackIndex is a valid index for
+     // any non-empty list. If the list is empty, trackIndex is 0, and the skirmish cases below throw when
      // they index it. AddGameplayMusicToList must run before a skirmish scene starts.
-     int num = UnityEngine.Random.Range(0, gameplayMusicList.Count); //<- this just outputs a random number (starts at 0 but won't reach count)
+     int trackIndex = UnityEngine.Random.Range(0, gameplayMusicList.Count); //<- this just outputs a random number (starts at 0 but won't reach count)
 
         switch (sceneName) {
 
@@ -1450,22 +1450,22 @@ namespace Cult
                 gameplayMusic.start();
                 break;
 
-            // The three skirmish scenes pick a random track from gameplayMusicList, using the num
+            // The three skirmish scenes pick a random track from gameplayMusicList, using the trackIndex
             // computed above.
             case "Mission3Skirmish":
-              gameplayMusic = RuntimeManager.CreateInstance(gameplayMusicList[num]);
+              gameplayMusic = RuntimeManager.CreateInstance(gameplayMusicList[trackIndex]);
               gameplayMusic.getParameter("IntensityNew", out gameplayMusicPar);
               gameplayMusic.start();
                 break;
 
             case "Mission5Skirmish":
-              gameplayMusic = RuntimeManager.CreateInstance(gameplayMusicList[num]);
+              gameplayMusic = RuntimeManager.CreateInstance(gameplayMusicList[trackIndex]);
               gameplayMusic.getParameter("IntensityNew", out gameplayMusicPar);
               gameplayMusic.start();
                 break;
 
             case "Mission8Skirmish":
-              gameplayMusic = RuntimeManager.CreateInstance(gameplayMusicList[num]); 
+              gameplayMusic = RuntimeManager.CreateInstance(gameplayMusicList[trackIndex]); 
               gameplayMusic.getParameter("IntensityNew", out gameplayMusicPar);
               gameplayMusic.start();
                 break;
@@ -1657,62 +1657,62 @@ namespace Cult
     /// setter reads back unchanged.
     /// </summary>
     public static float GetMasterVolume() {
-        float val;
-        float x;
-        RuntimeManager.GetVCA(masterVCA_string).getVolume(out val, out x);
+        float volume;
+        float finalVolume;
+        RuntimeManager.GetVCA(masterVCA_string).getVolume(out volume, out finalVolume);
 
-        return (val);
+        return (volume);
     }
 
     public static float GetSfxVolume() {
-        float val;
-        float x;
-        RuntimeManager.GetVCA(sfxVCA_string).getVolume(out val, out x);
+        float volume;
+        float finalVolume;
+        RuntimeManager.GetVCA(sfxVCA_string).getVolume(out volume, out finalVolume);
 
-        return (val);
+        return (volume);
     }
 
     /// <summary>
     /// Reads the story VO VCA, which pairs with SetVoiceDialogueVolume rather than SetVoVolume.
     /// </summary>
     public static float GetVoVolume() {
-        float val;
-        float x;
-        RuntimeManager.GetVCA(storyVOVCA_string).getVolume(out val, out x);
+        float volume;
+        float finalVolume;
+        RuntimeManager.GetVCA(storyVOVCA_string).getVolume(out volume, out finalVolume);
 
-        return (val);
+        return (volume);
     }
 
     public static float GetBarksVolume() {
-        float val;
-        float x;
-        RuntimeManager.GetVCA(voVCA_string).getVolume(out val, out x);
+        float volume;
+        float finalVolume;
+        RuntimeManager.GetVCA(voVCA_string).getVolume(out volume, out finalVolume);
 
-        return (val);
+        return (volume);
     }
 
     public static float GetGlobalVOVolume() {
-        float val;
-        float x;
-        RuntimeManager.GetVCA(globalVOVCA_string).getVolume(out val, out x);
+        float volume;
+        float finalVolume;
+        RuntimeManager.GetVCA(globalVOVCA_string).getVolume(out volume, out finalVolume);
 
-        return (val);
+        return (volume);
     }
 
     public static float GetMusicVolume() {
-        float val;
-        float x;
-        RuntimeManager.GetVCA(musicVCA_string).getVolume(out val, out x);
+        float volume;
+        float finalVolume;
+        RuntimeManager.GetVCA(musicVCA_string).getVolume(out volume, out finalVolume);
 
-        return (val);
+        return (volume);
     }
 
     public static float GetUiVolume() {
-        float val;
-        float x;
-        RuntimeManager.GetVCA(uiVCA_string).getVolume(out val, out x);
+        float volume;
+        float finalVolume;
+        RuntimeManager.GetVCA(uiVCA_string).getVolume(out volume, out finalVolume);
 
-        return (val);
+        return (volume);
     }
 
 

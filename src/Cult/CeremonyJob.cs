@@ -31,12 +31,12 @@ namespace Cult {
         if ((shereen.transform.position - prophet.transform.position).magnitude > 100) {
           CGC.i.PlayersControler.localPlayer.CheatTeleportToLocation(shereenStartingPosition.transform.position, shereen);
         }
-        foreach (PersonObject item in CGC.i.PersonManager.Persons) {
+        foreach (PersonObject nearbyPerson in CGC.i.PersonManager.Persons) {
           // sqrMagnitude 2500 means within 50 units of the prophet; the two main characters are
           // left out.
-          if ((item.transform.position - prophet.transform.position).sqrMagnitude < 2500 && item != prophet &&
-              item != shereen) {
-            item.StartAnimation(EAnimationParameter.Promotion);
+          if ((nearbyPerson.transform.position - prophet.transform.position).sqrMagnitude < 2500 && nearbyPerson != prophet &&
+              nearbyPerson != shereen) {
+            nearbyPerson.StartAnimation(EAnimationParameter.Promotion);
           }
         }
 

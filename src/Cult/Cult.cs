@@ -773,7 +773,7 @@ namespace Cult
         /// prayer count and the faith cap, then notifies with a zero difference so the UI
         /// refreshes.
         /// </summary>
-        private void MaxFaithChanged(OnMapObject obj)
+        private void MaxFaithChanged(OnMapObject changedTemple)
         {
             _desiredPrayersCount = 0;
             foreach (Temple temple in temples)
@@ -882,7 +882,7 @@ namespace Cult
 
         public int unitsLostToConversion;
 
-        private void IncrementUnitsLostCounter(OnMapObject obj)
+        private void IncrementUnitsLostCounter(OnMapObject deadUnit)
         {
             player.IncrementUnitsLostCounter();
         }

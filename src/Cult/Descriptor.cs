@@ -100,20 +100,20 @@ namespace Cult
 		{
 			base.gameObject.AddComponent<EventTrigger>();
 			EventTrigger eventTrigger = this.GetComponent<EventTrigger>();
-			EventTrigger.Entry entry1 = new EventTrigger.Entry();
-			entry1.eventID = EventTriggerType.PointerEnter;
-			entry1.callback.AddListener(delegate (BaseEventData eventData)
+			EventTrigger.Entry pointerEnterEntry = new EventTrigger.Entry();
+			pointerEnterEntry.eventID = EventTriggerType.PointerEnter;
+			pointerEnterEntry.callback.AddListener(delegate (BaseEventData eventData)
 			{
 				OnMouseEnterTrigger();
 			});
-			eventTrigger.triggers.Add(entry1);
-			EventTrigger.Entry entry2 = new EventTrigger.Entry();
-			entry2.eventID = EventTriggerType.PointerExit;
-			entry2.callback.AddListener(delegate (BaseEventData eventData)
+			eventTrigger.triggers.Add(pointerEnterEntry);
+			EventTrigger.Entry pointerExitEntry = new EventTrigger.Entry();
+			pointerExitEntry.eventID = EventTriggerType.PointerExit;
+			pointerExitEntry.callback.AddListener(delegate (BaseEventData eventData)
 			{
 				OnMouseExitTrigger();
 			});
-			eventTrigger.triggers.Add(entry2);
+			eventTrigger.triggers.Add(pointerExitEntry);
 		}
 
 		/// <summary>
@@ -179,23 +179,23 @@ namespace Cult
 		private void SetProperDescriptionText()
 		{
 			// Stays empty for Default, so only Money, Faith and People get a " (max N)" suffix.
-			string text = string.Empty;
+			string maxSuffix = string.Empty;
 			Cult cult = CGC.i.PlayersControler.localPlayer.Cult;
 			TranslationTool translationTool = GameFlowController.i.translationTool;
 			switch (type)
 			{
 				case DescriptionType.Money:
-					text = $" ({translationTool.GetText("Tooltip|max")} {cult.cultObject.MaxMoney})";
+					maxSuffix = $" ({translationTool.GetText("Tooltip|max")} {cult.cultObject.MaxMoney})";
 					break;
 				case DescriptionType.Faith:
-					text = $" ({translationTool.GetText("Tooltip|max")} {cult.cultObject.MaxFaith})";
+					maxSuffix = $" ({translationTool.GetText("Tooltip|max")} {cult.cultObject.MaxFaith})";
 					break;
 				case DescriptionType.People:
-					text = $" ({translationTool.GetText("Tooltip|max")} {cult.PersonsLimit})";
+					maxSuffix = $" ({translationTool.GetText("Tooltip|max")} {cult.PersonsLimit})";
 					break;
 			}
 
-			this.DescriptionObject.GetComponentInChildren<Text>().text = string.Format("{0} {1}", GameFlowController.i.translationTool.GetText(this.description), text);
+			this.DescriptionObject.GetComponentInChildren<Text>().text = string.Format("{0} {1}", GameFlowController.i.translationTool.GetText(this.description), maxSuffix);
 		}
 
 		/// <summary>

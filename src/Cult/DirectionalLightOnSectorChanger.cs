@@ -86,13 +86,13 @@ namespace Cult
 			}
 		}
 
-		internal void ChangeColors(Color color2)
+		internal void ChangeColors(Color newColor)
 		{
 			// The blend always starts from actualColor, which is updated only when a blend
 			// finishes.
 			interpolationLevel = 0;
 			tempColor = actualColor;
-			targetColor = color2;
+			targetColor = newColor;
 			changingColors = true;
 		}
 	}

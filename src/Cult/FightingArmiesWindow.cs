@@ -84,11 +84,11 @@ namespace Cult{
                     PersonTypeDescriptor typedes = PersonDescriptors[a];
                     // Only descriptors with a displayed name get an input field and a label.
                     if (typedes.DisplayedName != string.Empty) {
-                        GameObject obj = Instantiate(inputFieldPrefab, sw.inputsParent.transform);
-                        GameObject text = Instantiate(textPrefab, sw.textsParent.transform);
-                        text.GetComponentInChildren<Text>().text = typedes.DisplayedName;
-                        sw.inputs.Add(obj.GetComponent<InputField>());
-                        inputDescriptorIndex[obj.GetComponent<InputField>()] = a;
+                        GameObject inputFieldObject = Instantiate(inputFieldPrefab, sw.inputsParent.transform);
+                        GameObject labelObject = Instantiate(textPrefab, sw.textsParent.transform);
+                        labelObject.GetComponentInChildren<Text>().text = typedes.DisplayedName;
+                        sw.inputs.Add(inputFieldObject.GetComponent<InputField>());
+                        inputDescriptorIndex[inputFieldObject.GetComponent<InputField>()] = a;
                     }
                 }
             }

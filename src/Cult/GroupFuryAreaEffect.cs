@@ -56,12 +56,12 @@ namespace Cult
             // Iterates backwards because entries are removed from the list inside the loop.
             for (int i = _objectsToAffect.Count - 1; i >= 0; --i)
             {
-                PersonObject val = _objectsToAffect[i] as PersonObject;
-                if (val != null)
+                PersonObject person = _objectsToAffect[i] as PersonObject;
+                if (person != null)
                 {
-                    val.StopModifier(ModifierDescriptor.EModifierType.GodIsWithUs);
+                    person.StopModifier(ModifierDescriptor.EModifierType.GodIsWithUs);
                 }
-                _objectsToAffect.Remove(val);
+                _objectsToAffect.Remove(person);
             }
         }
     }

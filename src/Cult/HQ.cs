@@ -208,9 +208,9 @@ namespace Cult
 
         public void DisableUI()
         {
-            foreach (var obj in CGC.i.uiController.disableAfterFinish)
-                if (obj != null)
-                    obj.SetActive(false);
+            foreach (var uiObject in CGC.i.uiController.disableAfterFinish)
+                if (uiObject != null)
+                    uiObject.SetActive(false);
         }
 
         private void EndGame()
@@ -312,7 +312,7 @@ namespace Cult
                 Sector.LookForColorObjects();
             SectorColorChange(Cult);
             if (enableAfterPlaced != null)
-                foreach (var obj in enableAfterPlaced) obj.SetActive(true);
+                foreach (var objectToEnable in enableAfterPlaced) objectToEnable.SetActive(true);
         }
     }
 }

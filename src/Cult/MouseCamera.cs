@@ -320,14 +320,14 @@ namespace Cult {
 				if (_shouldRecalculateReferencePoint) {
 					// Both raycasts hit only layer 9 within 300 units; on a miss, the reference
 					// point is kept and there is no shift.
-					if (Physics.Raycast(ray, out RaycastHit hit2, 300, 1 << 9)) {
+					if (Physics.Raycast(ray, out RaycastHit referenceHit, 300, 1 << 9)) {
 						referencePosition =
-							new Vector3(hit2.point.x, _newCameraPostion.y, hit2.point.z);
+							new Vector3(referenceHit.point.x, _newCameraPostion.y, referenceHit.point.z);
 					}
 					_shouldRecalculateReferencePoint = false;
 				}
-				if (Physics.Raycast(ray, out RaycastHit hit3, 300, 1 << 9)) {
-					newPosition = new Vector3(hit3.point.x, _newCameraPostion.y, hit3.point.z);
+				if (Physics.Raycast(ray, out RaycastHit cursorHit, 300, 1 << 9)) {
+					newPosition = new Vector3(cursorHit.point.x, _newCameraPostion.y, cursorHit.point.z);
 				}
 				Vector3 diffVector = referencePosition - newPosition;
 				var calcedPos = transform.position + diffVector;
@@ -681,9 +681,9 @@ namespace Cult {
 
 		public void Load(ES3File reader) {
 			// Only position and rotation are copied from the saved transform; scale is not.
-			var transform1 = reader.Load<Transform>("mouseCameraTransform");
-			transform.position = transform1.position;
-			transform.rotation = transform1.rotation;
+			var savedTransform = reader.Load<Transform>("mouseCameraTransform");
+			transform.position = savedTransform.position;
+			transform.rotation = savedTransform.rotation;
 			SaveGameManager.Instance.LoadPrimitiveData(reader, this);
 		}
 

@@ -58,7 +58,7 @@ namespace Cult
         /// 10 to 100, and the whole gap otherwise, with a minimum step of 1. For example, going
         /// from 0 to 250 steps by 50. The final text always shows the target value.
         /// </summary>
-        IEnumerator ResourcesAnim(string resourceName, Text text, int from, int to)
+        IEnumerator ResourcesAnim(string resourceName, Text resourceLabel, int from, int to)
         {
             float diff;
             if (Mathf.Abs(to - from) >= 10)
@@ -87,7 +87,7 @@ namespace Cult
             {
                 for (float i = from; i <= to; i += diff)
                 {
-                    text.text = ((int)i).ToString();
+                    resourceLabel.text = ((int)i).ToString();
                     yield return new WaitForSeconds(0.05f);
                 }
             }
@@ -95,12 +95,12 @@ namespace Cult
             { 
                 for (float i = from; i >= to; i += diff)
                 {
-                    text.text = ((int)i).ToString();
+                    resourceLabel.text = ((int)i).ToString();
                     yield return new WaitForSeconds(0.05f);
                 }
             }
 
-            text.text = resourceName + ": " + to;
+            resourceLabel.text = resourceName + ": " + to;
         }
 
         private void StartMissionImmediately(string missionName)

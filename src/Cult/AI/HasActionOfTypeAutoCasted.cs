@@ -16,17 +16,17 @@ namespace Cult.AI
 			if (this.AnyAction)
 			{
 				PersonObject personObject = ((PersonContext)context).personObject;
-				bool flag = true;
+				bool noActionAutoCast = true;
 				foreach (ActionBase actionBase in personObject.MyActions)
 				{
 					if (actionBase.AutoCastOn)
 					{
-						flag = false;
+						noActionAutoCast = false;
 						break;
 					}
 				}
 				// Scores when no action is autocast, or when auto convert or auto heal is off.
-				if (flag || !((PersonContext)context).personObject.actionSettings.AutoConvertOn || !((PersonContext)context).personObject.actionSettings.AutoHealOn)
+				if (noActionAutoCast || !((PersonContext)context).personObject.actionSettings.AutoConvertOn || !((PersonContext)context).personObject.actionSettings.AutoHealOn)
 				{
 					return (float)(this.not ? 0 : this.score);
 				}
@@ -48,8 +48,8 @@ namespace Cult.AI
 			else
 			{
 				// The branch scores only when the action exists and is autocast.
-				ActionBase actionBase2 = ((PersonContext)context).personObject.MyActions.Find((ActionBase x) => x.actionType == this.actionType);
-				if (actionBase2 != null && actionBase2.AutoCastOn)
+				ActionBase checkedAction = ((PersonContext)context).personObject.MyActions.Find((ActionBase x) => x.actionType == this.actionType);
+				if (checkedAction != null && checkedAction.AutoCastOn)
 				{
 					return (float)(this.not ? 0 : this.score);
 				}

@@ -17,12 +17,12 @@ namespace Cult.AI
 			{
 				// Squared distances avoid a square root. With an activation distance of 3 the
 				// limit is 9, so a target 2.9 away (8.41) passes.
-				float num = (personObject.Target.transform.position - personObject.transform.position).sqrMagnitude;
+				float targetDistanceSquared = (personObject.Target.transform.position - personObject.transform.position).sqrMagnitude;
 				// The activation distance is read from whichever interaction matched, preferring
 				// the active one.
 				var interaction = (personObject.person.ActiveInteraction != null && personObject.person.ActiveInteraction.InteractionType == this.interactionType) ? personObject.person.ActiveInteraction : personObject.person.OrderInteraction;
-				float num2 = interaction.ActivationDistance * interaction.ActivationDistance;
-				if (num < num2)
+				float activationDistanceSquared = interaction.ActivationDistance * interaction.ActivationDistance;
+				if (targetDistanceSquared < activationDistanceSquared)
 				{
 					return (float)(this.not ? 0 : this.score);
 				}
@@ -32,9 +32,9 @@ namespace Cult.AI
 
 		private bool IsUsingCorrectInteraction(PersonObject pObj)
 		{
-			bool flag = pObj.person.OrderInteraction != null && pObj.person.OrderInteraction.InteractionType == this.interactionType;
-			bool flag2 = pObj.person.ActiveInteraction != null && pObj.person.ActiveInteraction.InteractionType == this.interactionType;
-			return pObj.Target != null && (flag || flag2);
+			bool isOrderedInteraction = pObj.person.OrderInteraction != null && pObj.person.OrderInteraction.InteractionType == this.interactionType;
+			bool isActiveInteraction = pObj.person.ActiveInteraction != null && pObj.person.ActiveInteraction.InteractionType == this.interactionType;
+			return pObj.Target != null && (isOrderedInteraction || isActiveInteraction);
 		}
 
 		[ApexSerialization]

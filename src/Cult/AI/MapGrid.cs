@@ -127,13 +127,13 @@ using UnityEngine;
                 // Both the grid origin and the position are rounded to whole cells before
                 // subtracting. Example: with cellSize 10, origin x -50 and position x 23, the
                 // result is 2 - (-5) = 7.
-                var temp = Mathf.RoundToInt(startingPoint.x / cellSize);
-                var temp2 = Mathf.RoundToInt(startingPoint.z / cellSize);
+                var originCellX = Mathf.RoundToInt(startingPoint.x / cellSize);
+                var originCellZ = Mathf.RoundToInt(startingPoint.z / cellSize);
 
                 var x = Mathf.RoundToInt(posTemp.x / cellSize);
                 var y = Mathf.RoundToInt(posTemp.z / cellSize);
-                x -= temp;
-                y -= temp2;
+                x -= originCellX;
+                y -= originCellZ;
                 
                 // Any x or y outside the grid, on either side, is rejected by this check.
                 if (x < 0 || y < 0 || x >= xCount || y >= yCount)
