@@ -1197,14 +1197,14 @@ namespace Cult {
 			}
 		}
 
-		internal bool CanIDoThistToYou(OnMapObject obj, Interaction activeInteraction) {
-			return CanIDoThistToYou(obj, activeInteraction.InteractionType);
+		internal bool CanIDoThistToYou(OnMapObject target, Interaction activeInteraction) {
+			return CanIDoThistToYou(target, activeInteraction.InteractionType);
 		}
-		internal bool CanIDoThistToYou(OnMapObject obj, Interaction.Interactions activeInteraction) {
+		internal bool CanIDoThistToYou(OnMapObject target, Interaction.Interactions activeInteraction) {
 			// Ally, nonviolent and usable relations share the same allowed-interaction list.
-			if (IsAllyTo(obj) || IsNonviolentTo(obj) || IsUsableTo(obj)) {
+			if (IsAllyTo(target) || IsNonviolentTo(target) || IsUsableTo(target)) {
 				List<Interaction.Interactions> whatAllyCanDoToMe =
-					OnMapObjectDescriptors.personDescriptors.interactionsList(obj,
+					OnMapObjectDescriptors.personDescriptors.interactionsList(target,
 						OnMapObjectDescriptor.InteractionListType.WhatAllyCanDoToMe);
 				if (whatAllyCanDoToMe != null) {
 					if (whatAllyCanDoToMe.Contains(activeInteraction)) {
@@ -1212,20 +1212,20 @@ namespace Cult {
 					}
 				}
 			}
-			else if (IsNeutralTo(obj)) {
+			else if (IsNeutralTo(target)) {
 				List<Interaction.Interactions> whatNeutralCanDoToMe =
 					OnMapObjectDescriptors.personDescriptors.interactionsList(
-						obj, OnMapObjectDescriptor.InteractionListType.WhatCanBeDoneToMeIfImNeutral);
+						target, OnMapObjectDescriptor.InteractionListType.WhatCanBeDoneToMeIfImNeutral);
 				if (whatNeutralCanDoToMe != null) {
 					if (whatNeutralCanDoToMe.Contains(activeInteraction)) {
 						return true;
 					}
 				}
 			}
-			else if (IsHostileTo(obj)) {
+			else if (IsHostileTo(target)) {
 				List<Interaction.Interactions> whatEnemyCanDoToMe =
 					OnMapObjectDescriptors.personDescriptors.interactionsList(
-						obj, OnMapObjectDescriptor.InteractionListType.WhatEnemyCanDoToMe);
+						target, OnMapObjectDescriptor.InteractionListType.WhatEnemyCanDoToMe);
 				if (whatEnemyCanDoToMe != null) {
 					if (whatEnemyCanDoToMe.Contains(activeInteraction)) {
 						return true;
@@ -1716,12 +1716,12 @@ namespace Cult {
 		#region Attaching/deattaching
 		internal virtual Vector3 PositionToResurrectProphet => this.Position;
 
-		internal void AddToAttachedPeople(PersonObject obj) {
-			attachedPeople.Add(obj);
+		internal void AddToAttachedPeople(PersonObject person) {
+			attachedPeople.Add(person);
 		}
 
-		internal virtual void RemoveFromAttachedPeople(PersonObject obj) {
-			attachedPeople.Remove(obj);
+		internal virtual void RemoveFromAttachedPeople(PersonObject person) {
+			attachedPeople.Remove(person);
 		}
 
 		#endregion Attaching/deattaching

@@ -63,12 +63,12 @@ namespace Cult{
         /// GameObject activates an inactive object.
         /// </summary>
         internal virtual void OnConverted() {
-            foreach (GameObject obj in whatToTrigger) {
+            foreach (GameObject objectToTrigger in whatToTrigger) {
                 if (triggerTargets.Exists(x => x == TriggerTarget.Animation)) {
-                    if (obj.GetComponent<Animator>()) {
+                    if (objectToTrigger.GetComponent<Animator>()) {
                         {
-                            if (!obj.GetComponent<Animator>().enabled) {
-                                obj.GetComponent<Animator>().enabled = true;
+                            if (!objectToTrigger.GetComponent<Animator>().enabled) {
+                                objectToTrigger.GetComponent<Animator>().enabled = true;
 
                             }
                         }
@@ -76,10 +76,10 @@ namespace Cult{
 
                 }
                 if (triggerTargets.Exists(x => x == TriggerTarget.Rigidbody)) {
-                    if (obj.GetComponent<Rigidbody>()) {
+                    if (objectToTrigger.GetComponent<Rigidbody>()) {
                         {
-                            if (obj.GetComponent<Rigidbody>().isKinematic) {
-                                obj.GetComponent<Rigidbody>().isKinematic = false;
+                            if (objectToTrigger.GetComponent<Rigidbody>().isKinematic) {
+                                objectToTrigger.GetComponent<Rigidbody>().isKinematic = false;
 
                             }
                         }
@@ -89,8 +89,8 @@ namespace Cult{
                 if (triggerTargets.Exists(x => x == TriggerTarget.GameObject)) {
 
                     {
-                        if (!obj.gameObject.activeSelf) {
-                            obj.gameObject.SetActive(true);
+                        if (!objectToTrigger.gameObject.activeSelf) {
+                            objectToTrigger.gameObject.SetActive(true);
 
                         }
                     }

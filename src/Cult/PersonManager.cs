@@ -295,9 +295,9 @@ namespace Cult
             }
         }
 
-        internal void RemoveOnMapObjectFromListWhenDead(OnMapObject obj)
+        internal void RemoveOnMapObjectFromListWhenDead(OnMapObject deadObject)
         {
-            var person = obj as PersonObject;
+            var person = deadObject as PersonObject;
             if (person != null)
             {
                 // Every player's cult drops the dead person. AI players forget it only when fog of
@@ -306,11 +306,11 @@ namespace Cult
                 {
                     player.Cult.RemoveBeliever(person);
 
-                    if (!FogOfWar.initialized || obj.IsShownForLocalPlayerOpponent)
+                    if (!FogOfWar.initialized || deadObject.IsShownForLocalPlayerOpponent)
                     {
                         if (player is ComputerPlayer playerAi)
                         {
-                            playerAi.RemoveFromAllObservations(obj);
+                            playerAi.RemoveFromAllObservations(deadObject);
                         }
                     }
                 }
@@ -327,7 +327,7 @@ namespace Cult
                     per.TargetChooser.scanner.RemoveFromUnits(person.MovementCommander.unit);
                 }
 
-                if (per.Target == obj)
+                if (per.Target == deadObject)
                 {
                     per.RefreshStrategyAndReTarget();
                 }
@@ -399,23 +399,23 @@ namespace Cult
             _delayedChange = null;
         }
 
-        internal void RemoveOnMapObject(OnMapObject obj)
+        internal void RemoveOnMapObject(OnMapObject removedObject)
         {
             // The fog-of-war revealer is removed first, before the object leaves the lists.
-            if (GameFlowController.i.GameMechanicsParameters.gameMechanics.FogOfWar && obj.HasFowRevealer)
-                obj.RemoveFowRevealer();
-            OnMapObjects.Remove(obj);
+            if (GameFlowController.i.GameMechanicsParameters.gameMechanics.FogOfWar && removedObject.HasFowRevealer)
+                removedObject.RemoveFowRevealer();
+            OnMapObjects.Remove(removedObject);
 
-            var person = obj as PersonObject;
+            var person = removedObject as PersonObject;
             if (person != null)
             {
                 Persons.Remove(person);
                 _notUnderProphet.Remove(person);
             }
 
-            if (!FogOfWar.initialized || obj.IsShownForLocalPlayerOpponent)
+            if (!FogOfWar.initialized || removedObject.IsShownForLocalPlayerOpponent)
             {
-                CGC.i.PlayersControler.RemoveFromAllObservations(obj);
+                CGC.i.PlayersControler.RemoveFromAllObservations(removedObject);
             }
 
             // Each person's scanner forgets the removed unit, and persons targeting the object
@@ -427,7 +427,7 @@ namespace Cult
                     per.TargetChooser.scanner.RemoveFromUnits(person.MovementCommander.unit);
                 }
 
-                if (per.Target == obj)
+                if (per.Target == removedObject)
                 {
                     per.ReTarget();
                 }
@@ -435,18 +435,18 @@ namespace Cult
 
             // A building is also removed from the typed lists, Temples and Mines, that it belongs
             // to.
-            var building = obj as Building;
+            var building = removedObject as Building;
             if (building != null)
             {
                 Buildings.Remove(building);
 
-                var temple = obj as Temple;
+                var temple = removedObject as Temple;
                 if (temple != null)
                 {
                     Temples.Remove(temple);
                 }
 
-                var mine = obj as Mine;
+                var mine = removedObject as Mine;
                 if (mine != null)
                 {
                     Mines.Remove(mine);

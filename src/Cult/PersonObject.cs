@@ -3846,11 +3846,11 @@ namespace Cult
                 _currentModel.meshes[i].material = PrimeMeshes[i].sharedMaterial;
             }
 
-            foreach (var obj in colorAdjustableObjects)
+            foreach (var colorAdjustableObject in colorAdjustableObjects)
             {
-                if (obj != null)
+                if (colorAdjustableObject != null)
                 {
-                    obj.ChangeObjectOnConvertFinish();
+                    colorAdjustableObject.ChangeObjectOnConvertFinish();
                 }
             }
 
@@ -3878,9 +3878,9 @@ namespace Cult
 
         internal void SetRenderers(bool value)
         {
-            foreach (var item in renderers)
+            foreach (var modelRenderer in renderers)
             {
-                item.enabled = value;
+                modelRenderer.enabled = value;
             }
         }
 
@@ -4277,28 +4277,28 @@ namespace Cult
                 {
                     if (gobj.GetComponentInChildren<ParticleSystemRenderer>() != null)
                     {
-                        foreach (Material item in gobj.GetComponentInChildren<ParticleSystemRenderer>().materials)
+                        foreach (Material material in gobj.GetComponentInChildren<ParticleSystemRenderer>().materials)
                         {
-                            if (item.shader == Shader.Find("MK/MKGlow/Transparent/DiffuseBumpRim"))
+                            if (material.shader == Shader.Find("MK/MKGlow/Transparent/DiffuseBumpRim"))
                             {
-                                item.SetColor("_Color", toSet);
-                                item.SetColor("_RimColor", toSet);
-                                item.SetColor("_MKGlowColor", toSet);
-                                item.SetColor("_MKGlowTexColor", toSet);
+                                material.SetColor("_Color", toSet);
+                                material.SetColor("_RimColor", toSet);
+                                material.SetColor("_MKGlowColor", toSet);
+                                material.SetColor("_MKGlowTexColor", toSet);
                             }
                         }
                     }
                 }
                 else
                 {
-                    foreach (Material item in gobj.GetComponent<ParticleSystemRenderer>().materials)
+                    foreach (Material material in gobj.GetComponent<ParticleSystemRenderer>().materials)
                     {
-                        if (item.shader == Shader.Find("MK/MKGlow/Transparent/DiffuseBumpRim"))
+                        if (material.shader == Shader.Find("MK/MKGlow/Transparent/DiffuseBumpRim"))
                         {
-                            item.SetColor("_Color", toSet);
-                            item.SetColor("_RimColor", toSet);
-                            item.SetColor("_MKGlowColor", toSet);
-                            item.SetColor("_MKGlowTexColor", toSet);
+                            material.SetColor("_Color", toSet);
+                            material.SetColor("_RimColor", toSet);
+                            material.SetColor("_MKGlowColor", toSet);
+                            material.SetColor("_MKGlowTexColor", toSet);
                         }
                     }
                 }

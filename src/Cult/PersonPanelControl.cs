@@ -527,11 +527,11 @@ namespace Cult
         /// Promotion completion and cancellation both unsubscribe both handlers, so one promotion
         /// never triggers this twice.
         /// </summary>
-        private void OnPromotionFinished(OnMapObject obj)
+        private void OnPromotionFinished(OnMapObject promotedObject)
         {
             QueuePanelRefresh();
-            obj.UnregisterOnPromoted(OnPromotionFinished);
-            obj.onPromotionCancelled -= OnPromotionFinished;
+            promotedObject.UnregisterOnPromoted(OnPromotionFinished);
+            promotedObject.onPromotionCancelled -= OnPromotionFinished;
         }
 
         private void SetPortraitEffects()

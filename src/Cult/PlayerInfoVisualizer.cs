@@ -176,14 +176,14 @@ namespace Cult
                         // The list is fetched again on every press, so the same index can point at
                         // a different unit after units change. The wrap check only keeps it in
                         // range.
-                        List<PersonObject> list = _cult.GetListOfUnitsOfType(_currentPersonType);
+                        List<PersonObject> unitsOfType = _cult.GetListOfUnitsOfType(_currentPersonType);
                         _actualPersonIndex++;
-                        if (_actualPersonIndex >= list.Count)
+                        if (_actualPersonIndex >= unitsOfType.Count)
                         {
                             _actualPersonIndex = 0;
                         }
 
-                        _personManager.MoveCameraToPosition(list[_actualPersonIndex].Position);
+                        _personManager.MoveCameraToPosition(unitsOfType[_actualPersonIndex].Position);
                     }
 
                     break;
@@ -237,14 +237,14 @@ namespace Cult
                 {
                     if (_cult.GetCountOfUnitsOfType(_currentPersonType) > 0)
                     {
-                        List<PersonObject> list = _cult.GetListOfUnitsOfType(_currentPersonType);
+                        List<PersonObject> unitsOfType = _cult.GetListOfUnitsOfType(_currentPersonType);
                         _actualPersonIndex--;
-                        if (_actualPersonIndex < 0 || _actualPersonIndex >= list.Count)
+                        if (_actualPersonIndex < 0 || _actualPersonIndex >= unitsOfType.Count)
                         {
-                            _actualPersonIndex = list.Count - 1;
+                            _actualPersonIndex = unitsOfType.Count - 1;
                         }
 
-                        _personManager.MoveCameraToPosition(list[_actualPersonIndex].Position);
+                        _personManager.MoveCameraToPosition(unitsOfType[_actualPersonIndex].Position);
                     }
 
                     break;

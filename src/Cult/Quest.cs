@@ -266,22 +266,22 @@ namespace Cult
 			}
 			if (putMapPointer)
 			{
-				for (int num = mapPointers.Count - 1; num >= 0; num--)
+				for (int pointerIndex = mapPointers.Count - 1; pointerIndex >= 0; pointerIndex--)
 				{
-					if (mapPointers[num] != null && mapPointers[num].onMapObject != null)
+					if (mapPointers[pointerIndex] != null && mapPointers[pointerIndex].onMapObject != null)
 					{
 						// Indicators stay visible only while the target belongs to another cult,
 						// so they hide once the local player owns it.
-						bool active = mapPointers[num].onMapObject.Cult != CGC.i.PlayersControler.localPlayer.Cult;
-						mapPointers[num].SetEnabled(active);
+						bool active = mapPointers[pointerIndex].onMapObject.Cult != CGC.i.PlayersControler.localPlayer.Cult;
+						mapPointers[pointerIndex].SetEnabled(active);
 					}
 				}
-				for (int num2 = _borderIndicators.Count - 1; num2 >= 0; num2--)
+				for (int indicatorIndex = _borderIndicators.Count - 1; indicatorIndex >= 0; indicatorIndex--)
 				{
-					if (_borderIndicators[num2] != null && _borderIndicators[num2].FollowedObject != null)
+					if (_borderIndicators[indicatorIndex] != null && _borderIndicators[indicatorIndex].FollowedObject != null)
 					{
-						bool active2 = _borderIndicators[num2].FollowedObject.Cult != CGC.i.PlayersControler.localPlayer.Cult;
-						_borderIndicators[num2].SetActive(active2);
+						bool active = _borderIndicators[indicatorIndex].FollowedObject.Cult != CGC.i.PlayersControler.localPlayer.Cult;
+						_borderIndicators[indicatorIndex].SetActive(active);
 					}
 				}
 			}
@@ -289,12 +289,12 @@ namespace Cult
 			{
 				return;
 			}
-			for (int num3 = worldPointers.Count - 1; num3 >= 0; num3--)
+			for (int pointerIndex = worldPointers.Count - 1; pointerIndex >= 0; pointerIndex--)
 			{
-				if (worldPointers[num3] != null && worldPointers[num3].MyOnMapObject != null)
+				if (worldPointers[pointerIndex] != null && worldPointers[pointerIndex].MyOnMapObject != null)
 				{
-					bool active3 = worldPointers[num3].MyOnMapObject.Cult != CGC.i.PlayersControler.localPlayer.Cult;
-					worldPointers[num3].gameObject.SetActive(active3);
+					bool active = worldPointers[pointerIndex].MyOnMapObject.Cult != CGC.i.PlayersControler.localPlayer.Cult;
+					worldPointers[pointerIndex].gameObject.SetActive(active);
 				}
 			}
 		}
@@ -348,9 +348,8 @@ namespace Cult
 
 			for (int i = 0; i < questObjects.Count; i++)
 			{
-				MapPointer[] components = questObjects[i].GetComponents<MapPointer>();
-				MapPointer[] array = components;
-				foreach (MapPointer mapPointer in array)
+				MapPointer[] questObjectMapPointers = questObjects[i].GetComponents<MapPointer>();
+				foreach (MapPointer mapPointer in questObjectMapPointers)
 				{
 					if (mapPointer.isQuest)
 					{
@@ -359,27 +358,24 @@ namespace Cult
 				}
 				// World pointers are parented under the UI map-pointer root, not under the quest
 				// object, so they are found by the object they track.
-				QuestPointerWorld[] componentsInChildren = ((Component)CGC.i.uiController.mapPointers).GetComponentsInChildren<QuestPointerWorld>();
-				QuestPointerWorld[] array2 = componentsInChildren;
-				foreach (QuestPointerWorld questPointerWorld in array2)
+				QuestPointerWorld[] uiWorldPointers = CGC.i.uiController.mapPointers.GetComponentsInChildren<QuestPointerWorld>();
+				foreach (QuestPointerWorld questPointerWorld in uiWorldPointers)
 				{
 					if (questPointerWorld.myObject == questObjects[i])
 					{
 						UnityEngine.Object.Destroy(((Component)questPointerWorld).gameObject);
 					}
 				}
-				QuestBorderIndicator[] componentsInChildren2 = questObjects[i].GetComponentsInChildren<QuestBorderIndicator>();
-				QuestBorderIndicator[] array3 = componentsInChildren2;
-				foreach (QuestBorderIndicator questBorderIndicator in array3)
+				QuestBorderIndicator[] questBorderIndicators = questObjects[i].GetComponentsInChildren<QuestBorderIndicator>();
+				foreach (QuestBorderIndicator questBorderIndicator in questBorderIndicators)
 				{
 					if (questBorderIndicator != null)
 					{
 						UnityEngine.Object.Destroy(questBorderIndicator);
 					}
 				}
-				BorderIndicator[] componentsInChildren3 = questObjects[i].GetComponentsInChildren<BorderIndicator>();
-				BorderIndicator[] array4 = componentsInChildren3;
-				foreach (BorderIndicator borderIndicator in array4)
+				BorderIndicator[] borderIndicators = questObjects[i].GetComponentsInChildren<BorderIndicator>();
+				foreach (BorderIndicator borderIndicator in borderIndicators)
 				{
 					if (borderIndicator != null)
 					{
@@ -391,21 +387,21 @@ namespace Cult
 			}
 			if (mapPointers.Count > 0)
 			{
-				for (int num = mapPointers.Count - 1; num >= 0; num--)
+				for (int pointerIndex = mapPointers.Count - 1; pointerIndex >= 0; pointerIndex--)
 				{
-					mapPointers[num].DestroyPointer();
-					mapPointers.RemoveAt(num);
+					mapPointers[pointerIndex].DestroyPointer();
+					mapPointers.RemoveAt(pointerIndex);
 				}
 			}
 			if (worldPointers.Count > 0)
 			{
-				for (int num2 = worldPointers.Count - 1; num2 >= 0; num2--)
+				for (int pointerIndex = worldPointers.Count - 1; pointerIndex >= 0; pointerIndex--)
 				{
-					if (worldPointers[num2] != null)
+					if (worldPointers[pointerIndex] != null)
 					{
 						// World pointers are only deactivated here, not destroyed. The ones
 						// matching a quest object were already destroyed above.
-						worldPointers[num2].gameObject.SetActive(false);
+						worldPointers[pointerIndex].gameObject.SetActive(false);
 					}
 				}
 			}
@@ -473,7 +469,7 @@ namespace Cult
 			// triggered.
 			if (!defeatOnFail && CGC.i.StoryControler.haveToFinishCrutialQuestsToWin)
 			{
-				bool flag = true;
+				bool allCrucialQuestsRealized = true;
 				// This quest is removed before the scan so it does not block its own victory
 				// condition.
 				CGC.i.StoryControler.activeQuests.Remove(this);
@@ -482,11 +478,11 @@ namespace Cult
 				{
 					if (activeQuests[i].flowOfThisJob != null && activeQuests[i].flowOfThisJob.missionName == CGC.i.mapSettings.sceneName && (activeQuests[i].descriptorOfThisObject as questDescriptor).NeedForVictory && !activeQuests[i].IsRealized())
 					{
-						flag = false;
+						allCrucialQuestsRealized = false;
 						break;
 					}
 				}
-				if (flag)
+				if (allCrucialQuestsRealized)
 				{
 					// The win check is passed the HQ of the team of player index 2. That index
 					// must exist or this throws.
@@ -554,8 +550,8 @@ namespace Cult
 
 		private void CreateQuestDescriptionPanel()
 		{
-			GameObject obj = UnityEngine.Object.Instantiate(GameFlowController.i.PrefabsManager.UI.questPanel, CGC.i.QuestsUIControler.questPanelParent);
-			myQuestPanel = obj.GetComponent<QuestDescriptionPanel>();
+			GameObject questPanelObject = UnityEngine.Object.Instantiate(GameFlowController.i.PrefabsManager.UI.questPanel, CGC.i.QuestsUIControler.questPanelParent);
+			myQuestPanel = questPanelObject.GetComponent<QuestDescriptionPanel>();
 			myQuestPanel.myQuest = this;
 			CGC.i.uiController.ShowNotificationCircle(myQuestPanel.questTypeIcon.transform);
 		}
@@ -565,8 +561,8 @@ namespace Cult
 			if (_showDescriptionPanel)
 			{
 				// This relies on myQuestPanel being created beforehand in activate.
-				Button component = ((Component)myQuestPanel).GetComponent<Button>();
-				((Behaviour)component).enabled = true;
+				Button panelButton = myQuestPanel.GetComponent<Button>();
+				panelButton.enabled = true;
 				myQuestPanel.SetCallbacks(OnMousClickTrigger, OnMouseEnterTrigger, OnMouseExitTrigger);
 			}
 			if (putMapPointer)
@@ -604,11 +600,10 @@ namespace Cult
 			_borderIndicators.Clear();
 			for (int i = 0; i < questObjects.Count; i++)
 			{
-				BorderIndicator[] componentsInChildren = questObjects[i].GetComponentsInChildren<BorderIndicator>();
-				if (componentsInChildren != null)
+				BorderIndicator[] borderIndicators = questObjects[i].GetComponentsInChildren<BorderIndicator>();
+				if (borderIndicators != null)
 				{
-					BorderIndicator[] array = componentsInChildren;
-					foreach (BorderIndicator borderIndicator in array)
+					foreach (BorderIndicator borderIndicator in borderIndicators)
 					{
 						((Behaviour)borderIndicator).enabled = false;
 					}
@@ -624,10 +619,10 @@ namespace Cult
 			worldPointers.Clear();
 			for (int i = 0; i < questObjects.Count; i++)
 			{
-				GameObject obj = UnityEngine.Object.Instantiate(GameFlowController.i.PrefabsManager.objectsToCreateIfNeeded.personObjectPrefabs.worldQuestPointer);
-				obj.GetComponent<UIWorldSpaceObjectFollow>().Initialize(questObjects[i].transform);
-				obj.GetComponent<QuestPointerWorld>().Init(questObjects[i], this);
-				worldPointers.Add(obj.GetComponent<QuestPointerWorld>());
+				GameObject worldPointerObject = UnityEngine.Object.Instantiate(GameFlowController.i.PrefabsManager.objectsToCreateIfNeeded.personObjectPrefabs.worldQuestPointer);
+				worldPointerObject.GetComponent<UIWorldSpaceObjectFollow>().Initialize(questObjects[i].transform);
+				worldPointerObject.GetComponent<QuestPointerWorld>().Init(questObjects[i], this);
+				worldPointers.Add(worldPointerObject.GetComponent<QuestPointerWorld>());
 			}
 		}
 
