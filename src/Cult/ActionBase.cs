@@ -763,7 +763,7 @@ namespace Cult
         /// When the actor dies, listeners are told the action finished, and the call passes false
         /// so an active cooldown is kept.
         /// </summary>
-        private void OnActorsDeath(OnMapObject obj)
+        private void OnActorsDeath(OnMapObject deadActor)
         {
             OnActionFinished();
 
@@ -979,13 +979,13 @@ namespace Cult
             }
         }
 
-        private IEnumerator DestroyInSeconds(GameObject obj, float time)
+        private IEnumerator DestroyInSeconds(GameObject objectToDestroy, float time)
         {
             // Only the server destroys the object; on clients the coroutine ends at once.
             if (Server.IsServer)
             {
                 yield return new WaitForSeconds(time);
-                PhotonNetwork.Destroy(obj);
+                PhotonNetwork.Destroy(objectToDestroy);
             }
             else
                 yield break;
@@ -1240,10 +1240,10 @@ namespace Cult
                 CGC.i.StartCoroutine(DestroyAfterTime(obj, delay));
         }
 
-        private IEnumerator DestroyAfterTime(GameObject obj, float delay)
+        private IEnumerator DestroyAfterTime(GameObject objectToDestroy, float delay)
         {
             yield return new WaitForSeconds(delay);
-            NetworkServer.Destroy(obj);
+            NetworkServer.Destroy(objectToDestroy);
         }
 
         #endregion

@@ -411,9 +411,9 @@ namespace Cult
         /// <summary>
         /// The wave is launched once spawning has ended and every created unit has reported in.
         /// </summary>
-        private void OnUnitSpawned(PersonObject obj)
+        private void OnUnitSpawned(PersonObject spawnedUnit)
         {
-            _currentlySpawnedUnits.Add(obj);
+            _currentlySpawnedUnits.Add(spawnedUnit);
 
             if (!_spawnWave && _spawnedInitializers.Count == _currentlySpawnedUnits.Count)
             {

@@ -101,9 +101,9 @@ namespace Cult
 
         private void RemoveOldHoloLocators()
         {
-            foreach (var item in _holoLocators)
+            foreach (var holoLocatorEntry in _holoLocators)
             {
-                Destroy(item.Value);
+                Destroy(holoLocatorEntry.Value);
             }
 
             _holoLocators.Clear();
@@ -239,9 +239,9 @@ namespace Cult
 
         private void SetHoloLocatorsColor(Color? color = null)
         {
-            foreach (var item in _holoLocators)
+            foreach (var holoLocatorEntry in _holoLocators)
             {
-                item.Value.SetColor(color);
+                holoLocatorEntry.Value.SetColor(color);
             }
         }
 

@@ -682,32 +682,32 @@ namespace Cult
                 {
                     if (field.FieldType == typeof(float))
                     {
-                        var temp = (float) field.GetValue(obj);
-                        var newValue = reader.Load($"{obj.SavingID}{field.Name}", temp);
+                        var currentValue = (float) field.GetValue(obj);
+                        var newValue = reader.Load($"{obj.SavingID}{field.Name}", currentValue);
                         field.SetValue(obj, newValue);
                     }
                     if (field.FieldType == typeof(bool))
                     {
-                        var temp = (bool) field.GetValue(obj);
-                        var newValue = reader.Load($"{obj.SavingID}{field.Name}", temp);
+                        var currentValue = (bool) field.GetValue(obj);
+                        var newValue = reader.Load($"{obj.SavingID}{field.Name}", currentValue);
                         field.SetValue(obj, newValue);
                     }
                     if (field.FieldType == typeof(int))
                     {
-                        var temp = (int) field.GetValue(obj);
-                        var newValue = reader.Load($"{obj.SavingID}{field.Name}", temp);
+                        var currentValue = (int) field.GetValue(obj);
+                        var newValue = reader.Load($"{obj.SavingID}{field.Name}", currentValue);
                         field.SetValue(obj, newValue);
                     }
                     if (field.FieldType == typeof(string))
                     {
-                        var temp = (string) field.GetValue(obj);
-                        var newValue = reader.Load($"{obj.SavingID}{field.Name}", temp);
+                        var currentValue = (string) field.GetValue(obj);
+                        var newValue = reader.Load($"{obj.SavingID}{field.Name}", currentValue);
                         field.SetValue(obj, newValue);
                     }
                     if (field.FieldType.IsEnum)
                     {
-                        var temp = (int) field.GetValue(obj);
-                        var newValue = reader.Load($"{obj.SavingID}{field.Name}", temp);
+                        var currentValue = (int) field.GetValue(obj);
+                        var newValue = reader.Load($"{obj.SavingID}{field.Name}", currentValue);
                         field.SetValue(obj, newValue);
                     }
                 }
@@ -777,8 +777,8 @@ namespace Cult
             {
                 if (typeof(OnMapObject).IsAssignableFrom(field.FieldType))
                 {
-                    var temp = reader.Load<string>($"{obj.SavingID}{field.Name}");
-                    var newValue = CGC.i.PersonManager.FindOnMapObjectBySavingId(temp);
+                    var savedId = reader.Load<string>($"{obj.SavingID}{field.Name}");
+                    var newValue = CGC.i.PersonManager.FindOnMapObjectBySavingId(savedId);
                     if (newValue != null)
                     {
                         field.SetValue(obj, newValue);
@@ -787,8 +787,8 @@ namespace Cult
                 
                 if (field.FieldType == typeof(GameObject))
                 {
-                    var temp = reader.Load<string>($"{obj.SavingID}{field.Name}");
-                    var newValue = CGC.i.PersonManager.FindOnMapObjectBySavingId(temp);
+                    var savedId = reader.Load<string>($"{obj.SavingID}{field.Name}");
+                    var newValue = CGC.i.PersonManager.FindOnMapObjectBySavingId(savedId);
                     if (newValue != null)
                     {
                         field.SetValue(obj, newValue.gameObject);
@@ -797,8 +797,8 @@ namespace Cult
                 
                 if (field.FieldType == typeof(Transform))
                 {
-                    var temp = reader.Load<string>($"{obj.SavingID}{field.Name}");
-                    var newValue = CGC.i.PersonManager.FindOnMapObjectBySavingId(temp);
+                    var savedId = reader.Load<string>($"{obj.SavingID}{field.Name}");
+                    var newValue = CGC.i.PersonManager.FindOnMapObjectBySavingId(savedId);
                     if (newValue != null)
                     {
                         field.SetValue(obj, newValue.transform);
@@ -813,11 +813,11 @@ namespace Cult
                     
                     for (var i = 0; i < length; i++)
                     {
-                        var tempTemp = reader.Load<string>($"{obj.SavingID}ind{i}{field.Name}");
-                        var newValueValue = CGC.i.PersonManager.FindOnMapObjectBySavingId(tempTemp);
-                        if (newValueValue != null)
+                        var savedId = reader.Load<string>($"{obj.SavingID}ind{i}{field.Name}");
+                        var foundObject = CGC.i.PersonManager.FindOnMapObjectBySavingId(savedId);
+                        if (foundObject != null)
                         {
-                            newValue[i] = newValueValue;
+                            newValue[i] = foundObject;
                         }
                     }
                     field.SetValue(obj, newValue);
@@ -828,33 +828,33 @@ namespace Cult
                 if (field.FieldType == typeof(GameObject[]))
                 {
                     var length = reader.Load<int>($"{obj.SavingID}length{field.Name}");
-                    var temp = (GameObject[]) field.GetValue(obj);
+                    var existingArray = (GameObject[]) field.GetValue(obj);
                     for (var i = 0; i < length; i++)
                     {
-                        var tempTemp = reader.Load<string>($"{obj.SavingID}ind{i}{field.Name}");
-                        var newValueValue = CGC.i.PersonManager.FindOnMapObjectBySavingId(tempTemp);
-                        if (newValueValue != null)
+                        var savedId = reader.Load<string>($"{obj.SavingID}ind{i}{field.Name}");
+                        var foundObject = CGC.i.PersonManager.FindOnMapObjectBySavingId(savedId);
+                        if (foundObject != null)
                         {
-                            temp[i] = newValueValue.gameObject;
+                            existingArray[i] = foundObject.gameObject;
                         }
                     }
-                    field.SetValue(obj, temp);
+                    field.SetValue(obj, existingArray);
                 }
                 
                 if (field.FieldType == typeof(Transform[]))
                 {
                     var length = reader.Load<int>($"{obj.SavingID}length{field.Name}");
-                    var temp = (Transform[]) field.GetValue(obj);
+                    var existingArray = (Transform[]) field.GetValue(obj);
                     for (var i = 0; i < length; i++)
                     {
-                        var tempTemp = reader.Load<string>($"{obj.SavingID}ind{i}{field.Name}");
-                        var newValueValue = CGC.i.PersonManager.FindOnMapObjectBySavingId(tempTemp);
-                        if (newValueValue != null)
+                        var savedId = reader.Load<string>($"{obj.SavingID}ind{i}{field.Name}");
+                        var foundObject = CGC.i.PersonManager.FindOnMapObjectBySavingId(savedId);
+                        if (foundObject != null)
                         {
-                            temp[i] = newValueValue.transform;
+                            existingArray[i] = foundObject.transform;
                         }
                     }
-                    field.SetValue(obj, temp);
+                    field.SetValue(obj, existingArray);
                 }
                 
                 if (field.FieldType == typeof(List<OnMapObject>))
@@ -864,11 +864,11 @@ namespace Cult
                     
                     for (var i = 0; i < length; i++)
                     {
-                        var tempTemp = reader.Load<string>($"{obj.SavingID}ind{i}{field.Name}");
-                        var newValueValue = CGC.i.PersonManager.FindOnMapObjectBySavingId(tempTemp);
-                        if (newValueValue != null)
+                        var savedId = reader.Load<string>($"{obj.SavingID}ind{i}{field.Name}");
+                        var foundObject = CGC.i.PersonManager.FindOnMapObjectBySavingId(savedId);
+                        if (foundObject != null)
                         {
-                            newValue.Add(newValueValue);
+                            newValue.Add(foundObject);
                         }
                     }
                     field.SetValue(obj, newValue);
@@ -879,47 +879,47 @@ namespace Cult
                 if (field.FieldType == typeof(List<GameObject>))
                 {
                     var length = reader.Load<int>($"{obj.SavingID}length{field.Name}");
-                    var temp = (List<GameObject>) field.GetValue(obj);
+                    var existingList = (List<GameObject>) field.GetValue(obj);
                     for (var i = 0; i < length; i++)
                     {
-                        var tempTemp = reader.Load<string>($"{obj.SavingID}ind{i}{field.Name}");
-                        var newValueValue = CGC.i.PersonManager.FindOnMapObjectBySavingId(tempTemp);
-                        if (newValueValue != null)
+                        var savedId = reader.Load<string>($"{obj.SavingID}ind{i}{field.Name}");
+                        var foundObject = CGC.i.PersonManager.FindOnMapObjectBySavingId(savedId);
+                        if (foundObject != null)
                         {
-                            if (i >= temp.Count)
+                            if (i >= existingList.Count)
                             {
-                                temp.Add(newValueValue.gameObject);
+                                existingList.Add(foundObject.gameObject);
                             }
                             else
                             {
-                                temp[i] = newValueValue.gameObject;
+                                existingList[i] = foundObject.gameObject;
                             }
                         }
                     }
-                    field.SetValue(obj, temp);
+                    field.SetValue(obj, existingList);
                 }
                 
                 if (field.FieldType == typeof(List<Transform>))
                 {
                     var length = reader.Load<int>($"{obj.SavingID}length{field.Name}");
-                    var temp = (List<Transform>) field.GetValue(obj);
+                    var existingList = (List<Transform>) field.GetValue(obj);
                     for (var i = 0; i < length; i++)
                     {
-                        var tempTemp = reader.Load<string>($"{obj.SavingID}ind{i}{field.Name}");
-                        var newValueValue = CGC.i.PersonManager.FindOnMapObjectBySavingId(tempTemp);
-                        if (newValueValue != null)
+                        var savedId = reader.Load<string>($"{obj.SavingID}ind{i}{field.Name}");
+                        var foundObject = CGC.i.PersonManager.FindOnMapObjectBySavingId(savedId);
+                        if (foundObject != null)
                         {
-                            if (i >= temp.Count)
+                            if (i >= existingList.Count)
                             {
-                                temp.Add(newValueValue.transform);
+                                existingList.Add(foundObject.transform);
                             }
                             else
                             {
-                                temp[i] = newValueValue.transform;
+                                existingList[i] = foundObject.transform;
                             }
                         }
                     }
-                    field.SetValue(obj, temp);
+                    field.SetValue(obj, existingList);
                 }
             }
         }
@@ -979,18 +979,18 @@ namespace Cult
                     continue;
                 }
 
-                List<OnMapObject> list = null;
+                List<OnMapObject> referencedObjects = null;
 
                 if (field.FieldType == typeof(OnMapObject[]))
                 {
-                    list = new List<OnMapObject>((OnMapObject[]) field.GetValue(obj));
+                    referencedObjects = new List<OnMapObject>((OnMapObject[]) field.GetValue(obj));
                     proccessed = true;
                     islist = true;
                 }
                 
                 if (field.FieldType == typeof(List<OnMapObject>))
                 {
-                    list = (List<OnMapObject>) field.GetValue(obj);
+                    referencedObjects = (List<OnMapObject>) field.GetValue(obj);
                     proccessed = true;
                     islist = true;
                 }
@@ -998,18 +998,18 @@ namespace Cult
                 if (field.FieldType == typeof(GameObject[]))
                 {
                     var tempGOs = (GameObject[]) field.GetValue(obj);
-                    list = new List<OnMapObject>();
+                    referencedObjects = new List<OnMapObject>();
                     // A null element, or one with no OnMapObject component, is stored as "null",
                     // so indices stay aligned on load.
                     foreach (var tempGo in tempGOs)
                     {
                         if (tempGo == null)
                         {
-                            list.Add(null);
+                            referencedObjects.Add(null);
                         }
                         else
                         {
-                            list.Add(tempGo.GetComponent<OnMapObject>());
+                            referencedObjects.Add(tempGo.GetComponent<OnMapObject>());
                         }
                     }
 
@@ -1019,16 +1019,16 @@ namespace Cult
                 if (field.FieldType == typeof(List<GameObject>))
                 {
                     var tempGos = (List<GameObject>) field.GetValue(obj);
-                    list = new List<OnMapObject>();
+                    referencedObjects = new List<OnMapObject>();
                     foreach (var tempGo in tempGos)
                     {
                         if (tempGo == null)
                         {
-                            list.Add(null);
+                            referencedObjects.Add(null);
                         }
                         else
                         {
-                            list.Add(tempGo.GetComponent<OnMapObject>());
+                            referencedObjects.Add(tempGo.GetComponent<OnMapObject>());
                         }
                     }
 
@@ -1038,16 +1038,16 @@ namespace Cult
                 if (field.FieldType == typeof(Transform[]))
                 {
                     var tempTos = (Transform[]) field.GetValue(obj);
-                    list = new List<OnMapObject>();
+                    referencedObjects = new List<OnMapObject>();
                     foreach (var tempTo in tempTos)
                     {
                         if (tempTo == null)
                         {
-                            list.Add(null);
+                            referencedObjects.Add(null);
                         }
                         else
                         {
-                            list.Add(tempTo.GetComponent<OnMapObject>());
+                            referencedObjects.Add(tempTo.GetComponent<OnMapObject>());
                         }
                     }
 
@@ -1057,16 +1057,16 @@ namespace Cult
                 if (field.FieldType == typeof(List<Transform>))
                 {
                     var tempTos = (List<Transform>) field.GetValue(obj);
-                    list = new List<OnMapObject>();
+                    referencedObjects = new List<OnMapObject>();
                     foreach (var tempTo in tempTos)
                     {
                         if (tempTo == null)
                         {
-                            list.Add(null);
+                            referencedObjects.Add(null);
                         }
                         else
                         {
-                            list.Add(tempTo.GetComponent<OnMapObject>());
+                            referencedObjects.Add(tempTo.GetComponent<OnMapObject>());
                         }
                     }
 
@@ -1075,12 +1075,12 @@ namespace Cult
                 
                 if (proccessed)
                 {
-                    writter.Save($"{obj.SavingID}length{field.Name}", list.Count);
-                    for (var i = 0; i < list.Count; i++)
+                    writter.Save($"{obj.SavingID}length{field.Name}", referencedObjects.Count);
+                    for (var i = 0; i < referencedObjects.Count; i++)
                     {
-                        if (list[i] != null)
+                        if (referencedObjects[i] != null)
                         {
-                            writter.Save($"{obj.SavingID}ind{i}{field.Name}", list[i].SavingID);
+                            writter.Save($"{obj.SavingID}ind{i}{field.Name}", referencedObjects[i].SavingID);
                         }
                         else
                         {
@@ -1177,15 +1177,15 @@ namespace Cult
         /// </summary>
         public static List<int> LoadIntList(ES3File reader, string parentSavingId, string savingName)
         {
-            var list = new List<int>();
+            var values = new List<int>();
             var length = reader.Load($"{parentSavingId}length{savingName}", 0);
             for (var i = 0; i < length; i++)
             {
-                var temp = reader.Load($"{parentSavingId}ind{i}{savingName}", 0);
-                list.Add(temp);
+                var value = reader.Load($"{parentSavingId}ind{i}{savingName}", 0);
+                values.Add(value);
             }
             
-            return list;
+            return values;
         }
     }
 

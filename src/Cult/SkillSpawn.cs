@@ -173,13 +173,13 @@ namespace Cult
         /// <summary>
         /// When the unit dies, the owner link is dropped and the owner's skill cooldown starts.
         /// </summary>
-        private void DeinitializeOwner(OnMapObject obj)
+        private void DeinitializeOwner(OnMapObject deadSpawn)
         {
             _owner.UnregisterOnDeath(OnOwnerDeath);
-            _owner.ActivateCooldownOnSkillSpawnDeath(obj);
+            _owner.ActivateCooldownOnSkillSpawnDeath(deadSpawn);
         }
         
-        private void OnOwnerDeath(OnMapObject obj)
+        private void OnOwnerDeath(OnMapObject deadOwner)
         {
             _owner.UnregisterOnDeath(OnOwnerDeath);
             _spawnedObject.Die();

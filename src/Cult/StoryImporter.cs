@@ -76,15 +76,15 @@ namespace Cult {
             if (description.Name == "Properties")
             {
                 var fields = objectToFill.GetType().GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Static);
-                foreach (var item in fields)
+                foreach (var field in fields)
                 {
                     for (int i = 0; i < description.ChildNodes.Count; i++)
                     {
-                        if (item.Name == description.ChildNodes[i].Attributes["Name"].InnerXml)
+                        if (field.Name == description.ChildNodes[i].Attributes["Name"].InnerXml)
                         {
                             if (description.ChildNodes[i].Name == "Boolean")
                             {
-                                item.SetValue(objectToFill, description.ChildNodes[i].InnerXml == "1" ? true : false);
+                                field.SetValue(objectToFill, description.ChildNodes[i].InnerXml == "1" ? true : false);
                             }
                             else
                             {
@@ -94,7 +94,7 @@ namespace Cult {
                                     str = str.Substring(9, str.Length - 8 - 4);
                                 }
 
-                                item.SetValue(objectToFill, str);
+                                field.SetValue(objectToFill, str);
                             }
                         }
                     }

@@ -72,15 +72,15 @@ namespace Telegram
                 targets = TelegramNetwork.FindGameObjectsWithComponent(TelegramNetwork.SendMonoMessageTargetType);
             }
 
-            string str = methodString.ToString();
+            string methodName = methodString.ToString();
             // A single argument is passed as itself, and zero or several are passed as the array.
-            object obj2 = (parameters != null) && (parameters.Length == 1) ? parameters[0] : parameters;
-            foreach (GameObject obj3 in targets) {
+            object messageArgument = (parameters != null) && (parameters.Length == 1) ? parameters[0] : parameters;
+            foreach (GameObject targetObject in targets) {
                 // A destroyed object left in a cached set compares equal to null and is skipped.
-                if (obj3 != null) {
+                if (targetObject != null) {
                     // Objects without a matching method ignore the message instead of logging an
                     // error.
-                    obj3.SendMessage(str, obj2, SendMessageOptions.DontRequireReceiver);
+                    targetObject.SendMessage(methodName, messageArgument, SendMessageOptions.DontRequireReceiver);
                 }
             }
         }

@@ -103,12 +103,12 @@ namespace RentaTro.Quests
         {
             // Excluding the last type can leave the list empty when only one quest type is
             // appropriate, so the last type is allowed again in that case.
-            var list = quests.FindAll(x=>x.IsAppropriate(difficulty) && x.questType != lastQuestType);
-            if (list.Count == 0)
+            var appropriateQuests = quests.FindAll(x=>x.IsAppropriate(difficulty) && x.questType != lastQuestType);
+            if (appropriateQuests.Count == 0)
             {
-                list = quests.FindAll(x=>x.IsAppropriate(difficulty));
+                appropriateQuests = quests.FindAll(x=>x.IsAppropriate(difficulty));
             }
-            return list;
+            return appropriateQuests;
         }
         
         public override void Initialize()
