@@ -182,9 +182,9 @@ namespace Cult
                 Cult = null;
                 ForceInstantConvert(CGC.i.PlayersControler.players[playerID].Cult, true, false);
                 DeactivateOnMouseOverParticle();
-                var tmp = PrefabsManager.onMapObjectDescriptors.buildingDescriptors.Find(this);
-                MaxHp = tmp.hp;
-                Hp = tmp.hp;
+                var buildingDescriptor = PrefabsManager.onMapObjectDescriptors.buildingDescriptors.Find(this);
+                MaxHp = buildingDescriptor.hp;
+                Hp = buildingDescriptor.hp;
                 SetCultToken();
                 return true;
             }

@@ -272,10 +272,10 @@ namespace Cult
 
         public void goToProphet()
         {
-            var tmp = CGC.i.PlayersControler.localPlayer.prophet;
-            if (tmp != null)
+            var prophet = CGC.i.PlayersControler.localPlayer.prophet;
+            if (prophet != null)
             {
-                perspos = tmp.transform.position;
+                perspos = prophet.transform.position;
                 nextPosition = FindNextPerson();
                 goingToObject = true;
                 CGC.i.PlayersControler.localPlayer.SelectProphet();

@@ -33,11 +33,11 @@ namespace Cult
                 var dataRow = loadedData[i].cells;
                 var type = (EPersonType)Enum.Parse(typeof(EPersonType), dataRow[0].value);
                 var descriptor = personDescriptors.FindByType(type);
-                var statisticCells = new List<GSTU_Cell>(dataRow);
+                var rowCells = new List<GSTU_Cell>(dataRow);
                 // Drops the first three columns (type and two more) so the statistics start at
-                // index 0 of the statisticCells handed on.
-                statisticCells.RemoveRange(0, 3);
-                var stringList = statisticCells.Select(cell => cell.value).ToList();
+                // index 0 of the list handed on.
+                rowCells.RemoveRange(0, 3);
+                var stringList = rowCells.Select(cell => cell.value).ToList();
                 descriptor.personsStatistics.LoadStatisticsFromSheet(stringList);
                 // Index 16 counts from after the three dropped columns, so it is sheet column 19.
                 // A comma is swapped for a dot and the value parsed with the invariant culture,
@@ -61,11 +61,11 @@ namespace Cult
                 var dataRow = loadedData[i].cells;
                 var type = (ModifierDescriptor.EModifierType)Enum.Parse(typeof(ModifierDescriptor.EModifierType), dataRow[0].value);
                 var descriptor = modifierDescriptors.FindByType(type);
-                var statisticCells = new List<GSTU_Cell>(dataRow);
+                var rowCells = new List<GSTU_Cell>(dataRow);
                 // Same three-column offset as units; statistics must begin at the fourth sheet
                 // column.
-                statisticCells.RemoveRange(0, 3);
-                var stringList = statisticCells.Select(cell => cell.value).ToList();
+                rowCells.RemoveRange(0, 3);
+                var stringList = rowCells.Select(cell => cell.value).ToList();
                 descriptor.modifiedStatistics.LoadStatisticsFromSheet(stringList);
             }
 
@@ -101,11 +101,11 @@ namespace Cult
                 var dataRow = loadedData[i].cells;
                 var type = (Dogma.PossibleDogmas)Enum.Parse(typeof(Dogma.PossibleDogmas), dataRow[0].value);
                 var descriptor = dogmaDescriptors.FindByType(type);
-                var statisticCells = new List<GSTU_Cell>(dataRow);
+                var rowCells = new List<GSTU_Cell>(dataRow);
                 // Only two leading columns are dropped here, so the statistics start at the third
                 // sheet column.
-                statisticCells.RemoveRange(0, 2);
-                var statistics = statisticCells.Select(cell => cell.value).ToList();
+                rowCells.RemoveRange(0, 2);
+                var statistics = rowCells.Select(cell => cell.value).ToList();
                 descriptor.upgradeStatistics.LoadStatisticsFromSheet(statistics);
                 // The costs are read from the unshifted row, so 18 and 19 are sheet columns, not
                 // offsets into the statistics list.
