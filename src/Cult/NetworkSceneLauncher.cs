@@ -414,19 +414,7 @@ namespace Cult
 
             CGC.i.loadingController.GameReady();
 
-            Scene scene = SceneManager.GetSceneByName("ControllingObjectsScene");
-
-            if (scene.isLoaded)
-            {
-                SceneManager.SetActiveScene(scene);
-            }
-
-            scene = SceneManager.GetSceneByName("ControllingObjectsSceneWithoutStory");
-
-            if (scene.isLoaded)
-            {
-                SceneManager.SetActiveScene(scene);
-            }
+            SetControllingObjectsSceneActive();
 
             // Set last, because clients begin their own start sequence only after they see
             // serverReady.
@@ -536,19 +524,7 @@ namespace Cult
                 onMapObject.InitializeFoWRevealerFromDescriptor();
             }
 
-            Scene scene = SceneManager.GetSceneByName("ControllingObjectsScene");
-
-            if (scene.isLoaded)
-            {
-                SceneManager.SetActiveScene(scene);
-            }
-
-            scene = SceneManager.GetSceneByName("ControllingObjectsSceneWithoutStory");
-
-            if (scene.isLoaded)
-            {
-                SceneManager.SetActiveScene(scene);
-            }
+            SetControllingObjectsSceneActive();
 
             ReadyForLoading = true;
 
@@ -595,6 +571,26 @@ namespace Cult
         #endregion
 
         #region misc
+
+        /// <summary>
+        /// Makes whichever controlling-objects scene is loaded, with or without story, the active one.
+        /// </summary>
+        private void SetControllingObjectsSceneActive()
+        {
+            Scene scene = SceneManager.GetSceneByName("ControllingObjectsScene");
+
+            if (scene.isLoaded)
+            {
+                SceneManager.SetActiveScene(scene);
+            }
+
+            scene = SceneManager.GetSceneByName("ControllingObjectsSceneWithoutStory");
+
+            if (scene.isLoaded)
+            {
+                SceneManager.SetActiveScene(scene);
+            }
+        }
 
         private void GoToProphet()
         {
