@@ -31,9 +31,9 @@ namespace Cult
                 if(CGC.time - _lastKillTime >= howOftenToKill)
                 {
                     _lastKillTime = CGC.time;
-                    // Random.Range with int bounds leaves out the maximum, so the last attacker is
-                    // never picked; a single attacker gives Range(0,0), which is 0.
-                    PersonObject attacker = attackers[UnityEngine.Random.Range(0, attackers.Count - 1)] as PersonObject;
+                    // Random.Range with int bounds leaves out the maximum, so any attacker can be
+                    // picked.
+                    PersonObject attacker = attackers[UnityEngine.Random.Range(0, attackers.Count)] as PersonObject;
                     SniperShootAction action = ActionBase.ActionFactory(ActionBase.PossibleActions.SniperShootAction, null) as SniperShootAction;
                     if (action != null && attacker != null)
                     {
@@ -45,13 +45,12 @@ namespace Cult
                         }                        
                     }
                     
-                }
-                // The index drops every frame, not only on a shot, so most victims are passed over
-                // between shots; the loop stops at 0.
-                _index--;
-                if (_index <= 0)
-                {
-                    _jobStarted = false;
+                    // The index drops only on a shot; the loop stops after the first victim.
+                    _index--;
+                    if (_index < 0)
+                    {
+                        _jobStarted = false;
+                    }
                 }
             }
         }
