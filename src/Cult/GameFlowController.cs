@@ -178,8 +178,8 @@ namespace Cult {
 
             yield return new WaitForEndOfFrame();
 
-            // Only the master client or offline play runs the rest. On other clients the coroutine
-            // ends after the shared cleanup above.
+            // Only the master client or offline play destroys the match's persons and networked
+            // objects. Every client then loads the lobby.
             if (PhotonNetwork.isMasterClient || PhotonNetwork.offlineMode) {
                 // Deinitialization FOW
                 DeinitializeFogOfWar();
@@ -210,22 +210,22 @@ namespace Cult {
                     }
                 }
                 yield return new WaitForEndOfFrame();
+            }
 
-                Debug.Log("Unloading assets completed successfully!");
-                // Inactive scenes are unloaded before the lobby loads, so match scenes do not
-                // linger alongside it.
-                yield return SceneHelper.UnloadAllInactive();
-                yield return SceneHelper.LoadSceneAsyncAndSetActive("networklobby");
-                // A realtime wait, which is unaffected by timeScale. The callback runs only after
-                // the lobby is active and duringGameExit is cleared.
-                yield return new WaitForSecondsRealtime(1f);
-                duringGameExit = false;
-                if (callBackEvent != null)
-                    callBackEvent();
-                // Otherwise the Loading scene stays until UnloadLoadingAfterTime removes it.
-                if (goOnlyToMainMenu) {
-                    yield return SceneHelper.UnloadAsync(loading);
-                }
+            Debug.Log("Unloading assets completed successfully!");
+            // Inactive scenes are unloaded before the lobby loads, so match scenes do not
+            // linger alongside it.
+            yield return SceneHelper.UnloadAllInactive();
+            yield return SceneHelper.LoadSceneAsyncAndSetActive("networklobby");
+            // A realtime wait, which is unaffected by timeScale. The callback runs only after
+            // the lobby is active and duringGameExit is cleared.
+            yield return new WaitForSecondsRealtime(1f);
+            duringGameExit = false;
+            if (callBackEvent != null)
+                callBackEvent();
+            // Otherwise the Loading scene stays until UnloadLoadingAfterTime removes it.
+            if (goOnlyToMainMenu) {
+                yield return SceneHelper.UnloadAsync(loading);
             }
         }
 
