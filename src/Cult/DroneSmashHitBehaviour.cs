@@ -64,9 +64,9 @@ namespace Cult
 		/// </summary>
 		private void OnDroneHit()
 		{
-			SpawnExplosionParticle();
 			if(_targetPersonObject != null)
 			{
+				SpawnExplosionParticle();
 				_targetPersonObject.DamageVisualisation(_personObject);
 			}
 		}
