@@ -75,10 +75,10 @@ namespace Cult
         void AddButtonListeners()
         {
             // Both listeners run on every click, and each checks the current state. A downscaled
-            // click promotes the tab, and because the button becomes non-interactable it cannot
-            // trigger the enlarged handler in the same press.
-            _button.onClick.AddListener(OnClickEnlarged);
+            // click promotes the tab, and the enlarged handler, added after it, then runs the tab's
+            // click events in the same press; an enlarged tab is non-interactable.
             _button.onClick.AddListener(OnClickDownscaled);
+            _button.onClick.AddListener(OnClickEnlarged);
         }
 
         private UnityAction GetPersistentOnClickMethod(int index)
