@@ -767,6 +767,11 @@ public class PersonObjectInitializer : OnMapObject
             yield return new WaitForSeconds(0.5f);
         }
         SetStealthModeToConfessor(timeLimit);
+        if (timeLimit > 0f)
+        {
+            yield return new WaitForSeconds(timeLimit);
+            PersonView.DeactivateNanoCloak();
+        }
     }
 
     public void AddToStoryUsageList(string storyObjectName)
