@@ -13,13 +13,14 @@ namespace Cult
         }
 
         /// <summary>
-        /// Runs after the base execute, which also succeeds when cancelling an upgrade, so these
-        /// settings apply then too.
+        /// Runs after the base execute, which also succeeds when cancelling an upgrade; these
+        /// settings apply only when a promotion starts.
         /// </summary>
         public override bool TryToExecute()
         {
+            bool cancelsUpgrade = ActingPersonObject.StateMachine.CurrentState is global::Cult.StateMachine.BeingUpgradedStateActive;
             bool result = base.TryToExecute();
-            if (result)
+            if (result && !cancelsUpgrade)
             {
                 PersonObject po = ActingOnMapObject as PersonObject;
                 // A very large value keeps the priest from being treated as far from the prophet.
