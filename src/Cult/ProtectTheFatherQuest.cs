@@ -36,12 +36,12 @@ namespace Cult
 
         internal override void Update()
         {
-            // Counts every frame, even while not activated or while story time is paused.
-            _myTimer += Time.deltaTime;
+            // Counts only while activated and while story time runs.
             if (alreadyActivated || isActivated())
             {
                 if (!CGC.i.StoryControler.timePaused)
                 {
+                    _myTimer += Time.deltaTime;
                     TimeSpan t = TimeSpan.FromSeconds(timeToEnd - _myTimer);
                     string answer = string.Format("{0:00}:{1:00}", t.Minutes, t.Seconds);
                     myQuestPanel.timerText.text = answer;
