@@ -111,8 +111,8 @@ namespace Cult
             // may not be the ones the renderer draws with.
             VipTransformation.vipBody.materials = _vipBodyMaterials.ToArray();
 
-            _vipBriefcaseMat = VipTransformation.vipBriefcase.material;
             VipTransformation.vipBriefcase.material = GameFlowController.i.PrefabsManager.Materials.hologramTransformationVIP;
+            _vipBriefcaseMat = VipTransformation.vipBriefcase.material;
         }
 
         private void ChangeProphetMaterials()
