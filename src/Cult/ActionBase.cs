@@ -1216,9 +1216,10 @@ namespace Cult
         {
             if (Server.IsServer)
             {
-                // The server tells the other clients to destroy the object; clients ask the master
-                // client instead.
+                // The server tells the other clients to destroy the object and destroys it itself;
+                // clients ask the master client instead.
                 ActingOnMapObject.photonView.RPC("RpcDestroyThis", PhotonTargets.Others, obj, delay);
+                CmdDestroyThis(obj, delay);
             }
             else
             {

@@ -301,11 +301,12 @@ namespace Cult {
         {
             if (Server.IsServer)
             {
-                RpcDestroyThis(obj, delay);
+                photonView.RPC("RpcDestroyThis", PhotonTargets.Others, obj, delay);
+                CmdDestroyThis(obj, delay);
             }
             else
             {
-                CmdDestroyThis(obj, delay);
+                photonView.RPC("CmdDestroyThis", PhotonTargets.MasterClient, obj, delay);
             }
         }
 
