@@ -176,9 +176,7 @@ public class TextWritingEffectsScript : MonoBehaviour
     System.Collections.IEnumerator WriteTextWaitRevertText(string textToWrite, float startDelay, float letterDelay, float revertDelay, bool partOfSequence)
     {
         yield return WriteText(textToWrite, startDelay, letterDelay, true);
-        // Scaled wait, so this pause stops while time scale is zero though the rest runs in real
-        // time.
-        yield return new WaitForSeconds(0.1f);
+        yield return new WaitForSecondsRealtime(0.1f);
         yield return ReverseWriteText(textToWrite, revertDelay, letterDelay, true);
         ResetCoroutineIfNotPartOfSequence(partOfSequence);
     }
