@@ -100,17 +100,19 @@ namespace Cult
         }
 
         [PunRPC]
-        public void CmdPickTargetForChosen(int personId)
+        public void CmdPickTargetForChosen(int actorId, int targetId)
         {
             if (PhotonNetwork.isMasterClient)
             {
-                base.PickTargetFor(PhotonView.Find(personId).GetComponent<OnMapObject>());
+                // The actor's own id as the target clears the target, as in RpcPickObjectAfter.
+                var target = actorId == targetId ? null : PhotonView.Find(targetId).GetComponent<OnMapObject>();
+                base.PickTargetFor(target, PhotonView.Find(actorId).GetComponent<PersonObject>().person);
             }
         }
 
-        private void PickObjectAfterForServer(int personId)
+        private void PickObjectAfterForServer(int actorId, int targetId)
         {
-            photonView.RPC("CmdPickTargetForChosen", PhotonTargets.MasterClient, personId);
+            photonView.RPC("CmdPickTargetForChosen", PhotonTargets.MasterClient, actorId, targetId);
         }
 
         [PunRPC]
@@ -201,13 +203,13 @@ namespace Cult
                     var myPerson = actor.pObj.netId;
                     if (target == null)
                     {
-                        PickObjectAfterForServer(myPerson);
+                        PickObjectAfterForServer(myPerson, myPerson);
                     }
                     else
                     {
                         if (myPerson != target.netId)
                         {
-                            PickObjectAfterForServer(target.netId);
+                            PickObjectAfterForServer(myPerson, target.netId);
                         }
                     }
                 }
