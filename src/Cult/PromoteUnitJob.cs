@@ -17,7 +17,7 @@ namespace Cult
             {
                 if(forWho[i] != null)
                 {
-                    forWho[i].Cult.player.UseAction(new PromoteToShooterAction(forWho[i], upgradeTo, true), forWho[i], false);
+                    forWho[i].Cult.player.UseAction(ActionBase.ActionFactory(upgradeTo, forWho[i]), forWho[i], false);
                 }
             }
 
