@@ -362,11 +362,10 @@ namespace Cult
 
         private int ComputeMaxHackers()
         {
-            // The hacker cap cycles every minute rather than growing over the match. Example: at
-            // 137 s the remainder is 17, 17 / 5 gives 3, so the cap is 4 + 2 * 3 = 10; at 180 s it
-            // falls back to 4. The highest cap is 26, reached at 55 to 59 s into each minute.
-            double remainder = CGC.i.SecondsSinceLevelStarted % 60d;
-            int maxDivided = (int)(remainder / 5);
+            // The hacker cap grows over the match by 2 every 5 minutes. Example: at 137 s it is 4;
+            // at 16 minutes 16 / 5 gives 3, so the cap is 4 + 2 * 3 = 10.
+            double minutes = CGC.i.SecondsSinceLevelStarted / 60d;
+            int maxDivided = (int)(minutes / 5);
             int hackerCount = 2 * maxDivided;
             int max = 4 + hackerCount;
             return max;
