@@ -55,14 +55,22 @@ namespace Game.Tests
                 Assert.NotNull(quest.myQuestPanel);
 
                 Run("mouse right 0 -20");
-                // Done, the quest's notice slides in on the HUD, types its text and keeps it for most of its 4 s.
+                // Done, the quest's notice slides in on the HUD, types its text and keeps it for most of its 4 s. The
+                // notice runs in real time: the game paused (Esc) once it shows, it still ends.
                 int shown = 0;
                 for (int i = 0; i < 40; i++)
                 {
-                    shown += Run("wait 0.5", "screen").Contains("NotificationPanel(Clone)/_notificationText:  Quest") ? 1 : 0;
+                    bool showing = Run("wait 0.5", "screen").Contains("NotificationPanel(Clone)/_notificationText:  Quest");
+                    if (showing && shown++ == 0)
+                    {
+                        Run("key Escape");
+                    }
                 }
+                Assert.Equal(0f, Time.timeScale);
                 Assert.True(shown >= 5, "the quest's completion is noticed for its display time");
+                Assert.DoesNotContain("_notificationText:  Quest", Run("screen"));
                 Assert.Empty(CGC.i.StoryControler.activeQuests);
+                Run("key Escape");
                 // The cutscene skipped and the prophet clicked again, its panel holds the unblocked ray.
                 Run("key Space", "wait 1", "key Space", "wait 1");
                 Run("mouse left " + SkirmishPlay.Xz(CGC.i.PlayersControler.localPlayer.prophet.transform.position));
