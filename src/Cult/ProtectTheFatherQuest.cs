@@ -47,8 +47,8 @@ namespace Cult
                     myQuestPanel.timerText.text = answer;
                 }
             }
-            // Uses the base timer, not _myTimer, to decide when the warning trigger may fire.
-            if (timer >= timeToTrigger && !_activatedAlready && toActivate != null)
+            // The warning trigger may fire once the countdown reaches timeToTrigger.
+            if (_myTimer >= timeToTrigger && !_activatedAlready && toActivate != null)
             {
                 _activatedAlready = true;
                 toActivate.canBeActivated = true;
