@@ -18,7 +18,7 @@ namespace Cult
         /// </summary>
         public override bool TryToExecute()
         {
-            bool cancelsUpgrade = ActingPersonObject.StateMachine.CurrentState is global::Cult.StateMachine.BeingUpgradedStateActive;
+            bool cancelsUpgrade = ActingPersonObject.IsCurrentlyPromoting;
             bool result = base.TryToExecute();
             if (result && !cancelsUpgrade)
             {
